@@ -1,0 +1,40 @@
+using System;
+using System.Diagnostics;
+
+namespace Valmebex.Mapi
+{
+    public class MapiMonitor
+    {
+        /// <summary>
+        /// True if any process name contains "tdpmapi" as a substring, so longer names that include
+        /// it also count. A process that exits mid-scan can still be listed.
+        /// </summary>
+        public static bool IsMAPIBackEndRunning()
+        {
+
+            foreach (Process p in System.Diagnostics.Process.GetProcesses())
+            {
+                string name = "tdpmapi";
+                if (p.ProcessName.Contains(name))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        public static void KillMapiBackEnd()
+        {
+
+            // Only exact name matches are stopped, unlike the substring check above. Each kill
+            // waits at most two seconds and does not confirm the exit.
+            foreach (Process p in System.Diagnostics.Process.GetProcessesByName("tdpmapi"))
+            {
+                p.Kill();
+                p.WaitForExit(2000);
+            }
+        }
+
+    }
+}
