@@ -14,14 +14,14 @@ namespace Valmebex.Diagnostics.Tracing
   /// serializes on one lock, so the indent depth and the timing stack are shared by all threads and
   /// all sources.
   /// </summary>
-  public class TraceManager
+  public class Tm
   {
     #region Singleton pattern
     /// <summary>
     /// Created eagerly when the type is first used. The constructor touches no other static, so
     /// field order does not matter here.
     /// </summary>
-    private static readonly TraceManager _instance = new TraceManager();
+    private static readonly Tm _instance = new Tm();
     /// <summary>
     /// Object used to block/lock access to the singleton instance
     /// </summary>
@@ -104,7 +104,7 @@ namespace Valmebex.Diagnostics.Tracing
     /// <summary>
     /// Class constructor. Note: This class should follow the Singleton pattern.
     /// </summary>
-    private TraceManager()
+    private Tm()
     {
       _traceUx = new TraceSource(traceUxPrefix);
       _traceFm = new TraceSource(traceFmPrefix);
@@ -315,7 +315,7 @@ namespace Valmebex.Diagnostics.Tracing
     /// <returns>The line info as a string</returns>
     private static string LineInfo()
     {
-      // Skips frame 0 (this method) and frame 1 (the TraceManager method calling it), so the
+      // Skips frame 0 (this method) and frame 1 (the Tm method calling it), so the
       // reported file and line belong to that method's caller. It must be called directly from a
       // public trace method to stay correct. File and line come only from frames that have debug
       // symbols.
@@ -865,7 +865,7 @@ namespace Valmebex.Diagnostics.Tracing
         // Writes directly, with no ended check, so it works while TraceBegin holds the lock.
         src.TraceInformation("Trace Started {0}", TimeStamp());
 
-        // The folder of the assembly containing TraceManager, not the current directory.
+        // The folder of the assembly containing Tm, not the current directory.
         string folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         src.TraceInformation("Starting folder: {0}", folder);
       }
@@ -956,7 +956,7 @@ namespace Valmebex.Diagnostics.Tracing
       {
         // Runs only after the rotation's own handler, so this is reached only by failures in
         // splitting the path.
-        TraceManager.TraceException(TraceManager.TraceFm, ex);
+        Tm.TraceException(Tm.TraceFm, ex);
       }
     }
 
@@ -1073,10 +1073,10 @@ namespace Valmebex.Diagnostics.Tracing
       _startTime = DateTime.Now;
       // The parameterless form always traces to the Fm source and leaves the method name empty for
       // the Return line.
-      _trcSrc = TraceManager.TraceFm;
+      _trcSrc = Tm.TraceFm;
       _methodName = string.Empty;
       _message = string.Empty;
-      TraceManager.TraceEnter(_trcSrc);
+      Tm.TraceEnter(_trcSrc);
     }
 
     /// <summary>
@@ -1088,7 +1088,7 @@ namespace Valmebex.Diagnostics.Tracing
       _trcSrc = traceSource;
       _methodName = methodName;
       // The message field stays null unless AddMessage is called, and it formats as empty.
-      TraceManager.TraceEnter(_trcSrc, methodName);
+      Tm.TraceEnter(_trcSrc, methodName);
     }
 
     /// <summary>
@@ -1119,9 +1119,9 @@ namespace Valmebex.Diagnostics.Tracing
 
     private void TraceExit()
     {
-      // Measured from construction, independently of TraceManager's time stack.
+      // Measured from construction, independently of Tm's time stack.
       TimeSpan duration = (DateTime.Now - _startTime);
-      TraceManager.TraceReturn (_trcSrc, _methodName, string.Format("Duration:{0} {1}", duration.TotalMilliseconds, _message));
+      Tm.TraceReturn (_trcSrc, _methodName, string.Format("Duration:{0} {1}", duration.TotalMilliseconds, _message));
     }
   }
 }

@@ -1,0 +1,19 @@
+#!/usr/bin/env bash
+# Starts one part of the product from bin/, as it is installed, with the environment it needs:
+#   ./start.sh tdpexc | schedlaunch ARGS | managedcapacityhistory WORKLOAD
+set -e
+ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
+BIN="$ROOT/bin"
+export VALMEBEX_HOME="${VALMEBEX_HOME:-$BIN}"
+export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$VALMEBEX_HOME/registry}"
+export MONO_EVENTLOG_TYPE="${MONO_EVENTLOG_TYPE:-local:$VALMEBEX_HOME/eventlog}"
+export MONO_IOMAP=all
+cd "$VALMEBEX_HOME"
+what="$1"
+shift || true
+case "$what" in
+  tdpexc) exec mono "$BIN/tdpexc.exe" "$@" ;;
+  schedlaunch) exec mono "$BIN/SchedLaunch.exe" "$@" ;;
+  managedcapacityhistory) exec mono "$BIN/ManagedCapacityHistory.exe" "$@" ;;
+  *) echo "usage: $0 tdpexc | schedlaunch ARGS | managedcapacityhistory WORKLOAD" >&2; exit 2 ;;
+esac
