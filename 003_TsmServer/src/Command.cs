@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.ProcessUtils;
 using Valmebex.Diagnostics.Tracing;
 

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using fm.PowerShellSupport;
 using System.Collections.Generic;
-using Fm.Common;
+using Valmebex.Common;
 using System.Management.Automation;
 using Capability.Contracts.Common;
 using Capability.Contracts.Exchange;

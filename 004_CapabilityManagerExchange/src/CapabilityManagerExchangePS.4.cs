@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Fm.PowerShell;
 using Capability.Contracts.Exchange;

@@ -5,7 +5,7 @@ using System.Management.Automation;
 
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Mapi;
-using Fm.Common;
+using Valmebex.Common;
 using fm.PowerShellSupport;
 
 using Capability.Contracts.Exchange;

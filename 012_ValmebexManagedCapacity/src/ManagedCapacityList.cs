@@ -6,7 +6,7 @@ namespace Valmebex.ManagedCapacity
     using System.Linq;
     using System.Xml.Linq;
     using Dp.Client;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Diagnostics.Tracing;
 
     public class ManagedCapacityList : List<ManagedCapacity>

@@ -1,5 +1,5 @@
 using Capability.Contracts.FileSystem;
-using Fm.Common;
+using Valmebex.Common;
 using System;
 
 namespace Capability.Implementations.FileSystem

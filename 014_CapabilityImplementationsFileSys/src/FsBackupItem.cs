@@ -1,4 +1,4 @@
-using Fm.Common;           
+using Valmebex.Common;           
 
 using Capability.Contracts.FileSystem;
 

@@ -1,4 +1,4 @@
-using Fm.Common;
+using Valmebex.Common;
 using System.ComponentModel;
 
 namespace Capability.Implementations.FileSystem

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Fm.Common;
+using Valmebex.Common;
                                  
 using Capability.Contracts.FileSystem;
 using Capability.Contracts.Common;

@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Capability.Implementations.FileSystem
 {

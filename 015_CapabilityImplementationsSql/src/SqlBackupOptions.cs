@@ -1,5 +1,5 @@
 using Capability.Contracts.Sql;
-using Fm.Common;
+using Valmebex.Common;
 using System;
 using System.ComponentModel;
 

@@ -1,6 +1,6 @@
 using Capability.Contracts.Sql;
 using Capability.Contracts.Common;
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Capability.Implementations.Sql
 {

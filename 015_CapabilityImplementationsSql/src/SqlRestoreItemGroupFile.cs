@@ -1,5 +1,5 @@
 using Capability.Contracts.Sql;
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Capability.Implementations.Sql
 {

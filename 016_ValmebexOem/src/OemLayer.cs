@@ -2,7 +2,7 @@ using System;
 using System.IO;
 
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Security;

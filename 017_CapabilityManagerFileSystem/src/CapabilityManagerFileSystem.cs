@@ -9,7 +9,7 @@ using Capability.Implementations.FileSystem;
 
 using Dp.Client;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 
 namespace Capability.Manager.FileSystem

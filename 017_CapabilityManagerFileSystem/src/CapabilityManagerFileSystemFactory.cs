@@ -2,7 +2,7 @@ namespace Capability.Manager.FileSystem
 {
     using System;
     using Contracts.FileSystem;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Xml;
     using FsEngine;

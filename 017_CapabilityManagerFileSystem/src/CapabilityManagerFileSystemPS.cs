@@ -13,7 +13,7 @@ using Capability.Implementations.Common;
 
 namespace Capability.Manager.FileSystem
 {
-    using fm = Fm.Common;
+    using fm = Valmebex.Common;
 
     public class CapabilityManagerFileSystemPS : ICapabilityManagerFileSystem
     {

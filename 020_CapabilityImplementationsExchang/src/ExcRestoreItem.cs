@@ -1,5 +1,5 @@
 using Capability.Contracts.Exchange;
-using Fm.Common;
+using Valmebex.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,7 @@ using System.Management.Automation;
 
 using Capability.Contracts.Common;
 
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Valmebex.Cmdlets.Base
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Management.Automation;
 
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Valmebex.Cmdlets.Base
 {

@@ -1,6 +1,6 @@
 using Capability.Contracts.Common;
 using Capability.Implementations.Common;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using System;
 using System.Collections.Generic;

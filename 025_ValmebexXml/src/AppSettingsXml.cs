@@ -7,7 +7,7 @@ namespace Valmebex.Xml
     using System.Linq;
     using System.Xml;
     using System.Xml.Linq;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Diagnostics.Tracing;
 
     public class AppSettingsXml

@@ -1,6 +1,6 @@
 using System;
 
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Valmebex.Xml
 {

@@ -3,7 +3,7 @@ using System.Text;
 using System.Threading.Tasks;
 
 using Microsoft.Reporting.WinForms;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Models;
 using Valmebex.Resources.Messages;
 using Fm.PowerShell;

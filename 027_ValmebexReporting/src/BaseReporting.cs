@@ -11,7 +11,7 @@ using Dp.Client;
 
 using fm.PowerShellSupport;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.ManagedCapacity;
 using Valmebex.Model;

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 using Microsoft.Reporting.WinForms;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Models;
 using Fm.PowerShell;
 using Dp.Client;

@@ -7,7 +7,7 @@ using Capability.Implementations.Sql;
 using Capability.Manager.Sql;
 using Dp.Client;
 using Valmebex.Cmdlets.Base;
-using Fm.Common;
+using Valmebex.Common;
 
 namespace IBM.Taltavel.TSM.Cmdlets.SQL
 {

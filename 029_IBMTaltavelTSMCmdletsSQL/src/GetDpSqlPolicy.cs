@@ -8,7 +8,7 @@ using Capability.Implementations.Common;
 using Capability.Implementations.Sql;
 using Capability.Manager.Sql;
 using Valmebex.Cmdlets.Base;
-using Fm.Common;
+using Valmebex.Common;
 
 namespace IBM.Taltavel.TSM.Cmdlets.SQL
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Resources.Messages;
 using Valmebex.Cmdlets.Base;
 using Capability.Contracts.Common;

@@ -2,7 +2,7 @@ using System;
 using System.Management.Automation;
 using Capability.Manager.Sql;
 using Capability.Contracts.Sql;
-using Fm.Common;
+using Valmebex.Common;
 using System.Security;
 
 namespace IBM.Taltavel.TSM.Cmdlets.SQL

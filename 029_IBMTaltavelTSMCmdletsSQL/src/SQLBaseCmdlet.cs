@@ -5,7 +5,7 @@ using System.Management.Automation;
 using System.Management.Automation.Host;
 using System.Security;
 using System.Text;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Cmdlets.Base;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;

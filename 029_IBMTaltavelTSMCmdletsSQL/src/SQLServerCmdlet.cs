@@ -10,7 +10,7 @@ using Capability.Contracts.Common;
 using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using System.Security;
-using Fm.Common;
+using Valmebex.Common;
 using System.Diagnostics;
 using Valmebex.Cmdlets.Base;
 

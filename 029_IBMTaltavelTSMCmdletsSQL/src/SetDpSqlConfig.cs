@@ -4,7 +4,7 @@ using Capability.Implementations.Sql;
 using Capability.Manager.Sql;
 using Dp.Client;
 using Valmebex.Cmdlets.Base;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using System;

@@ -6,7 +6,7 @@ using Capability.Contracts.Sql;
 using Capability.Implementations.Sql;
 using Capability.Manager.Sql;
 using Valmebex.Cmdlets.Base;
-using Fm.Common;
+using Valmebex.Common;
 
 
 namespace IBM.Taltavel.TSM.Cmdlets.SQL

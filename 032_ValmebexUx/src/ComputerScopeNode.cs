@@ -7,7 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Resources.Images;

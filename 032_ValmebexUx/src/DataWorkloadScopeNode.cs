@@ -11,7 +11,7 @@ using System.ComponentModel;
 using Valmebex.Model;
 using Valmebex.Ux.Views;
 using Valmebex.Ux.Parts.DataWorkloadSelectableItems;
-using Fm.Common;
+using Valmebex.Common;
 
 using Tm = Valmebex.Diagnostics.Tracing.Tm;
 

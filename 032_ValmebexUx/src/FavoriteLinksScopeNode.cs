@@ -8,7 +8,7 @@ namespace Valmebex.Ux
     using Microsoft.ManagementConsole;
 
     using Valmebex.Model;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Ux.Parts.Forms;
     using Valmebex.Ux.BaseClasses;
     using Valmebex.Ux.Parts.Root;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 using Microsoft.ManagementConsole;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Images;
 

@@ -1,6 +1,6 @@
 using Microsoft.ManagementConsole;
-using Fm.Common;
-using Fm.Common.Client;
+using Valmebex.Common;
+using Valmebex.Common.Client;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.BaseClasses;

@@ -4,14 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.ManagementConsole;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Models;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Parts.Common;
 using Valmebex.Ux.Parts.Root;
 
 using Dp.Client;
-using Dp.Client.DpCommon;
+using static Dp.Client.DpCommon;
 using Dp.Common;
 
 using Valmebex.Resources.Messages;

@@ -1,5 +1,5 @@
 using Microsoft.ManagementConsole;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.BaseClasses;

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Valmebex.Ux.Views;
 
 using Tm = Valmebex.Diagnostics.Tracing.Tm;
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Valmebex.Ux
 {

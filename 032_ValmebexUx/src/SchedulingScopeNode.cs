@@ -1,7 +1,7 @@
 using System;
 using System.ServiceProcess;
 using Microsoft.ManagementConsole;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;

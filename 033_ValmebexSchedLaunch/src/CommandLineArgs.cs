@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Valmebex.SchedLaunch
 {

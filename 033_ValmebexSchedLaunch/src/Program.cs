@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Xml.Linq;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.ProcessUtils;
 using Valmebex.Scheduler;
 using Valmebex.Xml;

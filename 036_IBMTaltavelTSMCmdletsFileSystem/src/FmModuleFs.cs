@@ -8,7 +8,7 @@ using Valmebex.Resources.Messages;
 using Valmebex.Cmdlets.Base;
 using Valmebex.Diagnostics.Tracing;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Capability.Contracts.FileSystem;
 using Capability.Contracts.Common;
 using Capability.Implementations.FileSystem;

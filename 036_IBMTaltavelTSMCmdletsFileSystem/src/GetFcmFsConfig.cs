@@ -2,7 +2,7 @@ using System;
 using System.Management.Automation;
 using Valmebex.Cmdlets.Base;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Capability.Contracts.Common;
 using Capability.Contracts.FileSystem;

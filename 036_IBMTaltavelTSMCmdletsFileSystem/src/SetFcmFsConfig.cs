@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Management.Automation;
 using Valmebex.Cmdlets.Base;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Capability.Contracts.FileSystem;

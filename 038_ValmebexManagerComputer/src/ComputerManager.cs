@@ -5,7 +5,7 @@ using System.IO;
 using Valmebex.Model;
 using Valmebex.Ux;
 using System.Xml.Linq;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Resources.Messages;
 
 namespace Valmebex.Manager.Computer

@@ -8,7 +8,7 @@ using Capability.Contracts.Sql;
 using Capability.Implementations.Common;
 using Capability.Implementations.Sql;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Fm.PowerShell;
 using Valmebex.Xml;
 

@@ -2,7 +2,7 @@ using System;
 using Capability.Implementations.Sql;
 using Capability.Contracts.Sql;
 using Valmebex.Xml;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Capability.Contracts.Common;
 using Valmebex.Resources.Messages;

@@ -5,7 +5,7 @@ using System.Threading;
 using Valmebex.Xml;
 using System.Xml.Linq;
 using System.IO;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.ProcessUtils;
 
 namespace Valmebex.ManagedCapacityHistory

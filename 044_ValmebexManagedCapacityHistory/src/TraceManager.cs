@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Diagnostics;
 using System.IO;
-using Fm.Common;
+using Valmebex.Common;
 
 namespace Valmebex.ManagedCapacityHistory
 {

@@ -3,7 +3,7 @@ using System.Management.Automation;
 
 using Capability.Contracts.Exchange;
 using Capability.Contracts.Common;
-using FmCommon = Fm.Common;
+using FmCommon = Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using FmUx = Fm.UX;
 using System.Management.Automation.Runspaces;

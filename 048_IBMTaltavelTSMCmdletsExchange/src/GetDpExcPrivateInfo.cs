@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management.Automation;
 
-using Fm.Common;
-using Fm.Common.Log;
+using Valmebex.Common;
+using Valmebex.Common.Log;
 using Valmebex.Cmdlets.Base;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Diagnostics.Tracing.Apc;

@@ -3,8 +3,8 @@ using System.Management.Automation;
 using System.Security;
 
 using Valmebex.Cmdlets.Base;
-using Fm.Common;
-using Fm.Common.Util;
+using Valmebex.Common;
+using Valmebex.Common.Util;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Diagnostics.Tracing.Apc;
 

@@ -6,7 +6,7 @@ using System.Linq;
 
 using Capability.Contracts.Exchange;
 using Capability.Contracts.Common;
-using FmCommon = Fm.Common;
+using FmCommon = Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using FmUx = Fm.UX;
 using Dp.Client;

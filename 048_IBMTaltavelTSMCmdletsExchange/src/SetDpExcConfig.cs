@@ -5,7 +5,7 @@ using Capability.Contracts.Exchange;
 using Capability.Implementations.Exchange;
 using Dp.Client;
 using Valmebex.Cmdlets.Base;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 
 namespace IBM.Taltavel.TSM.Cmdlets.Exchange

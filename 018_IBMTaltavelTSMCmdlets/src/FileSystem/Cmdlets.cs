@@ -63,7 +63,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.FileSystem
 namespace IBM.Taltavel.TSM.Cmdlets.MMC
 {
     using Dp.Client;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.ManagedCapacity;
     using Valmebex.Model;
     using Valmebex.Reporting;

@@ -3,7 +3,7 @@ using System.Management.Automation;
 using Valmebex.Diagnostics.Tracing;
 using IBM.Taltavel.TSM.Cmdlets.FileSystem;
 using Valmebex.Xml;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Resources.Messages;
 
 namespace IBM.Taltavel.TSM.Cmdlets.MMC

@@ -2,7 +2,7 @@ using System;
 using System.Management.Automation;
 using IBM.Taltavel.TSM.Cmdlets.FileSystem;
 using Valmebex.Xml;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 
 namespace IBM.Taltavel.TSM.Cmdlets.MMC

@@ -15,8 +15,8 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
     using mmc = Capability.Implementations.Mmc;
     using DpClient = Dp.Client;
     using DpComm = Dp.Common;
-    using Fm.Common;
-    using Fm.Common.Constants;
+    using Valmebex.Common;
+    using static Valmebex.Common.Constants;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.ManagedCapacity;
     using Valmebex.Model;

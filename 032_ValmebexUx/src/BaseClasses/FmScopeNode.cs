@@ -1,7 +1,7 @@
 using System.Text;
 using System.Windows.Forms;
 using Valmebex.Common;
-using Valmebex.Common.Constants;
+using static Valmebex.Common.Constants;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Security;

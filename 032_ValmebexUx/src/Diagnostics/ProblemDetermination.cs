@@ -2,14 +2,14 @@ using System;
 using System.Text;
 using System.IO;
 using System.Collections.Generic;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Compression;
 using fm.PowerShellSupport;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.TracesAndLogs;
 using Valmebex.Wmi;
-using Fm.Common.Dsl;
+using Valmebex.Common.Dsl;
 using Dp.Client;
 
 namespace Valmebex.Ux.Diagnostics

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.IO;
 using Valmebex.Forms;
 using Valmebex.Resources.Messages;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Dp.Client;

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Linq;
-using Fm.Common;
+using Valmebex.Common;
 using System.Windows.Forms;
 
 using Valmebex.Diagnostics.Tracing;

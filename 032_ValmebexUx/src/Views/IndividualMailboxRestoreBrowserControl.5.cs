@@ -1,6 +1,6 @@
 using Capability.Contracts.Exchange;
 using Capability.Implementations.Exchange;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Compression;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Mapi;

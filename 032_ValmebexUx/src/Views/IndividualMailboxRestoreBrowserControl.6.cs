@@ -19,9 +19,9 @@ using Valmebex.Ux.Parts.Root;
 using Valmebex.Mapi;
 using Valmebex.Resources.Messages;
 using Fm.Utility;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Tasks;
-using Fm.Common.Encoding;
+using Valmebex.Common.Encoding;
 
 
 using FMSource =Valmebex.Ux.Workloads.Exchange;

@@ -10,7 +10,7 @@ using Microsoft.ManagementConsole;
 
 using Valmebex.Diagnostics.Tracing;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Mapi;
 using Valmebex.Xml;
 using Valmebex.Models;

@@ -13,7 +13,7 @@ using Dp.Client;
 using Dp.Client.Exchange;
 using Capability.Contracts.FileSystem;
 using Capability.Contracts.Common;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Workloads.Exchange;

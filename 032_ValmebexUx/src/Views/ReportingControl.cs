@@ -3,7 +3,7 @@
 namespace Valmebex.Ux.Views
 {
     using Dp.Client;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Model;
     using Valmebex.Reporting;

@@ -10,7 +10,7 @@ using Valmebex.Resources.Messages;
 using System.Management.Automation;
 using System.Diagnostics;
 using Valmebex.Diagnostics.Tracing;
-using Fm.Common;
+using Valmebex.Common;
 using System.Threading.Tasks;
 
 namespace Valmebex.Ux.Wizards

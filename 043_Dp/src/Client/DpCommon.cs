@@ -20,7 +20,7 @@ using Capability.Implementations.Exchange;
 using Capability.Implementations.FileSystem;
 using Capability.Implementations.Sql;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.ProcessUtils;
 using Valmebex.Resources.Messages;

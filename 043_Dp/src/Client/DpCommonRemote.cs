@@ -8,7 +8,7 @@ using System.Management.Automation.Language;
 using System.Threading.Tasks;
 using Capability.Contracts.Common;
 using Capability.Implementations.Common;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using fm.PowerShellSupport;

@@ -1,4 +1,4 @@
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;
 using Valmebex.Security;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Dp.Client.Helpers;
 using fm.PowerShellSupport;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Xml;

@@ -1,5 +1,5 @@
 using System;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using fm.PowerShellSupport;

@@ -1,5 +1,5 @@
 using DpCommon;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Compression;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;

@@ -6,7 +6,7 @@ using System.Management.Automation;
 using System.Threading.Tasks;
 using Capability.Implementations.FileSystem;
 using fm.PowerShellSupport;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 

@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using Capability.Contracts.Exchange;
 using Capability.Implementations.Exchange;
-using Fm.Common;
+using Valmebex.Common;
 using System.Diagnostics;
 using Valmebex.Diagnostics.Tracing;
 

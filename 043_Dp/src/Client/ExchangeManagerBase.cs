@@ -12,7 +12,7 @@ using System.Linq;
 using System.Management.Automation;
 using System.Net.NetworkInformation;
 using System.Security.Principal;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Resources.Messages;
 using Microsoft.Win32;
 using System.Management.Automation.Runspaces;

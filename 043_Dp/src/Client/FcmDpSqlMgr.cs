@@ -8,9 +8,9 @@ using System.Management.Automation;
 
 using Valmebex.Model;
 using fm = Valmebex;
-using fc = Fm.Common;
+using fc = Valmebex.Common;
 
-using Fm.PowerShellSupport;
+using fm.PowerShellSupport;
 
 using Valmebex.Diagnostics.Tracing;
 using ft = Valmebex.Diagnostics.Tracing.Tm;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 
 

@@ -2,7 +2,7 @@ using Capability.Contracts.Common;
 using Capability.Contracts.FileSystem;
 using Capability.Implementations.Common;
 using Capability.Implementations.FileSystem;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Compression;
 using Valmebex.Diagnostics.Tracing;
 using System;

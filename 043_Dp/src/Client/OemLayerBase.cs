@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Wmi;
 using Valmebex.Security;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Management.Automation;
 using System.Threading.Tasks;
-using Fm.Common;
+using Valmebex.Common;
 using fm.PowerShellSupport;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;

@@ -2,7 +2,7 @@ namespace Dp.Client
 {
     using Capability.Contracts.Sql;
     using Capability.Implementations.Sql;
-    using Fm.Common;
+    using Valmebex.Common;
     using System;
     using System.Collections.Generic;
     using System.IO;

@@ -1,7 +1,7 @@
 using Microsoft.Win32;
 
 using fm = Valmebex;
-using fcm = Fm.Common;
+using fcm = Valmebex.Common;
 using fr = Valmebex.Resources;
 using ft = Valmebex.Diagnostics.Tracing.Tm;
 

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
-using Fm.Common;
+using Valmebex.Common;
 using Fm.Server;
 using Fm.TsmCommand.Model;
 using System.IO;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
-using Fm.Common;
+using Valmebex.Common;
 using Fm.Server;
 using Microsoft.Win32;
 using fm.PowerShellSupport;

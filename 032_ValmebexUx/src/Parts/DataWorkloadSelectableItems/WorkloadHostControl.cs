@@ -12,7 +12,7 @@ using Valmebex.Ux.Workloads.SQL.Forms;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
 using Valmebex.Model;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Tasks;
 using Dp.Client;
 using Valmebex.Diagnostics.Tracing;

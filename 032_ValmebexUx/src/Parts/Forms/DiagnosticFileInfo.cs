@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Ux.Common;
 

@@ -5,7 +5,7 @@ namespace Valmebex.Ux.Parts.Forms
     using System.Security.Permissions;
     using System.Windows.Forms;
 
-    using Fm.Common;
+    using Valmebex.Common;
 
     using Dp.Client;
 

@@ -14,7 +14,7 @@ using Capability.Implementations.Sql;
 using Capability.Manager.Mmc;
 using Capability.Manager.Sql;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Images;
 using Valmebex.Resources.Messages;

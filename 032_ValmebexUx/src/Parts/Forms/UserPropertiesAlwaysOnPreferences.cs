@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Dp.Client;
 using fm.PowerShellSupport;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;

@@ -8,8 +8,8 @@ namespace Valmebex.Ux.Parts.Forms
     using System.Windows.Forms;
 
     using Dp.Client;
-    using Fm.Common;
-    using Fm.Common.Constants;
+    using Valmebex.Common;
+    using static Valmebex.Common.Constants;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Resources.Messages;
     using Valmebex.Tasks;

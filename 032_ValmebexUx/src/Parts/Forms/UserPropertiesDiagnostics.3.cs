@@ -18,7 +18,7 @@ using Capability.Manager.Mmc;
 using Capability.Manager.Sql;
 using Dp.Client;
 using Valmebex.Common;
-using Valmebex.Common.Constants;
+using static Valmebex.Common.Constants;
 using Valmebex.Models;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Properties;

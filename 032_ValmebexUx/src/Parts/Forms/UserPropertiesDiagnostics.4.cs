@@ -17,7 +17,7 @@ using Valmebex.Mapi;
 using Valmebex.Ux;
 using Valmebex.Common;
 using Valmebex.Common.Extensions;
-using Valmebex.Common.Constants;
+using static Valmebex.Common.Constants;
 using Valmebex.Resources.Messages;
 
 using Dp.Client;

@@ -1,5 +1,5 @@
-using Fm.Common;
-using Fm.Common.Constants;
+using Valmebex.Common;
+using static Valmebex.Common.Constants;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts.Root;

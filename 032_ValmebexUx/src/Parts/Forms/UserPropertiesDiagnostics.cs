@@ -1,7 +1,7 @@
 namespace Valmebex.Ux.Parts.Forms
 {
-    using Fm.Common;
-    using Fm.Common.Constants;
+    using Valmebex.Common;
+    using static Valmebex.Common.Constants;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Model;
     using Valmebex.Ux.Constants;

@@ -8,7 +8,7 @@ using Valmebex.Ux.Parts.Root;
 using Microsoft.ManagementConsole;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Tasks;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Ux.Workloads.SQL.Objects;
 using Capability.Contracts.Sql;
 using Capability.Contracts.Common;

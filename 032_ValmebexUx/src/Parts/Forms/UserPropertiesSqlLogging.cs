@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 using Dp.Client;
 
-using Fm.Common;
+using Valmebex.Common;
 
 using Capability.Contracts.Sql;
 using Capability.Implementations.Sql;

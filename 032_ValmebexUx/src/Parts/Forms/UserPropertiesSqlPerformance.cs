@@ -10,7 +10,7 @@ using Capability.Contracts.Common;
 using Capability.Contracts.Sql;
 using Capability.Implementations.Sql;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Tasks;

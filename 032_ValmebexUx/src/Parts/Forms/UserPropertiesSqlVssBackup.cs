@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Fm.Common;
-using Fm.Common.Resources;
-using Fm.Common.Strings;
+using Valmebex.Common;
+using Valmebex.Common.Resources;
+using Valmebex.Common.Strings;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Images;
 using Valmebex.Resources.Messages;

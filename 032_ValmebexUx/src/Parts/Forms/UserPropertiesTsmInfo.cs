@@ -9,8 +9,8 @@ using Valmebex.Ux.Workloads.Common.Objects;
 using Capability.Contracts.Exchange;
 using Capability.Contracts.FileSystem;
 using Capability.Contracts.Sql;
-using Dp.Client.DpCommon;
-using Fm.Common;
+using static Dp.Client.DpCommon;
+using Valmebex.Common;
 using System.Drawing;
 using Capability.Contracts.Common;
 

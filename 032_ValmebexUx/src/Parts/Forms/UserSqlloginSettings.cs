@@ -7,7 +7,7 @@ namespace Valmebex.Ux.Parts.Forms
     using Valmebex.Security;
     using Capability.Implementations.Sql;
     using Valmebex.Xml;
-    using Fm.Common;
+    using Valmebex.Common;
     using System.IO;
 
     /// <summary>

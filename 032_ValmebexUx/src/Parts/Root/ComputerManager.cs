@@ -1,6 +1,6 @@
 using Dp.Client;
 using Valmebex;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;
 using Valmebex.Security;

@@ -6,8 +6,8 @@ using System.Windows.Forms;
 
 using Dp.Client;
 
-using Fm.Common;
-using Fm.Common.Constants;
+using Valmebex.Common;
+using static Valmebex.Common.Constants;
 using Valmebex.Compression;
 using Valmebex.Mapi;
 using Valmebex.Mapi.Exchange;

@@ -1,7 +1,7 @@
 namespace Valmebex.Tasks
 {
     using System;
-    using Dp.Client.DpCommon;
+    using static Dp.Client.DpCommon;
 
     ///////////////////////////////////////////////////////////////////////////////////////////////
     public interface IMyData
@@ -47,7 +47,7 @@ namespace Valmebex.Ux.Workloads.SQL.Objects
     using System.Collections.Generic;
     using System.Text;
     using System.IO;
-    using Dp.Client.DpCommon;
+    using static Dp.Client.DpCommon;
     using Valmebex.Tasks;
     using Valmebex.Xml;
 

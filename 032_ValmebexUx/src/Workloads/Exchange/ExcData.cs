@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Capability.Contracts.Exchange;
-using Dp.Client.DpCommon;
+using static Dp.Client.DpCommon;
 using Valmebex.Tasks;
 using Valmebex.Diagnostics.Tracing;
 using System.Collections.Generic;

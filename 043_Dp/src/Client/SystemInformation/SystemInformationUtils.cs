@@ -10,7 +10,7 @@ using Tsm.Server;
 using Tsm.Data;
 using Valmebex.Diagnostics.Tracing;
 using fm.PowerShellSupport;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Xml.Globalization;
 using Valmebex.Resources.Messages;
 using Valmebex.Security;

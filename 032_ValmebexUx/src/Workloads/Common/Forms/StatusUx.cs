@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Resources.Messages;
 using Valmebex.Tasks;
 using Valmebex.Diagnostics.Tracing;

@@ -12,7 +12,7 @@ using Capability.Manager.Exchange;
 using Capability.Manager.FileSystem;
 using Capability.Manager.Sql;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts.Forms;

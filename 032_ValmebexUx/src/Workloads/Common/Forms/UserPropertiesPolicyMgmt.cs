@@ -19,7 +19,7 @@ using Capability.Implementations.Common;
 using Capability.Implementations.FileSystem;
 using Capability.Implementations.Exchange;
 using Capability.Implementations.Sql;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Dp.Client;

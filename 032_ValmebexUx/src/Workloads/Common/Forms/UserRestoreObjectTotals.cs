@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Tasks;
 
 namespace Valmebex.Ux.Workloads.Common.Forms

@@ -4,7 +4,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Drawing;
-using Dp.Client.DpCommon;
+using static Dp.Client.DpCommon;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Scheduler;

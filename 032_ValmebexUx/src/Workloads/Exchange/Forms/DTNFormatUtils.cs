@@ -1,6 +1,6 @@
 namespace Valmebex.Ux.Workloads.Exchange.Forms
 {
-    using Fm.Common;
+    using Valmebex.Common;
     using Dp.Client;
     using System.Collections.Generic;
 

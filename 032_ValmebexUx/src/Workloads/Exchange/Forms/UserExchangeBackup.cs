@@ -8,7 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Workloads.Common.Objects;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Tasks;
 using Microsoft.ManagementConsole;
 using Capability.Contracts.Exchange;

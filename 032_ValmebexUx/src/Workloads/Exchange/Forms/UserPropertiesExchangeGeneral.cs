@@ -13,7 +13,7 @@ using Valmebex.Ux.Properties;
 using Valmebex.Ux.Workloads.Common.Forms;
 using Valmebex.Ux.Workloads.Common.Objects;
 using Valmebex.Tasks;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;

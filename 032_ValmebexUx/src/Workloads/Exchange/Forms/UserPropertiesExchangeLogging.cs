@@ -10,7 +10,7 @@ using Capability.Implementations.Exchange;
 using Capability.Manager.Exchange;
 using Capability.Manager.Mmc;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Common;

@@ -7,7 +7,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
     using Common.Objects;
     using Diagnostics.Tracing;
     using Dp.Client;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Resources.Messages;
     using Parts.Forms;
     using Parts.Root;

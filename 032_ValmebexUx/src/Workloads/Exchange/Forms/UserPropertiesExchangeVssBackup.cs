@@ -5,7 +5,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
   using System.Windows.Forms;
 
   using Dp.Client;
-  using Fm.Common;
+  using Valmebex.Common;
   using Valmebex.Diagnostics.Tracing;
   using Valmebex.Model;
   using Valmebex.Ux.Common;

@@ -7,7 +7,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
     using Capability.Contracts.FileSystem;
     using Capability.Implementations.FileSystem;
     using Capability.Manager.FileSystem;
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Tasks;
     using Valmebex.Ux.Common;

@@ -14,10 +14,10 @@ using Capability.Contracts.Exchange;
 using Capability.Contracts.FileSystem;
 
 using Dp.Client;
-using Dp.Client.DpCommon;
+using static Dp.Client.DpCommon;
 using Dp.Client.DpException;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Tasks;
@@ -470,7 +470,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
                 else
                 {
-                    context.ConfigFile = Fm.Common.Files.DpFileSystemCfgFile;
+                    context.ConfigFile = Valmebex.Common.Files.DpFileSystemCfgFile;
                 }
 
                 Capability.Contracts.FileSystem.IFsStatus capstatus = manager.SetFsConfig(context);
@@ -516,7 +516,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
                 else
                 {
-                     context.ConfigFile = Fm.Common.Files.DpExchangeCfgFile;
+                     context.ConfigFile = Valmebex.Common.Files.DpExchangeCfgFile;
                 }
                 
                 manager.SetTdpConfig(context, cfg);
@@ -586,7 +586,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
                 else
                 {
-                    context.ConfigFile = Fm.Common.Files.DpSqlCfgFile;
+                    context.ConfigFile = Valmebex.Common.Files.DpSqlCfgFile;
                 }
 
                 int result = manager.SetSqlCfgDataToCfgFile(context);
@@ -772,7 +772,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
                 else
                 {
-                    context.ConfigFile = Fm.Common.Files.DpExchangeCfgFile; 
+                    context.ConfigFile = Valmebex.Common.Files.DpExchangeCfgFile; 
                 }
 
                 IExcConfigFile cfg = manager.GetTdpConfig(context);
@@ -823,7 +823,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
                 else
                 {
-                    context.ConfigFile = Fm.Common.Files.DpSqlCfgFile;
+                    context.ConfigFile = Valmebex.Common.Files.DpSqlCfgFile;
                 }
                 
                 var cfgItems  = manager.GetSqlCfgDataFromCfgFile(context);
@@ -996,7 +996,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             }
             else
             {
-                windowsLanguage = Fm.Common.I18N.GetThreeLetterWindowsLanguageNameForUI();
+                windowsLanguage = Valmebex.Common.I18N.GetThreeLetterWindowsLanguageNameForUI();
             }
 
 

@@ -7,7 +7,7 @@ using Valmebex.Resources.Messages;
 using Valmebex.Ux.Parts.Forms;
 using Valmebex.Ux.Workloads.Common.Forms;
 using Valmebex.Ux.Workloads.Exchange.Forms;
-using Dp.Client.DpCommon;
+using static Dp.Client.DpCommon;
 
 namespace Valmebex.Ux.Workloads.FileSystem.Forms
 {

@@ -17,7 +17,7 @@ using Capability.Manager.FileSystem;
 
 using Dp.Client;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;

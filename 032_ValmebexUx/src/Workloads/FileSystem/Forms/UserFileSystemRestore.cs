@@ -16,7 +16,7 @@ using Dp.Client;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Parts.DataWorkloadSelectableItems;
 using Valmebex.Ux.Views;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Model;
 using Valmebex.Ux.Common;
 using Valmebex.Resources.Images;

@@ -4,7 +4,7 @@ using Capability.Implementations.FileSystem;
 using Capability.Manager.FileSystem;
 using Capability.Manager.Mmc;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Common;

@@ -4,7 +4,7 @@ using Capability.Contracts.Mmc;
 using Capability.Implementations.FileSystem;
 using Capability.Manager.FileSystem;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;

@@ -7,7 +7,7 @@ using Capability.Contracts.FileSystem;
 
 using Dp.Client;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Tasks;
 using Valmebex.Xml;

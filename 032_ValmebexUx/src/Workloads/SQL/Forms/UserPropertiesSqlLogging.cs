@@ -12,7 +12,7 @@ using Capability.Implementations.Sql;
 using Capability.Manager.Mmc;
 using Capability.Manager.Sql;
 using Dp.Client;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Common;

@@ -5,7 +5,7 @@ using Valmebex.Ux.Common;
 using Valmebex.Ux.Properties;
 using Valmebex.Ux.ScopeNodes;
 using Valmebex.Diagnostics.Tracing;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Ux.Views;
 using Valmebex.Tasks;
 using Valmebex.Wmi;

@@ -4,8 +4,8 @@ using System.ComponentModel;
 using System.Security.Permissions;
 using System.Windows.Forms;
 
-using Fm.Common;
-using Fm.Common.Constants;
+using Valmebex.Common;
+using static Valmebex.Common.Constants;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Models;

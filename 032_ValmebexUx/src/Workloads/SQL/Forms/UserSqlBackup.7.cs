@@ -6,7 +6,7 @@ using Capability.Implementations.Exchange;
 using Capability.Implementations.FileSystem;
 using Capability.Implementations.Sql;
 using Capability.Manager.Exchange;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Models.Tsm;
 using Valmebex.Models.TsmNq;
 using Valmebex.ProcessUtils;

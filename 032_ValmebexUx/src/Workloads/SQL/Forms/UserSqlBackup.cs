@@ -1,6 +1,6 @@
 namespace Valmebex.Ux.Workloads.SQL.Forms
 {
-    using Fm.Common;
+    using Valmebex.Common;
     using Microsoft.ManagementConsole;
     using System;
     using System.Collections.Generic;

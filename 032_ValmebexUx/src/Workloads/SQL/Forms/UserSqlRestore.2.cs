@@ -14,7 +14,7 @@ using Capability.Implementations.Common;
 using Capability.Implementations.Sql;
 using Capability.Manager.Sql;
 
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Resources.Images;

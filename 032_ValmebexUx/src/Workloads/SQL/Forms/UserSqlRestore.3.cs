@@ -11,7 +11,7 @@ using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Capability.Contracts.Sql;
 using Capability.Implementations.Sql;
-using Fm.Common;
+using Valmebex.Common;
 using Valmebex.Smtp;
 using Dp.Client;
 

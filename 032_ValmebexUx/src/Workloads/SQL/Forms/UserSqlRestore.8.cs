@@ -14,7 +14,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
     using Capability.Implementations.FileSystem;
     using Capability.Implementations.Sql;
     
-    using Fm.Common;
+    using Valmebex.Common;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Model;
     using Valmebex.Resources.Messages;
