@@ -262,9 +262,9 @@ namespace Valmebex.Diagnostics.Tracing
     /// <param name="msg">Message to send to traces</param>
     private static void WriteMessageToTraceSources(string msg)
     {
-      TraceUx.TraceInformation(msg);
-      TraceFm.TraceInformation(msg);
-      TraceLog.TraceInformation(msg);
+      TraceUx.TraceEvent(TraceEventType.Information, 0, msg);
+      TraceFm.TraceEvent(TraceEventType.Information, 0, msg);
+      TraceLog.TraceEvent(TraceEventType.Information, 0, msg);
     }
 
     /// <summary>
@@ -403,7 +403,7 @@ namespace Valmebex.Diagnostics.Tracing
           // Indent reads the depth before the increment, so the Enter line sits at the caller's
           // depth and nested calls go one level deeper.
           sb.AppendFormat(Indent("Enter {0}"), MethodInfo().Trim());
-          src.TraceInformation(sb.ToString());
+          src.TraceEvent(TraceEventType.Information, 0, sb.ToString());
           // Each Enter must be matched by one TraceReturn, which decrements the depth.
           _instance._indent++;
 
@@ -442,7 +442,7 @@ namespace Valmebex.Diagnostics.Tracing
 
           // The name is used as given. Unlike the other overload, no start time is pushed.
           sb.AppendFormat(Indent("Enter {0}"), methodName);
-          src.TraceInformation(sb.ToString());
+          src.TraceEvent(TraceEventType.Information, 0, sb.ToString());
           _instance._indent++;
         }
         catch (System.Exception){}
@@ -475,7 +475,7 @@ namespace Valmebex.Diagnostics.Tracing
 
           // Goes to TraceUx regardless of the caller's source and is not indented.
           sb.AppendFormat("In: {0}", MethodInfo());
-          TraceUx.TraceInformation(sb.ToString());
+          TraceUx.TraceEvent(TraceEventType.Information, 0, sb.ToString());
         }
         catch (System.Exception){}
       }
@@ -507,7 +507,7 @@ namespace Valmebex.Diagnostics.Tracing
           }
 
           sb.AppendFormat("In: {0} Message: {1}", MethodInfo(), message);
-          TraceUx.TraceInformation(sb.ToString());
+          TraceUx.TraceEvent(TraceEventType.Information, 0, sb.ToString());
         }
         catch (System.Exception){}
       }
@@ -567,7 +567,7 @@ namespace Valmebex.Diagnostics.Tracing
             sb.AppendFormat(Indent("Return {0}"), MethodInfo());
           }
 
-          src.TraceInformation(sb.ToString());
+          src.TraceEvent(TraceEventType.Information, 0, sb.ToString());
         }
         catch (System.Exception){}
       }
@@ -604,7 +604,7 @@ namespace Valmebex.Diagnostics.Tracing
           }
 
           sb.AppendFormat("Return {0} {1}", methodName, message);
-          src.TraceInformation(sb.ToString());
+          src.TraceEvent(TraceEventType.Information, 0, sb.ToString());
         }
         catch (System.Exception){}
       }
@@ -709,7 +709,7 @@ namespace Valmebex.Diagnostics.Tracing
           }
 
           sb.AppendFormat("{0}", Indent(message));
-          src.TraceInformation(sb.ToString());
+          src.TraceEvent(TraceEventType.Information, 0, sb.ToString());
         }
         catch (System.Exception){}
       }
@@ -747,7 +747,7 @@ namespace Valmebex.Diagnostics.Tracing
           }
 
           sb.AppendFormat("{0}", Indent(msg));
-          src.TraceInformation(sb.ToString());
+          src.TraceEvent(TraceEventType.Information, 0, sb.ToString());
         }
         catch (System.Exception){}
       }
@@ -863,11 +863,11 @@ namespace Valmebex.Diagnostics.Tracing
       lock (_thisLock)
       {
         // Writes directly, with no ended check, so it works while TraceBegin holds the lock.
-        src.TraceInformation("Trace Started {0}", TimeStamp());
+        src.TraceEvent(TraceEventType.Information, 0, "Trace Started {0}", TimeStamp());
 
         // The folder of the assembly containing Tm, not the current directory.
         string folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-        src.TraceInformation("Starting folder: {0}", folder);
+        src.TraceEvent(TraceEventType.Information, 0, "Starting folder: {0}", folder);
       }
     }
 
@@ -880,7 +880,7 @@ namespace Valmebex.Diagnostics.Tracing
       lock (_thisLock)
       {
         // Output a trace message, but don't call TraceInformation (which checks for ended 'state') to avoid deadlock
-        src.TraceInformation("Trace Ended {0}", TimeStamp());
+        src.TraceEvent(TraceEventType.Information, 0, "Trace Ended {0}", TimeStamp());
       }
     }
 
