@@ -15,5 +15,7 @@ case "$what" in
   tdpexc) exec mono "$BIN/tdpexc.exe" "$@" ;;
   schedlaunch) exec mono "$BIN/SchedLaunch.exe" "$@" ;;
   managedcapacityhistory) exec mono "$BIN/ManagedCapacityHistory.exe" "$@" ;;
+  schtasks) exec mono "$BIN/schtasks.exe" "$@" ;;
+  console) exec mono "$BIN/mmc.exe" "$BIN/Fm.Ux.dll" "$@" ;;
   *) echo "usage: $0 tdpexc | schedlaunch ARGS | managedcapacityhistory WORKLOAD" >&2; exit 2 ;;
 esac

@@ -11,6 +11,14 @@ namespace Valmebex.Tests
     {
         public static readonly string Root = FindRoot();
 
+        static Product()
+        {
+            // Mono's event log keeps its entries in a folder of the test run's own, read once per process;
+            // the product's log and source are made there as the installer makes them.
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + NewHome());
+            System.Diagnostics.EventLog.CreateEventSource("FlashCopyManager", "FlashCopyManagerMMC");
+        }
+
         public static string Bin => Path.Combine(Root, "bin");
 
         static string FindRoot()

@@ -30,14 +30,16 @@ namespace Tsm.Server
     #region Enums
 
     /// <summary>
-    /// Command writes the text to a macro file, Monitor adds -console, and Interactive passes only
-    /// the connection options.
+    /// Command, Transaction and None write the text to a macro file, Monitor adds -console, and
+    /// Interactive passes only the connection options.
     /// </summary>
     public enum CommandType
     {
       Command,
       Monitor,
-      Interactive
+      Interactive,
+      Transaction,
+      None
     }
 
     #endregion
@@ -178,6 +180,8 @@ namespace Tsm.Server
       switch (cmdType)
       {
         case CommandType.Command:
+        case CommandType.Transaction:
+        case CommandType.None:
           // The macro path is fixed, so every Command-type run overwrites the same file.
           if (File.Exists(scriptPath))
             File.Delete(scriptPath);

@@ -11,12 +11,6 @@ namespace Capability.Manager.Exchange
     public partial class CapabilityManagerExchangePS : ICapabilityManagerExc
     {
         /// <summary>
-        /// Methods that convert pipeline output call into this object, so it has to be set before
-        /// they run.
-        /// </summary>
-        private PoSh_exc _ps = null;
-
-        /// <summary>
         /// Every method calls this at entry without a null check, so it must be assigned before any
         /// method runs.
         /// </summary>

@@ -3,7 +3,6 @@ using Capability.Contracts.Exchange;
 using Capability.Implementations.Exchange;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Mapi;
-using Fm.PowerShell;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

@@ -6,7 +6,6 @@ using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
-using Fm.PowerShell;
 using Capability.Contracts.Exchange;
 using Capability.Contracts.Common;
 using Capability.Implementations.Exchange;

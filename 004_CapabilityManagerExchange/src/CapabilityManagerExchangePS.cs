@@ -17,8 +17,6 @@ namespace Capability.Manager.Exchange
 {
     public partial class CapabilityManagerExchangePS : ICapabilityManagerExc
     {
-        public Action<object> TraceMMC { get; set; }
-
         /// <summary>
         /// Runs one assembled cmdlet locally, or on context.ComputerName when that is set, and
         /// returns the raw output objects. Progress records in the stream go to

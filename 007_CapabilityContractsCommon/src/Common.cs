@@ -7,7 +7,17 @@ namespace Capability.Contracts.Common
     public enum PasswordCheckType
     {
         Verify,
-        Prompt
+        Prompt,
+
+        // The callers' names: asking for the node's existing password, or for a new one.
+        ExistingPassword = Verify,
+        Password = Verify,
+        CHECK_PWD = Verify,
+        CheckTsmPasswordOnly = Verify,
+        PC_Backup = Verify,
+        FsServer = Verify,
+        NewPassword = Prompt,
+        SET_PWD = Prompt
     };
 
     //Interactive with engine.
@@ -64,7 +74,15 @@ namespace Capability.Contracts.Common
         /// Set apart as the highest bit; adding a new flag above it keeps it last only if this
         /// value is moved up too.
         /// </summary>
-        invalidstatus = 0x00010000
+        invalidstatus = 0x00010000,
+
+        // The managers' names for the start and the end of one object of a multi-object run.
+        Start = startStatus,
+        STATUSTYPESTART = startStatus,
+        SubTask = startStatus,
+        Finish = finishStatus,
+        STATUSTYPECOMPLETED = finishStatus,
+        SubTaskDone = finishStatus
     }
 
     /// <summary>
@@ -75,6 +93,8 @@ namespace Capability.Contracts.Common
 
         List<string> Messages { get; set; }
         int RC { get; set; }
+        bool Success { get; }
+        string Message { get; }
     }
 
     public interface IMountItem

@@ -2,6 +2,8 @@ using Capability.Contracts.Sql;
 using Valmebex.Common;
 using System;
 using System.ComponentModel;
+using System.Globalization;
+using System.Reflection;
 
 namespace Capability.Implementations.Sql
 {
@@ -66,6 +68,63 @@ namespace Capability.Implementations.Sql
 
         [ReadOnly(false)]
         public bool OffLoad { get; set; }
+
+        // Chosen by the backup form's menus, not in the grid.
+        [Browsable(false)]
+        public string Method { get; set; }
+
+        [Browsable(false)]
+        public string Destination { get; set; }
+
+        [Browsable(false)]
+        public bool CopyOnly { get; set; }
+
+        [Browsable(false)]
+        public bool CheckOnly { get; set; }
+
+        [Browsable(false)]
+        public int ExpireDays { get; set; }
+
+        /// <summary>
+        /// Reads the options kept in the console settings: "Name=Value" pairs separated by ';',
+        /// named as the properties (any case), e.g. "Method=VSS;Destination=Local;Stripes=2". A
+        /// pair that is missing, unknown or does not parse leaves the default: a legacy backup to
+        /// TSM, 1 stripe, estimates 20 and 0, truncating the log.
+        /// </summary>
+        public static SqlBackupOptions FromString(string options)
+        {
+            SqlBackupOptions result = new SqlBackupOptions()
+            {
+                Stripes = SqlSettingConstants.DEFAULTSTRIPENUM,
+                DiffEstimate = SqlSettingConstants.DEFAULTDIFFESTIMATE,
+                LogEstimate = SqlSettingConstants.DEFAULTLOGESTIMATE,
+                Truncate = true,
+                SqlChecksum = SqlSettingConstants.DEFAULTSQLCHECKSUM,
+                Method = SqlSettingConstants.LEGACY,
+                Destination = SqlSettingConstants.TSM
+            };
+
+            foreach (string pair in (options ?? string.Empty).Split(';'))
+            {
+                int equal = pair.IndexOf('=');
+                PropertyInfo property = equal > 0 ? typeof(SqlBackupOptions).GetProperty(pair.Substring(0, equal).Trim(),
+                    BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) : null;
+                if (property == null)
+                {
+                    continue;
+                }
+
+                try
+                {
+                    property.SetValue(result, Convert.ChangeType(pair.Substring(equal + 1).Trim(), property.PropertyType, CultureInfo.InvariantCulture), null);
+                }
+                catch (FormatException)
+                {
+                }
+            }
+
+            return result;
+        }
 
         /// <summary>
         /// Has no body, so calling it never changes whether a property is read-only.

@@ -1,6 +1,5 @@
 using Capability.Implementations.Common;
 using Capability.Contracts.Common;
-using Capability.Implementations.Common.LWProtocol;
 using Capability.Contracts.Sql;
 
 namespace Capability.Implementations.Sql

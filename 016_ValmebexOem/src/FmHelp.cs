@@ -160,6 +160,7 @@ namespace Valmebex.Oem
 
                 try
                 {
+                    OemLayer OemLayer = new OemLayer();
                     // When an FCM license is present it always takes precedence, and the DP
                     // license flags are ignored. After any branch, fmux.chm is the file the viewer
                     // opens, so every branch works by replacing or restoring that one name.
@@ -168,7 +169,7 @@ namespace Valmebex.Oem
                         // Connected means the master fmux.chm content is wanted. An earlier
                         // standalone call may have overwritten it, so it is restored from the
                         // saved original.
-                        if (OemLayer.IsConnectedToFcmServer())  // FCMu connected, use master connected help file
+                        if (OemLayer.IsConnectedToFcmServer)  // FCMu connected, use master connected help file
                         {
                             // The type is recorded before any copy. If a copy then throws, the
                             // topic map can disagree with what is in fmux.chm.

@@ -330,7 +330,9 @@ namespace Valmebex.Scheduler
         public enum ScheduleAction
         {
             Create,
-            Change
+            Change,
+            New = Create,
+            Update = Change
         }
 
         /// <summary>

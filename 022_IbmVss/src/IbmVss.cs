@@ -69,7 +69,7 @@ namespace Ibm.Vss {
                 VssFreeInitiator = (string)GetValueHelper("vssfreeinitiator");
                 VssReservedInitiator = (string)GetValueHelper("vssreservedinitiator");
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
         }
 
@@ -84,7 +84,7 @@ namespace Ibm.Vss {
             try {
                 val = Registry.GetValue(_propertiesKey, subKey, "");
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
             return val;
         }
@@ -94,7 +94,7 @@ namespace Ibm.Vss {
             try {
                 val = Registry.GetValue(_versionKey, _versionKey, "");
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
             return val;
         }
@@ -111,7 +111,7 @@ namespace Ibm.Vss {
         #endregion
 
         #region private objects
-        private fm.PowerShellSupport.PowerShellRunner _ps = new PowerShellRunner();
+        private fm.PowerShellSupport.PoSh _ps = new PoSh();
         #endregion
 
         #region constructors
@@ -161,7 +161,7 @@ namespace Ibm.Vss {
                     }
                 }
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
         }
 
@@ -187,7 +187,7 @@ namespace Ibm.Vss {
                     vss = vsses[0];
                 }
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
             return vss;
         }
@@ -220,7 +220,7 @@ namespace Ibm.Vss {
                 InstallDate = (string)GetValueHelper("InstallDate");
                 URLInfoAbout = (string)GetValueHelper("URLInfoAbout");
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
         }
 
@@ -231,7 +231,7 @@ namespace Ibm.Vss {
             try {
                 val = Registry.GetValue(_propertiesKey, subKey, "");
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
             return val;
         }
@@ -248,7 +248,7 @@ namespace Ibm.Vss {
         #endregion
 
         #region private objects
-        private fm.PowerShellSupport.PowerShellRunner _ps = new PowerShellRunner();
+        private fm.PowerShellSupport.PoSh _ps = new PoSh();
         #endregion
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace Ibm.Vss {
                     }
                 }
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
         }
 
@@ -306,7 +306,7 @@ namespace Ibm.Vss {
                     vss = vsses[0];
                 }
             } catch (Exception ex) {
-                TraceLog.TraceException(TraceLog.TraceFm, ex);
+                Tm.TraceException(Tm.TraceFm, ex);
             }
             return vss;
         }

@@ -210,8 +210,8 @@ namespace Valmebex.Xml
         /// </summary>
         public static void CreateScheduledTaskHistory(string fileName)
         {
-            var scheduledTaskHistory = new XElement("ScheduledTaskHistory",
-                                                    new XElement("ScheduledTaskHistoryItems"));
+            var scheduledTaskHistory = new XElement("ScheduleHistory",
+                                                    new XElement("ScheduleHistoryItems"));
             scheduledTaskHistory.Save(fileName);
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.ComponentModel;
+using System.IO;
+using System.Text.RegularExpressions;
 using Valmebex.Diagnostics.Tracing;
 using System.Text;
 
@@ -41,6 +43,12 @@ namespace Valmebex
             WorkerArgs workerArgs = e.Argument as WorkerArgs;
             _monitorProcess.StartInfo.FileName = workerArgs.Application;
             _monitorProcess.StartInfo.Arguments = workerArgs.Parameters;
+            // Where there is no cmd.exe (non-Windows), a batch file goes to the cmd stand-in beside this assembly.
+            if (Environment.OSVersion.Platform == PlatformID.Unix && Regex.IsMatch(workerArgs.Application ?? "", @"\.(cmd|bat)$", RegexOptions.IgnoreCase))
+            {
+                _monitorProcess.StartInfo.FileName = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ProcessMonitor).Assembly.CodeBase).LocalPath), "cmd.exe");
+                _monitorProcess.StartInfo.Arguments = String.Format("/c \"{0}\" {1}", workerArgs.Application, workerArgs.Parameters);
+            }
             if (String.IsNullOrEmpty(workerArgs.WorkingDir) == false)
             {
                 _monitorProcess.StartInfo.WorkingDirectory = workerArgs.WorkingDir;

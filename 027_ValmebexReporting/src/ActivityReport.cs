@@ -6,7 +6,6 @@ using Microsoft.Reporting.WinForms;
 using Valmebex.Common;
 using Valmebex.Models;
 using Valmebex.Resources.Messages;
-using Fm.PowerShell;
 using Valmebex.Diagnostics.Tracing;
 using System.Threading;
 using System.Management.Automation;
@@ -72,7 +71,7 @@ namespace Valmebex.Reporting {
 			if(Errors.Count > 0) {
 				StringBuilder sb = new StringBuilder();
 				foreach(var error in Errors) {
-					sb.AppendLine(error.ErrorDetails.Message);
+					sb.AppendLine(error.ErrorDetails != null ? error.ErrorDetails.Message : error.ToString());
 				}
 				rs.Status = FmString.Errors;
 				rs.Exception = new Exception(sb.ToString());

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using System.Threading.Tasks;
-using Dp.Client.Report;
 using System.Windows.Forms;
 using Valmebex.Models;
 using System.IO;

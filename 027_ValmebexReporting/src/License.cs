@@ -8,7 +8,6 @@ using Microsoft.Reporting.WinForms;
 
 using Valmebex.Common;
 using Valmebex.Models;
-using Fm.PowerShell;
 using Dp.Client;
 using System.Management.Automation;
 using System.Threading;
@@ -128,7 +127,7 @@ namespace Valmebex.Reporting
 				StringBuilder sb = new StringBuilder();
 				foreach (var error in Errors)
 				{
-					sb.AppendLine(error.ErrorDetails.Message);
+					sb.AppendLine(error.ErrorDetails != null ? error.ErrorDetails.Message : error.ToString());
 				}
 				rs.Status = FmString.Errors;
 				rs.Exception = new Exception(sb.ToString());

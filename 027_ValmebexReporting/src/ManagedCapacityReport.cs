@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Threading.Tasks;
-using Dp.Client.Report;
 using System.Windows.Forms;
 using Valmebex.Models;
 using System.IO;
@@ -113,7 +112,7 @@ namespace Valmebex.Reporting
                 {
                     StringBuilder error = new StringBuilder();
                     foreach (var e in Errors)
-                        error.AppendLine(e.ErrorDetails.Message);
+                        error.AppendLine(e.ErrorDetails != null ? e.ErrorDetails.Message : e.ToString());
                     reportstatus.Status = FmString.Errors;                    
                     reportstatus.Exception = new Exception(error.ToString());
                 } else {

@@ -103,6 +103,13 @@ namespace Valmebex.Model
 
         public string EnvMachineName { get; set; }
 
+        public IOsInfo OsInfo { get; set; }
+        public IHwInfo Hardware { get; set; }
+        public List<IVolume> Volumes { get; set; }
+        public List<IRole> Roles { get; set; }
+        public List<IApplication> Applications { get; set; }
+        public List<IDpCapabilityProvider> DpCapabilityProviders { get; set; }
+
         /// <summary>
         /// Clears the list first, so workloads not passed in are dropped; null or empty lists add
         /// nothing.

@@ -17,7 +17,8 @@ namespace Valmebex.Model
         SqlServer,
         SystemState,
         Volumes,
-        FileSystem
+        FileSystem,
+        Hyperv
     }
 
     /// <summary>

@@ -117,6 +117,11 @@ namespace Valmebex.Model
 
         string EnvMachineName { get; set; }
 
+        IOsInfo OsInfo { get; set; }
+        IHwInfo Hardware { get; set; }
+        List<IVolume> Volumes { get; set; }
+        List<IApplication> Applications { get; set; }
+
         /// <summary>
         /// Replaces the data workloads with the given SQL, Exchange and FS instances.
         /// </summary>

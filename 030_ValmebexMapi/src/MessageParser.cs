@@ -14,7 +14,10 @@ namespace Valmebex.Mapi
             RESTORE_MESSAGE_STATUS,
             ENUMERATE_MESSAGE_STATUS,
             KEEP_ALIVE_STATUS,
-            UNKNOWN_STATUS
+            UNKNOWN_STATUS,
+
+            // a restore status is the one that carries a count of messages restored
+            SUCCESS = RESTORE_MESSAGE_STATUS
         }
 
         enum MessageFieldType

@@ -12,6 +12,15 @@ namespace Capability.Implementations.Common
     [Serializable]
     public struct CommonTaskStatusDetails : ICommonTaskStatusDetails
     {
+        /// <summary>
+        /// Kinds of status the cmdlets tell apart by Type: a log query reports each line it reads
+        /// as a message-out status.
+        /// </summary>
+        public static class TaskDetailType
+        {
+            public const CommonStatusType LOGQUERY = CommonStatusType.msgoutStatus;
+        }
+
         #region ICommonTaskStatus Members
 
         /// <summary>

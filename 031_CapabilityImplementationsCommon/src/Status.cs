@@ -27,6 +27,22 @@ namespace Capability.Implementations.Common
         /// </summary>
         public List<string> Messages { get; set; }
 
+        /// <summary>
+        /// True when the return code is 0.
+        /// </summary>
+        public bool Success
+        {
+            get { return this.RC == CommonError.Error_Succeed; }
+        }
+
+        /// <summary>
+        /// The messages as one text, one per line.
+        /// </summary>
+        public string Message
+        {
+            get { return string.Join("\n", this.Messages.ToArray()); }
+        }
+
         #region ToString()
         /// <summary>
         /// Defines the string represenation of the properties of the Status object.

@@ -1,11 +1,7 @@
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Images;
 using Valmebex.Resources.Messages;
-using Valmebex.Ux.Parts.Schedule;
-using Valmebex.Ux.Parts.TaltavelStorageManager;
-using Valmebex.Ux.Parts.Local;
 using Microsoft.ManagementConsole;
-using Valmebex.Ux.Parts.Exchange;
 using Dp.Client;
 
 namespace Valmebex.Ux

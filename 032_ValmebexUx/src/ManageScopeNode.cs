@@ -1,6 +1,5 @@
 using Microsoft.ManagementConsole;
 using Valmebex.Common;
-using Valmebex.Common.Client;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.BaseClasses;

@@ -7,7 +7,6 @@ using Microsoft.ManagementConsole;
 using Valmebex.Common;
 using Valmebex.Models;
 using Valmebex.Ux.BaseClasses;
-using Valmebex.Ux.Parts.Common;
 using Valmebex.Ux.Parts.Root;
 
 using Dp.Client;
@@ -18,8 +17,6 @@ using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 
-using Valmebex.Ux.Parts.FileSystem;
-using Valmebex.Ux.Parts.SuperOem;
 
 namespace Valmebex.Ux
 {

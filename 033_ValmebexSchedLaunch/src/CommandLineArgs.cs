@@ -36,9 +36,7 @@ namespace Valmebex.SchedLaunch
       foreach (string arg in args)
       {
         // Valid syntax, minimum length 2: -s , /s
-        text = arg.ToLower().Trim();
-        // The whole argument is lower-cased before parsing, so values are stored lower-case as
-        // well: /n=Daily saves the name "daily".
+        text = arg.Trim();
         if (text.Length < 2 ||
             (text.StartsWith("-") == false && text.StartsWith("/") == false))
         {
@@ -51,7 +49,7 @@ namespace Valmebex.SchedLaunch
           // and is rejected by the default case.
           split = reEquals.Split(text);
           // All leading dashes and slashes are stripped, so --n and /-n both read as n.
-          symbol = split[0].TrimStart('-', '/');
+          symbol = split[0].TrimStart('-', '/').ToLower();
 
           switch (split.Length)
           {

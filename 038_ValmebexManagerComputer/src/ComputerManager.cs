@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Valmebex.Model;
-using Valmebex.Ux;
 using System.Xml.Linq;
 using Valmebex.Common;
 using Valmebex.Resources.Messages;
@@ -81,7 +80,7 @@ namespace Valmebex.Manager.Computer
                                                                                Type = "Partition", Size="32 GB", Status="Healthy", Info="System"}},
                                    Roles = new List<IRole> { new Role { Name="SQL Server"}},
                                    DataWorkloads = new List<IDataWorkload> { new DataWorkload { Type=DataWorkLoadType.SystemState, Name=FmString.SystemState, Filename="SystemState.xml"},
-                                                                          new DataWorkload { Type=DataWorkLoadType.Volume, Name=FmString.Volumes,Filename="VolumeList1.xml"},
+                                                                          new DataWorkload { Type=DataWorkLoadType.Volumes, Name=FmString.Volumes,Filename="VolumeList1.xml"},
                                                                           new DataWorkload { Type=DataWorkLoadType.SqlServer, Name=FmString.SQLServer,Filename="SqlServer2008.xml"}},
                                    Applications = new List<IApplication> { 
                                        new Application {Name="TSM BA Client", ModelFilename="TsmBaClient_5520.xml", Version="5.5.2.0"},
@@ -257,7 +256,7 @@ namespace Valmebex.Manager.Computer
                                                                                Type = "Partition", Size="32 GB", Status="Healthy", Info="System"}},
                                    Roles = new List<IRole> { new Role { Name="SQL Server"}},
                                    DataWorkloads = new List<IDataWorkload> { new DataWorkload { Type=DataWorkLoadType.SystemState, Name="System State", Filename="SystemState.xml"},
-                                                                          new DataWorkload { Type=DataWorkLoadType.Volume, Name="Volumes",Filename="VolumeList1.xml"},
+                                                                          new DataWorkload { Type=DataWorkLoadType.Volumes, Name="Volumes",Filename="VolumeList1.xml"},
                                                                           new DataWorkload { Type=DataWorkLoadType.SqlServer, Name="SQL Server",Filename="SqlServer2008.xml"}},
                                    Applications = new List<IApplication> { 
                                        new Application {Name="TSM BA Client", ModelFilename="TsmBaClient_5520.xml", Version="5.5.2.0"},

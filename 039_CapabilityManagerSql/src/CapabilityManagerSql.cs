@@ -9,7 +9,6 @@ using Capability.Implementations.Common;
 using Capability.Implementations.Sql;
 using Dp.Client;
 using Valmebex.Common;
-using Fm.PowerShell;
 using Valmebex.Xml;
 
 namespace Capability.Manager.Sql

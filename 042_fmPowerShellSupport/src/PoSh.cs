@@ -75,6 +75,27 @@ namespace fm.PowerShellSupport
             return output.ToString();
         }
 
+        // The objects the script writes, unformatted; failures are left to the caller.
+        public Collection<PSObject> RunScriptBlockObjects(string scriptBlock)
+        {
+            Runspace runspace = RunspaceFactory.CreateRunspace();
+            try
+            {
+                runspace.Open();
+
+                Pipeline pipeline = runspace.CreatePipeline();
+
+                // Command for running the script
+                pipeline.Commands.AddScript(scriptBlock);
+
+                return pipeline.Invoke();
+            }
+            finally
+            {
+                runspace.Close();
+            }
+        }
+
         public List<String> GetPsObjectTypeNames(IEnumerable<PSObject> objs)
         {
             List<String> typeNames = new List<string>();
@@ -532,7 +553,7 @@ namespace fm.PowerShellSupport
                     // Not using remote commands
                     // Need to get the local path for the modules.
                     string codeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
-                    var executablePath = Path.GetDirectoryName(codeBase).Substring(@"file:\".Length);
+                    var executablePath = Path.GetDirectoryName(new Uri(codeBase).LocalPath);
                     
                     if (fs)
                     {

@@ -212,7 +212,7 @@ namespace fm.PowerShellSupport
         /// Returns an empty list on no output or on a traced failure. Only the first object's base
         /// type is traced, and each base object is expected to be of type T.
         /// </summary>
-        public List<T> GetItemList<T>(string scriptBlock)
+        public List<T> GetItemList<T>(string scriptBlock) where T : new()
         {
             Tm.TraceEnter(Tm.TraceFm);
             var itemList = new List<T>();

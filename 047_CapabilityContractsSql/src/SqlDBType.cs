@@ -281,7 +281,7 @@ namespace Capability.Contracts.Sql
 
     public class SqlSettingConstants
     {
-        public const string ALWAYSONNODENAME = "ALWAYSONNode";
+        public const string ALWAYSONNODE = "ALWAYSONNode";
 
         public const string BACKUPPREFERENCE_SECONDARY = "Secondary";
         public const string BACKUPPREFERENCE_SECONDARYONLY = "SecondaryOnly";
@@ -299,7 +299,7 @@ namespace Capability.Contracts.Sql
         /// Same key text as OPTJITSNAPSHOTS below; changing one without the other makes them
         /// disagree.
         /// </summary>
-        public const string IMPORTVSSSNAPSHOTONLYWHENNEED = "IMPORTVSSSNAPSHOTSONLYWhenneeded";
+        public const string IMPORTVSSSNAPSHOTSONLYWHENNEEDED = "IMPORTVSSSNAPSHOTSONLYWhenneeded";
 
         #region string format
         public static string SQLSERVER = "SQLSERVer";
@@ -517,7 +517,47 @@ namespace Capability.Contracts.Sql
             LogBackup,
             GroupBackup,
             FileBackup,
-            SetBackup
+            SetBackup,
+            CopyCloneBackup,
+
+            // The engine's, the cmdlets' and the console's names for the same types.
+            bkptypFull = FullBackup,
+            SQLBACKUPMETHOD_FULL = FullBackup,
+            FULL = FullBackup,
+            LegacyFull = FullBackup,
+            FullDb = FullBackup,
+            bkptypCopyFull = CopyFullBackup,
+            SQLBACKUPMETHOD_COPY = CopyFullBackup,
+            COPY = CopyFullBackup,
+            Copy = CopyFullBackup,
+            CopyFullDb = CopyFullBackup,
+            bkptypDiff = DifferentialBackup,
+            SQLBACKUPMETHOD_DIFFERENTIAL = DifferentialBackup,
+            DIFFERENTIAL = DifferentialBackup,
+            Differential = DifferentialBackup,
+            bkptypLog = LogBackup,
+            SQLBACKUPMETHOD_LNPG = LogBackup,
+            LOG = LogBackup,
+            Log = LogBackup,
+            bkptypGroup = GroupBackup,
+            SQLBACKUPMETHOD_FILEGROUP = GroupBackup,
+            GROUP = GroupBackup,
+            Group = GroupBackup,
+            FileGroup = GroupBackup,
+            bkptypFile = FileBackup,
+            SQLBACKUPMETHOD_FILE = FileBackup,
+            FILE = FileBackup,
+            File = FileBackup,
+            bkptypSet = SetBackup,
+            SQLBACKUPMETHOD_FILEGROUPALL = SetBackup,
+            SET = SetBackup,
+            Set = SetBackup,
+            // the console's backup task sends the three per-database types (group, file, set)
+            // through the group/file/set call
+            ProtectDatabaseFilegroup = GroupBackup,
+            ArchiveLogsOnly = FileBackup,
+            ProxiedPreProcessing = SetBackup,
+            bkptypCopyClone = CopyCloneBackup
         };
 
         /// <summary>

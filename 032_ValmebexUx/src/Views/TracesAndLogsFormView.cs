@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Microsoft.ManagementConsole;
+using Action = Microsoft.ManagementConsole.Action;
 
 namespace Valmebex.Ux.Views
 {

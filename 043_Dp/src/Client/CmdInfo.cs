@@ -1,7 +1,7 @@
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
-using DpCommon;
+using static Dp.Client.DpCommon;
 
 namespace Dp.Client
 {

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Management.Automation;
 
 using Valmebex.Model;
-using fm = Valmebex;
 using fc = Valmebex.Common;
 
 using fm.PowerShellSupport;

@@ -4,10 +4,7 @@ using System.Linq;
 using Valmebex.Diagnostics.Tracing;
 using fm.PowerShellSupport;
 using System.Management.Automation;
-using Dp.Client.Helpers;
-using fm.Xml;
 using Valmebex.Model;
-using Fm.Helpers;
 using Valmebex.Xml;
 
 

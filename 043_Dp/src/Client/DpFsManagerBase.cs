@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Dp.Client.Helpers;
 using fm.PowerShellSupport;
 using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;

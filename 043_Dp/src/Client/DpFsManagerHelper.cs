@@ -4,10 +4,8 @@ using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using fm.PowerShellSupport;
 using System.Collections.Generic;
-using Dp.Client.Helpers;
 using System.Management.Automation;
 using System.Threading.Tasks;
-using fm.Xml;
 
 namespace Dp.Client
 {

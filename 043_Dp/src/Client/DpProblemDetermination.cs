@@ -1,4 +1,4 @@
-using DpCommon;
+using static Dp.Client.DpCommon;
 using Valmebex.Common;
 using Valmebex.Compression;
 using Valmebex.Diagnostics.Tracing;
@@ -422,8 +422,8 @@ namespace Dp.Client
                 string osVersion = null;
                 string freePhysicalMemory = null;
                 string osServicePack = null;
-                fmWmi.GetOsInfo(ref osName, ref freePhysicalMemory, ref osServicePack, ref osArchitecture, ref osVersion);
-                fmWmi.GetTotalPhysicalMemory(ref totalMemSize);
+                fmWmi.GetOsInfo(out osName, out freePhysicalMemory, out osServicePack, out osArchitecture, out osVersion);
+                fmWmi.GetTotalPhysicalMemory(out totalMemSize);
 
                 // system
                 string systemname = System.Environment.MachineName;

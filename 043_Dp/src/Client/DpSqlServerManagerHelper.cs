@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using fm = Fm.PowerShell;
 using System.Management.Automation.Runspaces;
 using System.Management.Automation;
 

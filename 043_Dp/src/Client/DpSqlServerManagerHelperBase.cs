@@ -1,6 +1,5 @@
 using System;
 
-using fm = Fm.PowerShell;
 using System.Management.Automation.Runspaces;
 using System.Management.Automation;
 

@@ -1,6 +1,5 @@
 using Valmebex.Model;
 using fm.PowerShellSupport;
-using Fm.PowerShell;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -171,7 +170,7 @@ namespace Dp.Client
 
             if (!(string.IsNullOrEmpty(ExchangeInstances.InstanceName)))
             {
-                workload = new DataWorkload { Type = DataWorkLoadType.ExchangeInstance, Name = ExchangeInstances.InstanceName, IsClustered = ExchangeInstances.IsClustered, Filename = string.Empty };
+                workload = new DataWorkload { Type = DataWorkLoadType.ExchangeServer, Name = ExchangeInstances.InstanceName, IsClustered = ExchangeInstances.IsClustered, Filename = string.Empty };
                 workloads.Add(workload);
             }
             Tm.TraceReturn(Tm.TraceFm);

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using System.Management.Automation;
 
 using Valmebex.Model;
-using fm = Valmebex;
 using fc = Valmebex.Common;
 
 using fm.PowerShellSupport;
@@ -340,7 +339,7 @@ namespace Dp.Client
             {
                 var names = new List<string> { computerName };
                 var psCmd = string.Format("Get-FcmMmcPrivateInfo -Name {0}", "PiDpSqlServerManager");
-                var t = await _ps.GetPowerShellResultsAsync(UseSession: false, ShowWindow: false, UseProgress: false, UseWriteDebug: true, Script: psCmd, ComputerNames: names, credential: credential, session: null, ModuleName: null, fromCredential: null);
+                var t = await _ps.GetPowerShellResultsAsync(false, false, false, true, psCmd, names, credential, null, null, null);
                 var psResults = t.Item1;
                 // Errors are recorded even when results also arrive, so a partial result can come
                 // with a message.

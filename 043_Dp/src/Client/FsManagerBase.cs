@@ -56,7 +56,7 @@ namespace Dp.Client
             List<IDataWorkload> dataWorkloads = new List<IDataWorkload>();
             DataWorkload dataWorkload = new DataWorkload()
             {
-                Type = DataWorkLoadType.AdvFsWriter,
+                Type = DataWorkLoadType.FileSystem,
                 Name = this.MachineName,
                 IsClustered = false,
                 Filename = String.Empty,

@@ -1,7 +1,6 @@
 using fm.PowerShellSupport;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
-using fm.ProcessUtils;
 using Valmebex.Xml;
 using System;
 using System.Collections.Generic;

@@ -1020,7 +1020,7 @@ namespace Dp.Client
                 {
                     dataWorkload = new DataWorkload
                     {
-                        Type = Valmebex.Model.DataWorkLoadType.Sql,
+                        Type = Valmebex.Model.DataWorkLoadType.SqlServer,
                         Name = o.FullInstanceName,
                         IsClustered = o.IsClustered,
                         Filename = String.Empty,

@@ -4,11 +4,7 @@ using System.Management.Automation;
 using System.Threading.Tasks;
 using fm.PowerShellSupport;
 using Valmebex.Diagnostics.Tracing;
-using Fm.Exch;
 using Valmebex.Model;
-using Fm.Mqs;
-using Fm.Server;
-using Fm.TsmCommand.Model;
 using Valmebex.Vss;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.DirectoryServices;
 using Valmebex.Xml;
 using Valmebex.Compression;
-using Fm.VssRequestors;
 using Valmebex.Diagnostics.Tracing;
 using Capability.Contracts.Common;
 

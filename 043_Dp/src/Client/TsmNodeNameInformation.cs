@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 
-using fm = Valmebex;
 using fcm = Valmebex.Common;
 using fr = Valmebex.Resources;
 using ft = Valmebex.Diagnostics.Tracing.Tm;

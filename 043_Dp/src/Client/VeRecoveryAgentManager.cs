@@ -7,8 +7,6 @@ using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Common;
-using Fm.Server;
-using Fm.TsmCommand.Model;
 using System.IO;
 using Microsoft.Win32;
 using fm.PowerShellSupport;

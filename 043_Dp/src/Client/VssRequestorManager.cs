@@ -1,9 +1,6 @@
 using Valmebex;
 using Valmebex.Diagnostics.Tracing;
 using fm.PowerShellSupport;
-using fm.ProcessUtilities;
-using Valmebex.Resources.Messages.Languages;
-using Fm.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
 using Valmebex.Common;
-using Fm.Server;
 using Microsoft.Win32;
 using fm.PowerShellSupport;
 using System.IO;

@@ -1687,7 +1687,7 @@ namespace Dp.Client
                             newMessage = null;
                             newMsgRtnCode = null;
 
-                            sm.CreateSchedule(ScheduleManager.ScheduleAction.ScheduleExecute,
+                            sm.CreateSchedule(ScheduleManager.ScheduleAction.Create,
                                               action,
                                               dtNewStartTime,
                                               dtNewStartTime,
@@ -1734,7 +1734,7 @@ namespace Dp.Client
                             newMessage = null;
                             newMsgRtnCode = null;
 
-                            sm.CreateSchedule(ScheduleManager.ScheduleAction.ScheduleExecute,
+                            sm.CreateSchedule(ScheduleManager.ScheduleAction.Create,
                                               action,
                                               dtNewStartTime,
                                               dtNewStartTime,
@@ -1781,7 +1781,7 @@ namespace Dp.Client
                             newMessage = null;
                             newMsgRtnCode = null;
 
-                            sm.CreateSchedule(ScheduleManager.ScheduleAction.ScheduleExecute,
+                            sm.CreateSchedule(ScheduleManager.ScheduleAction.Create,
                                               action,
                                               dtNewStartTime,
                                               dtNewStartTime,
@@ -2365,7 +2365,7 @@ namespace Dp.Client
 
         static int ExecuteTsmCommand(Tsm.Server.Instance tsmServer, string commandText, ref Tsm.Server.Command command)
         {
-            command = new Tsm.Server.Command(Tsm.Server.Command.CommandType.Admin, commandText, tsmServer);
+            command = new Tsm.Server.Command(Tsm.Server.Command.CommandType.Command, commandText, tsmServer);
             int rc = command.Execute();
             return rc;
         }

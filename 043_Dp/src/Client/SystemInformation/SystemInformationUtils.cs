@@ -4,14 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Data;
 using System.Management;
-using Fm.VssRequestors;
 using Valmebex.Xml;
 using Tsm.Server;
 using Tsm.Data;
 using Valmebex.Diagnostics.Tracing;
 using fm.PowerShellSupport;
 using Valmebex.Common;
-using Valmebex.Xml.Globalization;
 using Valmebex.Resources.Messages;
 using Valmebex.Security;
 
@@ -234,7 +232,7 @@ namespace Dp.Client.SystemInformation
         /// </summary>
         public static int ExecuteTsmCommand(Instance tsmServer, string commandText, ref Command command)
         {
-            command = new Command(Command.CommandType.SyncExecution, commandText, tsmServer);
+            command = new Command(Command.CommandType.Command, commandText, tsmServer);
             int rc = command.Execute();
 
             return rc;

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Valmebex.Ux.Scheduling
+{
+    public class ScheduleItemList : List<ScheduleItem>
+    {
+    }
+}

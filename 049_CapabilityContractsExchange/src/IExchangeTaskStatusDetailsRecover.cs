@@ -1,0 +1,6 @@
+namespace Capability.Contracts.Exchange
+{
+    public interface IExchangeTaskStatusDetailsRecover
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Capability.Contracts.FileSystem
+{
+    public interface IFsMountItem
+    {
+    }
+}

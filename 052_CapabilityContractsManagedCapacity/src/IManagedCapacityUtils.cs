@@ -1,0 +1,6 @@
+namespace Capability.Contracts.ManagedCapacity
+{
+    public interface IManagedCapacityUtils
+    {
+    }
+}
