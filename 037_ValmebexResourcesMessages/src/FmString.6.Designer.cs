@@ -49,5 +49,7 @@ namespace Valmebex.Resources.Messages {
         public static string IbmXivVssProvider { get { return ResourceManager.GetString("IbmXivVssProvider", resourceCulture); } }
         public static string InstalledSoftwareReport { get { return ResourceManager.GetString("InstalledSoftwareReport", resourceCulture); } }
         public static string Name { get { return ResourceManager.GetString("Name", resourceCulture); } }
+        public static string Information { get { return ResourceManager.GetString("Information", resourceCulture); } }
+        public static string IssueMessage { get { return ResourceManager.GetString("IssueMessage", resourceCulture); } }
     }
 }
