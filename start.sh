@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts one part of the product from bin/, as it is installed, with the environment it needs:
-#   ./start.sh tdpexc | schedlaunch ARGS | managedcapacityhistory WORKLOAD
+#   ./start.sh tdpexc | schedlaunch ARGS | managedcapacityhistory WORKLOAD | schtasks ARGS | console | pwsh [ARGS]
 set -e
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 BIN="$ROOT/bin"
@@ -17,5 +17,9 @@ case "$what" in
   managedcapacityhistory) exec mono "$BIN/ManagedCapacityHistory.exe" "$@" ;;
   schtasks) exec mono "$BIN/schtasks.exe" "$@" ;;
   console) exec mono "$BIN/mmc.exe" "$BIN/Fm.Ux.dll" "$@" ;;
-  *) echo "usage: $0 tdpexc | schedlaunch ARGS | managedcapacityhistory WORKLOAD" >&2; exit 2 ;;
+  pwsh) m="Set-Location \$env:VALMEBEX_HOME; [Environment]::CurrentDirectory = \$env:VALMEBEX_HOME; Import-Module '$BIN/fmmodulesql.dll', '$BIN/fmmoduleexc.dll', '$BIN/fmmodulefs.dll', '$BIN/fmmodulemmc.dll'"
+    a=(); while [ $# -gt 0 ] && [[ ! "${1,,}" =~ ^-(c|command)$ ]]; do a+=("$1"); shift; done
+    cd "$ROOT"; if [ $# -gt 0 ]; then shift; exec dotnet pwsh "${a[@]}" -Command "$m; $*"; fi
+    exec dotnet pwsh "${a[@]}" -NoExit -Command "$m" ;;
+  *) echo "usage: $0 tdpexc | schedlaunch ARGS | managedcapacityhistory WORKLOAD | schtasks ARGS | console | pwsh [ARGS]" >&2; exit 2 ;;
 esac

@@ -52,6 +52,17 @@ namespace Valmebex.Tests
         }
 
         [Fact]
+        public void TheMmcFlagImportsTheModuleAndReturnsItsCmdletsObjects()
+        {
+            // Get-FcmMmcComputerInformation stops at ServiceController, which .NET on Linux lacks; the console's computer details come through the same module.
+            var posh = new PoSh();
+            var results = posh.GetPowerShellResults(false, false, false, true, "Get-FcmMmcPrivateInfo -Name PiComputerDetails");
+            var details = Assert.Single(posh.GetBaseObjectList<Valmebex.Model.ComputerDetails>(results.Item1));
+            Assert.Equal(Environment.MachineName, details.MachineName);
+            Assert.Equal(Environment.ProcessorCount.ToString(), details.ProcessorCount);
+        }
+
+        [Fact]
         public void ThisMachinesNameRunsLocallyAndAnotherNameFails()
         {
             var posh = new PoSh();

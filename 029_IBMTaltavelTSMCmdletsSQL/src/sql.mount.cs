@@ -3,7 +3,6 @@
 using System;
 
 using System.Management.Automation;
-using System.Management.Automation.Provider;
 using System.Security.Permissions; 
 
 using Capability.Contracts.Common;
@@ -19,7 +18,7 @@ using Valmebex.Cmdlets.Base;
 
 namespace IBM.Taltavel.TSM.Cmdlets.SQL
 {
-   [Cmdlet(VerbsLifecycle.Mount,"DpSqlBackup")]
+   [Cmdlet(VerbsData.Mount,"DpSqlBackup")]
     public class MountDpSqlBackup : CmdletBase_CommonMountBackup 
     {
 
@@ -102,7 +101,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
     }
 
 
-    [Cmdlet(VerbsLifecycle.Dismount, "DpSqlBackup")]
+    [Cmdlet(VerbsData.Dismount, "DpSqlBackup")]
     public class DismountDpSqlBackup : CmdletBase_CommonUnmountBackup
     {
         [Parameter]

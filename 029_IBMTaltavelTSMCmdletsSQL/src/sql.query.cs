@@ -4,7 +4,6 @@ using Valmebex.Cmdlets.Base;
 using System;
 using System.Management;
 using System.Management.Automation;
-using System.Management.Automation.Provider;
 using System.Security.Permissions; 
 using System.Management.Automation.Runspaces;
 using Capability.Contracts.Common;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Valmebex.Cmdlets.Base;
 using System.Management.Automation;
-using System.Management.Automation.Provider;
 using System.Security.Permissions; 
 using System.Management.Automation.Runspaces;
 

@@ -19,6 +19,7 @@ using Valmebex.Ux.Views;
 using Valmebex.Ux.Workloads.Common.Forms;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 namespace Valmebex.Ux
 {
@@ -265,7 +266,7 @@ namespace Valmebex.Ux
                 ManageScopeNode manageScopeNode = new ManageScopeNode(isWindowsClientOs);
                 manageScopeNode.ImageIndex = 33;
                 manageScopeNode.SelectedImageIndex = 33;
-                manageScopeNode.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Management);
+                manageScopeNode.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.manageParent);
                 manageScopeNode.IsLocalComputerNode = IsLocalComputerNode;
                 ManageScopeNode manageScope = manageScopeNode;
                 this.Children.AddRange(new FmScopeNode[] { manageScope });
@@ -276,7 +277,7 @@ namespace Valmebex.Ux
                     RecoverDataScopeNode recoverDataScopeNode = new RecoverDataScopeNode();
                     recoverDataScopeNode.ImageIndex = 21;
                     recoverDataScopeNode.SelectedImageIndex = 21;
-                    recoverDataScopeNode.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Recovery);
+                    recoverDataScopeNode.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.protectRecoverData);
                     recoverDataScopeNode.IsLocalComputerNode = IsLocalComputerNode;
                     RecoverDataScopeNode recoverDataScope = recoverDataScopeNode;
                     this.Children.AddRange(new FmScopeNode[] { recoverDataScope });

@@ -3,6 +3,7 @@ using Valmebex.Resources.Images;
 using Valmebex.Resources.Messages;
 using Microsoft.ManagementConsole;
 using Dp.Client;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 namespace Valmebex.Ux
 {
@@ -27,7 +28,7 @@ namespace Valmebex.Ux
                 DisplayName = FmString.Wizards,
                 ImageIndex = (int)ImageLib.Wizard,
                 SelectedImageIndex = (int)ImageLib.Wizard,
-                HelpTopic = string.Format(@"{0}::/{1}", FmHelp.GetHelpFilename(), FmHelp.GetHelpFilePage(FmHelp.HelpPage.Configuration))
+                HelpTopic = string.Format(@"{0}::/{1}", FmHelp.GetHelpFilename(), FmHelp.GetHelpFilePage(FmHelp.HelpPage.configurationParent))
             };
 
             // Wizards is added first, so it is the first child shown under this node.
@@ -41,7 +42,7 @@ namespace Valmebex.Ux
                 ImageIndex = (int)ImageLib.Wizard,
                 SelectedImageIndex = (int)ImageLib.Wizard,
                 EnabledStandardVerbs = StandardVerbs.Refresh,
-                HelpTopic = string.Format(@"{0}::/{1}", FmHelp.GetHelpFilename(), FmHelp.GetHelpFilePage(FmHelp.HelpPage.Files))
+                HelpTopic = string.Format(@"{0}::/{1}", FmHelp.GetHelpFilename(), FmHelp.GetHelpFilePage(FmHelp.HelpPage.configFiles))
             };
 
             this.Children.Add(this.tracesAndLogsNode);

@@ -102,7 +102,7 @@ namespace Valmebex.Ux
             var dataWorkload = (IDataWorkload)Tag;
             switch (dataWorkload.Type)
             {
-                case DataWorkLoadType.Exchange:
+                case DataWorkLoadType.ExchangeServer:
                     ProcessExchange(dataWorkload);
                     break;
                 case DataWorkLoadType.SqlServer:
@@ -125,7 +125,7 @@ namespace Valmebex.Ux
             {
                 case "ConfigIssue":
                     var newForm = new IssueResolverForm();
-                    newForm.DisplayType = Dp.Common.IssueDisplayType.DataWorkload;
+                    newForm.DisplayType = Dp.Common.IssueDisplayType.List;
                     var form = newForm;
                     // ConfigIssueList is passed along as it is and may be null here. The action is
                     // only offered when the list is non-empty at the moment the pane is built.
@@ -178,7 +178,7 @@ namespace Valmebex.Ux
                     }
                     switch (myDataWorkLoadu.Type)
                     {
-                        case (Model.DataWorkLoadType.Exchange):
+                        case (Model.DataWorkLoadType.ExchangeServer):
                             var formPropertiesExchange = new Valmebex.Ux.Workloads.Exchange.Forms.FormPropertiesExchange();
                             formPropertiesExchange.InstanceName = myDataWorkLoadu.Name;
                             formPropertiesExchange.Text = String.Format(Resources.Messages.FmString.DataProtectionProperties, Resources.Messages.FmString.ExchangeServer, myDataWorkLoadu.Name);
@@ -224,7 +224,7 @@ namespace Valmebex.Ux
                             RaiseOnUpdate(myDataWorkLoadu.Type.ToString(), "PropertiesRefreshed");
                             break;
                         case (Model.DataWorkLoadType.SqlServer):
-                            var sqlProductInUse = Dp.Client.SqlServerManagerBase.SqlProductInUse.None;
+                            var sqlProductInUse = Dp.Client.SqlServerManagerBase.SqlProductInUse.Unknown;
                             // If the stored product string does not parse, it is worked out again
                             // from a fresh SQL manager. The result is written back and the
                             // computer is re-registered, so later openings can skip the refresh.

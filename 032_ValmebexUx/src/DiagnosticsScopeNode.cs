@@ -7,6 +7,7 @@ using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Diagnostics;
 using Valmebex.Ux.Parts.Root;
 using Dp.Client;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 namespace Valmebex.Ux
 {
@@ -54,14 +55,14 @@ namespace Valmebex.Ux
                     DisplayName = FmString.TraceAndLogFiles,
                     ImageIndex = 33, SelectedImageIndex = 33,
                     EnabledStandardVerbs = StandardVerbs.Properties,
-                    HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.TracesAndLogs)
+                    HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.traceLogFiles)
                 };
                 SystemInformationScopeNode systemInformationScopeNode = new SystemInformationScopeNode()
                 {
                     DisplayName = FmString.SystemInformation,
                     ImageIndex = 33, SelectedImageIndex = 33,
                     EnabledStandardVerbs = StandardVerbs.Properties,
-                    HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.SystemInformation)
+                    HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.systemInfo)
                 };
 
                 // Online Support link is only supported for a Local computer.  Don't telnet to other computers
@@ -83,7 +84,7 @@ namespace Valmebex.Ux
                         DisplayName = FmString.OnlineSupport,
                         ImageIndex = 34, SelectedImageIndex = 34,
                         EnabledStandardVerbs = StandardVerbs.Properties,
-                        HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.OnlineSupport)
+                        HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.onlineSupport)
                     };
                     Children.AddRange(new FmScopeNode[]
                                  {

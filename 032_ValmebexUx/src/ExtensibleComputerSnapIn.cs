@@ -10,6 +10,7 @@ using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Parts.Root;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 namespace Valmebex.Ux
 {
@@ -47,7 +48,7 @@ namespace Valmebex.Ux
                 LicensesInstalled = licenseExists,
                 ImageIndex = (int)ImageManager.SnapinImages.Computer,
                 SelectedImageIndex = (int)ImageManager.SnapinImages.Computer,
-                HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Dashboard)
+                HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.dashboard)
             };
 
             // A saved Manage Computers dialog asks for the tree to be rebuilt from the file.

@@ -16,6 +16,7 @@ namespace Valmebex.Ux
     using Valmebex.Resources.Messages;
 
     using Valmebex.Diagnostics.Tracing;
+    using FmHelp = Valmebex.Oem.FmHelp;
 
     /// <summary>
     /// MMC identifies this node type by the GUID, so changing it makes this a different node type.
@@ -124,7 +125,7 @@ namespace Valmebex.Ux
                         DisplayName = f.Name, 
                         ImageIndex = 34,
                         SelectedImageIndex = 34,
-                        HelpTopic = FmHelp.GetHelpFilename() + @"::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.HelpPageFavoriteLinks)
+                        HelpTopic = FmHelp.GetHelpFilename() + @"::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.favories)
                     };
 
                     Children.Add(newNode);

@@ -5,6 +5,7 @@ using Valmebex.Resources.Messages;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Parts;
 using Dp.Client;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 namespace Valmebex.Ux
 {
@@ -54,7 +55,7 @@ namespace Valmebex.Ux
                                                                             DisplayName = FmString.Configuration,
                                                                             ImageIndex = 30,
                                                                             SelectedImageIndex = 30,
-                                                                            HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Configuration),
+                                                                            HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.configurationParent),
                                                                             IsLocalComputerNode = IsLocalComputerNode
                                                                         };
 
@@ -64,7 +65,7 @@ namespace Valmebex.Ux
                                                                 DisplayName = FmString.Diagnostics,
                                                                 ImageIndex = 29,
                                                                 SelectedImageIndex = 29,
-                                                                HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Diagnostics),
+                                                                HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.diagnosticParent),
                                                                 IsLocalComputerNode = IsLocalComputerNode
                                                             };
 
@@ -79,7 +80,7 @@ namespace Valmebex.Ux
                                              DisplayName = FmString.Reporting,
                                              ImageIndex = 26,
                                              SelectedImageIndex = 26,
-                                             HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Reporting),
+                                             HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.reporting),
                                              IsLocalComputerNode = IsLocalComputerNode
                                          };
                 }
@@ -90,7 +91,7 @@ namespace Valmebex.Ux
                                                               ImageIndex = 1,
                                                               SelectedImageIndex = 1,
                                                               EnabledStandardVerbs = StandardVerbs.Properties,
-                                                              HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Scheduling),
+                                                              HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.scheduling),
                                                               IsLocalComputerNode = IsLocalComputerNode
                                                           };
 
@@ -123,7 +124,7 @@ namespace Valmebex.Ux
                                                               DisplayName = FmString.Learning,
                                                               ImageIndex = 0,
                                                               SelectedImageIndex = 0,
-                                                              HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Learning),
+                                                              HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.learning),
                                                               IsLocalComputerNode = IsLocalComputerNode
                                                           };
                     FavoriteLinksScopeNode favoriteLinksScopeNode = new FavoriteLinksScopeNode()
@@ -131,7 +132,7 @@ namespace Valmebex.Ux
                                                                         DisplayName = FmString.FavoriteLinks,
                                                                         ImageIndex = 32,
                                                                         SelectedImageIndex = 32,
-                                                                        HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.FavoriteLinks),
+                                                                        HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.favories),
                                                                         IsLocalComputerNode = IsLocalComputerNode
                                                                     };
                     if (!onWindowsClient)

@@ -43,7 +43,7 @@ namespace Valmebex.Ux
                bool addNode = false;
                switch (workload.Type)
                {
-                   case DataWorkLoadType.MicrosoftExchangeServer:
+                   case DataWorkLoadType.ExchangeServer:
                        // We are interested in knowing if the DP Exchange Server agent is installed
                        DpExchangeManager dpMgr = new DpExchangeManager();
                        // A workload is listed only when its manager reports IsInstalled.
@@ -63,7 +63,7 @@ namespace Valmebex.Ux
 
                        break;
 
-                   case DataWorkLoadType.MicrosoftSqlServer:
+                   case DataWorkLoadType.SqlServer:
                        // We are interested in knowing if the DP SQL Server agent is installed
                        DpSqlServerManager dpSqlMgr = new DpSqlServerManager();
                        if (dpSqlMgr.IsInstalled)

@@ -16,6 +16,7 @@ using Dp.Common;
 using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Model;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 
 namespace Valmebex.Ux
@@ -99,7 +100,7 @@ namespace Valmebex.Ux
                     issueInfo.Resolution = FmString.NoDsmOptFileForVssRequestorResolution;
                     break;
 
-                case ConfigFailureReason.VssrequestorIsNotInstalled:
+                case ConfigFailureReason.VssRequestorIsNotInstalled:
                     issueInfo.Issue = FmString.VssRequestorIsNotInstalledIssue;
                     issueInfo.Resolution = string.Format(FmString.VssRequestorIsNotInstalledResolution, "Taltavel Storage Manager");
                     break;
@@ -271,8 +272,7 @@ namespace Valmebex.Ux
                     ConfigurationStatus statusForExchImr = null;
                     switch (workload.Type)
                     {
-                        case DataWorkLoadType.DB2:
-                        case DataWorkLoadType.VssSqlWriter:
+                        case DataWorkLoadType.SqlServer:
                             DpSqlServerManager sqlMan = new DpSqlServerManager(computer);
                             await sqlMan.RefreshAsync();
                             // When the component is not installed, displayName stays null and no
@@ -309,11 +309,10 @@ namespace Valmebex.Ux
                                 // The help topic takes the form "helpfile::/page", the
                                 // compiled-help syntax for a page within the file.
                                 helpTopic = FmHelp.GetHelpFilename()
-                                    + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Recover_SqlServer);
+                                    + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.sqlParent);
                             }
                             break;
-                        case DataWorkLoadType.VssExchangeWriter:
-                        case DataWorkLoadType.VssExchangeMRWriter:
+                        case DataWorkLoadType.ExchangeServer:
                             DpExchangeManager exchMan = new DpExchangeManager(computer);
                             await exchMan.RefreshAsync();
                             if (exchMan.IsInstalled)
@@ -346,10 +345,10 @@ namespace Valmebex.Ux
                                 if (workload.Name.Length > 0)
                                     displayName += String.Format(" - {0}", workload.Name);
                                 helpTopic = FmHelp.GetHelpFilename()
-                                    + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Recover_Exchange);
+                                    + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.exchangeParent);
                             }
                             break;
-                        case DataWorkLoadType.VssFileSystemWriter:
+                        case DataWorkLoadType.FileSystem:
                             VssRequestorManager vssMan = new VssRequestorManager(computer);
                             await vssMan.RefreshAsync();
 
@@ -383,13 +382,12 @@ namespace Valmebex.Ux
                                 if (workload.Name.Length > 0)
                                     displayName += String.Format(" - {0}", workload.Name);
                                 helpTopic = FmHelp.GetHelpFilename()
-                                    + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Recover_FileSystem);
+                                    + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.fsParent);
                             }
                             break;
                         // Hyper-V and SharePoint workloads are treated like unknown types and
                         // abort the whole refresh with an ArgumentException.
-                        case DataWorkLoadType.VssHyperVWriter:
-                        case DataWorkLoadType.VssSharePointWriter:
+                        case DataWorkLoadType.Hyperv:
                         default:
                             {
                                 string exceptionString = String.Format(FmString.Exception, "workload.Type");

@@ -14,6 +14,7 @@ using Valmebex.Ux.Workloads.Common.Forms;
 using Valmebex.Ux.Workloads.Common.Objects;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 namespace Valmebex.Ux
 {
@@ -259,7 +260,7 @@ namespace Valmebex.Ux
                                 SelectedImageIndex = (int) IconState.Connected,
                                 EnabledStandardVerbs = StandardVerbs.Properties,
                                 HelpTopic = FmHelp.GetHelpFilename() + "::/" +
-                                            FmHelp.GetHelpFilePage(FmHelp.HelpPage.Dashboard),
+                                            FmHelp.GetHelpFilePage(FmHelp.HelpPage.dashboard),
                                 IsLocalComputerNode = ScopeNodeManager.IsLocalComputer(node.GroupName)
                             };
 
@@ -291,7 +292,7 @@ namespace Valmebex.Ux
                             ImageIndex = (int) IconState.Connected,
                             SelectedImageIndex = (int) IconState.Connected,
                             HelpTopic = FmHelp.GetHelpFilename() + "::/" +
-                                        FmHelp.GetHelpFilePage(FmHelp.HelpPage.Dashboard),
+                                        FmHelp.GetHelpFilePage(FmHelp.HelpPage.dashboard),
                             Tag = Tag
                         };
 
@@ -311,7 +312,7 @@ namespace Valmebex.Ux
                                 SelectedImageIndex = (int) IconState.Connected,
                                 EnabledStandardVerbs = StandardVerbs.Properties,
                                 HelpTopic = FmHelp.GetHelpFilename() + "::/" +
-                                            FmHelp.GetHelpFilePage(FmHelp.HelpPage.Dashboard)
+                                            FmHelp.GetHelpFilePage(FmHelp.HelpPage.dashboard)
                             };
 
                             // save the node instance id 

@@ -199,7 +199,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.FileSystem
         {
             IFsContext context = new FsContext(base.GetContext());
 
-            NlsSettings nlsSettings = DpCommon.GetNLSInfoForWorkload(DpCommon.WorkloadType.FS);
+            NlsSettings nlsSettings = DpCommon.GetNLSInfoForWorkload(DpCommon.WorkloadType.FileSystem);
 
             try
             {

@@ -5,7 +5,6 @@ using System.Text;
 using System.Management.Automation;
 using Capability.Contracts.Common;
 using Capability.Contracts.FileSystem;
-using IBM.Taltavel.TSM.Cmdlets.Base;
 using Capability.Implementations.FileSystem;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;

@@ -5,14 +5,7 @@ using Capability.Contracts.Exchange;
 using Capability.Contracts.Common;
 using FmCommon = Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
-using FmUx = Fm.UX;
 using System.Management.Automation.Runspaces;
-using Fm.Naming;
-using Valmebex.Mapi.Mapi32.Exchange;
-using Valmebex.Mapi.Mapi32.Mapi;
-using Valmebex.Mapi.Mapi32.Utilities;
-using Valmebex.Mapi.Mapi32.PublicFolder;
-using FmNotify = Fm.Notify;
 using Capability.Manager.Exchange;
 using Capability.Implementations.Exchange;
 

@@ -5,9 +5,6 @@ using Capability.Contracts.Exchange;
 using Capability.Contracts.Common;
 using FmCommon = Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
-using FmUx = Fm.UX;
-using Fm.Naming;
-using FmNotify = Fm.Notify;
 using Capability.Manager.Exchange;
 using Capability.Implementations.Exchange;
 

@@ -5,17 +5,14 @@ using System.Linq;
 using System.Management.Automation;
 
 using Valmebex.Common;
-using Valmebex.Common.Log;
 using Valmebex.Cmdlets.Base;
 using Valmebex.Diagnostics.Tracing;
-using Valmebex.Diagnostics.Tracing.Apc;
 using Capability.Contracts.Exchange;
 using Capability.Contracts.Common;
 using Capability.Manager.Exchange;
 using Capability.Implementations.Exchange;
 using Dp.Client;
 using Valmebex.Mapi;
-using LogType = Valmebex.Diagnostics.Tracing.LogType;
 
 namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 {
@@ -195,7 +192,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                                             List<string> messages = new List<string>();
                                             // The boolean result is not part of the output; only
                                             // the group name and the messages are written.
-                                            rc_boolean = exchangeManger.RecoveryStorageGroupExists(out rsg, messages);
+                                            rc_boolean = exchangeManger.RecoveryStorageGroupExists(ref rsg, messages);
 
                                             ExcPrivateInfo_RSG erp = new ExcPrivateInfo_RSG();
                                             erp.rsg = rsg;
@@ -308,9 +305,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                             string mailboxAlias = string.Empty;
                             IExcVersion pi_version = new ExcVersion();
 
-                            // This is the only branch that checks FunctionParams for null. The
-                            // value read here is overwritten by the out argument of the next call,
-                            // so it does not reach that call.
+                            // This is the only branch that checks FunctionParams for null.
                             if ((null != FunctionParams) && (FunctionParams.Contains("profileServerName")))
                             {
                                 profileServerName = (string)FunctionParams["profileServerName"];
@@ -318,7 +313,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                             // The version comes back as four short parts, copied individually into
                             // the output object.
-                            capManager.getMAPIConnectionInfo(out pi_version, out profileServerName, out mailboxDN, out mailboxAlias, vcContext);
+                            capManager.getMAPIConnectionInfo(ref pi_version, ref profileServerName, ref mailboxDN, ref mailboxAlias, vcContext);
 
                             ExcMapiConnectionInfo fmOutputContext = new ExcMapiConnectionInfo();
                             fmOutputContext.profileServerName = profileServerName;
@@ -345,7 +340,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                             string databaseName = string.Empty;
                             string databaseStatus = string.Empty;
 
-                            capManager.getCurUserMailbox(out profileServer, out mailboxAlias, out databaseName, out databaseStatus, vcContext);
+                            capManager.getCurUserMailbox(ref profileServer, ref mailboxAlias, ref databaseName, ref databaseStatus, vcContext);
 
                             GetDpExcPrivateInfo.UserMailboxInfo fmOutputContext = new GetDpExcPrivateInfo.UserMailboxInfo();
                             fmOutputContext.profileServer = profileServer;
@@ -560,7 +555,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                                 mailboxBadItemLimit = Convert.ToInt32(mailboxBadItemLimitTemp);
 
                             }
-                            capManager.restoreMailboxToFolder(targetAlias, sourceDisplayName, out identity, mailboxBadItemLimit, vcContext);
+                            capManager.restoreMailboxToFolder(targetAlias, sourceDisplayName, ref identity, mailboxBadItemLimit, vcContext);
                             
                             // The identity is written before the status check, so a caller can
                             // receive output even when the status reports a failure.
@@ -581,7 +576,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
 
                             String rsg = String.Empty;
-                            capManager.getRecoveryTargetName(out rsg, vcContext);
+                            capManager.getRecoveryTargetName(ref rsg, vcContext);
 
                             base.WriteObject(rsg);
 

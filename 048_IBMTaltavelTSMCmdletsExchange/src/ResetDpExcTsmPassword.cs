@@ -4,15 +4,12 @@ using System.Security;
 
 using Valmebex.Cmdlets.Base;
 using Valmebex.Common;
-using Valmebex.Common.Util;
 using Valmebex.Diagnostics.Tracing;
-using Valmebex.Diagnostics.Tracing.Apc;
 
 using Capability.Contracts.Common;
 using Capability.Contracts.Exchange;
 using Capability.Manager.Exchange;
 using Capability.Implementations.Exchange;
-using LogType = Valmebex.Diagnostics.Tracing.LogType;
 
 namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 {
@@ -21,7 +18,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
     /// Passwords missing from the parameters are prompted for on the host unless Private or Force
     /// is present.
     /// </summary>
-    [Cmdlet(VerbsData.Reset, "DpExcTsmPassword")]
+    [Cmdlet(VerbsCommon.Reset, "DpExcTsmPassword")]
     public class ResetDpExcTsmPassword : CmdletBase_CommonResetTSMPassword
     {
         /// <summary>

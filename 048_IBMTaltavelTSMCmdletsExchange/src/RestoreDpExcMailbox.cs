@@ -8,10 +8,7 @@ using Capability.Contracts.Exchange;
 using Capability.Contracts.Common;
 using FmCommon = Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
-using FmUx = Fm.UX;
 using Dp.Client;
-using Capability.Contracts.Rdb;
-using Fm.Naming;
 using Capability.Manager.Exchange;
 using Capability.Implementations.Exchange;
 

@@ -167,7 +167,7 @@ namespace Valmebex.Common
             return StringUtils.Quoted(text);
         }
 
-        public static string ConvertToUnsecureString(SecureString secureString)
+        public static string ConvertToUnsecureString(this SecureString secureString)
         {
             if (secureString == null)
             {

@@ -329,11 +329,11 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
 
                 // Pdf is the fallback if the suffix matches none of the cases. The parameter's
                 // ValidateSet restricts input to the three listed formats.
-                BaseReporting.FileType filetype = BaseReporting.FileType.Pdf;
+                BaseReporting.FileType filetype = BaseReporting.FileType.PDF;
                 switch (fileSuffix)
                 {
                     case ".pdf":
-                        filetype = BaseReporting.FileType.Pdf;
+                        filetype = BaseReporting.FileType.PDF;
                         break;
                     case ".xls":
                         filetype = BaseReporting.FileType.Excel;
@@ -526,10 +526,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                 Conversions myConversions = new Conversions();
                 FmWmi myWmi = new FmWmi();
 
-                // The WMI calls fill the string locals by reference. They start empty so that the
-                // conversions and the output always get a non-null string.
-                myWmi.GetOsInfo(ref osName, ref freePhysicalMemory, ref freeVirtualMemory, ref osArchitecture, ref osVersion);
-                myWmi.GetTotalPhysicalMemory(ref totalPhysicalMemory);
+                // The WMI calls fill the string locals as out arguments, with "0" or empty when WMI
+                // gives nothing, so the conversions and the output always get a non-null string.
+                myWmi.GetOsInfo(out osName, out freePhysicalMemory, out freeVirtualMemory, out osArchitecture, out osVersion);
+                myWmi.GetTotalPhysicalMemory(out totalPhysicalMemory);
                 String clusterName = myWmi.GetClusterName();
 
 

@@ -250,17 +250,17 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
 
                                     switch (workloadType)
                                     {
-                                        case DpClient.DpCommon.WorkloadType.DpForExchange:
+                                        case DpClient.DpCommon.WorkloadType.Exchange:
                                             DpClient.DpProblemDetermination.SaveEventlogExc();
                                             break;
 
-                                        case DpClient.DpCommon.WorkloadType.DpForSql:
+                                        case DpClient.DpCommon.WorkloadType.SQL:
                                             DpClient.DpProblemDetermination.SaveEventlogSql();
                                             string instName = this.Parameters["PiParamSqlInstanceName"] as string;
                                             DpClient.DpProblemDetermination.SaveSqlLogFile(instName);
                                             break;
 
-                                        case DpClient.DpCommon.WorkloadType.DpForFs:
+                                        case DpClient.DpCommon.WorkloadType.FileSystem:
                                             DpClient.DpProblemDetermination.SaveEventlogFs();
                                             break;
                                     }
@@ -500,11 +500,11 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                                 DpClient.TsmNodeNameInformation tsmNodeNameInformation = new DpClient.TsmNodeNameInformation();
                                 DpClient.DpCommon dpCommon = new DpClient.DpCommon();
 
-                                tsmNodeNameInformation.DpSqlNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.DpForSql);
-                                tsmNodeNameInformation.DpExcNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.DpForExchange);
+                                tsmNodeNameInformation.DpSqlNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.Sql);
+                                tsmNodeNameInformation.DpExcNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.Exchange);
                                 tsmNodeNameInformation.DpExcCommonNode = DpClient.DpCommon.GetOption(Files.DpExchangeCfgFile, "DAGNODe");
-                                tsmNodeNameInformation.DpFsNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.DpForFs);
-                                tsmNodeNameInformation.VssNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.DpVss);
+                                tsmNodeNameInformation.DpFsNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.FileSystem);
+                                tsmNodeNameInformation.VssNodeName = dpCommon.GetTsmNodeName(DpClient.DpCommon.DpAppType.VssRequestor);
                                 tsmNodeNameInformation.AlwaysOnNodeName = DpClient.DpCommon.GetOption(Files.DpSqlCfgFile, "ALWAYSONNode");
                                 tsmNodeNameInformation.DpExcPasswordAccess = DpClient.DpCommon.GetOption(Files.DpExchangeOptFile, "PASSWORDAccess");
                                 tsmNodeNameInformation.DpSqlPasswordAccess = DpClient.DpCommon.GetOption(Files.DpSqlOptFile, "PASSWORDAccess");
@@ -535,17 +535,17 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                                     break;
                                 }
 
-                                if (workloadType == DpClient.DpCommon.WorkloadType.DpForExchange)
+                                if (workloadType == DpClient.DpCommon.WorkloadType.Exchange)
                                 {
                                     List<CapCommon.ITsmFcmVssBindingInfo> vssBindingList = DpClient.DpCommon.GetVSSPolicy(string.IsNullOrEmpty(fileName) ? Files.DpExchangeCfgFile : fileName);
                                     base.WriteObject(vssBindingList, true);
                                 }
-                                else if (workloadType == DpClient.DpCommon.WorkloadType.DpForSql)
+                                else if (workloadType == DpClient.DpCommon.WorkloadType.SQL)
                                 {
                                     List<CapCommon.ITsmFcmVssBindingInfo> vssBindingList = DpClient.DpCommon.GetVSSPolicy(string.IsNullOrEmpty(fileName) ? Files.DpSqlCfgFile : fileName);
                                     base.WriteObject(vssBindingList, true);
                                 }
-                                else if (workloadType == DpClient.DpCommon.WorkloadType.DpForFs)
+                                else if (workloadType == DpClient.DpCommon.WorkloadType.FileSystem)
                                 {
                                     DpClient.FsConfigFileUtils utils = new DpClient.FsConfigFileUtils();
                                     fs.FsConfigFile fsConfigFile = utils.Load(string.IsNullOrEmpty(fileName) ? Files.DpFileSystemCfgFile : fileName);
@@ -584,15 +584,15 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                                     break;
                                 }
 
-                                if (workloadType == DpClient.DpCommon.WorkloadType.DpForExchange)
+                                if (workloadType == DpClient.DpCommon.WorkloadType.Exchange)
                                 {
                                     DpClient.DpCommon.WriteAllVSSPolicy(new List<string>(vssBindingList), string.IsNullOrEmpty(fileName) ? Files.DpExchangeCfgFile : fileName);
                                 }
-                                else if (workloadType == DpClient.DpCommon.WorkloadType.DpForSql)
+                                else if (workloadType == DpClient.DpCommon.WorkloadType.SQL)
                                 {
                                     DpClient.DpCommon.WriteAllVSSPolicy(new List<string>(vssBindingList), string.IsNullOrEmpty(fileName) ? Files.DpSqlCfgFile : fileName);
                                 }
-                                else if (workloadType == DpClient.DpCommon.WorkloadType.DpForFs)
+                                else if (workloadType == DpClient.DpCommon.WorkloadType.FileSystem)
                                 {
                                     DpClient.FsConfigFileUtils utils = new DpClient.FsConfigFileUtils();
                                     utils.SaveVssPolicy(string.IsNullOrEmpty(fileName) ? Files.DpFileSystemCfgFile : fileName, new List<string>(vssBindingList));
@@ -1036,8 +1036,8 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
 
                 try
                 {
-                    fmWmi.GetOsInfo(ref osName, ref freeMemory, ref freeVirtualMemory, ref osArchitecture, ref osVersion);
-                    fmWmi.GetTotalPhysicalMemory(ref myTotalPhysicalMemory);
+                    fmWmi.GetOsInfo(out osName, out freeMemory, out freeVirtualMemory, out osArchitecture, out osVersion);
+                    fmWmi.GetTotalPhysicalMemory(out myTotalPhysicalMemory);
                     clusterName = fmWmi.GetClusterName();
 
                     computerDetails.OnWindowsClient = dpOemLayer.IsWindowsClientOS;
@@ -1591,7 +1591,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
             switch (workload)
             {
               #pragma warning disable 0162
-                case DpClient.DpCommon.WorkloadType.DpForExchange:
+                case DpClient.DpCommon.WorkloadType.Exchange:
                     switch (diagMode)
                     {
                         case FmDiagnosticMode.Off:
@@ -1648,7 +1648,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
 
                     break;
 
-                case DpClient.DpCommon.WorkloadType.DpForSql:
+                case DpClient.DpCommon.WorkloadType.SQL:
                     switch (diagMode)
                     {
                         case FmDiagnosticMode.Off:
@@ -1705,7 +1705,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
 
                     break;
 
-                case DpClient.DpCommon.WorkloadType.DpForFs:
+                case DpClient.DpCommon.WorkloadType.FileSystem:
                     switch (diagMode)
                     {
                         case FmDiagnosticMode.Off:

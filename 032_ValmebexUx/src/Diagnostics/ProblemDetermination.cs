@@ -9,7 +9,6 @@ using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.TracesAndLogs;
 using Valmebex.Wmi;
-using Valmebex.Common.Dsl;
 using Dp.Client;
 
 namespace Valmebex.Ux.Diagnostics

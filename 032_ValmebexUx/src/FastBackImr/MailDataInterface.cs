@@ -21,6 +21,7 @@ namespace Valmebex.Ux.FastBackImr
     using Valmebex.Common;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Mapi;
+    using EnumMAPIRC = Valmebex.Mapi.MAPIInterface;
     using Valmebex.Model;
     using Valmebex.Ux.Parts.Root;
 
@@ -592,7 +593,7 @@ namespace Valmebex.Ux.FastBackImr
                                 // On E15 and later, the recovery database is reached through the
                                 // mailbox's personalized server. Earlier versions use the local
                                 // server's legacy DN.
-                                excServer2013 = versionEnum >= ExchangeManagerBase.ExchangeLevel.E15;
+                                excServer2013 = versionEnum >= ExchangeManagerBase.ExchangeLevel.Exchange2013;
                             }
                         }
 
@@ -736,7 +737,7 @@ namespace Valmebex.Ux.FastBackImr
                 do
                 {
                     Tm.TraceInformation(Tm.TraceFm, $"Calling mapiInterface.EnumerateFolders  Mailbox:{mailbox}");
-                    rc = this.mapiInterface.EnumerateFolders(mailbox, filter, ref folders);
+                    rc = this.mapiInterface.EnumerateFolders(mailbox, filter, out folders);
 
                     // Provider-failure and service-not-found codes are treated as missing database
                     // rights. Rights are granted once only, guarded by isDBPermissionSet, and
@@ -989,7 +990,7 @@ namespace Valmebex.Ux.FastBackImr
                 {
                     // count is passed by ref. After an exception or exhausted retries, whatever
                     // the backend last left in it is returned.
-                    rc = this.mapiInterface.GetNumberFolderMessages(mailbox, folder, filter, ref count);
+                    rc = this.mapiInterface.GetNumberFolderMessages(mailbox, folder, filter, out count);
                     if (this.IsRetryableRC(rc))
                     {
                         Tm.TraceInformation(Tm.TraceFm, "GetNumberFolderMessages Failed: {0}", rc);
@@ -1036,7 +1037,7 @@ namespace Valmebex.Ux.FastBackImr
 
                 do
                 {
-                    rc = this.mapiInterface.EnumerateFolderMessages(mailbox, folder, filter, ref messages);
+                    rc = this.mapiInterface.EnumerateFolderMessages(mailbox, folder, filter, out messages);
                     if (this.IsRetryableRC(rc))
                     {
                         Tm.TraceInformation(Tm.TraceFm, "EnumerateFolderMessages Failed: {0}", rc);
@@ -1323,7 +1324,7 @@ namespace Valmebex.Ux.FastBackImr
 
                         var msgs = messages.GetRange(from, count);
 
-                        rc = this.mapiInterface.RestoreFolderMessages(source, sourceFolder, destination, destinationFolder, RestoreAsUnread, msgs, msgProgress, ref restored);
+                        rc = this.mapiInterface.RestoreFolderMessages(source, sourceFolder, destination, destinationFolder, RestoreAsUnread, msgs, msgProgress, out restored);
                         if (rc == (int)EnumMAPIRC.MAPI_RC_SUCCESS)
                         {
                             // 'from' advances only on success, so a failed slice is sent again
@@ -1443,7 +1444,7 @@ namespace Valmebex.Ux.FastBackImr
                 {
                     // restored is passed by ref. Each pass adds its value to the total, including
                     // a failed pass that left a partial count.
-                    rc = this.mapiInterface.RestoreMailboxMessages(source, sourceFolder, destination, destinationFolder, filter, RestoreAsUnread, msgProgress, ref restored);
+                    rc = this.mapiInterface.RestoreMailboxMessages(source, sourceFolder, destination, destinationFolder, filter, RestoreAsUnread, msgProgress, out restored);
                     if (rc == (int)EnumMAPIRC.MAPI_RC_SUCCESS)
                     {
                         Tm.TraceInformation(Tm.TraceFm, "Restored {0} messages successfully", restored);
@@ -1643,13 +1644,13 @@ namespace Valmebex.Ux.FastBackImr
                 mailMessage.Subject = message.Subject;
                 mailMessage.SubjectEncoding = Encoding.UTF8;
 
-                if (message.ContentType == Message.BodyType.BODY_TYPE_HTML)
+                if (message.ContentType == Message.BodyType.HTML)
                 {
                     mailMessage.Body = new String(message.Content);
                     mailMessage.IsBodyHtml = true;
                     mailMessage.BodyEncoding = Encoding.UTF8;
                 }
-                else if (message.ContentType == Message.BodyType.BODY_TYPE_RTF)
+                else if (message.ContentType == Message.BodyType.RTF)
                 {
                     // An RTF body is not embedded. It is written to body.rtf in the attachment
                     // directory and attached, and the body gets a fixed note.

@@ -170,6 +170,48 @@ namespace Valmebex.Ux.Properties
         }
 
         [UserScopedSetting, DefaultSettingValue("")]
+        public string SqlBackupOptionsBackupDestination
+        {
+            get { return (string)this["SqlBackupOptionsBackupDestination"]; }
+            set { this["SqlBackupOptionsBackupDestination"] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("")]
+        public string SqlBackupOptionsBackupMethod
+        {
+            get { return (string)this["SqlBackupOptionsBackupMethod"]; }
+            set { this["SqlBackupOptionsBackupMethod"] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("0")]
+        public int SqlBackupOptionsBuffers
+        {
+            get { return (int)this["SqlBackupOptionsBuffers"]; }
+            set { this["SqlBackupOptionsBuffers"] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("0")]
+        public int SqlBackupOptionsBufferSize
+        {
+            get { return (int)this["SqlBackupOptionsBufferSize"]; }
+            set { this["SqlBackupOptionsBufferSize"] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("0")]
+        public int SqlBackupOptionsLowDBChange
+        {
+            get { return (int)this["SqlBackupOptionsLowDBChange"]; }
+            set { this["SqlBackupOptionsLowDBChange"] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("")]
+        public string SqlBackupOptionsMountWaitForData
+        {
+            get { return (string)this["SqlBackupOptionsMountWaitForData"]; }
+            set { this["SqlBackupOptionsMountWaitForData"] = value; }
+        }
+
+        [UserScopedSetting, DefaultSettingValue("")]
         public string SqlLastUserName
         {
             get { return (string)this["SqlLastUserName"]; }

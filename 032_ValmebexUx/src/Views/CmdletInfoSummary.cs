@@ -3,15 +3,9 @@ using System.Collections.Concurrent;
 using System.Windows.Forms;
 using System.Management.Automation;
 using Valmebex.Diagnostics.Tracing;
-using Valmebex.Ux.Helpers;
-using Valmebex.Ux.ExtensionMethods;
-using Valmebex.Ux.Parts.General.WorkflowGrid;
-using Valmebex.Common.Messages;
-using HelpersPm = Valmebex.PowerShell.Helpers.CmdLetHelpers;
 using Valmebex.Resources.Messages;
 using Valmebex.Common;
 using System.Windows.Forms.DataVisualization.Charting;
-using Valmebex.Ux.Views.DataWorkload;
 
 namespace Valmebex.Ux.Views
 {

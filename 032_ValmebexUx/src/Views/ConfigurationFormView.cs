@@ -5,9 +5,6 @@ using Valmebex.Ux.Parts.Root;
 using Valmebex.Model;
 using Valmebex.Resources.Messages;
 using Valmebex.Diagnostics.Tracing;
-using Valmebex.Ux.DataGridViews;
-using Valmebex.Ux.DataSetFiller;
-using Valmebex.Ux.ResultSetFiller;
 using Valmebex.Xml;
 using Dp.Client;
 

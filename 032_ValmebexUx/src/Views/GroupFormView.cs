@@ -3,7 +3,6 @@ using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Parts;
-using Valmebex.Ux.Workloads.Common.Views;
 using Microsoft.ManagementConsole;
 
 namespace Valmebex.Ux.Views

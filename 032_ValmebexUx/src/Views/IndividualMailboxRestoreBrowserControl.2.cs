@@ -9,7 +9,6 @@ using Capability.Contracts.Exchange;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts.FastbackImr;
-using Valmebex.Ux.DataSource;
 using Valmebex.Ux.Workloads.Exchange;
 using Capability.Manager.Exchange;
 using Valmebex.Forms;
@@ -30,6 +29,7 @@ namespace Valmebex.Ux.Views
     using Capability.Implementations.Exchange;
 
     using global::Valmebex.Mapi;
+    using Task = System.Threading.Tasks.Task;
 
     public partial class IndividualMailboxRestoreBrowserControl : UserControl
     {
@@ -498,150 +498,6 @@ namespace Valmebex.Ux.Views
                 {
                     MessageHandler.DisplayInfo(FmString.SelectMessageTitle, FmString.SelectMessageBody);
                 }
-            }
-            catch (Exception ex)
-            {
-                Tm.TraceException(Tm.TraceFm, ex);
-            }
-            Tm.TraceReturn(Tm.TraceFm);
-        }
-
-        /// <summary>
-        /// Restores the selected messages to the selected destination folder as a background
-        /// workload task, with the mailbox taken from the first child of each selected node.
-        /// </summary>
-        public async Task RestoreOriginalMail()
-        {
-            Tm.TraceEnter(Tm.TraceFm);
-
-           if (IsMailDataInterfaceBusy())
-            {
-                Tm.TraceInformation(Tm.TraceFm, "Workload busy, silently exit");
-                Tm.TraceReturn(Tm.TraceFm);
-                RefreshSelectionActions();
-                return;
-            }
-
-            try
-            {
-
-                Mailbox destinationMailbox      = (destinationTreeView.SelectedNode.FirstNode.Tag as IMRTreeMailbox).Mailbox;
-                MailboxFolder destinationFolder = (destinationTreeView.SelectedNode.Tag as IMRTreeFolder).Folder;
-
-                Mailbox sourceMailbox           = (sourceTreeView.SelectedNode.FirstNode.Tag as IMRTreeMailbox).Mailbox;
-                MailboxFolder sourceFolder      = (sourceTreeView.SelectedNode.Tag as IMRTreeFolder).Folder;
-
-                // When every row is selected, the whole-folder restore is used instead of listing
-                // each message id.
-                if (sourceDataGridView.SelectedRows.Count == sourceDataGridView.Rows.Count)
-                {
-                    await RestoreOriginalMessages();
-                }
-                else
-                {
-                    List<string> selectedMessageIds = new List<string>();
-
-                    for (int i = 0; i < sourceDataGridView.SelectedRows.Count; i++)
-                    {
-                        DataGridViewRow row = sourceDataGridView.SelectedRows[i];
-                        Message message     = row.DataBoundItem as Message;
-                        selectedMessageIds.Add(message.Guid);
-                    }
-
-                    if (selectedMessageIds != null)
-                    {
-                        WorkloadTask wTask                  = new WorkloadTask();
-                        ExcData wData                       = new ExcData();
-                        IndividualRestoreTaskSpi workSpi    = new IndividualRestoreTaskSpi();
-                        
-                        wTask.Name                      = FmString.ExcCaptionRestoreMailToAlias;
-                        wTask.MyData                    = wData;
-                        wTask.Description               = String.Format(FmString.ExcDescRestoreMailToAlias, FmString.All, destinationMailbox.Alias);
-                        wTask.BackgroundWork            = new Func<WorkloadTask,WorkloadTask>(workSpi.BackgroundWork);
-                        wTask.UpdateUI                  = new Action<WorkloadTask>(workSpi.UpdateUI);
-                        wTask.BackgroundWorkComplete    = new Func<WorkloadTask, WorkloadTask>(workSpi.BackgroundWorkComplete);
-
-                        wData.Context                   = new ExcContext();
-                        SetDefaultContextValue(ref wData.Context);
-                        // The message ids chosen here tell the background work which items to
-                        // copy; the whole-folder path passes null instead.
-                        wData.Data                      = selectedMessageIds;
-                        wData.NodeInstanceId            = _hostControl.MyComputerScopeNode.NodeInstanceId;
-
-                        // UserData0 to UserData3 hold source mailbox, source folder, destination
-                        // mailbox and destination folder, in the order IndividualRestoreTaskSpi
-                        // reads them.
-                        wData.UserData0                 = sourceMailbox;
-                        wData.UserData1                 = sourceFolder;
-                        wData.UserData2                 = destinationMailbox;
-                        wData.UserData3                 = destinationFolder;
-
-                        WorkloadTaskManager.SubmitTask(wTask);
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                Tm.TraceException(Tm.TraceFm, ex);
-            }
-            Tm.TraceReturn(Tm.TraceFm);
-        }
-
-        /// <summary>
-        /// Restores a whole source folder. Data is left null on both the task and the ExcData,
-        /// which marks the restore as covering every message rather than a list of ids.
-        /// </summary>
-        public async Task RestoreOriginalMessages()
-        {
-            Tm.TraceEnter(Tm.TraceFm);
-
-            if (IsMailDataInterfaceBusy())
-            {
-                Tm.TraceInformation(Tm.TraceFm, "Workload busy, silently exit");
-                Tm.TraceReturn(Tm.TraceFm);
-                RefreshSelectionActions();
-                return;
-            }
-
-            try
-            {
-                IAliasMailbox destinationMailbox = null;
-
-                // The destination is either a live mailbox node or a personal folder file node; a
-                // file is wrapped in a Mailbox carrying its path, with its alias falling back to
-                // its name.
-                if (destinationTreeView.SelectedNode.FirstNode.Tag is IMRTreeMailbox)
-                    destinationMailbox = (destinationTreeView.SelectedNode.FirstNode.Tag as IMRTreeMailbox).Mailbox;
-                else if (destinationTreeView.SelectedNode.FirstNode.Tag is IMRTreePST)
-                    destinationMailbox = new Mailbox() { Alias = (destinationTreeView.SelectedNode.FirstNode.Tag as IMRTreePST).PST.PstAlias ?? (destinationTreeView.SelectedNode.FirstNode.Tag as IMRTreePST).PST.Name, PstPath = (destinationTreeView.SelectedNode.FirstNode.Tag as IMRTreePST).PST.PstPath };
-
-                Mailbox sourceMailbox           = (sourceTreeView.SelectedNode.FirstNode.Tag as IMRTreeMailbox).Mailbox;
-                MailboxFolder sourceFolder      = (sourceTreeView.SelectedNode.Tag as IMRTreeFolder).Folder;
-
-                WorkloadTask workloadTask       = new WorkloadTask();
-                ExcData excData                 = new ExcData();
-
-                IndividualRestoreTaskSpi workSpi = new IndividualRestoreTaskSpi();
-
-                workloadTask.Name               = FmString.ExcCaptionRestoreMailToAlias;
-                workloadTask.MyData             = excData;
-                workloadTask.Description        = String.Format(FmString.ExcDescRestoreMailToAlias, FmString.All, destinationMailbox.Alias);
-                workloadTask.Data               = null;
-                workloadTask.BackgroundWork     = new Func<WorkloadTask, WorkloadTask>(workSpi.BackgroundWork);
-                workloadTask.UpdateUI           = new Action<WorkloadTask>(workSpi.UpdateUI);
-                workloadTask.BackgroundWorkComplete = new Func<WorkloadTask, WorkloadTask>(workSpi.BackgroundWorkComplete);
-
-                excData.Context                 = new ExcContext();
-                SetDefaultContextValue(ref excData.Context);
-                excData.Data                    = null;
-                excData.NodeInstanceId          = _hostControl.MyComputerScopeNode.NodeInstanceId;
-
-                excData.UserData0               = sourceMailbox;
-                excData.UserData1               = sourceFolder;
-                excData.UserData2               = destinationMailbox;
-                excData.UserData3               = destinationDataGridView.Parent as IMRTreeFolder;
-
-                WorkloadTaskManager.SubmitTask(workloadTask);
             }
             catch (Exception ex)
             {

@@ -36,11 +36,9 @@ namespace Valmebex.Ux.Views
 
     using Valmebex.Ux.Common;
 
-    using Valmebex.Ux.Forms;
 
     using Valmebex.Ux.Parts;
 
-    using Valmebex.Ux.Parts.Common;
 
     using Valmebex.Ux.Parts.DataWorkloadSelectableItems;
 

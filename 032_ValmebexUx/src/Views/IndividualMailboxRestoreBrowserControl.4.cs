@@ -11,7 +11,6 @@ using Valmebex.Diagnostics.Tracing;
 using Valmebex.Ux.Parts.DataWorkloadSelectableItems;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Parts.FastbackImr;
-using Valmebex.Ux.Parts.ManagedCapacity;
 using Valmebex.Ux.Workloads.Exchange;
 
 using Valmebex.Mapi;

@@ -5,18 +5,15 @@ using Valmebex.Compression;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Mapi;
 using Valmebex.Model;
-using Valmebex.Models.Proxies.Mailbox;
 using Valmebex.ProcessUtils;
 using Valmebex.Resources.Messages;
 using Valmebex.Security;
 using Valmebex.Smtp;
 using Valmebex.Tasks;
 using Valmebex.Ux.Common;
-using Valmebex.Ux.Common.Base;
 using Valmebex.Ux.FastBackImr;
 using Valmebex.Ux.Parts.FastbackImr;
 using Valmebex.Ux.Parts.Root;
-using Valmebex.Ux.Search;
 using Valmebex.Ux.Workloads.Exchange;
 using System;
 using System.IO;
@@ -27,38 +24,6 @@ namespace Valmebex.Ux.Views
 {
     public partial class IndividualMailboxRestoreBrowserControl : UserControl
     {
-        private Valmebex.Ux.Parts.DataWorkloadSelectableItems.WorkloadHostControl _hostControl;
-
-        private Valmebex.Ux.FastBackImr.MailDataInterface _mailDataInterface;
-
-        private bool disableMessageContentView;
-
-        private DataGridView sourceDataGridView;
-
-        private RichTextBox richTextBox;
-
-        private TreeView destinationTreeView;
-
-        private DataGridView destinationDataGridView;
-
-        private TreeView sourceTreeView;
-
-        private WebBrowser webBrowser;
-
-        private IMRTreeSource _sourceData;
-
-        private IMRTreeDestination _destData;
-
-        /// <summary>
-        /// This filter is applied to source folder enumeration and to message listing in both
-        /// trees. Destination folder enumeration always passes null instead.
-        /// </summary>
-        public MapiFilter Filter
-        {
-            get;
-            set;
-        }
-
         /// <summary>
         /// Queues a background task that loads the folder tree of a mailbox. The tree argument is
         /// compared with "Source" to choose the source (recovery database) side; any other value

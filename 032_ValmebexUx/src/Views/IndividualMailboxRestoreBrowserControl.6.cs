@@ -1,3 +1,4 @@
+using Task = System.Threading.Tasks.Task;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -12,16 +13,13 @@ using System.Windows.Forms;
 using Capability.Contracts.Exchange;
 
 using Valmebex.Diagnostics.Tracing;
-using Valmebex.Diagnostics.Utilities;
 using Valmebex.Ux.FastBackImr;
 using Valmebex.Ux.Parts.FastbackImr;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Mapi;
 using Valmebex.Resources.Messages;
-using Fm.Utility;
 using Valmebex.Common;
 using Valmebex.Tasks;
-using Valmebex.Common.Encoding;
 
 
 using FMSource =Valmebex.Ux.Workloads.Exchange;
@@ -228,15 +226,6 @@ namespace Valmebex.Ux.Views
             Tm.TraceReturn(Tm.TraceFm);
         }
 
-        private async void toolStripMenuItemRestoreOriginalMessage_Click(object sender, EventArgs e)
-        {
-            Tm.TraceEnter(Tm.TraceFm);
-
-            await Handle_toolStripMenuItemRestoreOriginalMessage_ClickAsync();
-
-            Tm.TraceReturn(Tm.TraceFm);
-        }
-
 
         private async Task Handle_toolStripMenuItemRestoreOriginalMessage_ClickAsync()
         {
@@ -402,17 +391,6 @@ namespace Valmebex.Ux.Views
             Tm.TraceEnter(Tm.TraceFm);
 
             PopulateDeletedMailboxAsync();
-
-            Tm.TraceReturn(Tm.TraceFm);
-        }
-        
-        private async Task DestinationDragDropAsync(object sender, System.Windows.Forms.DragEventArgs e)
-        {
-            Tm.TraceEnter(Tm.TraceFm);
-
-            Point targetPoint = destinationTreeView.PointToClient(new Point(e.X, e.Y));
-
-            TreeNode nodeAt = destinationTreeView.GetNodeAt(targetPoint);
 
             Tm.TraceReturn(Tm.TraceFm);
         }

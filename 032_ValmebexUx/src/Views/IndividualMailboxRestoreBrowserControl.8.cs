@@ -1,3 +1,4 @@
+using Task = System.Threading.Tasks.Task;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,8 +19,6 @@ using Valmebex.Resources.Images;
 
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts;
-using Valmebex.Ux.Parts.Restore;
-using Valmebex.Ux.Parts.CommonRestore;
 using Valmebex.Ux.Parts.FastbackImr;
 
 namespace Valmebex.Ux.Views

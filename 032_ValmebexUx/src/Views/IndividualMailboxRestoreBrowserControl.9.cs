@@ -13,6 +13,7 @@ namespace Valmebex.Ux.Views
     using Valmebex.Ux.Parts.FastbackImr;
 
     using Message = Valmebex.Mapi.Message;
+    using Task = System.Threading.Tasks.Task;
 
     /// <summary>
     /// Class sets up the interface for the individual mailbox restore.

@@ -25,6 +25,8 @@ using Valmebex.Ux.Parts;
 using Valmebex.Ux.Parts.Wizards;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Advanced;
+using FmHelp = Valmebex.Oem.FmHelp;
+using Root = Valmebex.Ux.Parts.Root;
 
 namespace Valmebex.Ux.Views
 {
@@ -238,7 +240,7 @@ namespace Valmebex.Ux.Views
         private bool IsExchangeDAG()
         {
             bool dag = false;
-            if (_workload != null && _workload.Type == DataWorkLoadType.Exchange)
+            if (_workload != null && _workload.Type == DataWorkLoadType.ExchangeServer)
             {
                 if (_em == null)
                 {
@@ -272,11 +274,11 @@ namespace Valmebex.Ux.Views
                 // Only checks the matching module toggle and never unchecks the others. Its
                 // CheckedChanged event refreshes the cmdlet list. Errors, including a null
                 // workload, are traced and swallowed.
-                if (_workload.Type == DataWorkLoadType.Sql)
+                if (_workload.Type == DataWorkLoadType.SqlServer)
                 {
                     toolStripButtonCmdletsDpSql.Checked = true;
                 }
-                else if (_workload.Type == DataWorkLoadType.Exchange)
+                else if (_workload.Type == DataWorkLoadType.ExchangeServer)
                 {
                     toolStripButtonCmdletsDpExchange.Checked = true;
                 }
@@ -648,20 +650,20 @@ namespace Valmebex.Ux.Views
                     toolStripProgressBarCmd.Value = toolStripProgressBarCmd.Minimum;
 
 
-                    DpCommand.DpCommandType dpcmd = DpCommand.DpCommandType.Other;
+                    DpCommand.DpCommandType dpcmd = DpCommand.DpCommandType.DpUndefined;
                     // The generic path strips the tool prefix and starts the rest unchanged, with
                     // no server options added.
-                    if (_workload.Type == DataWorkLoadType.Sql)
+                    if (_workload.Type == DataWorkLoadType.SqlServer)
                     {
-                        dpcmd = DpCommand.DpCommandType.Sql;
+                        dpcmd = DpCommand.DpCommandType.DpSQL;
                         if (commandIn.ToLowerInvariant().StartsWith("tdpsqlc"))
                         {
                             commandIn = commandIn.Substring("tdpsqlc".Length).Trim();
                         }
                     }
-                    else if (_workload.Type == DataWorkLoadType.Exchange)
+                    else if (_workload.Type == DataWorkLoadType.ExchangeServer)
                     {
-                        dpcmd = DpCommand.DpCommandType.Exchange;
+                        dpcmd = DpCommand.DpCommandType.DpExchange;
                         if (commandIn.ToLowerInvariant().StartsWith("tdpexcc"))
                         {
                             commandIn = commandIn.Substring("tdpexcc".Length).Trim();
@@ -670,7 +672,7 @@ namespace Valmebex.Ux.Views
                     }
                     else if (_workload.Type == DataWorkLoadType.FileSystem)
                     {
-                        dpcmd = DpCommand.DpCommandType.FileSystem;
+                        dpcmd = DpCommand.DpCommandType.FcmFileSystem;
                         if (commandIn.ToLowerInvariant().StartsWith("fcmcli"))
                         {
                             commandIn = commandIn.Substring("fcmcli".Length).Trim();
@@ -946,10 +948,10 @@ namespace Valmebex.Ux.Views
             this.richTextBoxCmd.Enabled = false;
             toolStripProgressBarCmd.Value = toolStripProgressBarCmd.Minimum;
 
-            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.Other;
-            if (_workload.Type == DataWorkLoadType.Sql)
+            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.DpUndefined;
+            if (_workload.Type == DataWorkLoadType.SqlServer)
             {
-                cmd = DpCommand.DpCommandType.Sql;
+                cmd = DpCommand.DpCommandType.DpSQL;
                 string machine = Environment.MachineName.ToLowerInvariant();
                 if (commandIn.ToLowerInvariant().StartsWith("tdpsqlc"))
                 {
@@ -965,9 +967,9 @@ namespace Valmebex.Ux.Views
                     commandIn = commandIn + string.Format(" /sqlserver={0}", _workload.Name);
                 }
             }
-            else if (_workload.Type == DataWorkLoadType.Exchange)
+            else if (_workload.Type == DataWorkLoadType.ExchangeServer)
             {
-                cmd = DpCommand.DpCommandType.Exchange;
+                cmd = DpCommand.DpCommandType.DpExchange;
                 if (commandIn.ToLowerInvariant().StartsWith("tdpexcc"))
                 {
                     commandIn = commandIn.Substring("tdpexcc".Length).Trim();
@@ -982,7 +984,7 @@ namespace Valmebex.Ux.Views
             }
             else if (_workload.Type == DataWorkLoadType.FileSystem)
             {
-                cmd = DpCommand.DpCommandType.FileSystem;
+                cmd = DpCommand.DpCommandType.FcmFileSystem;
                 if (commandIn.ToLowerInvariant().StartsWith("fcmcli"))
                 {
                     commandIn = commandIn.Substring("fcmcli".Length).Trim();
@@ -1020,10 +1022,10 @@ namespace Valmebex.Ux.Views
             this.richTextBoxCmd.Enabled = false;
             toolStripProgressBarCmd.Value = toolStripProgressBarCmd.Minimum;
 
-            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.Other;
-            if (_workload.Type == DataWorkLoadType.Sql)
+            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.DpUndefined;
+            if (_workload.Type == DataWorkLoadType.SqlServer)
             {
-                cmd = DpCommand.DpCommandType.Sql;
+                cmd = DpCommand.DpCommandType.DpSQL;
                 string machine = Environment.MachineName.ToLowerInvariant();
                 if (commandIn.ToLowerInvariant().StartsWith("tdpsqlc"))
                 {
@@ -1038,9 +1040,9 @@ namespace Valmebex.Ux.Views
                         _workload.Name);
                 }
             }
-            else if (_workload.Type == DataWorkLoadType.Exchange)
+            else if (_workload.Type == DataWorkLoadType.ExchangeServer)
             {
-                cmd = DpCommand.DpCommandType.Exchange;
+                cmd = DpCommand.DpCommandType.DpExchange;
                 if (commandIn.ToLowerInvariant().StartsWith("tdpexcc"))
                 {
                     commandIn = commandIn.Substring("tdpexcc".Length).Trim();
@@ -1053,7 +1055,7 @@ namespace Valmebex.Ux.Views
             }
             else if (_workload.Type == DataWorkLoadType.FileSystem)
             {
-                cmd = DpCommand.DpCommandType.FileSystem;
+                cmd = DpCommand.DpCommandType.FcmFileSystem;
                 if (commandIn.ToLowerInvariant().StartsWith("fcmcli"))
                 {
                     commandIn = commandIn.Substring("fcmcli".Length).Trim();
@@ -1091,10 +1093,10 @@ namespace Valmebex.Ux.Views
             this.richTextBoxCmd.Enabled = false;
             toolStripProgressBarCmd.Value = toolStripProgressBarCmd.Minimum;
 
-            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.Other;
-            if (_workload.Type == DataWorkLoadType.Sql)
+            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.DpUndefined;
+            if (_workload.Type == DataWorkLoadType.SqlServer)
             {
-                cmd = DpCommand.DpCommandType.Sql;
+                cmd = DpCommand.DpCommandType.DpSQL;
                 string machine = Environment.MachineName.ToLowerInvariant();
                 if (commandIn.ToLowerInvariant().StartsWith("tdpsqlc"))
                 {
@@ -1109,9 +1111,9 @@ namespace Valmebex.Ux.Views
                         _workload.Name);
                 }
             }
-            else if (_workload.Type == DataWorkLoadType.Exchange)
+            else if (_workload.Type == DataWorkLoadType.ExchangeServer)
             {
-                cmd = DpCommand.DpCommandType.Exchange;
+                cmd = DpCommand.DpCommandType.DpExchange;
                 if (commandIn.ToLowerInvariant().StartsWith("tdpexcc"))
                 {
                     commandIn = commandIn.Substring("tdpexcc".Length).Trim();
@@ -1124,7 +1126,7 @@ namespace Valmebex.Ux.Views
             }
             else if (_workload.Type == DataWorkLoadType.FileSystem)
             {
-                cmd = DpCommand.DpCommandType.FileSystem;
+                cmd = DpCommand.DpCommandType.FcmFileSystem;
                 if (commandIn.ToLowerInvariant().StartsWith("fcmcli"))
                 {
                     commandIn = commandIn.Substring("fcmcli".Length).Trim();
@@ -1163,19 +1165,19 @@ namespace Valmebex.Ux.Views
             this.richTextBoxCmd.Enabled = false;
             toolStripProgressBarCmd.Value = toolStripProgressBarCmd.Minimum;
 
-            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.Other;
-            if (_workload.Type == DataWorkLoadType.Sql)
+            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.DpUndefined;
+            if (_workload.Type == DataWorkLoadType.SqlServer)
             {
-                cmd = DpCommand.DpCommandType.Sql;
+                cmd = DpCommand.DpCommandType.DpSQL;
                 string machine = Environment.MachineName.ToLowerInvariant();
                 if (commandIn.ToLowerInvariant().StartsWith("tdpsqlc"))
                 {
                     commandIn = commandIn.Substring("tdpsqlc".Length).Trim();
                 }
             }
-            else if (_workload.Type == DataWorkLoadType.Exchange)
+            else if (_workload.Type == DataWorkLoadType.ExchangeServer)
             {
-                cmd = DpCommand.DpCommandType.Exchange;
+                cmd = DpCommand.DpCommandType.DpExchange;
                 if (commandIn.ToLowerInvariant().StartsWith("tdpexcc"))
                 {
                     commandIn = commandIn.Substring("tdpexcc".Length).Trim();
@@ -1184,7 +1186,7 @@ namespace Valmebex.Ux.Views
             }
             else if (_workload.Type == DataWorkLoadType.FileSystem)
             {
-                cmd = DpCommand.DpCommandType.FileSystem;
+                cmd = DpCommand.DpCommandType.FcmFileSystem;
                 if (commandIn.ToLowerInvariant().StartsWith("fcmcli"))
                 {
                     commandIn = commandIn.Substring("fcmcli".Length).Trim();
@@ -1266,11 +1268,11 @@ namespace Valmebex.Ux.Views
             this.richTextBoxCmd.Enabled = false;
             toolStripProgressBarCmd.Value = toolStripProgressBarCmd.Minimum;
 
-            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.Other;
+            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.DpUndefined;
             string machine = Environment.MachineName.ToLowerInvariant();
-            if (_workload.Type == DataWorkLoadType.Sql)
+            if (_workload.Type == DataWorkLoadType.SqlServer)
             {
-                cmd = DpCommand.DpCommandType.Sql;
+                cmd = DpCommand.DpCommandType.DpSQL;
                 if (commandIn.ToLowerInvariant().StartsWith("tdpsqlc"))
                 {
                     commandIn = commandIn.Substring("tdpsqlc".Length).Trim();
@@ -1282,9 +1284,9 @@ namespace Valmebex.Ux.Views
                         _workload.Name);
                 }
             }
-            else if (_workload.Type == DataWorkLoadType.Exchange)
+            else if (_workload.Type == DataWorkLoadType.ExchangeServer)
             {
-                cmd = DpCommand.DpCommandType.Exchange;
+                cmd = DpCommand.DpCommandType.DpExchange;
                 if (commandIn.ToLowerInvariant().StartsWith("tdpexcc"))
                 {
                     commandIn = commandIn.Substring("tdpexcc".Length).Trim();
@@ -1299,7 +1301,7 @@ namespace Valmebex.Ux.Views
             }
             else if (_workload.Type == DataWorkLoadType.FileSystem)
             {
-                cmd = DpCommand.DpCommandType.FileSystem;
+                cmd = DpCommand.DpCommandType.FcmFileSystem;
                 if (commandIn.ToLowerInvariant().StartsWith("fcmcli"))
                 {
                     commandIn = commandIn.Substring("fcmcli".Length).Trim();
@@ -1336,10 +1338,10 @@ namespace Valmebex.Ux.Views
             this.richTextBoxCmd.Enabled = false;
             toolStripProgressBarCmd.Value = toolStripProgressBarCmd.Minimum;
 
-            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.Other;
-            if (_workload.Type == DataWorkLoadType.Sql)
+            DpCommand.DpCommandType cmd = DpCommand.DpCommandType.DpUndefined;
+            if (_workload.Type == DataWorkLoadType.SqlServer)
             {
-                cmd = DpCommand.DpCommandType.Sql;
+                cmd = DpCommand.DpCommandType.DpSQL;
                 string machine = Environment.MachineName.ToLowerInvariant();
                 if (commandIn.ToLowerInvariant().StartsWith("tdpsqlc"))
                 {
@@ -1361,9 +1363,9 @@ namespace Valmebex.Ux.Views
                         _workload.Name);
                 }
             }
-            else if (_workload.Type == DataWorkLoadType.Exchange)
+            else if (_workload.Type == DataWorkLoadType.ExchangeServer)
             {
-                cmd = DpCommand.DpCommandType.Exchange;
+                cmd = DpCommand.DpCommandType.DpExchange;
                 if (commandIn.ToLowerInvariant().StartsWith("tdpexcc"))
                 {
                     commandIn = commandIn.Substring("tdpexcc".Length).Trim();
@@ -1384,7 +1386,7 @@ namespace Valmebex.Ux.Views
             }
             else if (_workload.Type == DataWorkLoadType.FileSystem)
             {
-                cmd = DpCommand.DpCommandType.FileSystem;
+                cmd = DpCommand.DpCommandType.FcmFileSystem;
                 if (commandIn.ToLowerInvariant().StartsWith("fcmcli"))
                 {
                     commandIn = commandIn.Substring("fcmcli".Length).Trim();
@@ -1581,7 +1583,7 @@ namespace Valmebex.Ux.Views
                 string[] commands = command.Split('\n');
                 string cmdOption = null; ;
                 string c = null;
-                if (_workload.Type == DataWorkLoadType.Sql)
+                if (_workload.Type == DataWorkLoadType.SqlServer)
                 {
                     foreach (string cOption in commands)
                     {
@@ -1665,7 +1667,7 @@ namespace Valmebex.Ux.Views
                     }
                     cmdOption = StringUtils.Quoted(Folders.DpSqlFolder);
                 }
-                else if (_workload.Type == DataWorkLoadType.Exchange)
+                else if (_workload.Type == DataWorkLoadType.ExchangeServer)
                 {
                     foreach (string option in commands)
                     {
@@ -2202,8 +2204,8 @@ namespace Valmebex.Ux.Views
                 {
                     switch (_workload.Type)
                     {
-                        case DataWorkLoadType.Exchange: dataworkLoad = FmString.DataProtectionForExchange; break;
-                        case DataWorkLoadType.Sql:
+                        case DataWorkLoadType.ExchangeServer: dataworkLoad = FmString.DataProtectionForExchange; break;
+                        case DataWorkLoadType.SqlServer:
                             dataworkLoad = FmString.DataProtectionForSQL;
                             if (!_workload.Name.ToLowerInvariant().Trim().Equals(Environment.MachineName.ToLowerInvariant()))
                             {
@@ -2211,7 +2213,7 @@ namespace Valmebex.Ux.Views
                             }
                             break;
                         // Db2 shares the file-system label.
-                        case DataWorkLoadType.Db2:
+                        case DataWorkLoadType.Volumes:
                         case DataWorkLoadType.FileSystem: dataworkLoad = string.Format(FmString.FcmForFileSystems, "Taltavel Storage FlashCopy Manager"); break;
                     };
                 }
@@ -2237,11 +2239,11 @@ namespace Valmebex.Ux.Views
                 {
                     switch (_workload.Type)
                     {
-                        case DataWorkLoadType.Exchange:
+                        case DataWorkLoadType.ExchangeServer:
                             sb.AppendLine(FmString.Tip14);
                             sb.AppendLine(FmString.Tip15);
                             break;
-                        case DataWorkLoadType.Sql:
+                        case DataWorkLoadType.SqlServer:
                             sb.AppendLine(FmString.Tip14);
                             sb.AppendLine(FmString.Tip16);
                             if (!_workload.Name.ToLowerInvariant().Trim().Equals(Environment.MachineName.ToLowerInvariant()))
@@ -2636,7 +2638,7 @@ namespace Valmebex.Ux.Views
                 string s = _cmdInProgress ? "Cancel Refresh" : FmString.Refresh;
                 _actionRefresh.DisplayName = s;
                 _actionRefresh.Enabled = true;
-                _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Commands);
+                _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.automateTab);
             }
         }
 

@@ -85,7 +85,7 @@ namespace Valmebex.Ux.Views
                 case StartPageDataKey.Reporting: return nodes.OfType<ReportingScopeNode>().FirstOrDefault();
                 case StartPageDataKey.Scheduling: return nodes.OfType<SchedulingScopeNode>().FirstOrDefault();
                 case StartPageDataKey.FavoriteLinks: return nodes.OfType<FavoriteLinksScopeNode>().FirstOrDefault();
-                case StartPageDataKey.ProtectExchange: workloadType = DataWorkLoadType.Exchange; break;
+                case StartPageDataKey.ProtectExchange: workloadType = DataWorkLoadType.ExchangeServer; break;
                 case StartPageDataKey.ProtectFileSystem: workloadType = DataWorkLoadType.FileSystem; break;
             }
             var type = workloadType;

@@ -105,7 +105,7 @@ namespace Valmebex.Ux.Wizards
         }
 
         // methods
-        private async Task InitializePage()
+        private async System.Threading.Tasks.Task InitializePage()
         {
             // Major version 6 or higher means Vista or later; on older systems the diagnostics
             // option is hidden and forced off, so IsOkayToContinue always returns OK there.

@@ -3,8 +3,8 @@ namespace Valmebex.Ux.Wizards
     using System.Collections.Generic;
     using System.Threading;
     using Valmebex.Tasks;
-    using Valmebex.Ux.Wizards.TaskManagers;
     using Valmebex.Resources.Messages;
+    using Dp.Common;
 
     public class Task
     {
@@ -13,7 +13,7 @@ namespace Valmebex.Ux.Wizards
         /// </summary>
         public List<IssueInfo> Issues { get; private set; }
 
-        public IssueResolverForm.IssueDisplayType IssueType { get; set; }
+        public IssueDisplayType IssueType { get; set; }
 
         public TaskId Id { get; set; }
 

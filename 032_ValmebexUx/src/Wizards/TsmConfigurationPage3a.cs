@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Dp.Client;
 using Valmebex.Diagnostics.Tracing;
-using Fm.MyComputer.Parts.Dp;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Common;
 using fm.PowerShellSupport;
@@ -48,7 +47,7 @@ namespace Valmebex.Ux.Wizards
             _excControlList.Add(textBoxDpClient4);
         }
 
-        public override async Task SetActiveAsync()
+        public override async System.Threading.Tasks.Task SetActiveAsync()
         {
             _configureSql = Convert.ToBoolean(WizardForm.Context["configureDpSql"]);
             _configureExchange = Convert.ToBoolean(WizardForm.Context["configureDpExchange"]);
@@ -132,7 +131,7 @@ namespace Valmebex.Ux.Wizards
             return isValid;
         }
 
-        async private Task RefreshPage()
+        async private System.Threading.Tasks.Task RefreshPage()
         {
             // The label text is the format template. The first call replaces its placeholder, so
             // later refreshes (on Load and on every activation) find nothing left to replace and

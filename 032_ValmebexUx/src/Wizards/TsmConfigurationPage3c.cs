@@ -32,7 +32,7 @@ namespace Valmebex.Ux.Wizards
             InitializeComponent();
         }
 
-        public override async Task SetActiveAsync()
+        public override async System.Threading.Tasks.Task SetActiveAsync()
         {
             _configureSql = Convert.ToBoolean(WizardForm.Context["configureDpSql"]);
             _configureExchange = Convert.ToBoolean(WizardForm.Context["configureDpExchange"]);
@@ -75,7 +75,7 @@ namespace Valmebex.Ux.Wizards
             return thisResult;
         }
 
-        private async Task RefreshPage()
+        private async System.Threading.Tasks.Task RefreshPage()
         {
             PoSh posh = new PoSh();
             List<ErrorRecord> errors = new List<ErrorRecord>();

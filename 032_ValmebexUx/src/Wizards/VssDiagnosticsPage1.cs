@@ -91,7 +91,7 @@ namespace Valmebex.Ux.Wizards
         /// Action done when page became active       
         /// </summary>
         /// <returns>task</returns>
-        public override async Task SetActiveAsync()
+        public override async System.Threading.Tasks.Task SetActiveAsync()
         {
             // Loads only on the first activation; returning to this page keeps the volumes the
             // user already checked.
@@ -180,7 +180,7 @@ namespace Valmebex.Ux.Wizards
         /// Initialize the page
         /// </summary>
         /// <returns>task</returns>
-        private async Task InitializePage()
+        private async System.Threading.Tasks.Task InitializePage()
         {
             // Any exception below is traced and swallowed, so the resync option simply stays
             // hidden if the license check fails.
@@ -526,7 +526,7 @@ namespace Valmebex.Ux.Wizards
 
         #region Background Worker and Its Helper Methods
 
-        private async Task UpdateVolumesAsync()
+        private async System.Threading.Tasks.Task UpdateVolumesAsync()
         {
             using (new TraceMethod(Tm.TraceFm))
             {
@@ -577,7 +577,7 @@ namespace Valmebex.Ux.Wizards
             }
         }
 
-        private async Task UpdateProvidersAsync()
+        private async System.Threading.Tasks.Task UpdateProvidersAsync()
         {
             using (new TraceMethod(Tm.TraceFm))
             {
@@ -625,7 +625,7 @@ namespace Valmebex.Ux.Wizards
             }
         }
 
-        private async Task UpdateWritersAsync()
+        private async System.Threading.Tasks.Task UpdateWritersAsync()
         {
             using (new TraceMethod(Tm.TraceFm))
             {
@@ -670,7 +670,7 @@ namespace Valmebex.Ux.Wizards
             }
         }
 
-        private async Task UpdateSnapshotsAsync()
+        private async System.Threading.Tasks.Task UpdateSnapshotsAsync()
         {
             using (new TraceMethod(Tm.TraceFm))
             {

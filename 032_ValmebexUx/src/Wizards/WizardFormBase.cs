@@ -167,7 +167,7 @@ namespace Valmebex.Ux.Wizards
       this.CurrentPage = page;
     }
 
-    public async Task ShowPageAsync(string pageName)
+    public async System.Threading.Tasks.Task ShowPageAsync(string pageName)
     {
       if (!_pageDictionary.ContainsKey(pageName))
         throw new ArgumentOutOfRangeException("pageName", string.Format("Invalid pageName {0}", pageName));

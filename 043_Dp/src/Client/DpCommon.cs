@@ -82,6 +82,26 @@ namespace Dp.Client
             Exchange,
             FileSystem,
             Common,
+            Unknown,
+            VssRequestor,
+        };
+
+        #endregion
+
+        #region SmallImageIndex enum
+
+        /// <summary>
+        /// A workload node's image in the console's small images: the database, mailbox and
+        /// folder images, with their overlaid error images when not protected.
+        /// </summary>
+        public enum SmallImageIndex
+        {
+            ProtectedVolumes = 15,
+            UnprotectedVolumes = 16,
+            ProtectedMSExchange = 23,
+            UnprotectedMSExchange = 24,
+            ProtectedSQLServers = 4,
+            UnprotectedSQLServers = 5,
         };
 
         #endregion
@@ -148,6 +168,8 @@ namespace Dp.Client
             NoCfgFileForDp,
             CfgOptNodeNameMismatch,
             TsmServerTypeMismatchForDpAndVss,
+            DsmOptForVssIsForLocalServer,
+            DsmOptForVssIsForTsmServer,
         };
 
 

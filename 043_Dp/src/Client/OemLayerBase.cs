@@ -397,7 +397,13 @@ namespace Dp.Client
         {
             FCM = 0,
             FCMTSM = 1,
-            TSM = 2
+            TSM = 2,
+            Exchange,
+            Read,
+            Enable,
+            Hide,
+            StandAloneVisible,
+            WorkstationVisible
         }
 
         public enum OemBrand

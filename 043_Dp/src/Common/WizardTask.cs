@@ -29,7 +29,8 @@ namespace Dp.Common
          DpExchangeLicensePrompt,
          FcmLicensePrompt,
          Text,
-         List
+         List,
+         Configuration
       }
       public string Issue { get; set; }
       public string Resolution { get; set; }

@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
 using Valmebex.Ux.BaseClasses;
-using Valmebex.Ux.Parts.DataWorkloadRootScopeNode;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Properties;
-using Valmebex.Ux.Storage;
 using Valmebex.Ux.Views;
 using Valmebex.Ux.Workloads.Exchange.Forms;
 using Valmebex.Ux.Workloads.FileSystem.Forms;
@@ -153,7 +151,7 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
 
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     // With tracing enabled, the trace file is deleted so each initialization
                     // starts a fresh trace.
                     if (Settings.Default.ExcTraceEnableDp) Tm.DeleteTraceFile(Valmebex.Common.Files.TraceFileExc);
@@ -205,7 +203,7 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
 
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     if (Settings.Default.SqlTraceEnableDp) Tm.DeleteTraceFile(Valmebex.Common.Files.TraceFileSql);
 
                     // create the restore control (everything is delayed until OnShow is called)
@@ -249,7 +247,7 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
 
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     computer = ScopeNodeManager.GetIComputer(MyComputerScopeNode);
                     // This follows the same rule as Initialize and the tab handler: an Exchange
                     // node with IsExchangeMRIsConfig always shows the restore panel, whatever tab
@@ -261,7 +259,7 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
                     else if (index == tabAutomate) await _selectableItemsControl.OnShowAsync();
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     if (index == tabBackup) await _userSqlBackupControl.OnShow(false);
                     else if (index == tabRestore) await _userSqlRestoreControl.OnShow(false);
                     else if (index == tabAutomate) await _selectableItemsControl.OnShowAsync();
@@ -315,11 +313,11 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
             tabPageBackup.Controls.Clear();
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     tabPageBackup.Controls.Add(_userExchangeBackupControl);
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     tabPageBackup.Controls.Add(_userSqlBackupControl);
                     break;
 
@@ -342,14 +340,14 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
                 tabPageRestore.Controls.Clear();
                 switch (_workload.Type)
                 {
-                    case DataWorkLoadType.BackupExchange:
+                    case DataWorkLoadType.ExchangeServer:
                         tabPageRestore.Controls.Add(_userExchangeRestoreControl);
                         // The Exchange and SQL restore panels reload their properties when
                         // attached; the file system panel does not.
                         _userExchangeRestoreControl.HandlePropertiesRefreshed();
                         break;
  
-                    case DataWorkLoadType.SQL:
+                    case DataWorkLoadType.SqlServer:
                         tabPageRestore.Controls.Add(_userSqlRestoreControl);
                         _userSqlRestoreControl.HandlePropertiesRefreshed();
                         break;
@@ -396,11 +394,11 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
         {
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     _userExchangeBackupControl.HandleAction(action);
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     _userSqlBackupControl.HandleAction(action);
                     break;
 
@@ -414,11 +412,11 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
         {
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     _userExchangeRestoreControl.HandleAction(action);
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     _userSqlRestoreControl.HandleAction(action);
                     break;
 
@@ -436,12 +434,12 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
         {
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     _userExchangeRestoreControl.HandleAction(action);
                     DisplayActivity(Settings.Default.ExcAutomateDisplayActivity);
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     _userSqlRestoreControl.HandleAction(action);
                     DisplayActivity(Settings.Default.SqlAutomateDisplayActivity);
                     break;
@@ -459,11 +457,11 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
         {
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     DisplayActivity(Settings.Default.ExcProtectDisplayActivity);
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     DisplayActivity(Settings.Default.SqlProtectDisplayActivity);
                     break;
 
@@ -477,11 +475,11 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
         {
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     DisplayActivity(Settings.Default.ExcRecoverDisplayActivity);
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     DisplayActivity(Settings.Default.SqlRecoverDisplayActivity);
                     break;
 
@@ -495,11 +493,11 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
         {
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     DisplayActivity(Settings.Default.ExcAutomateDisplayActivity);
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     DisplayActivity(Settings.Default.SqlAutomateDisplayActivity);
                     break;
 
@@ -577,7 +575,7 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
             // backup and restore panels rebuild their action menus here.
             switch (_workload.Type)
             {
-                case DataWorkLoadType.BackupExchange:
+                case DataWorkLoadType.ExchangeServer:
                     switch (tabControl1.SelectedIndex)
                     {
                         case tabBackup:
@@ -596,7 +594,7 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
                     }
                     break;
 
-                case DataWorkLoadType.SQL:
+                case DataWorkLoadType.SqlServer:
                     switch (tabControl1.SelectedIndex)
                     {
                         case tabBackup:
@@ -647,7 +645,7 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
             int consoleSelectedIndex;
 
             computer = ScopeNodeManager.GetIComputer(MyComputerScopeNode);
-            if (computer != null && computer.IsExchangeMRIsConfig && _workload.Type == DataWorkLoadType.BackupExchange)
+            if (computer != null && computer.IsExchangeMRIsConfig && _workload.Type == DataWorkLoadType.ExchangeServer)
             {
                 consoleSelectedIndex = tabControl1.SelectedIndex;
                 // Forcing index 1 (tabRestore) re-enters this handler once. On that pass the index

@@ -1,14 +1,10 @@
 using Valmebex.Compression;
 using Valmebex.Diagnostics.Tracing;
-using Valmebex.Mapi.Sdk;
 using Valmebex.Security;
 using Valmebex.Tasks;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts.Root;
-using Valmebex.Ux.Parts.Setup;
 using Dp.Client;
-using Dp.Client.DpDal;
-using Dp.Client.Models;
 using Valmebex.ProcessUtils;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Valmebex.Common;
-using Valmebex.Common.Messages;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Models;
 using Microsoft.ManagementConsole;

@@ -3,11 +3,10 @@ namespace Valmebex.Ux.Parts.Forms
     using System;
     using Capability.Contracts.Sql;
     using Capability.Manager.Sql;
-    using Diagnostics.Tracing;
+    using Valmebex.Diagnostics.Tracing;
     using Valmebex;
     using Valmebex.Tasks;
     using Resources.Messages;
-    using Ux.ResultsDetails;
     using Ux.Workloads.SQL.Objects;
 
     public class SqlOptionHelper

@@ -7,16 +7,13 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using Microsoft.ManagementConsole;
-using Microsoft.Reporting.WinForms;
 
 // Valmebex namespaces
 using Valmebex.Diagnostics.Tracing;
-using Valmebex.Models.Exchange;
 using Valmebex.Scheduler;
 using Valmebex.Mapi;
 using Valmebex.Ux;
 using Valmebex.Common;
-using Valmebex.Common.Extensions;
 using static Valmebex.Common.Constants;
 using Valmebex.Resources.Messages;
 

@@ -5,7 +5,6 @@ using Valmebex.Security;
 using Valmebex.Tasks;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts.Root;
-using Valmebex.Ux.Parts.Setup;
 using Valmebex.Ux.Properties;
 using Valmebex.Xml;
 using Dp.Client;
@@ -14,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Dp.Client.DpDal;
 
 namespace Valmebex.Ux.Parts.Forms
 {

@@ -22,7 +22,6 @@ using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Tasks;
-using Valmebex.Ux.Languages;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Workloads.Common;
 using Valmebex.Ux.Workloads.Common.Objects;

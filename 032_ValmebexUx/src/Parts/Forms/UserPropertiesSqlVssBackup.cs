@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Valmebex.Common;
-using Valmebex.Common.Resources;
-using Valmebex.Common.Strings;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Images;
 using Valmebex.Resources.Messages;
@@ -12,10 +10,7 @@ using Valmebex.Tasks;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts.Forms;
 using Valmebex.Ux.Workloads.SQL.Objects;
-using Valmebex.Ux.Workloads.SQL.UI;
 
-using Tsm.Server.Shared.Constants;
-using Tsm.Server.Shared.UI;
 
 using Dp.Client;
 
@@ -367,12 +362,13 @@ namespace Valmebex.Ux.Parts.Forms
 
             try
             {
-                 Oem.OemLayer.OemVisibility visibility =Valmebex.Oem.OemLayer.Visibility;
-                bool serverConfigured = Oem.OemLayer.IsConnectedToFcmServer();
+                 OemLayer oem = new OemLayer();
+                 OemLayerBase.OemVisibility visibility = oem.Visibility;
+                bool serverConfigured = oem.IsConnectedToFcmServer;
 
                  // If reading visibility throws, the flags keep their previous values, which start
                  // false.
-                 if (visibility == Oem.OemLayer.OemVisibility.All)
+                 if (visibility == OemLayerBase.OemVisibility.FCMTSM)
                 {
                     if (serverConfigured)
                     {
@@ -385,12 +381,12 @@ namespace Valmebex.Ux.Parts.Forms
                         _isTsmConfigured = true;
                     }
                 }
-                else if (visibility == Oem.OemLayer.OemVisibility.TsmOnly)
+                else if (visibility == OemLayerBase.OemVisibility.TSM)
                 {
                     _isLocalConfigured = false;
                     _isTsmConfigured = true;
                 }
-                else if (visibility == Oem.OemLayer.OemVisibility.None)
+                else if (visibility == OemLayerBase.OemVisibility.FCM)
                 {
                     if (serverConfigured)
                     {

@@ -14,11 +14,9 @@ using Valmebex.Mapi.Exchange;
 using Valmebex.Model;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Resources.Messages;
-using Fm.WMI;
 using Capability.Contracts.Exchange;
 using System.ServiceProcess;
 using System.Management.Automation;
-using Fm.PowerShell;
 using Valmebex.Ux.Wizards;
 
 namespace Valmebex.Ux.Parts.Wizards
@@ -47,7 +45,7 @@ namespace Valmebex.Ux.Parts.Wizards
             _wizardForm.MyComputerScopeNode = computerScopeNode;
         }
 
-        public async Task RefreshAsync(string computerName)
+        public async System.Threading.Tasks.Task RefreshAsync(string computerName)
         {
             var computer = Root.ScopeNodeManager.GetIComputer(_wizardForm.MyComputerScopeNode);
 

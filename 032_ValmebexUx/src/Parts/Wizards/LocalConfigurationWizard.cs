@@ -53,7 +53,7 @@ namespace Valmebex.Ux.Parts.Wizards
         /// </summary>
         /// <param name="computerName">The computer name on which the wizard
         /// should run for the configuration.</param>
-        public async Task RefreshAsync(string computerName)
+        public async System.Threading.Tasks.Task RefreshAsync(string computerName)
         {
             Valmebex.Model.IComputer computer =
                 Root.ScopeNodeManager.GetIComputer(_wizardForm.MyComputerScopeNode);

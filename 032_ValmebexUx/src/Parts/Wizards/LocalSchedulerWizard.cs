@@ -43,7 +43,7 @@ namespace Valmebex.Ux.Parts.Wizards
             _wizardForm.MyComputerScopeNode = myComputerScopeNode;
         }
 
-        public async Task RefreshAsync(string computerName)
+        public async System.Threading.Tasks.Task RefreshAsync(string computerName)
         {
             OemLayer oemLayer = new OemLayer();
 

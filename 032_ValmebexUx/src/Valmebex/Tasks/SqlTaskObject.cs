@@ -27,6 +27,7 @@ namespace Valmebex.Tasks
     ///////////////////////////////////////////////////////////////////////////////////////////////
     public enum WorkloadTaskStatusOperation
     {
+        None,
         Normal,
         LegacyBackup,
         LegacyRestore,

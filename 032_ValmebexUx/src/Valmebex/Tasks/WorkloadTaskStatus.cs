@@ -6,29 +6,6 @@ using Capability.Contracts.Common;
 
 namespace Valmebex.Tasks
 {
-    public enum WorkloadTaskStatusType
-    {
-        Sql,
-        Exchange,
-        Filesystem
-    }
-
-    public enum WorkloadTaskStatusOperation
-    {
-        None,
-        Normal,
-        LegacyBackup,
-        LegacyRestore,
-        LegacyRestoreVerifyOnly,
-        LegacyInactivate,
-        VssBackup,
-        VssBackupLocal,
-        VssBackupDelete,
-        VssRestore,
-        VssRestoreLocal,
-        ImrBatchRestore
-    }
-
     /// <summary>
     /// A task's progress as the engine reports it (the counts of ICommonTaskStatusDetails under
     /// the same names), overall and per object in Components; the status forms bind to it.

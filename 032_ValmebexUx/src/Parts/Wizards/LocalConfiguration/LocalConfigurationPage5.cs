@@ -61,7 +61,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
         /// license state is current each time the page is shown. These awaits sit outside the try,
         /// so an exception from a refresh reaches the caller instead of being traced here.
         /// </summary>
-        public override async Task SetActiveAsync()
+        public override async System.Threading.Tasks.Task SetActiveAsync()
         {
             _icomputer = Root.ScopeNodeManager.GetIComputer(WizardForm.MyComputerScopeNode);
             _vssMgr = new Dp.Client.VssRequestorManager(_icomputer);
@@ -127,7 +127,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
         /// saving is traced, and the wizard still continues. If the page was never initialized,
         /// nothing is saved.
         /// </summary>
-        public override async Task<bool> IsOkayToContinueAsync()
+        public override async System.Threading.Tasks.Task<bool> IsOkayToContinueAsync()
         {
             Tm.TraceEnter(Tm.TraceFm);
             var isOkayToContinue = true;

@@ -239,10 +239,4 @@ namespace Valmebex.Ux.Workloads.Common.Forms
             buttonClose.Location = new System.Drawing.Point(xPosition, buttonClose.Location.Y);
         }
     }
-
-    public delegate void OperationCompleteAction();
-
-    public delegate void DetailsButtonAction(bool displayDetails);
-
-    public delegate void CloseButtonAction();
 }

@@ -597,7 +597,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                 {
                     //Create the form used to display the error details
                     IssueResolverForm issueResolverForm = new IssueResolverForm();
-                    issueResolverForm.DisplayType = IssueDisplayType.Message;
+                    issueResolverForm.DisplayType = IssueDisplayType.ListWithoutResolution;
                     issueResolverForm.MinimizeBox = false;
                     issueResolverForm.MaximizeBox = false;
 

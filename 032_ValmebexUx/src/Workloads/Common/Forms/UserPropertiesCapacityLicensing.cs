@@ -105,7 +105,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         tsmData.NodeInstanceId = FmPropertySheet.MyComputerScopeNode.NodeInstanceId;
                         switch (FmPropertySheet.WorkloadType)
                         {
-                            case DpCommon.WorkloadType.Filesystem:
+                            case DpCommon.WorkloadType.FileSystem:
                                 IFsContext fsContext = new FsContext() as IFsContext;
                                 tsmData.Context = fsContext;
                                 break;
@@ -115,7 +115,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                                 tsmData.Context = excContext;
                                 break;
 
-                            case DpCommon.WorkloadType.Sql:
+                            case DpCommon.WorkloadType.SQL:
                                 ISqlContext sqlContext = new SqlContext() as ISqlContext;
                                 tsmData.Context = sqlContext;
                                 break;
@@ -155,7 +155,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
             tsmData.WorkloadType = FmPropertySheet.WorkloadType;
             switch (FmPropertySheet.WorkloadType)
             {
-                case DpCommon.WorkloadType.Filesystem:
+                case DpCommon.WorkloadType.FileSystem:
                     IFsContext fsContext = new FsContext() as IFsContext;
                     tsmData.Context = fsContext;
                     break;
@@ -165,7 +165,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                     tsmData.Context = excContext;
                     break;
 
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     ISqlContext sqlContext = new SqlContext() as ISqlContext;
                     tsmData.Context = sqlContext;
                     break;
@@ -186,7 +186,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
             switch (FmPropertySheet.WorkloadType)
             {
-                case DpCommon.WorkloadType.Filesystem:
+                case DpCommon.WorkloadType.FileSystem:
                     IFsContext fsContext = tsmData.Context as IFsContext;
                     ICapabilityManagerFileSystem fsCapMgr = CapabilityManagerFileSystemFactory.Create();
                     fsCapMgr.TraceMMC = TraceCallback;
@@ -234,7 +234,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                     }
 
                     break;
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     ISqlContext sqlContext = tsmData.Context as ISqlContext;
                     ICapabilityManagerSql sqlCapMgr = CapabilityManagerSqlFactory.Create();
                     sqlCapMgr.TraceMMC = TraceCallback;
@@ -295,7 +295,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
             // _computerName and _psCredential are both null when the scope node is local; the same
             // call is used for both cases.
-            IStatus status = _dcr.TestPathCmdlet(ref exists, ref parameters, _computerName, _psCredential);
+            IStatus status = _dcr.TestPathCmdlet(out exists, ref parameters, _computerName, _psCredential);
             Tm.TraceInformation(Tm.TraceFm, "Checking if folder '{0}' exists on computer '{1}'. Exists: '{2}' RC: '{3}' Message: '{4}'",
                 folder, _computerName, exists, status.RC, status.Messages.ToArray());
 
@@ -381,7 +381,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
             switch (FmPropertySheet.WorkloadType)
             {
-                case DpCommon.WorkloadType.Filesystem:
+                case DpCommon.WorkloadType.FileSystem:
                     IFsContext fsContext = tsmData.Context as IFsContext;
                     isGood = SavePageCfgDataFileSystem(fsContext);
                     break;
@@ -389,7 +389,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                     IExcContext excContext = tsmData.Context as IExcContext;
                     isGood = SavePageCfgDataExchange(excContext);
                     break;
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     ISqlContext sqlContext = tsmData.Context as ISqlContext;
                     isGood = SavePageCfgDataSql(sqlContext);
                     break;

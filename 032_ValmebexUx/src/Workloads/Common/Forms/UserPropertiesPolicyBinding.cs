@@ -271,7 +271,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                     #endregion
 
                     #region Sql
-                    case DpCommon.WorkloadType.Sql:
+                    case DpCommon.WorkloadType.SQL:
                         string searchPattern = "*";
 
                         ISqlContext sqlContext = new SqlContext();
@@ -555,7 +555,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
                     tsmData.Context = excContext;
                     break;
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     ISqlContext sqlContext = new SqlContext()
                     {
                         Policy = policy
@@ -664,7 +664,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
                     tsmData.Context = excContext;
                     break;
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     ICapabilityManagerSql objSqlMgr = CapabilityManagerSqlFactory.Create(null);
                     objSqlMgr.TraceMMC = TraceCallback;
 
@@ -743,7 +743,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                             messages = status.Messages;
                         }
                         break;
-                    case DpCommon.WorkloadType.Sql:
+                    case DpCommon.WorkloadType.SQL:
                         ISqlContext sqlContext = tsmData.Context as ISqlContext;
                         if (sqlContext != null && sqlContext.Status != null)
                         {
@@ -853,7 +853,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                                                        "COPY"
                                                      };
                     break;
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     _backupType = new List<string>() { 
                                                        "*", 
                                                        "FULL",
@@ -1027,7 +1027,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         cfgFile = Valmebex.Common.Files.DpExchangeCfgFile;
                     }
 
-                    else if (workloadType == DpCommon.WorkloadType.Sql)
+                    else if (workloadType == DpCommon.WorkloadType.SQL)
                     {
                         cfgFile = Valmebex.Common.Files.DpSqlCfgFile;
                     }
@@ -1132,7 +1132,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         cfgFile = Valmebex.Common.Files.DpExchangeCfgFile;
                     }
 
-                    else if (workloadType == DpCommon.WorkloadType.Sql)
+                    else if (workloadType == DpCommon.WorkloadType.SQL)
                     {
                         cfgFile = Valmebex.Common.Files.DpSqlCfgFile;
                     }

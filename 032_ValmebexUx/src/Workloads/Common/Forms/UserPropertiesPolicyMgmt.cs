@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Valmebex.Ux.Parts.Forms;
 using Valmebex.Tasks;
 using Valmebex.Ux.Workloads.Common.Objects;
-using Valmebex.Ux.Workloads.Common.Properties;
 using System.Text.RegularExpressions;
 using Capability.Contracts.FileSystem;
 using Capability.Contracts.Exchange;
@@ -117,7 +116,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         tsmData.Context = context;
                         break;
                     }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     {
                         SqlContext context = new SqlContext()
                         {
@@ -166,7 +165,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         tsmData.Context = context;
                         break;
                     }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     {
                         SqlContext context = new SqlContext()
                         {
@@ -293,7 +292,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         tsmData.Context = context;
                         break;
                     }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     {
                         ICapabilityManagerSql sqlCapabilityManagerSql = Capability.Manager.Sql.CapabilityManagerSqlFactory.Create(null);
                         sqlCapabilityManagerSql.TraceMMC = TraceCallback;
@@ -399,7 +398,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         tsmData.Context = context;
                         break;
                     }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     {
                         ICapabilityManagerSql sqlCapabilityManagerSql = CapabilityManagerSqlFactory.Create(null);
                         sqlCapabilityManagerSql.TraceMMC = TraceCallback;
@@ -493,7 +492,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         tsmData.Context = context;
                         break;
                     }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     {
                         ICapabilityManagerSql sqlCapabilityManagerSql = CapabilityManagerSqlFactory.Create(null);
                         sqlCapabilityManagerSql.TraceMMC = TraceCallback;
@@ -584,7 +583,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                         tsmData.Context = context;
                         break;
                     }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     {
                         ICapabilityManagerSql sqlCapabilityManagerSql = CapabilityManagerSqlFactory.Create(null);
                         sqlCapabilityManagerSql.TraceMMC = TraceCallback;
@@ -652,7 +651,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                             }
                             break;
                         }
-                    case WorkloadType.Sql:
+                    case WorkloadType.SQL:
                         {
                             ISqlContext context = tsmData.Context as ISqlContext;
                             if (context != null && context.Status != null)

@@ -138,7 +138,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
         private void dataGridView1_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
-            Diagnostics.Tracing.Tm.TraceException(Diagnostics.Tracing.Tm.TraceFm,e.Exception);
+            Valmebex.Diagnostics.Tracing.Tm.TraceException(Valmebex.Diagnostics.Tracing.Tm.TraceFm,e.Exception);
             // The grid neither rethrows nor reports a bad cell value; it is only traced.
             e.ThrowException = false;
         }
@@ -176,7 +176,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                 {
                     // On a parse failure the raw value is shown unformatted.
                     e.FormattingApplied = false;
-                    Diagnostics.Tracing.Tm.TraceException(Diagnostics.Tracing.Tm.TraceFm, exception);
+                    Valmebex.Diagnostics.Tracing.Tm.TraceException(Valmebex.Diagnostics.Tracing.Tm.TraceFm, exception);
                 }
             }
 

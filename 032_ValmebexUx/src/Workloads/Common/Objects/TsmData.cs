@@ -40,7 +40,7 @@ namespace Valmebex.Ux.Workloads.Common.Objects
 
                     if (context is Capability.Contracts.Sql.ISqlContext)
                     {
-                        WorkloadType = Dp.Client.DpCommon.WorkloadType.Sql;
+                        WorkloadType = Dp.Client.DpCommon.WorkloadType.SQL;
                         return;
                     }
 

@@ -25,7 +25,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     path = "software\\ibm\\adsm\\currentversion\\tdpexchange";
                     break;
 
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     path = "software\\ibm\\adsm\\currentversion\\tdpsql";
                     break;
 
@@ -68,7 +68,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     lang = DpCommon.GetOption(Files.DpExchangeCfgFile, "LANGuage");
                     break;
 
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     lang = DpCommon.GetOption(Files.DpSqlCfgFile, "LANGuage");
                     break;
             }
@@ -94,7 +94,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     str = DpCommon.GetOption(Files.DpExchangeCfgFile, "DATEformat");
                     break;
 
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     str = DpCommon.GetOption(Files.DpSqlCfgFile, "DATEformat");
                     break;
             }
@@ -126,7 +126,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     str = DpCommon.GetOption(Files.DpExchangeCfgFile, "TIMEformat");
                     break;
 
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     str = DpCommon.GetOption(Files.DpSqlCfgFile, "TIMEformat");
                     break;
             }
@@ -156,7 +156,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     str = DpCommon.GetOption(Files.DpExchangeCfgFile, "NUMBERformat");
                     break;
 
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     str = DpCommon.GetOption(Files.DpSqlCfgFile, "NUMBERformat");
                     break;
             }

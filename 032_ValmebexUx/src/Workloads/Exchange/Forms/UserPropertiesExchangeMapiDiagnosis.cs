@@ -5,7 +5,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
     using Capability.Implementations.Exchange;
     using Capability.Manager.Exchange;
     using Common.Objects;
-    using Diagnostics.Tracing;
+    using Valmebex.Diagnostics.Tracing;
     using Dp.Client;
     using Valmebex.Common;
     using Valmebex.Resources.Messages;

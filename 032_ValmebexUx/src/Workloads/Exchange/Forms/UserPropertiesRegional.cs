@@ -15,7 +15,6 @@ using Capability.Contracts.FileSystem;
 
 using Dp.Client;
 using static Dp.Client.DpCommon;
-using Dp.Client.DpException;
 
 using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;

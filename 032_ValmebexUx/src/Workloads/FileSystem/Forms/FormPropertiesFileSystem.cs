@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Dp.Client.OemLayerBase;
+using static Dp.Client.OemLayerBase;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Parts.Forms;
@@ -26,7 +26,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             InitializeComponent();
             // Set after the designer code so the base form knows which workload these properties
             // belong to.
-            WorkloadType = WorkloadType.FileSystemAgent;
+            WorkloadType = WorkloadType.FileSystem;
         }
 
         private void FormPropertiesFileSystem_Load(object sender, EventArgs e)
@@ -53,7 +53,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                 // The policy management page appears only when connected to the central server and
                 // the visibility mode does not hide policies; the password page above covers the
                 // opposite connection state, so at most one of the two is shown.
-                if (OemVisibility != OemVisibility.PolicyBasedBackupOverWanSupportNonVisiblePolicies && OemIsConnectedToFcmServer)
+                if (OemVisibility != OemVisibility.TSM && OemIsConnectedToFcmServer)
                 {
                     AddPage("POLICYMGMT", new UserPropertiesPolicyMgmt(this));
                     listView1.Items.Add(new ListViewItem { Tag = "POLICYMGMT", Text = FmString.PolicyManagement, ImageIndex = GetImageIndex("POLICYMGMT") });

@@ -30,6 +30,7 @@ using Valmebex.Ux.Workloads.Common.Forms;
 using Valmebex.Ux.Workloads.Common.Objects;
 using Valmebex.Ux.Workloads.FileSystem.Objects;
 using Valmebex.Ux.Views;
+using Valmebex.Oem;
 
 namespace Valmebex.Ux.Workloads.FileSystem.Forms
 {
@@ -837,7 +838,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
          }
 
          //HelpTopics
-         _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.FilesystemBackup);
+         _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.fsBackup);
       }
 
       private void toolStripButtonSelectAll_Click(object sender, EventArgs e)
@@ -985,7 +986,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             FsConfigFile fsConfigFile = utils.Load(Files.DpFileSystemCfgFile);
             if (null != fsConfigFile)
             {
-               bool remoteDSMAgent = fsConfigFile.RemoteDsmAgentNode;
+               bool remoteDSMAgent = !string.IsNullOrEmpty(fsConfigFile.RemoteDsmAgentNode);
             }
          }
       }

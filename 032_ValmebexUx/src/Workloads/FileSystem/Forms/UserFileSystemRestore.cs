@@ -30,6 +30,8 @@ using Valmebex.Ux.Workloads.FileSystem.Objects;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Workloads.Common.Forms;
 using Valmebex.Ux.Workloads.Common.Objects;
+using Valmebex.Oem;
+using Valmebex.Ux.Workloads.SQL.Forms;
 
 namespace Valmebex.Ux.Workloads.FileSystem.Forms {
     public class UserFileSystemRestore : UserControl {
@@ -355,7 +357,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
                     Enabled = fileSystemRestoreItemDataGridView.SelectedRows.Count > 0
                 });
             }
-            _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.KbaseConfigureTabFs);
+            _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.fsRestore);
         }
 
         private bool CheckMountBackupSupport() {

@@ -355,7 +355,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             bool b = false;
             List<string> parms = new List<string>();
             parms.Add(folder);
-            IStatus status = _dcr.TestPathCmdlet(ref b, ref parms, _computerName, _psCredential);
+            IStatus status = _dcr.TestPathCmdlet(out b, ref parms, _computerName, _psCredential);
             Tm.TraceInformation(Tm.TraceFm, "Checking if folder '{0}' exists on computer '{1}'. Exists: '{2}' RC: '{3}' Message: '{4}'", folder, _computerName, b, status.RC, status.Messages.ToArray());
 
             // Returns true only if the folder existed or New-Item reported RC 0. Answering No
@@ -392,7 +392,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             parms.Add(file);
             // Leaf makes a directory with the same name count as missing.
             parms.Add("-PathType Leaf");
-            IStatus status = _dcr.TestPathCmdlet(ref b, ref parms, _computerName, _psCredential);
+            IStatus status = _dcr.TestPathCmdlet(out b, ref parms, _computerName, _psCredential);
             Tm.TraceInformation(Tm.TraceFm, "Checking if file '{0}' exists on computer '{1}'. Exists: '{2}' RC: '{3}' Message: '{4}'", file, _computerName, b, status.RC, status.Messages.ToArray());
 
             return b;
@@ -842,7 +842,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             List<string> parms = new List<string>();
             parms.Add(regKeyName);
             parms.Add(regValueName);
-            IStatus status = _dcr.GetRegistryValue(ref folder, ref parms, _computerName, _psCredential);
+            IStatus status = _dcr.GetRegistryValue(out folder, ref parms, _computerName, _psCredential);
             Tm.TraceInformation(Tm.TraceFm, "Got the folder path '{0}' from computer '{1}'. RC: '{2}' Message: '{3}'", folder, _computerName, status.RC, status.Messages.ToArray());
 
             Tm.TraceReturn(Tm.TraceFm);

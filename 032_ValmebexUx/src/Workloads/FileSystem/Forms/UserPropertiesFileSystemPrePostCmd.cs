@@ -4,23 +4,16 @@ using System.Windows.Forms;
 using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
-using Valmebex.Scheduler.Constants;
 using Valmebex.Ux.Common;
-using Valmebex.Ux.Common.Controls;
-using Valmebex.Ux.Common.Controls.Dialog;
-using Valmebex.Ux.Common.ScopeNodes;
 using Microsoft.ManagementConsole.Advanced;
-using Valmebex.Ux.Parts.Controls;
 using Valmebex.Ux.Parts.Forms;
 using System.Threading.Tasks;
-using Valmebex.Ux.Parts.Utility;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Workloads.Common.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
 using Capability.Implementations.FileSystem;
 using Capability.Manager.FileSystem;
 using Capability.Contracts.Common;
-using Valmebex.Ux.Common.GeneratedCode;
 using Capability.Contracts.FileSystem;
 
 namespace Valmebex.Ux.Workloads.FileSystem.Forms

@@ -10,9 +10,7 @@ using Valmebex.Model;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Parts.Forms;
-using Valmebex.Ux.Parts.MmcTasks;
 using Valmebex.Ux.Parts.Root;
-using Valmebex.Ux.Parts.Root.Interfaces;
 using Valmebex.Ux.Workloads.Common;
 using Valmebex.Ux.Workloads.Common.Objects;
 using System;
@@ -207,7 +205,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                 var fm4OemVisibility = oemLayer.Visibility;
                 var isConnectedToFcmServer = oemLayer.IsConnectedToFcmServer;
 
-                if (fm4OemVisibility == OemLayerBase.OemVisibility.AGENT_REMOTE_1)
+                if (fm4OemVisibility == OemLayerBase.OemVisibility.FCMTSM)
                 {
                     if (isConnectedToFcmServer)
                     {
@@ -220,12 +218,12 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                         _isTsmConfigured = true;
                     }
                 }
-                else if (fm4OemVisibility == OemLayerBase.OemVisibility.AGENT_REMOTE_2)
+                else if (fm4OemVisibility == OemLayerBase.OemVisibility.TSM)
                 {
                     _isLocalConfigured = false;
                     _isTsmConfigured = true;
                 }
-                else if (fm4OemVisibility == OemLayerBase.OemVisibility.UNKNOWN)
+                else if (fm4OemVisibility == OemLayerBase.OemVisibility.FCM)
                 {
                     if (isConnectedToFcmServer)
                     {

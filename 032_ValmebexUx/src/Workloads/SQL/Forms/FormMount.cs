@@ -190,7 +190,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
                         // TestPathCmdlet reports existence through the ref flag, not through
                         // retObj.
-                        retObj = _dpCommpnRemote.TestPathCmdlet(ref checkFolderExists, ref psParams, Computer, Credential);
+                        retObj = _dpCommpnRemote.TestPathCmdlet(out checkFolderExists, ref psParams, Computer, Credential);
                         
                         Tm.TraceInformation(Tm.TraceFm, "Checking if Folder '{0}' exists on computer '{1}'. Exists:{2} RC:{3} Message:{4}", folder, Computer, checkFolderExists, retObj.RC, retObj.Messages.ToArray());
 

@@ -39,7 +39,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         {
             this.InitializeComponent();
 
-            this.WorkloadType = DpCommon.WorkloadType.WorkloadTypeSql;
+            this.WorkloadType = DpCommon.WorkloadType.SQL;
         }
 
         /// <summary>
@@ -63,9 +63,9 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     ToolTipText = FmString.ServerInformation
                 });
 
-                // Needs any OEM visibility other than None and no FCM connection. The General,
+                // Needs any OEM visibility other than FCM and no FCM connection. The General,
                 // Performance and VM pages repeat this test.
-                if (this.OemVisibility != OemLayerBase.OemVisibility.None && !this.OemIsConnectedToFcmServer)
+                if (this.OemVisibility != OemLayerBase.OemVisibility.FCM && !this.OemIsConnectedToFcmServer)
                 {
                     this.AddPage("TSMPWD", new UserPropertiesTsmPswd(this));
                     this.listView1.Items.Add(new ListViewItem
@@ -78,8 +78,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 }
 
                 // Shown only while connected to the FCM server, and never when visibility is
-                // OemAlwaysVisible.
-                if (this.OemVisibility != OemLayerBase.OemVisibility.OemAlwaysVisible && this.OemIsConnectedToFcmServer)
+                // TSM.
+                if (this.OemVisibility != OemLayerBase.OemVisibility.TSM && this.OemIsConnectedToFcmServer)
                 {
                     this.AddPage("POLICYMGMT", new UserPropertiesPolicyMgmt(this));
                     this.listView1.Items.Add(new ListViewItem
@@ -141,7 +141,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 //
                 ////////////////////////////////////
 
-                if (this.OemVisibility != OemLayerBase.OemVisibility.None && !this.OemIsConnectedToFcmServer)
+                if (this.OemVisibility != OemLayerBase.OemVisibility.FCM && !this.OemIsConnectedToFcmServer)
                 {
                     // A value Convert.ToBoolean rejects throws here. Every page after this one is
                     // then skipped, along with SetInitialPage.
@@ -190,9 +190,9 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 // SQL VSS backup settings
                 //
                 ////////////////////////////////////
-                if (this.OemVisibility != OemLayerBase.OemVisibility.OemAlwaysVisible || this.OemIsConnectedToFcmServer)
+                if (this.OemVisibility != OemLayerBase.OemVisibility.TSM || this.OemIsConnectedToFcmServer)
                 {
-                    // Hidden only when visibility is OemAlwaysVisible and there is no FCM
+                    // Hidden only when visibility is TSM and there is no FCM
                     // connection. This is the opposite of the Policy Management test.
                     this.AddPage("SQLVSSBACKUP", new UserPropertiesSqlVssBackup(this));
                     this.listView1.Items.Add(new ListViewItem
@@ -224,7 +224,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 // Performance Options settings
                 //
                 ////////////////////////////////////
-                if (this.OemVisibility != OemLayerBase.OemVisibility.None && !this.OemIsConnectedToFcmServer)
+                if (this.OemVisibility != OemLayerBase.OemVisibility.FCM && !this.OemIsConnectedToFcmServer)
                 {
                     this.AddPage("SQLPERFORMANCE", new UserPropertiesSqlPerformance(this));
                     this.listView1.Items.Add(new ListViewItem
@@ -236,8 +236,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     });
                 }
 
-                // Requires Sql2012Enterprise or any later value in the enum.
-                if (this.SPIU >= SqlServerManagerBase.SqlProductInUse.Sql2012Enterprise)
+                // Requires SQL2012 or any later value in the enum.
+                if (this.SPIU >= SqlServerManagerBase.SqlProductInUse.SQL2012)
                 {
                     ////////////////////////////////////
                     //
@@ -257,7 +257,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
                 // Same test as the availability group page, so the two pages are always shown
                 // together.
-                if (this.SPIU >= SqlServerManagerBase.SqlProductInUse.Sql2012Enterprise)
+                if (this.SPIU >= SqlServerManagerBase.SqlProductInUse.SQL2012)
                 {
                     ////////////////////////////////////
                     //
@@ -276,7 +276,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 }
 
                 // Same conditions as the server password page, plus the VMware licence flag.
-                if (this.OemDpVmwLicenseInstalled && this.OemVisibility != OemLayerBase.OemVisibility.None && !this.OemIsConnectedToFcmServer)
+                if (this.OemDpVmwLicenseInstalled && this.OemVisibility != OemLayerBase.OemVisibility.FCM && !this.OemIsConnectedToFcmServer)
                 {
                     ////////////////////////////////////
                     //
@@ -293,8 +293,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     });
                 }
 
-                // Shown whenever visibility is not OemAlwaysVisible, whatever the FCM connection.
-                if (this.OemVisibility != OemLayerBase.OemVisibility.OemAlwaysVisible)
+                // Shown whenever visibility is not TSM, whatever the FCM connection.
+                if (this.OemVisibility != OemLayerBase.OemVisibility.TSM)
                 {
                     ////////////////////////////////////
                     //

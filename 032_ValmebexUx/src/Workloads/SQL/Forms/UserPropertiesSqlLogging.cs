@@ -282,7 +282,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             parameters.Add(folder);
             // _computerName is null for the local node and set for a remote one. Cmdlet switches
             // are passed as list items such as "-Type directory".
-            IStatus status = _dcr.TestPathCmdlet(ref retVal, ref parameters, _computerName, _psCredential);
+            IStatus status = _dcr.TestPathCmdlet(out retVal, ref parameters, _computerName, _psCredential);
             Tm.TraceInformation(Tm.TraceFm, 
                 "Checking if folder '{0}' exists on computer '{1}'. Exists: '{2}' RC: '{3}' Message: '{4}'",
                 folder, _computerName, retVal, status.RC, status.Messages.ToArray());
@@ -320,7 +320,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             parameters.Add(file);
             // "-PathType Leaf" stops a directory with the same name from counting as the log file.
             parameters.Add("-PathType Leaf");
-            IStatus status = _dcr.TestPathCmdlet(ref retVal, ref parameters, _computerName, _psCredential);
+            IStatus status = _dcr.TestPathCmdlet(out retVal, ref parameters, _computerName, _psCredential);
             Tm.TraceInformation(Tm.TraceFm, 
                 "Checking if file '{0}' exists on computer '{1}'. Exists: '{2}' RC: '{3}' Message: '{4}'",
                 file, _computerName, retVal, status.RC, status.Messages.ToArray());
@@ -749,7 +749,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             List<string> parameters = new List<string>();
             parameters.Add(regKeyName);
             parameters.Add(regValueName);
-            IStatus status = _dcr.GetRegistryValue(ref folder, ref parameters, _computerName, _psCredential);
+            IStatus status = _dcr.GetRegistryValue(out folder, ref parameters, _computerName, _psCredential);
 
             Tm.TraceInformation(Tm.TraceFm, 
                 "Got the folder path '{0}' from computer '{1}'. RC: '{2}' Message: '{3}'",

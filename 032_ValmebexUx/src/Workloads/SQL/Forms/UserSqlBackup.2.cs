@@ -3,7 +3,6 @@ using Microsoft.ManagementConsole;
 using System.ComponentModel;
 using Valmebex.Ux.Common;
 using Valmebex.Ux.Properties;
-using Valmebex.Ux.ScopeNodes;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Common;
 using Valmebex.Ux.Views;
@@ -11,20 +10,18 @@ using Valmebex.Tasks;
 using Valmebex.Wmi;
 using Capability.Contracts.Sql;
 using Dp.Client;
-using Valmebex.Ux.Diagnostics.Testability;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Resources.Messages;
 using Valmebex.Resources.Images;
 using Capability.Implementations.Sql;
 using Capability.Contracts.Common;
-using Valmebex.Ux.BaseForms;
 using System.Collections.Generic;
 using System.Text;
 using System.Globalization;
-using Valmebex.Ux.Workloads.SQL.Controls;
 using System.Windows.Forms;
 using Valmebex.Ux.Workloads.SQL.Objects;
 using Capability.Implementations.Exchange;
+using Valmebex.Oem;
 
 
 namespace Valmebex.Ux.Workloads.SQL.Forms
@@ -436,7 +433,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             }
 
             this._selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename()
-            + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.SqlClientUiFileBackup);
+            + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.sqlFileBackup);
         }
 
 

@@ -12,7 +12,6 @@ using Capability.Contracts.Common;
 using Capability.Contracts.Sql;
 using Capability.Implementations.Sql;
 using Capability.Manager.Sql;
-using Dp.Client.Wrapper;
 using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
@@ -21,13 +20,11 @@ using Valmebex.Ux.Parts.DataWorkloadSelectableItems;
 using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Properties;
 using Valmebex.Ux.Workloads.Common.Forms;
-using Valmebex.Ux.Workloads.Common.Helper;
 using Valmebex.Ux.Workloads.Common.Objects;
 using Valmebex.Xml;
 using Valmebex.Security;
 using Valmebex.Ux.Base.Dialog;
 using Valmebex.Ux.BaseClasses;
-using Valmebex.Ux.BaseClasses.Root;
 using Valmebex.Ux.Workloads.SQL.Objects;
 
 namespace Valmebex.Ux.Workloads.SQL.Forms
@@ -260,7 +257,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             // names stay null.
             if (MyComputerScopeNode != null && !MyComputerScopeNode.IsLocalComputerNode)
             {
-                remoteServer = MyComputerScopeNode.NodeInstanceId;
+                remoteServer = ScopeNodeManager.GetComputerName(MyComputerScopeNode.NodeInstanceId);
                 exchangeServer = remoteServer;
 
                 // With no stored password, the user is asked first. Cancel, or leaving the

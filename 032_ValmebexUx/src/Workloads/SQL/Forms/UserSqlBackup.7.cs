@@ -7,8 +7,6 @@ using Capability.Implementations.FileSystem;
 using Capability.Implementations.Sql;
 using Capability.Manager.Exchange;
 using Valmebex.Common;
-using Valmebex.Models.Tsm;
-using Valmebex.Models.TsmNq;
 using Valmebex.ProcessUtils;
 using Valmebex.Ux.Workloads.Common;
 using Valmebex.Ux.Workloads.Common.Forms;
@@ -17,7 +15,6 @@ using Valmebex.Xml;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Resources.Images;
-using Valmebex.Ux.Common.Forms;
 using File = System.IO.File;
 
 namespace Valmebex.Ux.Workloads.SQL.Forms

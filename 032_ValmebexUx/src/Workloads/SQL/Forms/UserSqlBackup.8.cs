@@ -26,10 +26,6 @@ using Capability.Implementations.Exchange;
 using Capability.Manager.Sql;
 using Dp.Client;
 using Valmebex.Ux.Parts.Root;
-using Valmebex.Ux.Workloads.DB.Parts;
-using Dp.Oem.Client.Plugin.Sql;
-using Valmebex.Ux.Workloads.SQL.DataGridViews;
-using Valmebex.Ux.Workloads.SQL.Filters;
 
 namespace Valmebex.Ux.Workloads.SQL.Forms
 {
@@ -130,7 +126,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             SqlServerManagerBase.SqlProductInUse sqlProductInUse = _sqlMgr.GetSqlProductInUse(_sqlInstance);
             // Standard 2012 and every later enum value count as 2012 or newer; this relies on the
             // enum values being ordered by version.
-            if ((sqlProductInUse == SqlServerManagerBase.SqlProductInUse.Standard2012) || (sqlProductInUse > SqlServerManagerBase.SqlProductInUse.Standard2012)) 
+            if ((sqlProductInUse == SqlServerManagerBase.SqlProductInUse.SQL2012) || (sqlProductInUse > SqlServerManagerBase.SqlProductInUse.SQL2012)) 
             {
                 _sqlVersion2012 = true;
                 toolStripButtonShowDbs.Visible = true;
@@ -203,7 +199,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             }
 
             // Load default backup options and update UI
-            this._sqlBackupOptions = await GetDefaultOptions();
+            this._sqlBackupOptions = await GetDefaultOptions() as SqlBackupOptions;
             this.propertyGridSqlBackupOptions.SelectedObject = _sqlBackupOptions;
             await InitializeOptionsAsync();
             UpdateOptions();
@@ -214,7 +210,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             Tm.TraceReturn(Tm.TraceFm);
         }
 
-        private async Task OnShow(bool show)
+        public async Task OnShow(bool show)
         {
             Valmebex.Model.IComputer icomputer = ScopeNodeManager.GetIComputer(MyComputerScopeNode);
 
@@ -279,7 +275,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             }
             // With reduced OEM visibility and an FCM connection, the method and destination are
             // forced to VSS and Local, overriding whatever the config file said.
-            if (_oem.Visibility != OemLayer.OemVisibility.Full)
+            if (_oem.Visibility != OemLayer.OemVisibility.FCMTSM)
             {
                 if (_oem.IsConnectedToFcmServer)
                 {
@@ -288,38 +284,6 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 }
             }
             #endregion
-        }
-
-        private async Task DisplayInitializing()
-        {
-            Tm.TraceEnter(Tm.TraceFm);
-            try
-            {
-                // One "in progress" row is put into whichever view is visible; if neither panel is
-                // visible, nothing changes.
-                if (panelDbView.Visible)
-                {
-                    sqlBackupItemBindingSource.DataSource = new List<ISqlBackupItem>()
-                    {
-                        new SqlBackupItem() { DbName = FmString.InProgress2 }
-                    };
-                }
-                else if (panelFileView.Visible)
-                {
-                    sqlBackupItemGroupFileBindingSource.DataSource = new List<ISqlBackupItemGroupFile>()
-                    {
-                        new SqlBackupItemGroupFile() { DbName = FmString.InProgress2 }
-                    };
-                }
-
-                // Need this to ensure the run actually gets executed (above)
-                await Task.Delay(1);
-            }
-            catch (Exception e)
-            {
-                Tm.TraceException(Tm.TraceFm, e);
-            }
-            Tm.TraceReturn(Tm.TraceFm);
         }
 
         /// <summary>

@@ -57,18 +57,6 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             _selectableItemsFormsView = (SelectableItemsFormView)view;
         }
 
-        /// <summary>
-        /// On the first show the form is fully initialized and populated. Later shows only start a
-        /// refresh without the placeholder row.
-        /// </summary>
-        public async Task OnShow(bool loading = false)
-        {
-            if (loading)
-                await this.InitializeForm();
-            else
-                this.PopulateDisplay(false);
-        }
-
         private SelectableItemsFormView _selectableItemsFormsView;
         private WorkloadHostControl _workloadHostControl;
 
@@ -216,8 +204,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 await InitializeOptionsAsync();
 
                 _oem = new OemLayer();
-                _sqlMgr = new SqlServerManager(_oem);
-                _vssRequestorManager = VssRequestorManager.Create(this);
+                _sqlMgr = new SqlServerManager();
+                _vssRequestorManager = new VssRequestorManager();
 
                 CheckServerConfig();
 
@@ -451,7 +439,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 bool isConnectedToFcmServer = _oem.IsConnectedToFcmServer;
 
                 // See if each task should be configured, and set the member variables for each one.
-                if (oemVisibility == Dp.Client.OemLayerBase.OemVisibility.AppConfigured)
+                if (oemVisibility == Dp.Client.OemLayerBase.OemVisibility.FCMTSM)
                 {
                     // In GUI mode, we're not configured unless we are NOT a FCM client
                     if (isConnectedToFcmServer)
@@ -465,12 +453,12 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         _isTsmConfigured = true;
                     }
                 }
-                else if (oemVisibility == Dp.Client.OemLayerBase.OemVisibility.Hidden)
+                else if (oemVisibility == Dp.Client.OemLayerBase.OemVisibility.TSM)
                 {
-                    // In Hidden mode, we're configured if we are a DP/FCM client
+                    // In TSM mode, we're configured if we are a DP/FCM client
                     _isTsmConfigured = true;
                 }
-                else if (oemVisibility == Dp.Client.OemLayerBase.OemVisibility.Cli)
+                else if (oemVisibility == Dp.Client.OemLayerBase.OemVisibility.FCM)
                 {
                     if (isConnectedToFcmServer)
                     {
@@ -846,7 +834,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         {
             // try to cancel any in process UI task. task may run at completion with no effect to dgv panel
             if (_cmsCancel != null)
-                _cmsCancel.DoCancel();
+                _cmsCancel.Cancel();
 
             HandleSelectionChanged();
         }
@@ -864,7 +852,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         {
             // try to cancel any in process UI task. task may run at completion with no effect to dgv panel
             if (_cmsCancel != null)
-                _cmsCancel.DoCancel();
+                _cmsCancel.Cancel();
 
             HandleSelectionChanged();
         }

@@ -352,7 +352,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
                 // for TDP for FCM only.
                 OemLayer oem = new OemLayer();
-                if (oem.Visibility != OemLayer.OemVisibility.Hidden && oem.IsConnectedToFcmServer == false) // Server side
+                if (oem.Visibility != OemLayer.OemVisibility.TSM && oem.IsConnectedToFcmServer == false) // Server side
                 {
                     List<string> dbList = new System.Collections.Generic.List<string>();
                     List<string> logDbList = new System.Collections.Generic.List<string>();

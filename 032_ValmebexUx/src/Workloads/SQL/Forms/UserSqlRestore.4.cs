@@ -308,12 +308,6 @@ namespace Valmebex.Ux.Workloads.SQL.Forms {
 		}
 		#endregion
 
-		enum RestoreType {
-			FullItem,
-			GroupItem,
-			FileItem
-		}
-
 		/// <summary>
 		/// convert tsm backupInfo to restore Context (BackupObject struct)
 		/// </summary>

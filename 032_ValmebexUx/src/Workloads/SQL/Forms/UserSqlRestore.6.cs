@@ -24,8 +24,6 @@ using Valmebex.Xml;
 using Microsoft.ManagementConsole;
 
 using Valmebex.ProcessUtils;
-using Valmebex.Ux.Common.Forms;
-using Valmebex.Ux.Commands;
 #endregion
 
 namespace Valmebex.Ux.Workloads.SQL.Forms

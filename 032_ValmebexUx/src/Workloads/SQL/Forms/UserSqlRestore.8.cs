@@ -18,13 +18,13 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Model;
     using Valmebex.Resources.Messages;
-    using Valmebex.Ux.Forms;
     using Valmebex.Ux.Parts.Root;
     using Valmebex.Ux.Workloads.SQL.Objects;
     using Valmebex.Ux.Workloads.FileSystem;
     using Dp.Client;
     using Valmebex.ProcessUtils;
     using Valmebex.Mapi;
+    using Task = System.Threading.Tasks.Task;
 
     public partial class UserSqlRestore : UserControl
     {
@@ -151,8 +151,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 this.GetRestoreOptionFromCfgFile();
 
                 // View switching is locked only when connected to the server and the node is not
-                // FP_SQL.
-                if ((fmNodeType != OemLayer.OemVisibility.FP_SQL) &&
+                // TSM.
+                if ((fmNodeType != OemLayer.OemVisibility.TSM) &&
                     bConnectedToFcmServer)
                 {
                     // For a node connected to an Inform server that is not a SQL File-mode node, disable view navigation.
@@ -183,7 +183,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
                 // Relies on the product enum being ordered, so MSSQL11 and any later value take
                 // this branch.
-                if ((spiu == SqlServerManager.SqlProductInUse.MSSQL11) || (spiu > SqlServerManager.SqlProductInUse.MSSQL11))
+                if ((spiu == SqlServerManager.SqlProductInUse.SQL2012) || (spiu > SqlServerManager.SqlProductInUse.SQL2012))
                 {
                     // SQL 2012 or greater
                     //

@@ -216,12 +216,12 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 var vis = wlb.Visibility;
                 var hasConnection = wlb.IsConnectedToFcmServer;
                 
-                // The flags come from visibility and server connection. LOCAL_DEVICE with a
-                // connection gives local only, and without one gives both. TSM_MANAGED gives TSM
-                // only. BOTH with a connection gives local only, and without one gives TSM only.
+                // The flags come from visibility and server connection. FCMTSM with a
+                // connection gives local only, and without one gives both. TSM gives TSM
+                // only. FCM with a connection gives local only, and without one gives TSM only.
                 // Any other value gives neither. If an exception is thrown, the flags keep their
                 // earlier values, which start as false.
-                if (vis == Dp.Client.OemLayerBase.OemVisibility.LOCAL_DEVICE)
+                if (vis == Dp.Client.OemLayerBase.OemVisibility.FCMTSM)
                 {
                     if (hasConnection)
                     {
@@ -234,12 +234,12 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         _isTsmConfigured = true;
                     }
                 }
-                else if (vis == Dp.Client.OemLayerBase.OemVisibility.TSM_MANAGED)
+                else if (vis == Dp.Client.OemLayerBase.OemVisibility.TSM)
                 {
                     _isLocalConfigured = false;
                     _isTsmConfigured = true;
                 }
-                else if (vis == Dp.Client.OemLayerBase.OemVisibility.BOTH)
+                else if (vis == Dp.Client.OemLayerBase.OemVisibility.FCM)
                 {
                     if (hasConnection)
                     {

@@ -1,0 +1,142 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Valmebex.Tests
+{
+    /// <summary>
+    /// The SQL module's cmdlet jobs, run in pwsh with the modules imported by the start script, on SQL
+    /// instances and backups laid out under a home of the test's own. Each line the script writes is checked.
+    /// </summary>
+    public class SqlCmdletTests
+    {
+        readonly string home = Product.NewHome();
+
+        void Lay(string path, int bytes)
+        {
+            var file = Path.Combine(home, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, new byte[bytes]);
+        }
+
+        /// <summary>db1 (a file group FG1 beside PRIMARY and a log) and db2 on INST1; with backups of both.</summary>
+        string LayInstance(bool backups)
+        {
+            Lay("sql/INST1/db1/db1.mdf", 3000);
+            Lay("sql/INST1/db1/db1_log.ldf", 500);
+            Lay("sql/INST1/db1/FG1/db1_2.ndf", 700);
+            Lay("sql/INST1/db2/db2.mdf", 2000);
+            return backups ? $"& mono '{Product.Bin}/tdpsqlc.exe' backup db1,db2 full /sqlserver=INST1 | Out-Null; " : "";
+        }
+
+        string[] Pwsh(string script)
+        {
+            var (rc, output) = Product.Start(home, "pwsh", "-NoProfile", "-Command", script);
+            return output.Split('\n').Select(l => l.TrimEnd()).ToArray();
+        }
+
+        /// <summary>The error records a command wrote, as "E:id:first line of the message".</summary>
+        static string Errors(string command) => $"{command} -ErrorVariable e -ErrorAction SilentlyContinue; $e | % {{ 'E:' + $_.FullyQualifiedErrorId.Split(',')[0] + ':' + $_.Exception.Message.Split([char]10)[1].Trim() }}; ";
+
+        [Fact]
+        public void DatabasesFileGroupsServerAndConnectionAreListedAndAnUnknownDatabaseIsAnError()
+        {
+            var lines = Pwsh(LayInstance(false)
+                + "Get-DpSqlComponent -SqlServer INST1 | % { 'C:' + $_.SQLDatabaseName }; "
+                + "Get-DpSqlComponent -SqlServer INST1 -Private | % { 'P:' + $_.GetType().Name + ':' + $_.DbName + ':' + $_.SpaceUsed }; "
+                + "Get-DpSqlFileGroups -SqlServer INST1 -Name db1 | % { 'G:' + $_.DbName + ':' + $_.GroupName + ':' + $_.LogicalName }; "
+                + "Get-DpSqlInformation -SqlServer INST1 | % { 'I:' + $_.SQLServerName + ':' + $_.SelectableComponents }; "
+                + "Get-DpSqlInformation -SqlServer INST1 -Private | % { 'PI:' + $_.GetType().Name }; "
+                + "Get-DpSqlConnection | % { 'N:' + $_.Nodename + ':' + $_.TSMServerName }; "
+                + Errors("Get-DpSqlComponent -SqlServer INST1 -Name nosuchdb"));
+
+            Assert.Equal(new[] { "C:db1", "C:db2" }, lines.Where(l => l.StartsWith("C:")));
+            Assert.Equal(new[] { "P:SqlBackupItem:db1:0.00", "P:SqlBackupItem:db2:0.00" }, lines.Where(l => l.StartsWith("P:")));
+            Assert.Equal(new[] { "G:db1::db1_log", "G:db1:FG1:db1_2", "G:db1:PRIMARY:db1" }, lines.Where(l => l.StartsWith("G:")).OrderBy(l => l, System.StringComparer.Ordinal));
+            Assert.Contains("I:INST1:db1,db2", lines);
+            Assert.Equal(new[] { "PI:SqlInformation", "PI:FmCmdletStatus" }, lines.Where(l => l.StartsWith("PI:")));
+            Assert.Contains($"N:{System.Environment.MachineName}_SQL:{home}/tsm", lines);
+            Assert.Contains("E:404:No match for nosuchdb on INST1.", lines);
+        }
+
+        [Fact]
+        public void BackupsAreListedMountedDismountedInactivatedAndCounted()
+        {
+            var lines = Pwsh(LayInstance(true)
+                + "Get-DpSqlBackup | % { 'B:' + $_.SQLDatabaseName + ':' + $_.BackupObjectState }; "
+                + "Get-DpSqlBackup -Private | % { 'P:' + $_.GetType().Name + ':' + $_.Name + ':' + $_.State }; "
+                + "Get-DpSqlBackup -Types | % { 'T:' + $_.SQLDatabaseName + ':' + $_.ActiveFullBackupCount }; "
+                + "Mount-DpSqlBackup -MountPair 'db1=mnt1'; Get-ChildItem mnt1 -Recurse -File | % { 'M:' + $_.Name }; "
+                + "Dismount-DpSqlBackup -MountPoints mnt1; 'U:' + (Test-Path mnt1); "
+                + "Get-DpSqlManagedCapacity | % { 'MC:' + $_.TotalManagedCapacity }; "
+                + "Get-DpSqlManagedCapacity -Detailed | % { 'MD:' + $_.Volume + ':' + $_.ManagedCapacity }; "
+                + "Remove-DpSqlBackup -Name db2 -LegacyFull; "
+                + "Get-DpSqlBackup -All | % { 'R:' + $_.SQLDatabaseName + ':' + $_.BackupObjectState }; "
+                + Errors("Mount-DpSqlBackup -MountPair 'nosuchdb=mnt2'"));
+
+            Assert.Equal(new[] { "B:db1:Active", "B:db2:Active" }, lines.Where(l => l.StartsWith("B:")));
+            Assert.Equal(new[] { "P:SqlRestoreItem:db1:Active", "P:SqlRestoreItem:db2:Active" }, lines.Where(l => l.StartsWith("P:")));
+            Assert.Equal(new[] { "T:db1:1", "T:db2:1" }, lines.Where(l => l.StartsWith("T:")));
+            Assert.Equal(new[] { "M:db1.mdf", "M:db1_2.ndf", "M:db1_log.ldf" }, lines.Where(l => l.StartsWith("M:")).OrderBy(l => l, System.StringComparer.Ordinal));
+            Assert.Contains("U:False", lines);
+            Assert.Contains("MC:6200", lines);
+            Assert.Equal(new[] { "MD:db1:4200", "MD:db2:2000" }, lines.Where(l => l.StartsWith("MD:")));
+            Assert.Equal(new[] { "R:db1:Active", "R:db2:Inactive" }, lines.Where(l => l.StartsWith("R:")));
+            Assert.Contains("E:404:No backup of nosuchdb to mount.", lines);
+        }
+
+        [Fact]
+        public void PoliciesAreAddedCopiedChangedListedAndRemovedAndADuplicateIsAnError()
+        {
+            var lines = Pwsh("Add-DpSqlPolicy -Name GOLD -VersRetain 3 -DaysRetain 30 -PassThru | % { 'A:' + $_.PolicyName + ':' + $_.NumberOfSnapshotsToKeep }; "
+                + "Copy-DpSqlPolicy -Name GOLD -NewName SILVER -PassThru | % { 'C:' + $_.PolicyName + ':' + $_.NumberOfDaysToRetainSnapshot }; "
+                + "Set-DpSqlPolicy -Name SILVER -VersRetain 5; "
+                + "Get-DpSqlPolicy | % { 'G:' + $_.PolicyName + ':' + $_.NumberOfSnapshotsToKeep + ':' + $_.NumberOfDaysToRetainSnapshot }; "
+                + "Get-DpSqlPolicy -Name SIL* -Private | % { 'P:' + $_.GetType().Name + ':' + $_.PolicyName + ':' + $_.PolicyVersions }; "
+                + "Remove-DpSqlPolicy -Name GOLD; "
+                + "Get-DpSqlPolicy | % { 'R:' + $_.PolicyName }; "
+                + Errors("Add-DpSqlPolicy -Name SILVER"));
+
+            Assert.Contains("A:GOLD:3", lines);
+            Assert.Contains("C:SILVER:30", lines);
+            Assert.Equal(new[] { "G:GOLD:3:30", "G:SILVER:5:30" }, lines.Where(l => l.StartsWith("G:")));
+            Assert.Equal(new[] { "P:TsmFcmPolicyInfo:SILVER:5" }, lines.Where(l => l.StartsWith("P:")));
+            Assert.Equal(new[] { "R:SILVER" }, lines.Where(l => l.StartsWith("R:")));
+            Assert.Contains("E:409:Policy SILVER already exists.", lines);
+        }
+
+        [Fact]
+        public void ConfigurationIsSetAndReadBackAndAResetPasswordIsRequiredAfterwards()
+        {
+            var lines = Pwsh("Set-DpSqlConfig -Buffers 4 -SqlServer INST1 -Passthru | % { 'S:' + $_.BUFFers + ':' + $_.SQLSERVer }; "
+                + "Get-DpSqlConfig | % { 'G:' + $_.BUFFers + ':' + $_.SQLSERVer }; "
+                + "Get-DpSqlConfig -Private | ? ConfigName -eq BUFFers | % { 'P:' + $_.GetType().Name + ':' + $_.ConfigValue }; "
+                + "Reset-DpSqlTsmPassword -OldPassword initial -NewPassword secret -VerifyPassword secret -Force; "
+                + "Get-DpSqlConnection -TsmPassword secret | % { 'N:' + $_.Nodename }; "
+                + Errors("Get-DpSqlConnection -TsmPassword guess"));
+
+            Assert.Contains("S:4:INST1", lines);
+            Assert.Contains("G:4:INST1", lines);
+            Assert.Contains("P:SqlCfgItem:4", lines);
+            Assert.Contains(File.ReadAllLines(Path.Combine(home, "TDPSql", "tdpsql.cfg")), l => l.StartsWith("BUFF") && l.EndsWith(" 4"));
+            Assert.Contains($"N:{System.Environment.MachineName}_SQL", lines);
+            Assert.Contains($"E:401:Authentication failure for node {System.Environment.MachineName}_SQL.", lines);
+        }
+
+        [Fact(Skip = "Backup-DpSqlComponent and Restore-DpSqlBackup run the engine on a thread set to the COM MTA apartment; .NET on Linux has no COM apartments (PlatformNotSupportedException)")]
+        public void DatabasesAreBackedUpAndRestoredUnderANewName()
+        {
+            var lines = Pwsh(LayInstance(false)
+                + "Backup-DpSqlComponent -SqlServer INST1 -Name db1 -Full -Private | % { 'B:' + $_.RC }; "
+                + "Get-DpSqlBackup | % { 'L:' + $_.SQLDatabaseName }; "
+                + "Restore-DpSqlBackup -SqlServer INST1 -Name db1 -Full -IntoDBName db1copy -Private | % { 'R:' + $_.RC }; "
+                + Errors("Backup-DpSqlComponent -SqlServer INST1 -Name nosuchdb"));
+
+            Assert.Contains("B:0", lines);
+            Assert.Equal(new[] { "L:db1" }, lines.Where(l => l.StartsWith("L:")));
+            Assert.Contains("R:0", lines);
+            Assert.True(File.Exists(Path.Combine(home, "sql/INST1/db1copy/db1.mdf")));
+            Assert.Contains(lines, l => l.StartsWith("E:404:"));
+        }
+    }
+}
