@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Valmebex.Tests
 {
+    [Collection("VALMEBEX_HOME")]
     public class CommonTests
     {
         public interface ISized { string Name { get; } string Size { get; } }

@@ -82,5 +82,22 @@ namespace Valmebex.Tests
             Assert.Contains("error Clear-FcmMmcScheduledActivityHistory PlatformNotSupportedException\n", output);
             Assert.Equal(history, File.ReadAllText(Path.Combine(home, "FlashCopyManager/ManagedCapacity/ManagedCapacityHistorySql.xml")));
         }
+
+        [Fact]
+        public void ScheduleIsCreatedListedRunAndRemovedThroughTheCmdlets()
+        {
+            string home = Product.NewHome();
+            var run = Product.Start(home, "pwsh", "-Command",
+                "New-FcmMmcSchedule -TaskName 'Daily SQL' -StartDate (Get-Date).AddDays(1) -StartTime 10:00 -TaskBody 'echo hello' -Period Daily -RepeatEvery 1 -Units Days -Description nightly;" +
+                "Get-FcmMmcSchedule | % { 'schedule {0} {1} {2}' -f $_.TaskName, $_.ScheduleType, $_.ScheduledTaskState };" +
+                "Start-FcmMmcSchedule -TaskName 'Daily SQL'; Start-Sleep 10;" +
+                "Get-FcmMmcScheduledActivity -TaskNameList 'Daily SQL' | % { 'activity {0} {1}' -f $_.Name, $_.RC };" +
+                "Remove-FcmMmcSchedule -TaskName 'Daily SQL'; 'left ' + @(Get-FcmMmcSchedule).Count");
+            string output = run.Output.Replace("\r", "");
+
+            Assert.Contains("schedule Daily SQL daily Enabled\n", output);
+            Assert.Contains("activity Daily SQL 0\n", output);
+            Assert.Contains("left 0\n", output);
+        }
     }
 }

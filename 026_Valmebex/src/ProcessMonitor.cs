@@ -48,6 +48,12 @@ namespace Valmebex
             {
                 _monitorProcess.StartInfo.FileName = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ProcessMonitor).Assembly.CodeBase).LocalPath), "cmd.exe");
                 _monitorProcess.StartInfo.Arguments = String.Format("/c \"{0}\" {1}", workerArgs.Application, workerArgs.Parameters);
+                // Outside Mono (in pwsh), the stand-in, a .NET Framework program, runs under mono.
+                if (Type.GetType("Mono.Runtime") == null)
+                {
+                    _monitorProcess.StartInfo.Arguments = "\"" + _monitorProcess.StartInfo.FileName + "\" " + _monitorProcess.StartInfo.Arguments;
+                    _monitorProcess.StartInfo.FileName = "mono";
+                }
             }
             if (String.IsNullOrEmpty(workerArgs.WorkingDir) == false)
             {

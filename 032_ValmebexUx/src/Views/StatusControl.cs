@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
 using Dp.Client;
 using Microsoft.ManagementConsole;
 using Valmebex.Diagnostics.Tracing;
@@ -13,6 +12,7 @@ using Valmebex.Reporting;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Parts.Root;
+using ZedGraph;
 
 namespace Valmebex.Ux.Views
 {
@@ -29,7 +29,8 @@ namespace Valmebex.Ux.Views
 
         private FormView _formView;
         private readonly ComboBox _period = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, Name = "comboBoxPeriod" };
-        private readonly Chart _chart = new Chart { Dock = DockStyle.Fill, Name = "chartStatus" };
+        private readonly ZedGraphControl _chart = new ZedGraphControl { Dock = DockStyle.Fill, Name = "chartStatus", IsShowContextMenu = false };
+        private readonly Dictionary<string, GraphPane> _panes = new Dictionary<string, GraphPane>();
         private List<IDpActivity> _activities = new List<IDpActivity>();
         private string _selectedChart = TasksChart;
         private int _refreshing;
@@ -55,9 +56,9 @@ namespace Valmebex.Ux.Views
             AddChartArea(DataChart, FmString.DataTransferActivityInGB, FmString.BackupActivity, FmString.RestoreActivity);
             _chart.MouseDown += (sender, e) =>
             {
-                var hit = _chart.HitTest(e.X, e.Y);
-                if (hit.ChartArea != null)
-                    _selectedChart = hit.ChartArea.Name;
+                var pane = _chart.MasterPane.FindPane(e.Location);
+                if (pane != null)
+                    _selectedChart = _panes.First(p => p.Value == pane).Key;
             };
 
             Controls.Add(_chart);
@@ -67,11 +68,13 @@ namespace Valmebex.Ux.Views
 
         private void AddChartArea(string name, string title, params string[] series)
         {
-            _chart.ChartAreas.Add(new ChartArea(name));
-            _chart.Titles.Add(new Title(title) { DockedToChartArea = name, IsDockedInsideChartArea = false });
-            _chart.Legends.Add(new Legend(name) { DockedToChartArea = name, IsDockedInsideChartArea = false });
-            foreach (string text in series)
-                _chart.Series.Add(new Series(name + text) { ChartArea = name, Legend = name, LegendText = text, ChartType = name == TasksChart ? SeriesChartType.StackedColumn : SeriesChartType.Column, XValueType = ChartValueType.Date });
+            var pane = new GraphPane(new RectangleF(0, 0, 600, 300), title, string.Empty, string.Empty);
+            pane.XAxis.Type = AxisType.Date;
+            pane.BarSettings.Type = name == TasksChart ? BarType.Stack : BarType.Cluster;
+            Color[] colors = { Color.ForestGreen, Color.Orange, Color.Firebrick };
+            for (int i = 0; i < series.Length; i++)
+                pane.AddBar(series[i], new PointPairList(), name == TasksChart ? colors[i] : colors[i * 2]);
+            _panes[name] = pane;
         }
 
         /// <summary>
@@ -188,17 +191,19 @@ namespace Valmebex.Ux.Views
         private void DrawCharts()
         {
             bool hourly = Charts.PeriodHours <= 24;
-            foreach (Series series in _chart.Series)
-                series.Points.Clear();
+            foreach (GraphPane pane in _panes.Values)
+                foreach (CurveItem curve in pane.CurveList)
+                    curve.Clear();
             foreach (var slot in _activities.GroupBy(a => hourly ? a.TimeStamp.Date.AddHours(a.TimeStamp.Hour) : a.TimeStamp.Date).OrderBy(g => g.Key))
             {
-                _chart.Series[TasksChart + FmString.Succeeded].Points.AddXY(slot.Key, slot.Count(a => a.StatusType == DpStatusType.Success));
-                _chart.Series[TasksChart + FmString.Warnings].Points.AddXY(slot.Key, slot.Count(a => a.StatusType == DpStatusType.Warnings));
-                _chart.Series[TasksChart + FmString.Failed].Points.AddXY(slot.Key, slot.Count(a => a.StatusType == DpStatusType.Errors));
-                _chart.Series[DataChart + FmString.BackupActivity].Points.AddXY(slot.Key, Gigabytes(slot.Where(a => IsBackup(a.ActivityType))));
-                _chart.Series[DataChart + FmString.RestoreActivity].Points.AddXY(slot.Key, Gigabytes(slot.Where(a => !IsBackup(a.ActivityType))));
+                double x = new XDate(slot.Key);
+                _panes[TasksChart].CurveList[0].AddPoint(x, slot.Count(a => a.StatusType == DpStatusType.Success));
+                _panes[TasksChart].CurveList[1].AddPoint(x, slot.Count(a => a.StatusType == DpStatusType.Warnings));
+                _panes[TasksChart].CurveList[2].AddPoint(x, slot.Count(a => a.StatusType == DpStatusType.Errors));
+                _panes[DataChart].CurveList[0].AddPoint(x, Gigabytes(slot.Where(a => IsBackup(a.ActivityType))));
+                _panes[DataChart].CurveList[1].AddPoint(x, Gigabytes(slot.Where(a => !IsBackup(a.ActivityType))));
             }
-            _chart.Invalidate();
+            ShowZoom();
         }
 
         private static bool IsBackup(DpActivityType type)
@@ -215,7 +220,7 @@ namespace Valmebex.Ux.Views
         {
             var dialog = new SaveFileDialog { Filter = "PNG (*.png)|*.png", DefaultExt = "png", FileName = FmString.Dashboard };
             if (_formView.ScopeNode.SnapIn.Console.ShowDialog(dialog) == DialogResult.OK)
-                _chart.SaveImage(dialog.FileName, ChartImageFormat.Png);
+                _chart.MasterPane.GetImage().Save(dialog.FileName, System.Drawing.Imaging.ImageFormat.Png);
         }
 
         /// <summary>
@@ -230,8 +235,14 @@ namespace Valmebex.Ux.Views
 
         private void ShowZoom()
         {
-            foreach (ChartArea area in _chart.ChartAreas)
-                area.Visible = Charts.ZoomedChart == null || area.Name == Charts.ZoomedChart;
+            _chart.MasterPane.PaneList.Clear();
+            foreach (var pane in _panes)
+                if (Charts.ZoomedChart == null || pane.Key == Charts.ZoomedChart)
+                    _chart.MasterPane.Add(pane.Value);
+            using (Graphics graphics = _chart.CreateGraphics())
+                _chart.MasterPane.SetLayout(graphics, PaneLayout.SingleColumn);
+            _chart.AxisChange();
+            _chart.Invalidate();
         }
 
         /// <summary>
