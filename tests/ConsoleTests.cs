@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.ManagementConsole;
 using Microsoft.ManagementConsole.Host;
@@ -7,6 +9,7 @@ using Xunit;
 
 namespace Valmebex.Tests
 {
+    [Collection("VALMEBEX_HOME")]
     public class ConsoleTests
     {
         [NodeType("{6A1F2C3D-0000-4000-8000-00000000F01D}")]
@@ -93,6 +96,56 @@ namespace Valmebex.Tests
                 Application.DoEvents();
                 window.Controls.Find("actions", true).Single().Controls.OfType<Button>().Single(button => button.Text == "Go").PerformClick();
                 Assert.Equal("go", root.ActionTag);
+            }
+        }
+
+        /// <summary>
+        /// Manage Computers: a computer put in a group is saved to ManageComputers.XML, and the tree
+        /// read back from it holds the group beside this computer's dashboard.
+        /// </summary>
+        [Fact]
+        public void ManageComputersSavesAGroupTheTreeReadsBack()
+        {
+            Environment.SetEnvironmentVariable("VALMEBEX_HOME", Product.NewHome());
+            using (var form = new Valmebex.Ux.Workloads.Common.Forms.FormManageComputers())
+            {
+                form.Show();
+                var grid = (DataGridView)form.Controls.Find("dataGridViewComputers", true).Single();
+                grid.Rows.Add("Lab", "srv1", "CurrentUser", null, "test server");
+                ((Button)form.Controls.Find("buttonOk", true).Single()).PerformClick();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+            }
+
+            var nodes = new Valmebex.Ux.Workloads.Common.Objects.TvNodeUtils().LoadNodes();
+            var group = nodes.Single(node => node.GroupType == "Group");
+            Assert.Equal("Lab", group.GroupName);
+            Assert.Equal("srv1", group.TvComputerNodes.Single().ComputerName);
+            Assert.Contains(nodes, node => node.GroupType == "Dashboard" && node.GroupName == Environment.MachineName);
+        }
+
+        /// <summary>
+        /// The product's snap-in, found in Fm.Ux.dll as the console program finds it: with no licence
+        /// installed its root shows the licence message and builds no tree under it.
+        /// </summary>
+        [Fact(Skip = "the snap-in and its scope-node chain are not in the build yet (README: Left out of the build)")]
+        public void ProductSnapInWithoutLicenceShowsTheLicenceMessageAndNoTree()
+        {
+            Environment.SetEnvironmentVariable("VALMEBEX_HOME", Product.NewHome());
+            var assembly = Assembly.LoadFrom(Path.Combine(Product.Bin, "Fm.Ux.dll"));
+            var snapInType = assembly.GetTypes().Single(type => typeof(SnapIn).IsAssignableFrom(type) && !type.IsAbstract);
+            var snapIn = (SnapIn)Activator.CreateInstance(snapInType, true);
+            using (var window = new ConsoleWindow(snapIn))
+            {
+                window.Show();
+                Application.DoEvents();
+                var tree = (TreeView)window.Controls.Find("tree", true).Single();
+                Assert.Equal("Taltavel Storage FlashCopy Manager", tree.Nodes[0].Text);
+
+                tree.SelectedNode = tree.Nodes[0];
+                tree.Nodes[0].Expand();
+                Application.DoEvents();
+                Assert.Contains("FMM50001E_TEXT", window.Controls.Find("message", true).Single().Text);
+                Assert.Empty(snapIn.RootNode.Children);
             }
         }
     }

@@ -32,6 +32,15 @@ namespace Valmebex.Ux.BaseClasses
             get { return _isLocalComputerNode; }
             set { _isLocalComputerNode = value; }
         }
+
+        /// <summary>
+        /// The credential stored for this node's computer, its password readable; empty when none.
+        /// </summary>
+        public System.Net.NetworkCredential MachineCredential()
+        {
+            var credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(NodeInstanceId);
+            return credential == null ? new System.Net.NetworkCredential() : new System.Net.NetworkCredential(credential.UserName, credential.Password);
+        }
       
         public FmScopeNode(bool hideExpandIcon)
             : base(hideExpandIcon)

@@ -7,7 +7,6 @@ using Valmebex.Compression;
 using fm.PowerShellSupport;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
-using Valmebex.Ux.TracesAndLogs;
 using Valmebex.Wmi;
 using Dp.Client;
 
@@ -52,12 +51,12 @@ namespace Valmebex.Ux.Diagnostics
 
                 // Get file information for the FM traces and logs and setup files
                 //
-                TracesAndLogsCommon m = new TracesAndLogsCommon();
+                DpTracesAndLogsCommon m = new DpTracesAndLogsCommon();
                 // The "diagnostics" and "configuration" sets are compressed into the same folder.
                 // An item whose component and name match one from the first set gets the same .gz
                 // name, and the later copy takes its place.
-                IEnumerable<FileItem> diagFiles = m.GetTraceAndLogFiles("diagnostics");
-                IEnumerable<FileItem> setupFiles = m.GetTraceAndLogFiles("configuration");
+                IEnumerable<DpFileItem> diagFiles = m.GetTraceAndLogFiles("diagnostics");
+                IEnumerable<DpFileItem> setupFiles = m.GetTraceAndLogFiles("configuration");
 
                 // Compress these FM trace, logs and setup files see HandleFileItem function which gets called back
                 //
@@ -66,11 +65,11 @@ namespace Valmebex.Ux.Diagnostics
                 // left by one item can carry into the next.
                 string DstFilename = null;
                 string tmpFilename = null;
-                foreach (FileItem item in diagFiles)
+                foreach (DpFileItem item in diagFiles)
                 {
                     HandleFileItem(filenames, ref SrcFilename, ref DstFilename, ref tmpFilename, item);
                 }
-                foreach (FileItem item in setupFiles)
+                foreach (DpFileItem item in setupFiles)
                 {
                     HandleFileItem(filenames, ref SrcFilename, ref DstFilename, ref tmpFilename, item);
                 }
@@ -158,7 +157,7 @@ namespace Valmebex.Ux.Diagnostics
         /// "fs" becomes "fs_trace_x.log.gz". The target is overwritten without a check for an
         /// existing file.
         /// </summary>
-        private static void HandleFileItem(List<string> filenames, ref string SrcFilename, ref string DstFilename, ref string tmpFilename, FileItem item)
+        private static void HandleFileItem(List<string> filenames, ref string SrcFilename, ref string DstFilename, ref string tmpFilename, DpFileItem item)
         {
             // CompareTo is case sensitive, so "PS" takes the plain naming branch.
             if (item.Component.CompareTo("ps") == 0)
@@ -264,10 +263,10 @@ namespace Valmebex.Ux.Diagnostics
                 string OSversion = null;
                 string osFreememStr = null;
                 string osProductType = null;
-                // Filled through ref by the WMI reader. Any value it does not set stays null, and
-                // null concatenates as empty text below.
-                wmi.GetOsInfo(ref OSName, ref osFreememStr, ref osProductType, ref OSArch, ref OSversion);
-                wmi.GetTotalPhysicalMemory(ref PhysicalmemStr);
+                // Filled by the WMI reader. A value it leaves null concatenates as empty text
+                // below.
+                wmi.GetOsInfo(out OSName, out osFreememStr, out osProductType, out OSArch, out OSversion);
+                wmi.GetTotalPhysicalMemory(out PhysicalmemStr);
 
                 // Get basic computer information
                 string envMachineName = System.Environment.MachineName;

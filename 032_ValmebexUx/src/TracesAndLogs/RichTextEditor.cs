@@ -287,7 +287,7 @@ namespace Valmebex.Ux.TracesAndLogs
                 // File extension is .trc in the fcm component's log directory
                 var directory = Path.GetDirectoryName(filename);
                 var extension = Path.GetExtension(filename).ToLowerInvariant();
-                var tracesAndLogsCommon = new TracesAndLogsCommon();
+                var tracesAndLogsCommon = new DpTracesAndLogsCommon();
                 // The component is looked up from the containing folder. The match needs "fcm"
                 // together with a ".trc" extension in any case.
                 var component = tracesAndLogsCommon.LookupComponentFromFolder(directory);

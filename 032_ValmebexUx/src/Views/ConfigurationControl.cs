@@ -12,6 +12,7 @@ using Valmebex.Resources.Messages;
 using Microsoft.ManagementConsole;
 using Action = Microsoft.ManagementConsole.Action;
 using Dp.Client;
+using Valmebex.Oem;
 
 namespace Valmebex.Ux.Views
 {
@@ -38,7 +39,7 @@ namespace Valmebex.Ux.Views
             // AddStrip cuts the bitmap into ImageSize-wide images. Every row uses the first one.
             imageList1.Images.AddStrip(FmImage.Wizard.ToBitmap());
 
-            listView1.View = View.Details;
+            listView1.View = System.Windows.Forms.View.Details;
             listView1.Columns.Add(new ColumnHeader {Text = FmString.ConfigurationOption, Width = 150});
             listView1.Columns.Add(new ColumnHeader { Text = FmString.Description, Width = 500 });
         }
@@ -185,15 +186,15 @@ namespace Valmebex.Ux.Views
                 // included, gets the recover-data page.
                 if (itemTag.CompareTo("local") == 0)
                 {
-                    _selectionFormView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.HelpFileLocal);
+                    _selectionFormView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.localConfigWiz);
                 }
                 else if (itemTag.CompareTo("tsm") == 0)
                 {
-                    _selectionFormView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.HelpFileTsm);
+                    _selectionFormView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.tsmConfigWiz);
                 }
                 else
                 {
-                    _selectionFormView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.HelpFileRecoverData);
+                    _selectionFormView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.protectRecoverData);
                 }
             }
         }

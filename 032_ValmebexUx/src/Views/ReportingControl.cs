@@ -11,6 +11,7 @@ namespace Valmebex.Ux.Views
     using Valmebex.Ux.BaseClasses;
     using Valmebex.Ux.Properties;
     using Microsoft.Reporting.WinForms;
+    using Valmebex.Oem;
     using Microsoft.ManagementConsole;
     using System;
     using System.Collections.Generic;
@@ -212,7 +213,7 @@ namespace Valmebex.Ux.Views
                         {
                             this._reportingFormsView.SelectionData.Update(this.GetSelectedItems(), false, null, null);
                             this._reportingFormsView.SelectionData.DisplayName = item.Text;
-                            this._reportingFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.ReportingForms);
+                            this._reportingFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.reporting);
                         }
 
                         // On a selection change only the report definition is reloaded, with
@@ -733,7 +734,7 @@ namespace Valmebex.Ux.Views
                 this._actionRefresh.DisplayName = itemDisplayName;
                 this._actionRefresh.Enabled = true;
 
-                this._reportingFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.Reporting);
+                this._reportingFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.reporting);
             }
         }
 

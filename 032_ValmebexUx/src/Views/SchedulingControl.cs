@@ -29,7 +29,6 @@ namespace Valmebex.Ux.Views
 
   using Valmebex.Diagnostics.Tracing;
   using Valmebex.Common;
-  using Valmebex.Mapi;
   using System.ComponentModel;
   using System.Runtime.CompilerServices;
   using System.Threading;

@@ -219,7 +219,7 @@ namespace Valmebex.Ux.Views
             bool group = false;
             FmScopeNode n = (FmScopeNode)_selectableItemsFormsView.ScopeNode;
             string name = n.Parent.GetType().ToString();
-            if (!name.Equals("Fm.Ux.GroupScopeNode", StringComparison.OrdinalIgnoreCase))
+            if (!name.Equals("Valmebex.Ux.GroupScopeNode", StringComparison.OrdinalIgnoreCase))
             {
                 group = true;
             }

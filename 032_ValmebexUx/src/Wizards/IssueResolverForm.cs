@@ -14,7 +14,7 @@ namespace Valmebex.Ux.Wizards
         #region Constructors ...
         public IssueResolverForm()
         {
-            DisplayType = Dp.Common.IssueDisplayType.Complete;
+            DisplayType = Dp.Common.IssueDisplayType.List;
             InitializeComponent();
             NlsAdjustments();
         }
@@ -51,7 +51,7 @@ namespace Valmebex.Ux.Wizards
         {
             InitializePage();
 
-            if (DisplayType == Dp.Common.IssueDisplayType.Complete || DisplayType == Dp.Common.IssueDisplayType.ProcessOutput)
+            if (DisplayType == Dp.Common.IssueDisplayType.List || DisplayType == Dp.Common.IssueDisplayType.ListWithoutResolution)
             {
                 ShowListBox();
             }
@@ -127,7 +127,7 @@ namespace Valmebex.Ux.Wizards
                 else
                 {
                     sb.AppendLine();
-                    if (DisplayType != Dp.Common.IssueDisplayType.ProcessOutput)
+                    if (DisplayType != Dp.Common.IssueDisplayType.ListWithoutResolution)
                     {
                         sb.Append(FmString.Issue.PadRight(40));
                         sb.AppendLine(FmString.Resolution);
@@ -142,7 +142,7 @@ namespace Valmebex.Ux.Wizards
                     {
                         // The item text counts as sub-item 0, so process output rows have one
                         // sub-item and other rows have two; any other count gives an empty line.
-                        if (DisplayType == Dp.Common.IssueDisplayType.ProcessOutput && lvi.SubItems.Count == 1)
+                        if (DisplayType == Dp.Common.IssueDisplayType.ListWithoutResolution && lvi.SubItems.Count == 1)
                         {
                             sb.Append(lvi.SubItems[0].Text);
                         }
@@ -178,7 +178,7 @@ namespace Valmebex.Ux.Wizards
             ColumnHeader columnHeader1 = null;
             ColumnHeader columnHeader2 = null;
 
-            if (DisplayType == Dp.Common.IssueDisplayType.ProcessOutput)
+            if (DisplayType == Dp.Common.IssueDisplayType.ListWithoutResolution)
             {
                 Text = FmString.IssueList;
                 columnHeader1 = new ColumnHeader { Text = FmString.Issue, Width = 700 };
@@ -235,7 +235,7 @@ namespace Valmebex.Ux.Wizards
                 // order of imageList1: 0 CompleteOk, 1 Info, 2 Warning, 3 Error.
                 item.ImageIndex = (int)issue.Severity;
 
-                if (DisplayType != Dp.Common.IssueDisplayType.ProcessOutput)
+                if (DisplayType != Dp.Common.IssueDisplayType.ListWithoutResolution)
                 {
                     var subItem = item.SubItems.Add(issue.Resolution);
                     if (subItem.Text.ToLowerInvariant().Contains("http:") || subItem.Text.ToLowerInvariant().Contains("ftp:"))

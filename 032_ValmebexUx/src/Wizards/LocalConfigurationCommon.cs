@@ -40,7 +40,7 @@ namespace Valmebex.Ux.Wizards
 
             // The protection component's installed flag goes only into the tag; the row shows its
             // version but not that flag.
-            var status = new StatusTag(DpCommon.DpAppType.ExchangeServer, excMgr.IsInstalled, excMgr.Version, dpExcMgr.IsInstalled, dpExcMgr.Version);
+            var status = new StatusTag(DpCommon.DpAppType.Exchange, excMgr.IsInstalled, excMgr.Version, dpExcMgr.IsInstalled, dpExcMgr.Version);
 
             var lvi = new ListViewItem
                       {
@@ -81,7 +81,7 @@ namespace Valmebex.Ux.Wizards
 
         public ListViewItem InitializeSqlSubItems(string wizardType, SqlServerManager sqlMgr, DpSqlServerManager dpSqlMgr, DpSqlServerManagerHelper dpSqlMgrHlpr)
         {
-            var status = new StatusTag(DpCommon.DpAppType.SqlServer, sqlMgr.IsInstalled, sqlMgr.Version, dpSqlMgr.IsInstalled, dpSqlMgr.Version);
+            var status = new StatusTag(DpCommon.DpAppType.Sql, sqlMgr.IsInstalled, sqlMgr.Version, dpSqlMgr.IsInstalled, dpSqlMgr.Version);
 
             var lvi = new ListViewItem
             {
@@ -115,7 +115,7 @@ namespace Valmebex.Ux.Wizards
 
         public ListViewItem InitializeFsSubItems(string wizardType, FsManager fsMgr, DpFsManager dpFsMgr, DpFsManagerHelper dpFsMgrHlpr)
         {
-            var status = new StatusTag(DpCommon.DpAppType.Fs, fsMgr.IsInstalled, fsMgr.Version, dpFsMgr.IsInstalled, dpFsMgr.Version);
+            var status = new StatusTag(DpCommon.DpAppType.FileSystem, fsMgr.IsInstalled, fsMgr.Version, dpFsMgr.IsInstalled, dpFsMgr.Version);
 
             var lvi = new ListViewItem
             {

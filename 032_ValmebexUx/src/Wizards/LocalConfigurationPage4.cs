@@ -243,7 +243,7 @@ namespace Valmebex.Ux.Wizards
             string productName = "Taltavel Storage FlashCopy Manager";
 
             // Override according to Visibility type
-            if (OemLayerBase.OemVisibility.TsmClient == oemLayer.Visibility || OemLayerBase.OemVisibility.TsmWorkstation == oemLayer.Visibility)
+            if (OemLayerBase.OemVisibility.TSM == oemLayer.Visibility)
             {
                 productName = "Taltavel Storage Manager";
             }

@@ -117,7 +117,7 @@ namespace Valmebex.Ux.Wizards
                     string nameToCheck = textBoxName.Text.Trim().ToLowerInvariant();
                     string nameToReport = null;
 
-                    IComputer computer = Root.ScopeNodeManager.GetIComputer(WizardForm.MyComputerScopeNode);
+                    IComputer computer = Parts.Root.ScopeNodeManager.GetIComputer(WizardForm.MyComputerScopeNode);
                     ScheduleManager scheduleManager = new ScheduleManager(computer);
 
                     if (null == _scheduleList)

@@ -195,7 +195,7 @@ namespace Valmebex.Ux.Wizards
 
                 // disable checkbox to prevent choosing incorrect configuration
                 if (vssRequestorManger.IsInstalled
-                   && vssRequestorManger.ServerType == DpCommon.TsmServerType.Production
+                   && vssRequestorManger.ServerType == DpCommon.TsmServerType.Physical
                    && _configureSql
                    && !_configureFs
                    && !_configureExchange)

@@ -557,7 +557,7 @@ namespace Valmebex.Ux.Wizards
         {
             components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TsmConfigurationPage3b));
-            Valmebex.Ux.Wizards.TsmSettings tsmSettings1 = new Valmebex.Ux.Wizards.TsmSettings();
+            Valmebex.Ux.TsmSettings tsmSettings1 = new Valmebex.Ux.TsmSettings();
             labelMessage = new System.Windows.Forms.Label();
             imageList = new System.Windows.Forms.ImageList(components);
             labelTsmServerAddress = new System.Windows.Forms.Label();

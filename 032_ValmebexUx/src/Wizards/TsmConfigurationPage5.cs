@@ -255,9 +255,9 @@ namespace Valmebex.Ux.Wizards
 				// Both server visibilities switch the product name shown in the ready and
 				// diagnostics texts; any other visibility keeps the default name.
 				if (
-					(Dp.Client.OemLayerBase.OemVisibility.Tsm == oemLayer.Visibility)
+					(Dp.Client.OemLayerBase.OemVisibility.TSM == oemLayer.Visibility)
 					||
-					(Dp.Client.OemLayerBase.OemVisibility.Tsmee == oemLayer.Visibility)
+					(Dp.Client.OemLayerBase.OemVisibility.FCMTSM == oemLayer.Visibility)
 
 
 					)

@@ -51,6 +51,9 @@ namespace Valmebex.Ux.Wizards
         public event TaskProcessing StartTaskProcessing;
 
         private bool _refreshIsInProgress;
+        private DpVssDiagnostics _dpVssDiagnostics;
+        private bool _isLocalNode;
+        private bool _dataIsLoaded;
 
         #region NLS fixes
 
@@ -184,7 +187,7 @@ namespace Valmebex.Ux.Wizards
         {
             // Any exception below is traced and swallowed, so the resync option simply stays
             // hidden if the license check fails.
-            using (new TraceMethod(Tm.TraceFm))
+            using (new Tm_EnterExit())
             {
                 try
                 {
@@ -528,7 +531,7 @@ namespace Valmebex.Ux.Wizards
 
         private async System.Threading.Tasks.Task UpdateVolumesAsync()
         {
-            using (new TraceMethod(Tm.TraceFm))
+            using (new Tm_EnterExit())
             {
                 try
                 {
@@ -579,7 +582,7 @@ namespace Valmebex.Ux.Wizards
 
         private async System.Threading.Tasks.Task UpdateProvidersAsync()
         {
-            using (new TraceMethod(Tm.TraceFm))
+            using (new Tm_EnterExit())
             {
                 try
                 {
@@ -627,7 +630,7 @@ namespace Valmebex.Ux.Wizards
 
         private async System.Threading.Tasks.Task UpdateWritersAsync()
         {
-            using (new TraceMethod(Tm.TraceFm))
+            using (new Tm_EnterExit())
             {
                 try
                 {
@@ -672,7 +675,7 @@ namespace Valmebex.Ux.Wizards
 
         private async System.Threading.Tasks.Task UpdateSnapshotsAsync()
         {
-            using (new TraceMethod(Tm.TraceFm))
+            using (new Tm_EnterExit())
             {
                 try
                 {

@@ -49,7 +49,7 @@ namespace Valmebex.Ux.Wizards
         case WizardType.Tsm:
           var Registry = new Valmebex.Common.RegistryUtils();
           var oemLayer = new Dp.Client.OemLayer();
-          var isOemEligible = (oemLayer.Visibility != Dp.Client.OemLayerBase.OemVisibility.Forbidden && !(oemLayer.Visibility == Dp.Client.OemLayerBase.OemVisibility.HideIfNotEligible));
+          var isOemEligible = (oemLayer.Visibility != Dp.Client.OemLayerBase.OemVisibility.Hide);
           // The checkbox state comes from the Tsm auto-start value in the registry. Only the OEM
           // check decides whether it is shown.
           this.checkBoxDoNotAutoStartWizard.Checked = !Registry.AutoStartConfigurationWizardTsm;
@@ -215,8 +215,8 @@ namespace Valmebex.Ux.Wizards
         else
         {
           var oemLayer = new Dp.Client.OemLayer();
-          // The checkbox is shown unless the OEM visibility is Forbidden or HideIfNotEligible.
-          var isOemEligible = (oemLayer.Visibility != Dp.Client.OemLayerBase.OemVisibility.Forbidden && !(oemLayer.Visibility == Dp.Client.OemLayerBase.OemVisibility.HideIfNotEligible));
+          // The checkbox is shown unless the OEM visibility is Hide.
+          var isOemEligible = (oemLayer.Visibility != Dp.Client.OemLayerBase.OemVisibility.Hide);
           var Registry = new Valmebex.Common.RegistryUtils();
 
           this.checkBoxDoNotAutoStartWizard.Visible = isOemEligible;

@@ -84,6 +84,21 @@ namespace Dp.Client
             Common,
             Unknown,
             VssRequestor,
+            Mmc,
+            Service,
+            ManagedCapacity,
+        };
+
+        #endregion
+
+        #region ReturnCode enum
+
+        /// <summary>
+        /// The RC of an IStatus the managers hand back; 0 is success.
+        /// </summary>
+        public enum ReturnCode
+        {
+            Success = 0,
         };
 
         #endregion

@@ -28,6 +28,11 @@ namespace Dp.Client
 
         #region Public Methods
 
+        public DpTracesAndLogsCommon()
+        {
+            LoadFolders();
+        }
+
         public DpTracesAndLogsCommon(string nodeType)
         {
             NodeType = nodeType;
@@ -45,6 +50,12 @@ namespace Dp.Client
         /// </summary>
         public void Refresh()
         {
+            LoadFolders();
+            DpFileItems = GetTraceAndLogFiles(NodeType);
+        }
+
+        private void LoadFolders()
+        {
             _FmSnapinFolder = Folders.FmSnapinFolder;
             _FmSnapinProvisioningFolder = Folders.FmSnapinProvisioningFolder;
             _FmCmdletTraceFolder = Folders.FmCmdletTraceFolder;
@@ -53,8 +64,6 @@ namespace Dp.Client
             _BAClientFolder = Folders.BAClientFolder;
             _IbmVssProviderFolder = Folders.IbmVssProviderFolder;
             _IbmXivProviderFolder = Folders.IbmXivProviderFolder;
-
-            DpFileItems = GetTraceAndLogFiles(NodeType);
         }
 
         public async Task RefreshAsync()
@@ -125,7 +134,7 @@ namespace Dp.Client
 
         #region Private Methods
 
-        private IEnumerable<DpFileItem> GetTraceAndLogFiles(string nodeType)
+        public IEnumerable<DpFileItem> GetTraceAndLogFiles(string nodeType)
         {
             var files = new List<DpFileItem>();
 
@@ -373,7 +382,7 @@ namespace Dp.Client
         /// The comparison is exact and ordinal, so a folder that differs only in case or a trailing
         /// separator becomes "unknown".
         /// </summary>
-        private string LookupComponentFromFolder(string folder)
+        public string LookupComponentFromFolder(string folder)
         {
             var retVal = string.Empty;
 

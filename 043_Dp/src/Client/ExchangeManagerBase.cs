@@ -1703,6 +1703,7 @@ namespace Dp.Client
         public enum ExchangeLevel
         {
             Unknown,
+            Exchange2007,
             Exchange2010,
             Exchange2010SP3,
             Exchange2013,

@@ -48,6 +48,12 @@ namespace Valmebex.Ux.Parts.Forms
 
         public virtual bool IsOkayToContinue()
         {
+            DialogResult result = DialogResult.OK;
+            return IsOkayToContinue(ref result);
+        }
+
+        public virtual bool IsOkayToContinue(ref DialogResult result)
+        {
             bool returnValue = true;
             return returnValue;
         }

@@ -42,6 +42,8 @@ namespace Valmebex.Ux.Parts.Forms
 
         public FmScopeNode MyComputerScopeNode { get; set; }
 
+        public FmScopeNode LogFilesScopeNode { get; set; }
+
         public WorkloadHostControl WorkloadHostControl { get; set; }
 
         public DpCommon.WorkloadType WorkloadType { get; set; }

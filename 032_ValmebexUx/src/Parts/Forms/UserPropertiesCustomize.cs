@@ -55,22 +55,22 @@ namespace Valmebex.Ux.Parts.Forms
 
             switch (FmPropertySheet.WorkloadType)
             {
-                case DpCommon.WorkloadType.Part:
-                    // For the Part workload, the checkbox is reused for the welcome-screen setting
+                case DpCommon.WorkloadType.Common:
+                    // For the Common workload, the checkbox is reused for the welcome-screen setting
                     // stored through RegistryUtils, and its caption is replaced.
                     checkBoxDisplayRefreshOptions.Checked = registryUtils.AutoStartWelcomeScreen;
                     checkBoxDisplayRefreshOptions.Text = FmString.ShowWelcomeScreenAtStartup;
                     break;
 
-                case DpCommon.WorkloadType.Fs:
+                case DpCommon.WorkloadType.FileSystem:
                     checkBoxDisplayRefreshOptions.Checked = Settings.Default.FsDisplayRefreshOptions;
                     break;
 
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
                     checkBoxDisplayRefreshOptions.Checked = Settings.Default.SqlDisplayRefreshOptions;
                     break;
 
-                case DpCommon.WorkloadType.Exc:
+                case DpCommon.WorkloadType.Exchange:
                     checkBoxDisplayRefreshOptions.Checked = Settings.Default.ExcDisplayRefreshOptions;
                     break;
 
@@ -97,24 +97,24 @@ namespace Valmebex.Ux.Parts.Forms
 
                         switch (FmPropertySheet.WorkloadType)
                         {
-                            case DpCommon.WorkloadType.Part:
+                            case DpCommon.WorkloadType.Common:
                                 registryUtils.AutoStartWelcomeScreen = checkBoxDisplayRefreshOptions.Checked;
                                 break;
 
-                            case DpCommon.WorkloadType.Fs:
+                            case DpCommon.WorkloadType.FileSystem:
                                 Settings.Default.FsDisplayRefreshOptions = checkBoxDisplayRefreshOptions.Checked;
                                 break;
 
-                            case DpCommon.WorkloadType.Sql:
+                            case DpCommon.WorkloadType.SQL:
                                 Settings.Default.SqlDisplayRefreshOptions = checkBoxDisplayRefreshOptions.Checked;
                                 break;
 
-                            case DpCommon.WorkloadType.Exc:
+                            case DpCommon.WorkloadType.Exchange:
                                 Settings.Default.ExcDisplayRefreshOptions = checkBoxDisplayRefreshOptions.Checked;
                                 break;
                         }
 
-                        // Save runs for every workload type, including Part, whose value goes
+                        // Save runs for every workload type, including Common, whose value goes
                         // through RegistryUtils instead.
                         Settings.Default.Save();
                     }

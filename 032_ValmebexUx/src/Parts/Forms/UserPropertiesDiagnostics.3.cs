@@ -21,6 +21,7 @@ using Valmebex.Common;
 using static Valmebex.Common.Constants;
 using Valmebex.Models;
 using Valmebex.Resources.Messages;
+using Valmebex.Ux.Common;
 using Valmebex.Ux.Properties;
 
 namespace Valmebex.Ux.Parts.Forms
@@ -121,7 +122,7 @@ namespace Valmebex.Ux.Parts.Forms
             this.dataGridViewFileInfo.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.dataGridViewFileInfo.CellFormatting += new DataGridViewCellFormattingEventHandler(this.dataGridViewFileInfo_CellFormatting);
             this.dataGridViewFileInfo.SelectionChanged += new EventHandler(this.dataGridViewFileInfo_SelectionChanged);
-            this.dataGridViewFileInfo.DoubleClick += new EventHandler(this.dataGridViewFileInfo_DoubleClick);
+            this.dataGridViewFileInfo.DoubleClick += new EventHandler(this.buttonRetrieveOneFileAsync_Click);
             // 
             // nameDataGridViewTextBoxColumn
             // 
@@ -189,25 +190,25 @@ namespace Valmebex.Ux.Parts.Forms
             // 
             resources.ApplyResources(this.toolStripButtonCopyFiles, "toolStripButtonCopyFiles");
             this.toolStripButtonCopyFiles.Name = "toolStripButtonCopyFiles";
-            this.toolStripButtonCopyFiles.Click += new EventHandler(this.toolStripButtonCopyFiles_Click);
+            this.toolStripButtonCopyFiles.Click += new EventHandler((s, e) => this.CopyFileListAsync());
             // 
             // toolStripButtonEmailFiles
             // 
             resources.ApplyResources(this.toolStripButtonEmailFiles, "toolStripButtonEmailFiles");
             this.toolStripButtonEmailFiles.Name = "toolStripButtonEmailFiles";
-            this.toolStripButtonEmailFiles.Click += new EventHandler(this.buttonSendDiagnosticEmail_Click);
+            this.toolStripButtonEmailFiles.Click += new EventHandler((s, e) => this.SendFileListAsync());
             // 
             // toolStripButtonViewFiles
             // 
             resources.ApplyResources(this.toolStripButtonViewFiles, "toolStripButtonViewFiles");
             this.toolStripButtonViewFiles.Name = "toolStripButtonViewFiles";
-            this.toolStripButtonViewFiles.Click += new EventHandler(this.toolStripButtonViewFiles_Click);
+            this.toolStripButtonViewFiles.Click += new EventHandler(this.buttonRetrieveSelectedAsync_Click);
             // 
             // toolStripButtonDeleteFiles
             // 
             resources.ApplyResources(this.toolStripButtonDeleteFiles, "toolStripButtonDeleteFiles");
             this.toolStripButtonDeleteFiles.Name = "toolStripButtonDeleteFiles";
-            this.toolStripButtonDeleteFiles.Click += new EventHandler(this.toolStripButtonDeleteFiles_Click);
+            this.toolStripButtonDeleteFiles.Click += new EventHandler((s, e) => this.DeleteFileListAsync());
             // 
             // toolStripSqlDbInfo
             // 
@@ -233,7 +234,7 @@ namespace Valmebex.Ux.Parts.Forms
             // 
             resources.ApplyResources(this.toolStripButtonAddDbInfo, "toolStripButtonAddDbInfo");
             this.toolStripButtonAddDbInfo.Name = "toolStripButtonAddDbInfo";
-            this.toolStripButtonAddDbInfo.Click += new EventHandler(this.toolStripButtonAddDbInfo_Click);
+            this.toolStripButtonAddDbInfo.Click += new EventHandler(this.buttonFetchDbFileInfo_ClickAsync);
             // 
             // statusStrip1
             // 
@@ -274,19 +275,19 @@ namespace Valmebex.Ux.Parts.Forms
             // 
             resources.ApplyResources(this.toolStripButtonBegin, "toolStripButtonBegin");
             this.toolStripButtonBegin.Name = "toolStripButtonBegin";
-            this.toolStripButtonBegin.Click += new EventHandler(this.toolStripButtonBegin_Click);
+            this.toolStripButtonBegin.Click += new EventHandler((s, e) => this.HandleAsyncButtonClicked(false));
             // 
             // toolStripButtonEnd
             // 
             resources.ApplyResources(this.toolStripButtonEnd, "toolStripButtonEnd");
             this.toolStripButtonEnd.Name = "toolStripButtonEnd";
-            this.toolStripButtonEnd.Click += new EventHandler(this.toolStripButtonEnd_Click);
+            this.toolStripButtonEnd.Click += new EventHandler(this.BtnEndClick);
             // 
             // toolStripButtonCancel
             // 
             resources.ApplyResources(this.toolStripButtonCancel, "toolStripButtonCancel");
             this.toolStripButtonCancel.Name = "toolStripButtonCancel";
-            this.toolStripButtonCancel.Click += new EventHandler(this.toolStripButtonCancel_Click);
+            this.toolStripButtonCancel.Click += new EventHandler(this.BtnCancelClick);
             // 
             // toolStripSeparator2
             // 
@@ -419,7 +420,7 @@ namespace Valmebex.Ux.Parts.Forms
                 // local node instrumentation values
 
                 excDpTrace = Settings.Default.ExcTraceEnableDp;
-                int excDpTraceFlags = Settings.Default.ExcTraceFlags;
+                string excDpTraceFlags = Settings.Default.ExcTraceFlags;
 
                 // Option names are passed in this exact mixed case, the same way in every call
                 // that reads these files.
@@ -427,12 +428,12 @@ namespace Valmebex.Ux.Parts.Forms
                 string exchTraceFlags = DpCommon.GetOption(Files.DpExchangeOptFile, "TRACEFLags");
 
                 sqlDpTrace = Settings.Default.SqlTraceEnableDp;
-                int sqlDpTraceFlags = Settings.Default.SqlTraceFlags;
+                string sqlDpTraceFlags = Settings.Default.SqlTraceFlags;
                 sqlApiTraceFile = DpCommon.GetOption(Files.DpSqlOptFile, "TRACEFIle");
                 string sqlApiTraceFlags = DpCommon.GetOption(Files.DpSqlOptFile, "TRACEFLags");
 
                 fsDpTrace = Settings.Default.FsTraceEnableDp;
-                int fsDpTraceFlags = Settings.Default.FsTraceFlags;
+                string fsDpTraceFlags = Settings.Default.FsTraceFlags;
                 string fsApiTraceFlags = DpCommon.GetOption(Files.DpFileSystemOptFile, "TRACEFLags");
                 fsApiTraceFile = DpCommon.GetOption(Files.DpFileSystemOptFile, "TRACEFIle");
 
@@ -517,7 +518,7 @@ namespace Valmebex.Ux.Parts.Forms
                     else
                         diagnosticMode = FmDiagnosticMode.Custom;
                     break;
-                case DpCommon.WorkloadType.Sql:
+                case DpCommon.WorkloadType.SQL:
 
                     // check instrumentation and values to get the trace mode
                     //
@@ -590,7 +591,7 @@ namespace Valmebex.Ux.Parts.Forms
                     eXDpTraceFile, sqlApiTraceFile, fsApiTraceFile);
 
                 if (status == null || status.Success == false)
-                    FmMsgBox.ShowError(this.ParentForm, status.Message);
+                    MessageHandler.DisplayError(status.Message);
             }
             
             // Each mode sends four switches to the target computer; Normal sends all four as
@@ -614,10 +615,10 @@ namespace Valmebex.Ux.Parts.Forms
                     toolStripProgressBar1.Visible = false;
                     
                     if (status == null || status.Success == false)
-                        FmMsgBox.ShowError(this.ParentForm, status.Message);
+                        MessageHandler.DisplayError(status.Message);
 
                     // The tool buttons are updated even when the call fails.
-                    toggleToolButtons(toolStripButtonNormal, null);
+                    SetModeButtons(FmDiagnosticMode.Normal);
 
                     break;
 
@@ -635,10 +636,10 @@ namespace Valmebex.Ux.Parts.Forms
                     toolStripProgressBar1.Visible = false;
                     
                     if (status == null || status.Success == false)
-                        FmMsgBox.ShowError(this.ParentForm, status.Message);
+                        MessageHandler.DisplayError(status.Message);
 
                     // The Complete button is the one marked after a switch to Full.
-                    toggleToolButtons(toolStripButtonComplete, null);
+                    SetModeButtons(FmDiagnosticMode.Complete);
                     break;
                 case FmDiagnosticMode.Complete:
                     // set complete diagnostics
@@ -653,10 +654,10 @@ namespace Valmebex.Ux.Parts.Forms
                     toolStripProgressBar1.Visible = false;
 
                     if (status == null || status.Success == false)
-                        FmMsgBox.ShowError(this.ParentForm, status.Message);
+                        MessageHandler.DisplayError(status.Message);
 
                     // The Custom button is the one marked after a switch to Complete.
-                    toggleToolButtons(toolStripButtonCustom, null);
+                    SetModeButtons(FmDiagnosticMode.Custom);
                     break;
             }
         }

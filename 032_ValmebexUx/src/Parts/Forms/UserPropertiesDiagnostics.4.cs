@@ -12,6 +12,7 @@ using Microsoft.ManagementConsole;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Scheduler;
 using Valmebex.Mapi;
+using Task = System.Threading.Tasks.Task;
 using Valmebex.Ux;
 using Valmebex.Common;
 using static Valmebex.Common.Constants;
@@ -111,7 +112,7 @@ namespace Valmebex.Ux.Parts.Forms
                             }
                             break;
 
-                        case DpCommon.WorkloadType.Sql:
+                        case DpCommon.WorkloadType.SQL:
 
                             // Set sql trace flags in case user switches between modes.
                             var SqlTraceFlagsDpTemp = UserPropertiesDiagnostics.SetTraceFlags(Properties.Settings.Default.SqlTraceFlags, "service");
@@ -420,9 +421,9 @@ namespace Valmebex.Ux.Parts.Forms
                 // When the page's handle exists, Invoke marshals the work to the grid's UI thread
                 // and blocks this worker until it finishes. Without a handle there is no UI thread
                 // to marshal to, so the list is built on the worker thread directly.
-                if (PropertyPage != null && PropertyPage.IsHandleCreated == true)
+                if (IsHandleCreated == true)
                 {
-                    dataGridViewFileList.Invoke(new MethodInvoker(InitializeFileList));
+                    dataGridViewFileInfo.Invoke(new MethodInvoker(InitializeFileList));
                 }
                 else
                 {

@@ -4,7 +4,6 @@ namespace Valmebex.Ux.Parts.Forms
     using static Valmebex.Common.Constants;
     using Valmebex.Diagnostics.Tracing;
     using Valmebex.Model;
-    using Valmebex.Ux.Constants;
     using Valmebex.Ux.Properties;
     using Valmebex.Ux.Workloads.Common.Forms;
     using System;
@@ -100,9 +99,9 @@ namespace Valmebex.Ux.Parts.Forms
 
                 SetModeButtons(DiagnosticMode);
 
-                // The SQL database toolbar appears only for DataProtection and only outside
+                // The SQL database toolbar appears only for SQL and only outside
                 // MMC-only mode.
-                toolStripSqlDbInfo.Visible = !_mmcOnly && FmPropertySheet.WorkloadType == DpCommon.WorkloadType.DataProtection;
+                toolStripSqlDbInfo.Visible = !_mmcOnly && FmPropertySheet.WorkloadType == DpCommon.WorkloadType.SQL;
 
                 // Whether PowerShell is installed decides in HandleControls whether the
                 // database-info controls can be used.
@@ -175,7 +174,7 @@ namespace Valmebex.Ux.Parts.Forms
                                        // are set.
                                        diagnosticMode = (Settings.Default.TracingEnabled && Settings.Default.ExcTraceEnableDp) ? FmDiagnosticMode.TracingOn : FmDiagnosticMode.None;
                                        break;
-                                   case DpCommon.WorkloadType.DataProtection:
+                                   case DpCommon.WorkloadType.SQL:
                                        refSql.Value = Settings.Default.SqlTraceFlags ?? string.Empty;
                                        diagnosticMode = (Settings.Default.TracingEnabled && Settings.Default.SqlTraceEnableDp) ? FmDiagnosticMode.TracingOn : FmDiagnosticMode.None;
                                        break;
@@ -199,7 +198,7 @@ namespace Valmebex.Ux.Parts.Forms
                 // The trace flag must contain the Diagnostics bit; masking and comparing to the
                 // flag itself means every bit of Diagnostics must be set, not just any one of
                 // them.
-                _formTraceFlags.MmcTracingSelected = (EFmMmcTraceFlag.Diagnostics == (EFmMmcTraceFlag.Diagnostics & (EFmMmcTraceFlag)mmcFlag.ToInt32()));
+                _formTraceFlags.MmcTracingSelected = (EFmMmcTraceFlag.Diagnostics == (EFmMmcTraceFlag.Diagnostics & (EFmMmcTraceFlag)Convert.ToInt32(mmcFlag)));
             }
 
             // DpTracingSelected is refreshed only for the current workload and only if that
@@ -214,7 +213,7 @@ namespace Valmebex.Ux.Parts.Forms
                         _formTraceFlags.DpTracingSelected = !string.IsNullOrWhiteSpace(refDp.Value);
                     }
                     break;
-                case DpCommon.WorkloadType.DataProtection:
+                case DpCommon.WorkloadType.SQL:
                     if (refSql.WasModified)
                     {
                         _formTraceFlags.DpTracingSelected = !string.IsNullOrWhiteSpace(refSql.Value);
@@ -267,7 +266,7 @@ namespace Valmebex.Ux.Parts.Forms
                         _formTraceFlags.DpTracingSelected = true;
 
                         // AgentTracingSelected is forced only for these three workloads.
-                        if (FmPropertySheet.WorkloadType == DpCommon.WorkloadType.Exchange || FmPropertySheet.WorkloadType == DpCommon.WorkloadType.DataProtection || FmPropertySheet.WorkloadType == DpCommon.WorkloadType.FileSystem)
+                        if (FmPropertySheet.WorkloadType == DpCommon.WorkloadType.Exchange || FmPropertySheet.WorkloadType == DpCommon.WorkloadType.SQL || FmPropertySheet.WorkloadType == DpCommon.WorkloadType.FileSystem)
                         {
                             _formTraceFlags.AgentTracingSelected = true;
                         }
@@ -324,7 +323,7 @@ namespace Valmebex.Ux.Parts.Forms
                                     }
                                     break;
 
-                                case DpCommon.WorkloadType.DataProtection:
+                                case DpCommon.WorkloadType.SQL:
                                     // The agent flags default to 6100000 for SQL and to 6000000
                                     // otherwise.
                                     Settings.Default.SqlTraceFlags = _formTraceFlags.DpTracingSelected ? "0xc23" : string.Empty; // Performance + Errors + MS API + SQL Audit API
@@ -842,9 +841,9 @@ namespace Valmebex.Ux.Parts.Forms
         /// </summary>
         public override async Task SetActiveAsync()
         {
-            ParentFormWizard.Text = FlexabilityNamesNode.DisplayName + " " + Valmebex.Resources.Messages.FmString.Properties;
-            ParentFormWizard.Height = Valmebex.Common.Constants.FmFormSize.Height;
-            ParentFormWizard.Width = Valmebex.Common.Constants.FmFormSize.Width;
+            FmPropertySheet.Text = FmPropertySheet.MyComputerScopeNode.DisplayName + " " + Valmebex.Resources.Messages.FmString.Properties;
+            FmPropertySheet.Height = Valmebex.Common.Constants.FmFormSize.Height;
+            FmPropertySheet.Width = Valmebex.Common.Constants.FmFormSize.Width;
 
             if (FmPropertyPage.IsInitialized)
             {
@@ -897,16 +896,6 @@ namespace Valmebex.Ux.Parts.Forms
                     LastWriteTime = fileInfo.LastWriteTime
                 });
             }
-        }
-
-        #endregion
-
-        #region InitializeFileListAsync
-
-        async Task InitializeFileListAsync()
-        {
-            // The folder scan runs off the calling thread.
-            await Task.Run(() => { InitializeFileList(); });
         }
 
         #endregion
@@ -1091,7 +1080,7 @@ namespace Valmebex.Ux.Parts.Forms
                     {
                         switch (FmPropertySheet.WorkloadType)
                         {
-                            case DpCommon.WorkloadType.DataProtection:
+                            case DpCommon.WorkloadType.SQL:
                                 break;
                             case DpCommon.WorkloadType.FileSystem:
                                 break;

@@ -151,7 +151,7 @@ namespace Valmebex.Ux.Parts.Forms
                 switch (FmPropertySheet.WorkloadType)
                 {
                     ////Data Protection for SQL
-                    case WorkloadType.SQL_SERVER_DATA:
+                    case WorkloadType.SQL:
                         {
                             ICapabilityManagerSql capability = CapabilityManagerSqlFactory.Create();
                             capability.TraceMMC = TraceCallback;
@@ -195,7 +195,7 @@ namespace Valmebex.Ux.Parts.Forms
                         } break;
 
                     ////Data Protection for FileSystem
-                    case WorkloadType.FILE_SYSTEM:
+                    case WorkloadType.FileSystem:
                         {
                             ICapabilityManagerFileSystem fsCapability = CapabilityManagerFileSystemFactory.Create();
                             fsCapability.TraceMMC = TraceCallback;
@@ -242,7 +242,7 @@ namespace Valmebex.Ux.Parts.Forms
                         } break;
 
                     ////Data Protection for Exchange
-                    case WorkloadType.EXCHANGE_DATA:
+                    case WorkloadType.Exchange:
                         ICapabilityManagerExc capabilityExc = CapabilityManagerExcFactory.Create();
                         capabilityExc.TraceMMC = TraceCallback;
 
@@ -386,17 +386,17 @@ namespace Valmebex.Ux.Parts.Forms
 
             switch (FmPropertySheet.WorkloadType)
             {
-                case WorkloadType.FILE_SYSTEM:
+                case WorkloadType.FileSystem:
                     {
                         IFsContext fsContext = new FsContext { Detailed = bDetailed, Raw = bRaw };
                         tsmData.Context = fsContext;
                     } break;
-                case WorkloadType.EXCHANGE_DATA:
+                case WorkloadType.Exchange:
                     {
                         IExcContext excContext = new ExcContext { Detailed = bDetailed, Raw = bRaw };
                         tsmData.Context = excContext;
                     } break;
-                case WorkloadType.SQL_SERVER_DATA:
+                case WorkloadType.SQL:
                     {
                         ISqlContext sqlContext = new SqlContext { Detailed = bDetailed, Raw = bRaw };
                         tsmData.Context = sqlContext;
@@ -517,7 +517,7 @@ namespace Valmebex.Ux.Parts.Forms
 
                 switch (FmPropertySheet.WorkloadType)
                 {
-                    case WorkloadType.FILE_SYSTEM:
+                    case WorkloadType.FileSystem:
                         {
                             IFsContext fsContext = tsmData.Context as IFsContext;
                             if (fsContext != null && fsContext.Status != null)
@@ -527,7 +527,7 @@ namespace Valmebex.Ux.Parts.Forms
                                 messages = fsStatus.Messages;
                             }
                         } break;
-                    case WorkloadType.EXCHANGE_DATA:
+                    case WorkloadType.Exchange:
                         {
                             IExcContext excContext = tsmData.Context as IExcContext;
                             if (excContext != null && excContext.Status != null)
@@ -537,7 +537,7 @@ namespace Valmebex.Ux.Parts.Forms
                                 messages = excStatus.Messages;
                             }
                         } break;
-                    case WorkloadType.SQL_SERVER_DATA:
+                    case WorkloadType.SQL:
                         {
                             ISqlContext sqlContext = tsmData.Context as ISqlContext;
                             if (sqlContext != null && sqlContext.Status != null)

@@ -116,7 +116,7 @@ public partial class UserPropertiesTsmInfo : FcmPropertiesUserControl
                excContext = new Capability.Implementations.Exchange.ExcContext();
                tsmData.Context = excContext;
                break;
-            case WorkloadType.Sql:
+            case WorkloadType.SQL:
                sqlContext = new Capability.Implementations.Sql.SqlContext();
                tsmData.Context = sqlContext;
                break;
@@ -194,7 +194,7 @@ public partial class UserPropertiesTsmInfo : FcmPropertiesUserControl
 
                tsmData.Context = excContext;
                break;
-            case WorkloadType.Sql:
+            case WorkloadType.SQL:
                var sqlCapMgr = Capability.Manager.Sql.CapabilityManagerSqlFactory.Create(null);
                sqlCapMgr.TraceMMC = TraceCallback;
                var sqlContext = tsmData.Context as ISqlContext;
@@ -260,7 +260,7 @@ public partial class UserPropertiesTsmInfo : FcmPropertiesUserControl
                      messages = (List<string>)excStatus.Messages;
                   }
                   break;
-               case WorkloadType.Sql:
+               case WorkloadType.SQL:
                   var sqlContext = tsmData.Context as ISqlContext;
                   if (sqlContext != null && sqlContext.Status != null)
                   {

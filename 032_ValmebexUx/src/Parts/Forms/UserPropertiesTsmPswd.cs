@@ -116,7 +116,7 @@ namespace Valmebex.Ux.Parts.Forms
                     IExcContext myExcContext = new ExcContext();
                     tsmData.Context = myExcContext;
                     break;
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     ISqlContext mySqlContext = new SqlContext();
                     tsmData.Context = mySqlContext;
                     break;
@@ -380,7 +380,7 @@ namespace Valmebex.Ux.Parts.Forms
                     };
                     tsmData.Context = myExcContext;
                     break;
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                     SqlContext mySqlContext = new SqlContext
                     {
                         TsmPassword = maskedTextBoxOldPwd.Text,
@@ -448,7 +448,7 @@ namespace Valmebex.Ux.Parts.Forms
                         IExcStatus tsmlStatus = myCapabilityManagerExc.SetTsmPswd(excFcmData);
                         _statusRc = tsmlStatus.RC;
                         break;
-                    case WorkloadType.Sql:
+                    case WorkloadType.SQL:
                         ICapabilityManagerSql myCapabilityManagerSql = CapabilityManagerSqlFactory.Create(null);
                         ISqlContext sqlFcmData = tsmData.Context as ISqlContext;
                         myCapabilityManagerSql.TraceMMC = TraceCallback;
@@ -557,7 +557,7 @@ namespace Valmebex.Ux.Parts.Forms
                             messages = status.Messages;
                         }
                         break;
-                    case WorkloadType.Sql:
+                    case WorkloadType.SQL:
                         ISqlContext sqlData = tsmData.Context as ISqlContext;
                         if (sqlData != null && sqlData.Status != null)
                         {
@@ -675,7 +675,7 @@ namespace Valmebex.Ux.Parts.Forms
                             _nodeName = myTsmConnectionInfo2.Nodename;
                         }
                         break;
-                    case WorkloadType.Sql:
+                    case WorkloadType.SQL:
                         ICapabilityManagerSql myCapabilityManagerSql = CapabilityManagerSqlFactory.Create(null);
                         myCapabilityManagerSql.TraceMMC = TraceCallback;
                         ISqlContext mySqlContext = tsmData.Context as ISqlContext;

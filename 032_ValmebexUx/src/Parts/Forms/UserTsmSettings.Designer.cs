@@ -30,7 +30,7 @@ namespace Valmebex.Ux.Parts.Forms
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(UserTsmSettings));
-            Valmebex.Ux.Parts.Forms.TsmSettings tsmSettings1 = new Valmebex.Ux.Parts.Forms.TsmSettings();
+            Valmebex.Ux.TsmSettings tsmSettings1 = new Valmebex.Ux.TsmSettings();
             this.label1 = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             this.labelDpClient2 = new System.Windows.Forms.Label();

@@ -64,7 +64,7 @@ namespace Valmebex.Ux.Parts.Forms
             this.buttonQuery.Enabled = vssRequestorManager.IsInstalled && vssRequestorManager.IsInstalledAdminClient;
 
             // initilaized 
-            IsInitialized = true;
+            FmPropertyPage.IsInitialized = true;
         }
 
 
@@ -73,7 +73,7 @@ namespace Valmebex.Ux.Parts.Forms
             var okayToContinue = true;
             // If the page was never activated, nothing is validated or saved and the result is
             // true.
-            if (IsInitialized)
+            if (FmPropertyPage.IsInitialized)
             {
                 okayToContinue = ValidateParameters();
                 if (okayToContinue)

@@ -496,6 +496,36 @@ namespace Valmebex.Ux.Parts.Root
             return credential;
         }
 
+        /// <summary>
+        /// Asks for the account and password of the node's computer under the given title and
+        /// message; OK stores them on the computer (a blank password stores none).
+        /// </summary>
+        internal static DialogResult ShowCredentialDialog(FmScopeNode node, string title, string message)
+        {
+            var returnValue = DialogResult.Cancel;
+            try
+            {
+                var computer = ComputerManager.GetIComputer(node.NodeInstanceId);
+                var fcp = new FormCredentialPrompt
+                {
+                    Text = title,
+                    Message = message,
+                    UserNameList = AccountNameList,
+                    DesiredUserAccount = computer.Credential != null ? computer.Credential.UserName : ""
+                };
+                returnValue = node.SnapIn.Console.ShowDialog(fcp);
+                if (DialogResult.OK == returnValue)
+                {
+                    computer.Credential = string.IsNullOrWhiteSpace(fcp.Password) ? null : GetCredential(fcp.SelectedUserAccount, fcp.Password);
+                }
+            }
+            catch (Exception e)
+            {
+                Tm.TraceException(Tm.TraceFm, e);
+            }
+            return returnValue;
+        }
+
         internal static List<string> GetAccountNameList()
         {
             var accountNames = ComputerManager.GetAccountNameList();

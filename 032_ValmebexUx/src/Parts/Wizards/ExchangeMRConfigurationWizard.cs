@@ -10,7 +10,6 @@ using Valmebex.Common;
 using static Valmebex.Common.Constants;
 using Valmebex.Compression;
 using Valmebex.Mapi;
-using Valmebex.Mapi.Exchange;
 using Valmebex.Model;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Resources.Messages;

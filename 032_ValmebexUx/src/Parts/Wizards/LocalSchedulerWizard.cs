@@ -35,7 +35,7 @@ namespace Valmebex.Ux.Parts.Wizards
             // Check to see if the Guid is valid (not empty).
             if (emptyGuid.CompareTo(nodeInstanceId) == 0)
             {
-                Diagnostics.Tracing.Tm.TraceError(Diagnostics.Tracing.Tm.TraceFm, -1, "Error NodeInstanceId is empty when starting schedule wizard");
+                Valmebex.Diagnostics.Tracing.Tm.TraceError(Valmebex.Diagnostics.Tracing.Tm.TraceFm, -1, "Error NodeInstanceId is empty when starting schedule wizard");
                 return;
             }
 

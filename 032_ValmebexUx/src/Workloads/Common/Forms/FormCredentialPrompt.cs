@@ -16,6 +16,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
         private readonly ComboBox comboBoxUserName = new ComboBox { Name = "comboBoxUserName", Width = 260 };
         private readonly TextBox textBoxPassword = new TextBox { Name = "textBoxPassword", Width = 260, UseSystemPasswordChar = true };
         private readonly CheckBox checkBoxSavePassword = new CheckBox { Name = "checkBoxSavePassword", AutoSize = true, Text = FmString.SavePassword };
+        private readonly Label labelMessage = new Label { Name = "labelMessage", Dock = DockStyle.Top, Padding = new Padding(8, 8, 8, 0), Height = 40, Visible = false };
 
         public List<string> UserNameList { get; set; }
 
@@ -23,6 +24,9 @@ namespace Valmebex.Ux.Workloads.Common.Forms
         public string DesiredUserAccount { get; set; }
 
         public bool ShowSavePwdCheckbox { get; set; }
+
+        /// <summary>Shown above the account when set.</summary>
+        public string Message { get; set; }
 
         public string SelectedUserAccount
         {
@@ -49,6 +53,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
             buttons.Controls.AddRange(new Control[] { buttonCancel, buttonOk });
             Controls.Add(layout);
+            Controls.Add(labelMessage);
             Controls.Add(buttons);
             AcceptButton = buttonOk;
             CancelButton = buttonCancel;
@@ -67,6 +72,8 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                 .Distinct(StringComparer.OrdinalIgnoreCase).Cast<object>().ToArray());
             comboBoxUserName.Text = DesiredUserAccount ?? string.Empty;
             checkBoxSavePassword.Visible = ShowSavePwdCheckbox;
+            labelMessage.Text = Message;
+            labelMessage.Visible = !string.IsNullOrEmpty(Message);
             base.OnLoad(e);
         }
 

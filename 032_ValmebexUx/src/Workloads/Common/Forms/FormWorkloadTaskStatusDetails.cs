@@ -115,5 +115,10 @@ namespace Valmebex.Ux.Workloads.Common.Forms
         {
             Close();
         }
+
+        private void FormWorkloadTaskStatusDetails_Load(object sender, EventArgs e)
+        {
+            NlsAdjustments();
+        }
     }
 }

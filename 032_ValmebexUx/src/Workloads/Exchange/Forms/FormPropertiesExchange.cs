@@ -61,9 +61,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
                 // The password and policy management pages depend on opposite values of
                 // OemIsConnectedToFcmServer, so at most one of them is shown. The password page is
-                // dropped when visibility is Hidden. Policy management is dropped when visibility
-                // is Disabled.
-                if ((this.IsExchangeMRIsConfig == false) && (OemVisibility != Dp.Client.OemLayerBase.OemVisibility.Hidden) && !OemIsConnectedToFcmServer)                
+                // dropped when visibility is FCM. Policy management is dropped when visibility
+                // is TSM.
+                if ((this.IsExchangeMRIsConfig == false) && (OemVisibility != Dp.Client.OemLayerBase.OemVisibility.FCM) && !OemIsConnectedToFcmServer)                
                 {
                     AddPage("TSMPWD", new UserPropertiesTsmPswd(this));
 
@@ -77,7 +77,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     this.listView1.Items.Add(item);
                 }
 
-                if ((this.IsExchangeMRIsConfig == false) && (OemVisibility != Dp.Client.OemLayerBase.OemVisibility.Disabled) && OemIsConnectedToFcmServer)
+                if ((this.IsExchangeMRIsConfig == false) && (OemVisibility != Dp.Client.OemLayerBase.OemVisibility.TSM) && OemIsConnectedToFcmServer)
                 {
                     AddPage("POLICYMGMT", new UserPropertiesPolicyMgmt(this));
 
@@ -200,8 +200,8 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
 
                 // Not tied to IsExchangeMRIsConfig. It needs the licence, visibility other than
-                // Hidden, and no connection to the server.
-                if (this.OemDpVmwLicenseInstalled && this.OemVisibility != Dp.Client.OemLayerBase.OemVisibility.Hidden && !OemIsConnectedToFcmServer)
+                // FCM, and no connection to the server.
+                if (this.OemDpVmwLicenseInstalled && this.OemVisibility != Dp.Client.OemLayerBase.OemVisibility.FCM && !OemIsConnectedToFcmServer)
                 {
                     AddPage("TSMVM", new UserPropertiesExchangeTsmVm(this));
                     {
@@ -216,12 +216,12 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     }
                 }
 
-                // The Exchange version is read on every load. Only versions from E2007 up to, but
-                // not including, E2010 get the MAPI diagnosis page.
+                // The Exchange version is read on every load. Only versions from Exchange2007 up to, but
+                // not including, Exchange2010 get the MAPI diagnosis page.
                 var fe = new Dp.Client.ExchangeManager();
                 var dbv = fe.ExchangeInstances.ExchangeVersion;
-                if (dbv >= Dp.Client.ExchangeManagerBase.ExchangeLevel.E2007 &&
-                    dbv < Dp.Client.ExchangeManagerBase.ExchangeLevel.E2010)
+                if (dbv >= Dp.Client.ExchangeManagerBase.ExchangeLevel.Exchange2007 &&
+                    dbv < Dp.Client.ExchangeManagerBase.ExchangeLevel.Exchange2010)
                 {
                     AddPage("MAPIDIAGNOSIS", new UserPropertiesExchangeMapiDiagnosis(this));
 
@@ -236,9 +236,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
 
                   {
-                      // Hidden still shows this page; only Disabled removes it. It also appears in
+                      // FCM still shows this page; only TSM removes it. It also appears in
                       // IsExchangeMRIsConfig mode.
-                      if (this.OemVisibility != Dp.Client.OemLayerBase.OemVisibility.Disabled)
+                      if (this.OemVisibility != Dp.Client.OemLayerBase.OemVisibility.TSM)
                       {
                           AddPage("CAPACITYLICENSING",
                               new UserPropertiesCapacityLicensing(this));

@@ -25,6 +25,7 @@ using Valmebex.Model;
 using Valmebex.Ux.Workloads.Exchange.Objects;
 using Valmebex.Resources.Messages;
 using Action = Microsoft.ManagementConsole.Action;
+using FmHelp = Valmebex.Oem.FmHelp;
 
 #endregion using
 
@@ -878,7 +879,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 
             }
 
-            _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.ExchangeBackup);
+            _selectableItemsFormsView.SelectionData.HelpTopic = FmHelp.GetHelpFilename() + "::/" + FmHelp.GetHelpFilePage(FmHelp.HelpPage.exchangeBackup);
         }
 
         /// <summary>
@@ -1778,8 +1779,8 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             try
             {
                 // Compares the enum's numeric values, so this relies on later versions having
-                // larger values than E2010SP1.
-                if ((int)GetExchangeManagerLevel() >= (int)ExchangeManagerBase.ExchangeLevel.E2010SP1) //2010 or higher variations
+                // larger values than Exchange2010.
+                if ((int)GetExchangeManagerLevel() >= (int)ExchangeManagerBase.ExchangeLevel.Exchange2010) //2010 or higher variations
                 {
                     var _ExchangeBackupOptions2010Plus = propertyGridExchangeBackup.SelectedObject as ExchangeBackupOptions2010plus;
 

@@ -149,7 +149,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
                 var cfgFile = await Task.Run(() => cme.GetTdpConfig(context));
                 string lastResult = string.Empty;
-                if (context.Status.RC == (int) DsmRc.Success)
+                if (context.Status.RC == (int) DpCommon.ReturnCode.Success)
                 {
                     success = true;
 
@@ -267,7 +267,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             var found = false;
 
             var folderArgs = new List<string> {folder};
-            var status = _dcr.TestPathCmdlet(ref found, ref folderArgs, _computerName, _psCredential);
+            var status = _dcr.TestPathCmdlet(out found, ref folderArgs, _computerName, _psCredential);
 
             Tm.TraceInformation(Tm.TraceFm, "Checking if folder '{0}' exists on computer '{1}'. Exists: '{2}' RC: '{3}' Message: '{4}'",
                 folder, _computerName, found, status.RC, status.Messages.ToArray());
@@ -301,7 +301,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             var found = false;
 
             var parameterList = new List<string> {file, "-PathType Leaf"};
-            var status = _dcr.TestPathCmdlet(ref found, ref parameterList, _computerName, _psCredential);
+            var status = _dcr.TestPathCmdlet(out found, ref parameterList, _computerName, _psCredential);
             Tm.TraceInformation(Tm.TraceFm, "Checking if file '{0}' exists on computer '{1}'. Exists: '{2}' RC: '{3}' Message: '{4}'",
                 file, _computerName, found, status.RC, status.Messages.ToArray());
 
@@ -453,7 +453,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     });
 
                     string lastResult = string.Empty;
-                    if (status.RC == (int) DsmRc.Success)
+                    if (status.RC == (int) DpCommon.ReturnCode.Success)
                     {
                         success = true;
                     }
@@ -676,7 +676,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 // context.Status.
                 var result = await Task.Run(() => cme.pruneLogFile(context));
                 string lastResult = string.Empty;
-                if (result == (int) DsmRc.Success)
+                if (result == (int) DpCommon.ReturnCode.Success)
                 {
                     success = true;
                     // Cleared here; the caller fills it again after reloading the configuration.
@@ -734,7 +734,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             var folderPath = defaultValue;
 
             var args = new List<string> {regKeyName, regValueName};
-            var status = _dcr.GetRegistryValue(ref folderPath, ref args, _computerName, _psCredential);
+            var status = _dcr.GetRegistryValue(out folderPath, ref args, _computerName, _psCredential);
 
             Tm.TraceInformation(Tm.TraceFm, "Got the folder path '{0}' from computer '{1}'. RC: '{2}' Message: '{3}'",
                 folderPath, _computerName, status.RC, status.Messages.ToArray());

@@ -309,6 +309,16 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             }
         }
 
+        /// <summary>
+        /// Points F1 on the control at the page's topic in the console's help file.
+        /// </summary>
+        private void SetHelpTopicId(Control control, FmHelpTopics topic)
+        {
+            var helpProvider = new HelpProvider { HelpNamespace = Valmebex.Oem.FmHelp.GetHelpFilename() };
+            helpProvider.SetHelpNavigator(control, HelpNavigator.Topic);
+            helpProvider.SetHelpKeyword(control, topic.ToString());
+        }
+
         #endregion Page initialization
 
         #region Policy information
@@ -325,7 +335,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             parameters.Add(regValueName);
             // Passing the field by ref lets the remote call store the value straight into
             // _rpcHttpProxyMap. The parameter order is key, then value name.
-            IStatus status = await Task<IStatus>.Run(() => this._dcr.GetRegistryValue(ref this._rpcHttpProxyMap, ref parameters, this._computerName, this._psCredential));
+            IStatus status = await Task<IStatus>.Run(() => this._dcr.GetRegistryValue(out this._rpcHttpProxyMap, ref parameters, this._computerName, this._psCredential));
             Tm.TraceInformation(
                 Tm.TraceFm, "Got the folder path '{0}' from computer '{1}'. RC: '{2}' Message: '{3}'", this._rpcHttpProxyMap, this._computerName, status.RC, status.Messages.ToArray());
             Tm.TraceReturn(Tm.TraceFm);
@@ -414,7 +424,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 parameters.Add(newString);
                 // The returned result comes from the ref flag set by SetRegistryValue, not from
                 // status.RC. The parameter order is key, value name, new data.
-                IStatus status = await Task<IStatus>.Run(() => this._dcr.SetRegistryValue(ref result, ref parameters, this._computerName, this._psCredential));
+                IStatus status = await Task<IStatus>.Run(() => this._dcr.SetRegistryValue(out result, ref parameters, this._computerName, this._psCredential));
                 Tm.TraceInformation(
                     Tm.TraceFm, "Set the folder path '{0}' to computer '{1}'. RC: '{2}' Message: '{3}'", result, this._computerName, status.RC, status.Messages.ToArray());
                 Tm.TraceReturn(Tm.TraceFm);

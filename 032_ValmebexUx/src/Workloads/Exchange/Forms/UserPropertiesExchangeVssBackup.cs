@@ -128,7 +128,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         await CheckServerConfig();
 
         var excContext = tsmData.Context as IExcContext;
-        var cmfs = Capability.Manager.Exchange.CapabilityManagerExcFactory.Create();
+        var cmfs = global::Capability.Manager.Exchange.CapabilityManagerExcFactory.Create();
         // A remote scope node is reached with its credential and computer name, while the local
         // node reads the config file directly.
         if (FmPropertySheet.MyComputerScopeNode != null && !FmPropertySheet.MyComputerScopeNode.IsLocalComputerNode)
@@ -361,11 +361,11 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         OemLayerBase.OemVisibility visibility = myOemLayer.Visibility;
         bool connectedToFcmServer = myOemLayer.IsConnectedToFcmServer;
 
-        // Mapping: LocalAndTsmDatabase gives both when not connected to the FCM server and local
-        // only when connected; TsmDatabaseOnly gives backup server only;
-        // UninitializedConfiguration gives local when connected and backup server otherwise; any
+        // Mapping: FCMTSM gives both when not connected to the FCM server and local
+        // only when connected; TSM gives backup server only;
+        // FCM gives local when connected and backup server otherwise; any
         // other visibility gives neither.
-        if (visibility == OemLayerBase.OemVisibility.LocalAndTsmDatabase)
+        if (visibility == OemLayerBase.OemVisibility.FCMTSM)
         {
           if (connectedToFcmServer)
           {
@@ -378,12 +378,12 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             this._isTsmConfigured = true;
           }
         }
-        else if (visibility == OemLayerBase.OemVisibility.TsmDatabaseOnly)
+        else if (visibility == OemLayerBase.OemVisibility.TSM)
         {
           this._isLocalConfigured = false;
           this._isTsmConfigured = true;
         }
-        else if (visibility == OemLayerBase.OemVisibility.UninitializedConfiguration)
+        else if (visibility == OemLayerBase.OemVisibility.FCM)
         {
           if (connectedToFcmServer)
           {
@@ -486,7 +486,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
           }
           else
           {
-            var cmfs = Capability.Manager.Exchange.CapabilityManagerExcFactory.Create();
+            var cmfs = global::Capability.Manager.Exchange.CapabilityManagerExcFactory.Create();
 
             if (FmPropertySheet.MyComputerScopeNode != null && !FmPropertySheet.MyComputerScopeNode.IsLocalComputerNode)
             {

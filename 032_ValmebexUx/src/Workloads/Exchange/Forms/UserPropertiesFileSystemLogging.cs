@@ -155,7 +155,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         /// <summary>
         /// Will be called before OnApply is called and if exception return true by default.
         /// </summary>
-        public override bool IsOkayToContinue (ref System.Windows.Forms.DialogResult result)
+        public override bool IsOkayToContinue ()
         {
             // An exception leaves isOk true, so Apply goes on.
             bool isOk = true;
@@ -170,8 +170,6 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                         SavePageCfgData();
                     }
                 }
-                // Set to OK whether or not validation passed; only the return value stops Apply.
-                result = DialogResult.OK;
             }
             catch (Exception e)
             {

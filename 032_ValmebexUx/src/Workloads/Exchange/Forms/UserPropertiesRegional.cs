@@ -197,19 +197,19 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
             switch (FmPropertySheet.WorkloadType)
             {
-                case WorkloadType.Fs:
+                case WorkloadType.FileSystem:
                 {
                     IFsContext context = new FsContext();
                     page.Context = context;
                     break;
                 }
-                case WorkloadType.E07:
+                case WorkloadType.Exchange:
                 {
                     IExcContext context = new Capability.Implementations.Exchange.ExcContext();
                     page.Context = context;
                     break;
                 }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                 {
                     Capability.Contracts.Sql.ISqlContext context = new Capability.Implementations.Sql.SqlContext();
                     page.Context = context;
@@ -240,7 +240,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 switch (FmPropertySheet.WorkloadType)
                 {
                    
-                    case WorkloadType.Fs:
+                    case WorkloadType.FileSystem:
                     {
                         IFsContext context = page.Context as IFsContext;
                         if (context != null && context.Status != null)
@@ -251,7 +251,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                         }
                         break;
                     }
-                    case WorkloadType.E07:
+                    case WorkloadType.Exchange:
                     {
                         IExcContext context = page.Context as IExcContext;
                         if (context != null && context.Status != null)
@@ -262,7 +262,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                         }
                         break;
                     }
-                    case WorkloadType.Sql:
+                    case WorkloadType.SQL:
                     {
                         Capability.Contracts.Sql.ISqlContext context = page.Context as Capability.Contracts.Sql.ISqlContext;
                         if (context != null && context.Status != null)
@@ -416,17 +416,17 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             bool rc = false;
             switch (FmPropertySheet.WorkloadType)
             {
-                case WorkloadType.Fs:
+                case WorkloadType.FileSystem:
                 {
                     rc = SavePageCfgDataFileSystemc(context as IFsContext);
                     break;
                 }
-                case WorkloadType.E07:
+                case WorkloadType.Exchange:
                 {
                     rc = SavePageCfgDataExchange(context as IExcContext);
                     break;
                 }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                 {
                     rc = SavePageCfgDataSql(context as Capability.Contracts.Sql.ISqlContext);
                     break;
@@ -462,9 +462,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 // config file path.
                 if (_isRemoteComputer)
                 {
-                    context.Credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                    context.Credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
-                    context.ComputerName = Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+                    context.ComputerName = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
                 }
                 else
@@ -508,9 +508,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
                 if (_isRemoteComputer)
                 {
-                    context.Credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                    context.Credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
-                    context.ComputerName = Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+                    context.ComputerName = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
                 }
                 else
@@ -578,9 +578,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
                 if (_isRemoteComputer)
                 {
-                    context.Credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                    context.Credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
-                    context.ComputerName = Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+                    context.ComputerName = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
                 }
                 else
@@ -616,19 +616,19 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
             switch (FmPropertySheet.WorkloadType)
             {
-                case WorkloadType.Fs:
+                case WorkloadType.FileSystem:
                 {
                     rc = LoadPageCfgDataFileSystem(context as IFsContext);
                     langRegKey = @"software\ibm\flashcopymanager\currentversion\mmc";
                     break;
                 }
-                case WorkloadType.E07:
+                case WorkloadType.Exchange:
                 {
                     rc = LoadPageCfgDataExchange(context as IExcContext);
                     langRegKey = @"software\ibm\adsm\currentversion\tdpexchange";
                     break;
                 }
-                case WorkloadType.Sql:
+                case WorkloadType.SQL:
                 {
                     rc = LoadPageCfgDataSql(context as Capability.Contracts.Sql.ISqlContext);
                     langRegKey = @"software\ibm\adsm\currentversion\tdpsql";
@@ -654,7 +654,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 }
                 else
                 {
-                    Dp.Client.DpCommon.DpCommon dpcommon = new DpCommon();
+                    DpCommon dpcommon = new DpCommon();
                     _installedLanguages = dpcommon.GetTsmLanguagePacksEx(langRegKey);
                 }
             }
@@ -670,9 +670,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             try
             {
                 List<string> computers = new List<String>();
-                computers.Add(Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+                computers.Add(Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                     FmPropertySheet.MyComputerScopeNode.NodeInstanceId));
-                PSCredential credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                PSCredential credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                     FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
 
                 // The doubled braces are literal. For a key k, the script becomes
@@ -719,10 +719,10 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
                 if (_isRemoteComputer)
                 {
-                    context.Credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                    context.Credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
 
-                    context.ComputerName = Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+                    context.ComputerName = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
                 }
                 IFsConfigFile cfg = manager.GetFsConfig(context);
@@ -763,10 +763,10 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
                 if (_isRemoteComputer)
                 {
-                    context.Credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                    context.Credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
 
-                    context.ComputerName = Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+                    context.ComputerName = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
                 }
                 else
@@ -814,10 +814,10 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
                 if (_isRemoteComputer)
                 {
-                    context.Credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                    context.Credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
 
-              context.ComputerName = Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+              context.ComputerName = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                      FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
                 }
                 else
@@ -901,9 +901,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             try
             {
                 List<string> computers = new List<string>();
-                computers.Add(Fm.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
+                computers.Add(Valmebex.Ux.Parts.Root.ScopeNodeManager.GetComputerName(
                     FmPropertySheet.MyComputerScopeNode.NodeInstanceId));
-                PSCredential credential = Fm.Ux.Parts.Root.ScopeNodeManager.GetCredential(
+                PSCredential credential = Valmebex.Ux.Parts.Root.ScopeNodeManager.GetCredential(
                     FmPropertySheet.MyComputerScopeNode.NodeInstanceId);
               
                 string script = String.Format("Get-FcmMmcPrivateInfo -Name {0}",
@@ -1002,9 +1002,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             // SelectLanguage upper-cases its input, so the lower-case "enu" fallback still matches
             // an ENU entry.
             SelectLanguage(windowsLanguage);
-            string dateformat = Dp.Client.DpCommon.DpCommon.GetDefaultDateFormat(windowsLanguage);
-            string timeformat = Dp.Client.DpCommon.DpCommon.GetDefaultTimeFormat(windowsLanguage);
-            string numberformat = Dp.Client.DpCommon.DpCommon.GetDefaultNumberFormat(windowsLanguage);
+            string dateformat = Dp.Client.DpCommon.GetDefaultDateFormat(windowsLanguage);
+            string timeformat = Dp.Client.DpCommon.GetDefaultTimeFormat(windowsLanguage);
+            string numberformat = Dp.Client.DpCommon.GetDefaultNumberFormat(windowsLanguage);
 
             // These calls reach the format fields only through CheckedChanged. A default with no
             // matching Tag leaves that field at its loaded value, and that value is what gets
