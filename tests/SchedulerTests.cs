@@ -37,7 +37,8 @@ namespace Valmebex.Tests
             for (int i = 0; i < 120; i++)
             {
                 var list = sm.GetListActivitiesForSchedules(new List<string> { name });
-                if (list.Count > 0)
+                // A read that meets SchedLaunch's write half-done comes back as one error entry: read again.
+                if (list.Count > 0 && list[0].Name == name)
                 {
                     return list;
                 }

@@ -1103,5 +1103,79 @@ namespace Dp.Client
         }
 
         #endregion
+
+        #region Tracing
+        /// <summary>
+        /// Starts a fresh error list and PowerShell session before the tracing calls below.
+        /// </summary>
+        public void ReInitialize()
+        {
+            _ps = new PoSh();
+            Errors = new List<ErrorRecord>();
+        }
+
+        public void StartTracing(string computer)
+        {
+            SetTracing(computer, WorkloadType, Constants.FmDiagnosticMode.Custom, false);
+        }
+
+        public void EndTracing(string computer)
+        {
+            SetTracing(computer, WorkloadType, Constants.FmDiagnosticMode.Off, false);
+        }
+
+        public void StartAgentTracing(WorkloadType workloadType, string computer)
+        {
+            SetTracing(computer, workloadType, Constants.FmDiagnosticMode.Custom, true);
+        }
+
+        public void EndAgentTracing(WorkloadType workloadType, string computer)
+        {
+            SetTracing(computer, workloadType, Constants.FmDiagnosticMode.Off, true);
+        }
+
+        /// <summary>
+        /// The state of the client acceptor service on Computer (local when Computer is null).
+        /// </summary>
+        public async Task<ServiceManagerCAD> GetAgentStateInfoAsync()
+        {
+            var agentState = new ServiceManagerCAD(Computer);
+            await agentState.RefreshAsync();
+            return agentState;
+        }
+
+        /// <summary>
+        /// Locally (no computer name) this switches the live trace level of this process; the
+        /// option files were already written by the caller. Remotely it hands the API and agent
+        /// flags of the local option files to the computer, which writes its own option files.
+        /// </summary>
+        private void SetTracing(string computer, WorkloadType workloadType, Constants.FmDiagnosticMode mode, bool withAgent)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(computer))
+                {
+                    Tm.SetTraceLevel(Constants.FmDiagnosticMode.Off == mode ? System.Diagnostics.SourceLevels.Off : System.Diagnostics.SourceLevels.All);
+                    return;
+                }
+
+                var local = new TraceSettings();
+                string apiFlags = WorkloadType.Exchange == workloadType ? local.ExchangeApiTraceFlags : WorkloadType.SQL == workloadType ? local.SqlApiTraceFlags : local.FsApiTraceFlags;
+                string agentFlags = withAgent ? local.AgentTraceFlags : null;
+                string parameters = string.Format("@{{'PiParamWorkload'='{0}';'PiParamDiagnosticsMode'='{1}';'PiParamDpTracingFlags'='';'PiParamApiTracingFlags'='{2}';'PiParamAgentTracingFlags'='{3}'}}",
+                    workloadType, mode, EscapeSingleQuoted(apiFlags), EscapeSingleQuoted(agentFlags));
+                string scriptBlock = string.Format("Get-FcmMmcPrivateInfo -Name {0} -Parameters {1}", "PiSetTracingConfiguration", parameters);
+                var results = _ps.GetPowerShellResults(false, false, false, true, scriptBlock, new List<string> { computer }, Computer?.Credential);
+                if (results != null && results.Item2 != null)
+                {
+                    Errors.AddRange(results.Item2);
+                }
+            }
+            catch (Exception exception)
+            {
+                Tm.TraceException(Tm.TraceFm, exception);
+            }
+        }
+        #endregion
     }
 }
