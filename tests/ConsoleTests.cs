@@ -127,7 +127,7 @@ namespace Valmebex.Tests
         /// The product's snap-in, found in Fm.Ux.dll as the console program finds it: with no licence
         /// installed its root shows the licence message and builds no tree under it.
         /// </summary>
-        [Fact(Skip = "the snap-in and its scope-node chain are not in the build yet (README: Left out of the build)")]
+        [Fact]
         public void ProductSnapInWithoutLicenceShowsTheLicenceMessageAndNoTree()
         {
             Environment.SetEnvironmentVariable("VALMEBEX_HOME", Product.NewHome());
@@ -139,7 +139,7 @@ namespace Valmebex.Tests
                 window.Show();
                 Application.DoEvents();
                 var tree = (TreeView)window.Controls.Find("tree", true).Single();
-                Assert.Equal("Taltavel Storage FlashCopy Manager", tree.Nodes[0].Text);
+                Assert.Equal(new Dp.Client.OemLayer().BrandName, tree.Nodes[0].Text);
 
                 tree.SelectedNode = tree.Nodes[0];
                 tree.Nodes[0].Expand();
