@@ -74,6 +74,8 @@ namespace Valmebex.Tests
             Assert.Null(I18N.NlsLookupFmString("FmString.NoSuchKeyAnywhere"));
             var property = TypeDescriptor.GetProperties(typeof(Labelled))["Stripes"];
             Assert.Equal(FmString.StripesDefName, property.DisplayName);
+            var runRecovery = TypeDescriptor.GetProperties(typeof(Valmebex.Ux.Workloads.Exchange.Forms.ExchangeRestoreOptions))["RunRecovery"];
+            Assert.Equal(FmString.RestoreBehaviorCategory, runRecovery.Category);
         }
 
         public class Labelled

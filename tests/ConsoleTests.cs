@@ -124,6 +124,21 @@ namespace Valmebex.Tests
         }
 
         /// <summary>
+        /// Forms whose designer reads image lists, error-icon settings and property-grid categories
+        /// from their resources build.
+        /// </summary>
+        [Fact]
+        public void FormsBuildFromTheirResources()
+        {
+            foreach (var type in new[] { typeof(Valmebex.Ux.Wizards.IssueResolverForm), typeof(Valmebex.Ux.Wizards.TsmConfigurationPage3b), typeof(Valmebex.Ux.Workloads.Exchange.Forms.UserExchangeRestore) })
+            {
+                using ((Control)Activator.CreateInstance(type))
+                {
+                }
+            }
+        }
+
+        /// <summary>
         /// The product's snap-in, found in Fm.Ux.dll as the console program finds it: with no licence
         /// installed its root shows the licence message and builds no tree under it.
         /// </summary>

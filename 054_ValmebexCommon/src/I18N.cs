@@ -13,11 +13,11 @@ namespace Valmebex.Common
     public static class I18N
     {
         /// <summary>
-        /// The text of a resource key written "FmString.Key" (or "Key"); null when there is none.
+        /// The text of a resource key written "FmString.Key" (the prefix in any letter case) or "Key"; null when there is none.
         /// </summary>
         public static string NlsLookupFmString(string key)
         {
-            var name = key.StartsWith("FmString.") ? key.Substring("FmString.".Length) : key;
+            var name = key.StartsWith("FmString.", StringComparison.OrdinalIgnoreCase) ? key.Substring("FmString.".Length) : key;
             return FmString.ResourceManager.GetString(name, FmString.Culture);
         }
 
