@@ -150,6 +150,7 @@ namespace Microsoft.ManagementConsole.Host
             {
                 _tree.Nodes.Clear();
                 _tree.Nodes.Add(TreeNodeOf(root));
+                _tree.SelectedNode = _tree.Nodes[0];
             }
             if (_tree.Nodes.Count > 0)
                 SyncNode(_tree.Nodes[0]);
