@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
@@ -111,15 +110,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalSchedulerCommon
 
         public string GetMonths()
         {
-            List<string> months = new List<string>();
-            foreach (CheckBox box in _monthBoxes)
-            {
-                if (box.Checked)
-                {
-                    months.Add((string)box.Tag);
-                }
-            }
-            return string.Join(",", months);
+            return CheckedTags(_monthBoxes);
         }
 
         /// <summary>
@@ -127,11 +118,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalSchedulerCommon
         /// </summary>
         public void SetMonths(string months)
         {
-            string[] list = (months ?? string.Empty).ToUpperInvariant().Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (CheckBox box in _monthBoxes)
-            {
-                box.Checked = Array.Exists(list, m => m.Trim().StartsWith((string)box.Tag, StringComparison.Ordinal));
-            }
+            CheckTags(_monthBoxes, months);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 using Valmebex.Resources.Messages;
@@ -41,6 +42,26 @@ namespace Valmebex.Ux.Parts.Wizards.LocalSchedulerCommon
             Controls.Add(label);
             Controls.Add(control);
             return label;
+        }
+
+        /// <summary>
+        /// The tags of the checked boxes, comma-separated.
+        /// </summary>
+        protected static string CheckedTags(CheckBox[] boxes)
+        {
+            return string.Join(",", boxes.Where(box => box.Checked).Select(box => (string)box.Tag));
+        }
+
+        /// <summary>
+        /// Checks each box whose tag begins a name (any case) in the comma- or space-separated list.
+        /// </summary>
+        protected static void CheckTags(CheckBox[] boxes, string names)
+        {
+            string[] list = (names ?? string.Empty).ToUpperInvariant().Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (CheckBox box in boxes)
+            {
+                box.Checked = Array.Exists(list, name => name.Trim().StartsWith((string)box.Tag, StringComparison.Ordinal));
+            }
         }
 
         /// <summary>True when the wizard edits an existing schedule whose timing was loaded.</summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
@@ -43,15 +42,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalSchedulerCommon
 
         public string GetDays()
         {
-            List<string> days = new List<string>();
-            foreach (CheckBox box in _dayBoxes)
-            {
-                if (box.Checked)
-                {
-                    days.Add((string)box.Tag);
-                }
-            }
-            return string.Join(",", days);
+            return CheckedTags(_dayBoxes);
         }
 
         /// <summary>
@@ -59,18 +50,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalSchedulerCommon
         /// </summary>
         public void SetDays(string days)
         {
-            string list = (days ?? string.Empty).ToUpperInvariant();
-            foreach (CheckBox box in _dayBoxes)
-            {
-                box.Checked = false;
-                foreach (string day in list.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    if (day.Trim().StartsWith((string)box.Tag, StringComparison.Ordinal))
-                    {
-                        box.Checked = true;
-                    }
-                }
-            }
+            CheckTags(_dayBoxes, days);
         }
 
         public override bool IsOkayToContinue()
