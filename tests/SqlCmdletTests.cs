@@ -123,19 +123,21 @@ namespace Valmebex.Tests
             Assert.Contains($"E:401:Authentication failure for node {System.Environment.MachineName}_SQL.", lines);
         }
 
-        [Fact(Skip = "Backup-DpSqlComponent and Restore-DpSqlBackup run the engine on a thread set to the COM MTA apartment; .NET on Linux has no COM apartments (PlatformNotSupportedException)")]
-        public void DatabasesAreBackedUpAndRestoredUnderANewName()
+        [Fact]
+        public void DatabasesAreBackedUpAndRestoredUnderANewNameAndAWorkerErrorIsTheCmdletsError()
         {
             var lines = Pwsh(LayInstance(false)
                 + "Backup-DpSqlComponent -SqlServer INST1 -Name db1 -Full -Private | % { 'B:' + $_.RC }; "
                 + "Get-DpSqlBackup | % { 'L:' + $_.SQLDatabaseName }; "
                 + "Restore-DpSqlBackup -SqlServer INST1 -Name db1 -Full -IntoDBName db1copy -Private | % { 'R:' + $_.RC }; "
+                + "Restore-DpSqlBackup -SqlServer INST1 -Name db1 -Log -After 2024-01-01 -ErrorVariable w -ErrorAction SilentlyContinue; $w | % { 'W:' + $_.FullyQualifiedErrorId.Split(',')[0] }; "
                 + Errors("Backup-DpSqlComponent -SqlServer INST1 -Name nosuchdb"));
 
             Assert.Contains("B:0", lines);
             Assert.Equal(new[] { "L:db1" }, lines.Where(l => l.StartsWith("L:")));
             Assert.Contains("R:0", lines);
             Assert.True(File.Exists(Path.Combine(home, "sql/INST1/db1copy/db1.mdf")));
+            Assert.Equal(new[] { "W:Restore-DpSqlBackup(DoWork)", "W:-1" }, lines.Where(l => l.StartsWith("W:")));
             Assert.Contains(lines, l => l.StartsWith("E:404:"));
         }
     }

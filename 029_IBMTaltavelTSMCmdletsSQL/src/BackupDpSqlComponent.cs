@@ -153,11 +153,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
                         stackSize = (int)(1.5 * 1024 * 1024);
                     }
                     System.Threading.Thread thread = new System.Threading.Thread(PerformExecution, stackSize);
-                    thread.SetApartmentState(apartment);
+                    thread.TrySetApartmentState(apartment);
                     this.waitHandle = new ManualResetEvent(false);
                     thread.Start(context);
-                    // This blocks until PerformExecution signals. If DoWork escaped with an
-                    // exception, the event would never be set.
+                    // This blocks until PerformExecution signals.
                     this.waitHandle.WaitOne();
 
                     if (this.DisplayErrorMessage)
@@ -204,11 +203,16 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
             // This flag makes the interactive callback queue errors instead of writing them from
             // the wrong thread.
             InSeparateThread = true;
-            DoWork(CSqlHandler);
-            // The event is set only after DoWork returns. DoWork catches its own exceptions so
-            // that this line is reached.
-            if (this.waitHandle != null)
-                this.waitHandle.Set();
+            try
+            {
+                DoWork(CSqlHandler);
+            }
+            finally
+            {
+                // The event is set however DoWork ends.
+                if (this.waitHandle != null)
+                    this.waitHandle.Set();
+            }
         }
         private void DoWork(ISqlContext context)
         {
@@ -352,10 +356,19 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
             }
             catch (Exception ex)
             {
-                WriteError(
-                    new ErrorRecord(ex,
+                var errorRecord = new ErrorRecord(ex,
                         LocalCommandId,
-                        ErrorCategory.ReadError, Name));
+                        ErrorCategory.ReadError, Name);
+                // Off the pipeline thread the error is queued for ProcessRecord to write.
+                if (InSeparateThread)
+                {
+                    if (this.ErrorMsglst == null)
+                        this.ErrorMsglst = new List<ErrorRecord>();
+                    ErrorMsglst.Add(errorRecord);
+                    this.DisplayErrorMessage = true;
+                }
+                else
+                    WriteError(errorRecord);
             }
         }
         #endregion overrides

@@ -221,14 +221,13 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
                     // 2048 * 1024 = 2,097,152 bytes; a missing or empty value falls back to 1.5 MB
                     // (1,572,864 bytes).
                     Thread t = new Thread(PerformExecution, maxStackSize);
-                    t.SetApartmentState(this.apartment);
+                    t.TrySetApartmentState(this.apartment);
                     // The event is created before Start so that PerformExecution never sees a null
                     // handle once the worker is running.
                     this.waitHandle = new ManualResetEvent(false);
                     t.Start(context);
 
-                    // This thread blocks until the worker calls Set. If DoWork ever threw past its
-                    // own catch, Set would not be reached and this wait would not return.
+                    // This thread blocks until the worker calls Set, which it does however DoWork ends.
                     waitHandle.WaitOne();
                     // Errors collected while running on the worker thread are written here, on the
                     // pipeline thread.
@@ -287,9 +286,15 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
             // Marks the work as running off the pipeline thread, so errors can be collected and
             // written later by ProcessRecord.
             this.InSeparateThread = true;
-            DoWork(arguments);
-            if(waitHandle!=null)
-             waitHandle.Set();
+            try
+            {
+                DoWork(arguments);
+            }
+            finally
+            {
+                if(waitHandle!=null)
+                 waitHandle.Set();
+            }
         }
         /// <summary>
         /// Copies the bound parameters into the context and runs the restore. Any exception becomes
@@ -481,12 +486,22 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
                     Messages = m
                 };
 
-                WriteError(new ErrorRecord(
+                ErrorRecord err = new ErrorRecord(
                                     ex,
                                     funcname,
                                     ErrorCategory.ReadError,
                                      Name
-                                   ));
+                                   );
+                // Off the pipeline thread the error is queued for ProcessRecord to write.
+                if (InSeparateThread)
+                {
+                    if (ErrorMsglst == null)
+                        ErrorMsglst = new List<ErrorRecord>();
+                    ErrorMsglst.Add(err);
+                    DisplayErrorMessage = true;
+                }
+                else
+                    WriteError(err);
             }
         }
     }

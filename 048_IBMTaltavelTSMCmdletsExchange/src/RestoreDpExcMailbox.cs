@@ -265,7 +265,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                 // Worker thread gets a 1 MB stack and runs in the multithreaded apartment.
                 Thread thread = new Thread(new ParameterizedThreadStart(this.PerformExecution), 1048576);
                 waitHandle = new ManualResetEvent(false);
-                thread.SetApartmentState(ApartmentState.MTA);
+                thread.TrySetApartmentState(ApartmentState.MTA);
                 thread.Start(context);               
                 // Join waits for the thread to end; the wait handle is set at the end of
                 // PerformExecution, so WaitOne returns right after.
