@@ -75,21 +75,23 @@ namespace Valmebex.Tests
                 "Add-DpExcPolicy GOLD -VersRetain 3; Copy-DpExcPolicy GOLD SILVER; Set-DpExcPolicy SILVER -DaysRetain 7; " +
                 "Get-DpExcPolicy | say pol PolicyName,NumberOfSnapshotsToKeep,NumberOfDaysToRetainSnapshot; Get-DpExcPolicy -Private | say ppol PolicyName,PolicyDays; " +
                 "Remove-DpExcPolicy GOLD; Get-DpExcPolicy | say after PolicyName; " +
-                "Set-DpExcConfig -TempLogRestorePath logs -Passthru | say set TempLogRestorePath; Get-DpExcConfig | say cfg TEMPLOGRestorepath; Get-DpExcConfig -Private | say pcfg TempLogRestorePath; " +
+                "Set-DpExcConfig -TempLogRestorePath logs -LocalDSMAgentNode AGENT1 -Passthru | say set TempLogRestorePath; Get-DpExcInformation | say info LocalDSMAgentNode; Get-DpExcConfig | say cfg TEMPLOGRestorepath; Get-DpExcConfig -Private | say pcfg TempLogRestorePath; " +
                 "Get-DpExcConnection | say conn Nodename,DomainName; Get-DpExcConnection -Private | say pconn Nodename; " +
-                "Reset-DpExcTsmPassword initial secret secret -Force; Get-DpExcBackup -TsmPassword secret; Get-DpExcBackup -TsmPassword initial");
+                "Reset-DpExcTsmPassword initial secret secret -Force; Get-DpExcBackup -TsmPassword secret; Get-DpExcBackup -TsmPassword initial; Reset-DpExcTsmPassword -OldPassword secret -Force");
 
             Assert.Equal(new[] { "FcmExcPolicy|GOLD|3|30", "FcmExcPolicy|SILVER|3|7" }, Of(r, "pol"));
             Assert.Equal(new[] { "TsmFcmPolicyInfo|GOLD|30", "TsmFcmPolicyInfo|SILVER|7" }, Of(r, "ppol"));
             Assert.Equal(new[] { "FcmExcPolicy|SILVER" }, Of(r, "after"));
             var logs = Path.Combine(home, "logs");
             Assert.Equal(new[] { "ExcConfigFile|" + logs }, Of(r, "set"));
+            Assert.Equal(new[] { "FcmExcangInfo|AGENT1" }, Of(r, "info"));
             Assert.Equal(new[] { "FcmExcConfiguration|" + logs }, Of(r, "cfg"));
             Assert.Equal(new[] { "ExcConfigFile|" + logs }, Of(r, "pcfg"));
             var node = Environment.MachineName + "_EXC";
             Assert.Equal(new[] { "FcmExcConnection|" + node + "|STANDARD" }, Of(r, "conn"));
             Assert.Equal(new[] { "TsmConnectionInfo|" + node }, Of(r, "pconn"));
-            Assert.Equal(new[] { "401,IBM.Taltavel.TSM.Cmdlets.Exchange.GetDpExcBackup|RC: 401 Authentication failure for node " + node + "." }, Of(r, "err"));
+            Assert.Equal(new[] { "-1,IBM.Taltavel.TSM.Cmdlets.Exchange.ResetDpExcTsmPassword|RC: -1 Passwords are NULL; rc = -1",
+                "401,IBM.Taltavel.TSM.Cmdlets.Exchange.GetDpExcBackup|RC: 401 Authentication failure for node " + node + "." }, Of(r, "err"));
         }
     }
 }

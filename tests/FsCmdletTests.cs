@@ -104,7 +104,7 @@ namespace Valmebex.Tests
                 "Set-FcmFsConfig -DATEformat 2 -PRESNapshotcmd pre.cmd; Get-FcmFsConfig | say cfg DATEformat,PRESNapshotcmd; " +
                 "Get-FcmFsConfig | Set-FcmFsConfig -TIMEformat 3 -Passthru | say piped DateFormat,TimeFormat; Get-FcmFsConfig -Private | say pcfg DateFormat,TimeFormat; " +
                 "Get-FcmFsConnection | say conn NodeName,DomainName; Get-FcmFsConnection -Private | say pconn Nodename; " +
-                "Get-FcmFsBackup -TsmPassword secret; Get-FcmFsBackup -TsmPassword initial");
+                "Get-FcmFsBackup -TsmPassword secret; Get-FcmFsBackup -TsmPassword initial; Reset-FcmFsTsmPassword -OldPassword secret -Force");
 
             Assert.Equal(new[] { "FcmFsConfiguration|2|pre.cmd" }, Of(r, "cfg"));
             Assert.Equal(new[] { "FsConfigFile|2|3" }, Of(r, "piped"));
@@ -112,7 +112,8 @@ namespace Valmebex.Tests
             var node = System.Environment.MachineName + "_FS";
             Assert.Equal(new[] { "FcmFsConnection|" + node + "|STANDARD" }, Of(r, "conn"));
             Assert.Equal(new[] { "TsmConnectionInfo|" + node }, Of(r, "pconn"));
-            Assert.Equal(new[] { "401,IBM.Taltavel.TSM.Cmdlets.FileSystem.GetFcmFsBackup|RC: 401 Authentication failure for node " + node + "." }, Of(r, "err"));
+            Assert.Equal(new[] { "-1,IBM.Taltavel.TSM.Cmdlets.FileSystem.ResetFcmFsTsmPassword|RC: -1 Passwords are NULL; rc = -1",
+                "401,IBM.Taltavel.TSM.Cmdlets.FileSystem.GetFcmFsBackup|RC: 401 Authentication failure for node " + node + "." }, Of(r, "err"));
         }
     }
 }

@@ -46,6 +46,7 @@ namespace Valmebex.Tests
                 "$n = Get-FcmMmcPrivateInfo PiTsmNodeNameInformation; \"node $($n.DpSqlNodeName) $($n.DpSqlPasswordAccess)\";" +
                 "Get-FcmMmcPrivateInfo PiGetVssBinding @{PiParamWorkload='SQL'} | % { 'vss {0} {1} {2}' -f $_.Component, $_.BackupDestination, $_.Policy };" +
                 "'check ' + (Get-FcmMmcPrivateInfo PiCheckLicense @{PiParamLicenseFile=\"$env:VALMEBEX_HOME/lic.txt\"; PiParamHash='00'});" +
+                "'props ' + (Get-FcmMmcPrivateInfo PiAppPropertySetting).GetType().Name;" +
                 "Get-FcmMmcPrivateInfo PiServiceManager -ErrorVariable err -ErrorAction SilentlyContinue; 'error ' + $err[0].FullyQualifiedErrorId");
             string output = run.Output.Replace("\r", "");
 
@@ -58,6 +59,7 @@ namespace Valmebex.Tests
             Assert.Contains("node sqlnode generate\n", output);
             Assert.Contains("vss DB1 LOCAL GOLD\n", output);
             Assert.Contains("check False\n", output);
+            Assert.Contains("props PropertiesSettingsXml\n", output);
             // A helper called without the parameters it needs comes back as the cmdlet's own error record.
             Assert.Contains("error GetFcmMmcPrivateInfo,IBM.Taltavel.TSM.Cmdlets.MMC.GetFcmMmcPrivateInfo\n", output);
         }

@@ -23,10 +23,10 @@ namespace Valmebex.Xml
 
             string tempUserConfigFile = string.Empty;
 
-            // The folder name is keyed on the file version of fm.ux.dll, so a different installed
+            // The folder name is keyed on the file version of the snap-in, so a different installed
             // version looks in a different folder and does not see settings saved under the old
             // one. GetVersionInfo throws if the dll is missing, and nothing here catches that.
-            string temp = Files.PathCombine(Folders.FmSnapinFolder, "fm.ux.dll");
+            string temp = Files.FmSnapinDll;
             FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(temp);
             string version = fvi.FileVersion;
             string userConfigDir = string.Format("_Fm.Ux,_Version={0}", version);

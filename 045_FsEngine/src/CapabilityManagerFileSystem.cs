@@ -1446,6 +1446,7 @@ namespace FsEngine
                     {
                         status.RC = -1;
                         status.Messages.Add(string.Format("Passwords are NULL; rc = {0}", status.RC));
+                        context.Status = status;
                     }
                 }
                 catch (Exception ex)

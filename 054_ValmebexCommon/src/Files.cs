@@ -62,6 +62,7 @@ namespace Valmebex.Common
         public static string FactorySettings => PathCombine(Folders.BinFolder, "FactorySettings.xml");
         public static string FactorySettingsPowerShell => PathCombine(Folders.BinFolder, "FactorySettingsPowerShell.xml");
         public static string FmSchedLaunchExe => PathCombine(Folders.BinFolder, "SchedLaunch.exe");
+        public static string FmSnapinDll => PathCombine(Folders.BinFolder, "Fm.Ux.dll");
         public static string TsmAdminClient => PathCombine(Folders.BinFolder, "dsmadmc.exe");
 
         /// <summary>

@@ -231,6 +231,13 @@ namespace DpExcEngine
         public virtual IExcInfoItem GetExchangeInfo(IExcContext context)
         {
             ExcInfoItem info = new ExcInfoItem();
+            // The agent nodes are the configuration's; its status gives way to that of the query below.
+            IExcConfigFile cfg = GetTdpConfig(context);
+            if (cfg != null)
+            {
+                info.VSS_LocalDSMAgentNode = cfg.LocalDsmAgentNode ?? string.Empty;
+                info.VSS_RemoteDSMAgentNode = cfg.RemoteDsmAgentNode ?? string.Empty;
+            }
             List<IExcBackupItem> dbs = new List<IExcBackupItem>();
             RunCommand(context, Args("query", "exchange", GetAllExcDbInfoGetParameters(context)), new ExcStatus(), p =>
             {
@@ -238,6 +245,7 @@ namespace DpExcEngine
                 return ((TdpExcApi*)p)->HandleQueryExchangeResult(dbs);
             });
             info.DataBases = dbs;
+            info.VSS_SelectableComponents = string.Join(",", dbs.ConvertAll(d => d.DbName));
             return info;
         }
 
@@ -274,6 +282,7 @@ namespace DpExcEngine
             {
                 status.RC = -1;
                 status.Messages.Add(string.Format("Passwords are NULL; rc = {0}", status.RC));
+                context.Status = status;
                 return status;
             }
             RunCommand(context, Args("changetsmpassword", context.TsmPassword, context.newTsmPwd, context.newTsmPwd, SetTsmPswdGetParameters(context)), status, null);
