@@ -25,28 +25,33 @@ namespace Valmebex.Tests
         {
             Lay("DB1/db1.edb", "database one");
             Lay("DB1/mailboxes/alice/inbox.msg", "mail");
+            Lay("DB1/db1.stm", new string('d', 20972));
+            Lay("DB1/db1.chk", new string('c', 20972));
+            Lay("DB1/E00.log", new string('l', 10486));
             Lay("DB2/db2.edb", "two");
+            Lay("RDB/.recovery", "");
 
             var r = Run(home,
-                "Get-DpExcComponent | say db Name,OnlineStatus; Get-DpExcComponent -Private | say pdb DbName; " +
+                "Get-DpExcComponent -FromExcServer NOSUCHSRV; Get-DpExcComponent | say db Name,OnlineStatus; Get-DpExcComponent -Private | say pdb DbName; " +
                 "Backup-DpExcComponent DB1 -Full; Backup-DpExcComponent NoSuchDb -Full; " +
                 "Get-DpExcBackup | say list BackupDatabaseName,BackupObjectType,BackupObjectState; Get-DpExcBackup -Private | say plist Name,Type,IsActive; " +
-                "Get-DpExcBackup -Detailed | say detail BackupDatabaseName; " +
-                "Restore-DpExcBackup DB1 -Full -IntoDB DB1R; " +
+                "Get-DpExcBackup -Detailed | say detail BackupDatabaseName,DataBackupObjectSizeMB,LogsBackupObjectSizeMB; " +
+                "Restore-DpExcBackup DB1 -Full -IntoDB RDB; " +
                 "Get-DpExcManagedCapacity | say cap TotalManagedCapacity; Get-DpExcManagedCapacity -Detailed | say capd Volume,ManagedCapacity; " +
                 "Get-DpExcMailboxLocationHistory | say mbx MailboxAlias,DatabaseName; Get-DpExcMailboxLocationHistory -Private | say pmbx mailboxAlias");
 
-            Assert.Equal(new[] { "FcmExcDatabase|DB1|Mounted", "FcmExcDatabase|DB2|Mounted" }, Of(r, "db"));
-            Assert.Equal(new[] { "ExcBackupItem|DB1", "ExcBackupItem|DB2" }, Of(r, "pdb"));
+            Assert.Equal(new[] { "FcmExcDatabase|DB1|Mounted", "FcmExcDatabase|DB2|Mounted", "FcmExcDatabase|RDB|Mounted" }, Of(r, "db"));
+            Assert.Equal(new[] { "ExcBackupItem|DB1", "ExcBackupItem|DB2", "ExcBackupItem|RDB" }, Of(r, "pdb"));
             Assert.Equal(new[] { "FcmExcBackup|DB1|FULL|Active" }, Of(r, "list"));
             Assert.Equal(new[] { "ExcRestoreItem|DB1|FULL|Active" }, Of(r, "plist"));
-            Assert.Equal(new[] { "FcmExcBackupDetails|DB1" }, Of(r, "detail"));
-            Assert.Equal("database one", File.ReadAllText(Path.Combine(home, server, "DB1R/db1.edb")));
-            Assert.Equal(new[] { "FcmExcManagedCapacity|16" }, Of(r, "cap"));
-            Assert.Equal(new[] { "FcmExcManagedCapacityDetails|DB1|16" }, Of(r, "capd"));
+            Assert.Equal(new[] { "FcmExcBackupDetails|DB1|0.04|0.01" }, Of(r, "detail"));
+            Assert.Equal("database one", File.ReadAllText(Path.Combine(home, server, "RDB/db1.edb")));
+            Assert.Equal(new[] { "FcmExcManagedCapacity|52446" }, Of(r, "cap"));
+            Assert.Equal(new[] { "FcmExcManagedCapacityDetails|DB1|52446" }, Of(r, "capd"));
             Assert.Equal(new[] { "FcmExcMailbox|alice|DB1" }, Of(r, "mbx"));
             Assert.Equal(new[] { "ExcMailBoxInfoItem|alice" }, Of(r, "pmbx"));
-            Assert.Equal(new[] { "404,IBM.Taltavel.TSM.Cmdlets.Exchange.BackupDpExcComponent|RC: 404 Database NoSuchDb was not found on " + Environment.MachineName + "." }, Of(r, "err"));
+            Assert.Equal(new[] { "404,IBM.Taltavel.TSM.Cmdlets.Exchange.BackupDpExcComponent|RC: 404 Database NoSuchDb was not found on " + Environment.MachineName + ".",
+                "404,IBM.Taltavel.TSM.Cmdlets.Exchange.GetDpExcComponent|RC: 404 Server NOSUCHSRV was not found." }, Of(r, "err"));
         }
 
         [Fact]

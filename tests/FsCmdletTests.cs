@@ -46,6 +46,7 @@ namespace Valmebex.Tests
                 "Get-FcmFsBackup | say list VolumeMountPoint,BackupLocation,BackupState; $b = @(Get-FcmFsBackup -Private)[0]; $b | say plist VolumeName,BackupState; " +
                 "Get-FcmFsManagedCapacity | say cap TotalManagedCapacity; Get-FcmFsManagedCapacity -Detailed | say capd Volume,ManagedCapacity; " +
                 "Restore-FcmFsBackup \"vol1($($b.ObjectName))\" \"$env:VALMEBEX_HOME/restored\" -NoPrompt; " +
+                "Set-FcmFsConfig -DATEformat 2; Restore-FcmFsBackup vol1 \"$env:VALMEBEX_HOME/pit\" -PITDate (Get-Date).AddDays(1) -NoPrompt; " +
                 "Remove-FcmFsBackup \"vol1($($b.ObjectName))\" -BackupDestination Local; 'left|' + @(Get-FcmFsBackup -Private).Count");
 
             Assert.Equal(new[] { "FcmFsComponent|vol1", "FcmFsComponent|vol2" }, Of(r, "comp"));
@@ -55,6 +56,7 @@ namespace Valmebex.Tests
             Assert.Equal(new[] { "FcmFsManagedCapacity|12" }, Of(r, "cap"));
             Assert.Equal(new[] { "FcmFsManagedCapacityDetails|vol1|12" }, Of(r, "capd"));
             Assert.Equal("first volume", File.ReadAllText(Path.Combine(home, "restored/docs/a.txt")));
+            Assert.Equal("first volume", File.ReadAllText(Path.Combine(home, "pit/docs/a.txt")));
             Assert.Equal(new[] { "0" }, Of(r, "left"));
             var error = Assert.Single(Of(r, "err"));
             Assert.Equal("404,IBM.Taltavel.TSM.Cmdlets.FileSystem.BackupFcmFsComponent|RC: 404 Volume nosuchvol was not found.", error);
@@ -100,7 +102,7 @@ namespace Valmebex.Tests
         public void ConfigurationIsSetAndReadConnectionShownAndPasswordReset()
         {
             var r = Run(home,
-                "Reset-FcmFsTsmPassword -OldPassword initial -NewPassword secret -VerifyPassword secret -Force; $Error.Clear(); " +
+                "Reset-FcmFsTsmPassword -OldPassword initial -NewPassword secret -VerifyPassword secret -Force; " +
                 "Set-FcmFsConfig -DATEformat 2 -PRESNapshotcmd pre.cmd; Get-FcmFsConfig | say cfg DATEformat,PRESNapshotcmd; " +
                 "Get-FcmFsConfig | Set-FcmFsConfig -TIMEformat 3 -Passthru | say piped DateFormat,TimeFormat; Get-FcmFsConfig -Private | say pcfg DateFormat,TimeFormat; " +
                 "Get-FcmFsConnection | say conn NodeName,DomainName; Get-FcmFsConnection -Private | say pconn Nodename; " +

@@ -722,8 +722,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.FileSystem
 					contextStatus = capability.SetTsmPswd(context);
 				}
 
-				// Any returned message is reported as an error, even when RC is 0.
-				if(0 != contextStatus.RC || 0 < contextStatus.Messages.Count)
+				if(0 != contextStatus.RC)
 				{
 					HandleErrorReporting(context, ErrorCategory.InvalidResult);
 				}

@@ -224,7 +224,7 @@ namespace DpExcEngine
         public virtual List<IExcBackupItem> GetAllExcDbInfo(IExcContext context, string excServer)
         {
             List<IExcBackupItem> items = new List<IExcBackupItem>();
-            RunCommand(context, Args("query", "exchange", GetAllExcDbInfoGetParameters(context)), new ExcStatus(), p => ((TdpExcApi*)p)->HandleQueryExchangeResult(items));
+            RunCommand(context, Args("query", "exchange", GetAllExcDbInfoGetParameters(context), string.IsNullOrEmpty(excServer) ? null : string.Format("/EXCSERVer={0}", excServer)), new ExcStatus(), p => ((TdpExcApi*)p)->HandleQueryExchangeResult(items));
             return items;
         }
 

@@ -153,7 +153,7 @@ namespace TdpStandIn
         {
             get
             {
-                var s = Kind == Workload.Sql ? (Opt("sqlserver") ?? CfgValue("sqlserver")) : null;
+                var s = Kind == Workload.Sql ? (Opt("sqlserver") ?? CfgValue("sqlserver")) : Kind == Workload.Exc ? Opt("excserver") : null;
                 return string.IsNullOrEmpty(s) ? Environment.MachineName : s;
             }
         }
@@ -276,6 +276,7 @@ namespace TdpStandIn
         {
             var pattern = W(2) ?? "*";
             var root = SourceRoot(Server);
+            if (!Directory.Exists(root) && Server != Environment.MachineName) return Fail(RcNotFound, "Server {0} was not found.", Server);
             foreach (var n in Sources(pattern))
             {
                 var d = Path.Combine(root, n);
@@ -285,7 +286,7 @@ namespace TdpStandIn
             return RcOk;
         }
 
-        static bool IsLog(string f) { return f.EndsWith(".ldf", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".log", StringComparison.OrdinalIgnoreCase); }
+        internal static bool IsLog(string f) { return f.EndsWith(".ldf", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".log", StringComparison.OrdinalIgnoreCase); }
 
         int QueryConnection()
         {
@@ -348,13 +349,22 @@ namespace TdpStandIn
             return RcOk;
         }
 
+        /// <summary>The client's DATEformat and TIMEformat numbers (1 when unset), in which it writes dates and times.</summary>
+        static readonly string[] DateFormats = { "MM/dd/yyyy", "dd-MM-yyyy", "yyyy-MM-dd", "dd.MM.yyyy", "yyyy.MM.dd", "yyyy/MM/dd", "dd/MM/yyyy" }, TimeFormats = { "HH:mm:ss", "HH,mm,ss", "HH.mm.ss", "hh:mm:sstt" };
+        string Nls(string[] formats, string option) { int n; return formats[int.TryParse(CfgValue(option), out n) && n >= 1 && n <= formats.Length ? n - 1 : 0]; }
+
         /// <summary>The backup this command means for one object: by id, else the latest one in force at the point in time.</summary>
         Backup Pick(string obj, string type)
         {
             DateTime pit = DateTime.MaxValue;
             string date = Opt("pitdate") ?? Opt("restoredate"), time = Opt("pittime") ?? Opt("restoretime");
             if (Opt("stopat") != null) pit = DateTime.Parse(Opt("stopat"), CultureInfo.CurrentCulture);
-            else if (date != null || time != null) pit = DateTime.Parse((date ?? DateTime.Now.ToShortDateString()) + " " + (time ?? "23:59:59"), CultureInfo.CurrentCulture);
+            else if (date != null || time != null)
+            {
+                string df = Nls(DateFormats, "dateformat"), tf = Nls(TimeFormats, "timeformat");
+                pit = DateTime.ParseExact((date ?? DateTime.Now.ToString(df, CultureInfo.InvariantCulture)) + " " + (time ?? DateTime.Today.AddSeconds(86399).ToString(tf, CultureInfo.InvariantCulture)),
+                    df + " " + tf, CultureInfo.InvariantCulture);
+            }
             var c = Catalog().Where(b => b.Object.Equals(obj, StringComparison.OrdinalIgnoreCase) && Matches(b, obj, type) && b.Date <= pit).ToList();
             return (string.IsNullOrEmpty(Opt("object")) && pit == DateTime.MaxValue ? c.Where(b => b.Active) : c).LastOrDefault();
         }
@@ -493,7 +503,7 @@ namespace TdpStandIn
                 if (b == null) { rc = Fail(RcNotFound, "No {0} backup of {1} was found.", type, name); continue; }
                 var into = Kind == Workload.Sql ? Opt("into") : Kind == Workload.Exc ? Opt("intodb") : Opt("into");
                 var target = Kind == Workload.Fs ? (into ?? Path.Combine(SourceRoot(Server), name)) : Path.Combine(SourceRoot(Server), into ?? name);
-                if (into != null && Kind != Workload.Fs && Directory.Exists(target) && !Has("replace"))
+                if (into != null && Kind != Workload.Fs && Directory.Exists(target) && !Has("replace") && !(Kind == Workload.Exc && File.Exists(Path.Combine(target, ".recovery"))))
                 { rc = Fail(RcExists, "{0} already exists; restore with /REPLACE to overwrite it.", into); continue; }
                 if (!Has("verifyonly")) CopyTree(b.DataDir, Opt("relocatedir") ?? target);
                 Messages.Add(string.Format("Restore of {0} ({1}, id {2}) into {3} completed.", name, b.Type, b.Id, target));

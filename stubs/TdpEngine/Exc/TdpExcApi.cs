@@ -117,7 +117,7 @@ internal unsafe struct TdpExcApi
                 Name = b.Object, DatabaseName = b.Object, Server = b.Server, Type = b.Type.ToUpperInvariant(), BackupMethod = b.Method, BackupLocation = b.Location,
                 Date = b.Date, BackupDate = b.Date.ToString(), Size = b.Bytes.ToString(), IsActive = b.Active ? "Active" : "Inactive", ManagementClass = b.MgmtClass,
                 ObjectName = b.Id, MountedAs = b.MountedAs, CompressionStatus = "No", EncryptionStatus = "No", DeduplicationStatus = "No", IRSupportedStatus = "No",
-                BackupObjectNameSize = Directory.GetFiles(b.DataDir, "*", SearchOption.AllDirectories).Select(f => Tuple.Create(f.Substring(b.DataDir.Length + 1), (ulong)new FileInfo(f).Length)).ToList(),
+                BackupObjectNameSize = new List<Tuple<string, ulong>> { Tuple.Create(b.Object, (ulong)TdpStandIn.Session.Size(b.DataDir, f => !TdpStandIn.Session.IsLog(f))), Tuple.Create("Logs", (ulong)TdpStandIn.Session.Size(b.DataDir, TdpStandIn.Session.IsLog)) },
             });
         return 0;
     }
