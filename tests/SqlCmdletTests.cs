@@ -113,7 +113,8 @@ namespace Valmebex.Tests
                 + "Get-DpSqlConfig -Private | ? ConfigName -eq BUFFers | % { 'P:' + $_.GetType().Name + ':' + $_.ConfigValue }; "
                 + "Reset-DpSqlTsmPassword -OldPassword initial -NewPassword secret -VerifyPassword secret -Force; "
                 + "Get-DpSqlConnection -TsmPassword secret | % { 'N:' + $_.Nodename }; "
-                + Errors("Get-DpSqlConnection -TsmPassword guess"));
+                + Errors("Get-DpSqlConnection -TsmPassword guess")
+                + Errors("Reset-DpSqlTsmPassword -OldPassword secret -Force"));
 
             Assert.Contains("S:4:INST1", lines);
             Assert.Contains("G:4:INST1", lines);
@@ -121,6 +122,7 @@ namespace Valmebex.Tests
             Assert.Contains(File.ReadAllLines(Path.Combine(home, "TDPSql", "tdpsql.cfg")), l => l.StartsWith("BUFF") && l.EndsWith(" 4"));
             Assert.Contains($"N:{System.Environment.MachineName}_SQL", lines);
             Assert.Contains($"E:401:Authentication failure for node {System.Environment.MachineName}_SQL.", lines);
+            Assert.Contains("E:-1:Passwords are NULL; rc = -1", lines);
         }
 
         [Fact]

@@ -2602,6 +2602,7 @@ namespace DpSqlEngine
                     {
                         sqlStatus.RC = -1;
                         sqlStatus.Messages.Add(string.Format("Passwords are NULL; rc = {0}", sqlStatus.RC));
+                        context.Status = sqlStatus;
                     }
                 }
                 catch (Exception ex)
