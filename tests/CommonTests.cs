@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.ManagementConsole;
+using Microsoft.ManagementConsole.Host;
 using Valmebex.Common;
 using Valmebex.Resources.Messages;
 using Valmebex.Xml;
@@ -76,6 +80,28 @@ namespace Valmebex.Tests
             Assert.Equal(FmString.StripesDefName, property.DisplayName);
             var runRecovery = TypeDescriptor.GetProperties(typeof(Valmebex.Ux.Workloads.Exchange.Forms.ExchangeRestoreOptions))["RunRecovery"];
             Assert.Equal(FmString.RestoreBehaviorCategory, runRecovery.Category);
+            Assert.NotNull(FmString.VSSProviders);
+            Assert.Equal(FmString.VssProviders, I18N.NlsLookupFmString("FmString.VSSProviders"));
+
+            // Formatted texts show their arguments: the console's dashboard node is titled with the computer's name.
+            Environment.SetEnvironmentVariable("VALMEBEX_HOME", Product.NewHome());
+            var snapIn = new BehindLicenceSnapIn();
+            using (var window = new ConsoleWindow(snapIn))
+            {
+                window.Show();
+                var tree = (TreeView)window.Controls.Find("tree", true).Single();
+                tree.Nodes[0].Expand();
+                Application.DoEvents();
+                Assert.Contains(Environment.MachineName, tree.Nodes[0].Nodes[0].Text);
+            }
+        }
+
+        class BehindLicenceSnapIn : SnapIn
+        {
+            protected override void OnInitialize()
+            {
+                RootNode = Valmebex.Ux.Parts.Root.ScopeNodeManager.RootNode = new Valmebex.Ux.RootScopeNode(true, true, true, true, true, true, true);
+            }
         }
 
         public class Labelled

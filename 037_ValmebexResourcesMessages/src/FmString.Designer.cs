@@ -12,6 +12,7 @@ namespace Valmebex.Resources.Messages {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Fm.Resources.Messages.FmString", typeof(FmString).Assembly);
+                    temp.IgnoreCase = true;
                     resourceMan = temp;
                 }
                 return resourceMan;
