@@ -49,7 +49,7 @@ namespace Valmebex.Tests
 
         static void LayOutFileSystemAgent(string cfgNode)
         {
-            File.WriteAllText(Path.Combine(Folders.FmSnapinFolder, "fcmcli.exe"), "");
+            File.Copy(Path.Combine(Product.Bin, "fcmcli.exe"), Path.Combine(Folders.FmSnapinFolder, "fcmcli.exe"));
             File.WriteAllText(Path.Combine(Folders.BAClientFolder, "dsmagent.exe"), "");
             File.WriteAllText(Path.Combine(Folders.BAClientFolder, "dsmcutil.exe"), "");
             File.WriteAllLines(Files.VssRequestorOptFile, new[] { "NODename vssnode", "TCPServeraddress FlashCopyManager" });
@@ -123,7 +123,7 @@ namespace Valmebex.Tests
         [Fact]
         public void ManagedCapacityHistoryIsReadMergedAndAveraged()
         {
-            File.WriteAllText(Path.Combine(Folders.DpSqlFolder, "tdpsqlc.exe"), "");
+            File.Copy(Path.Combine(Product.Bin, "tdpsqlc.exe"), Path.Combine(Folders.DpSqlFolder, "tdpsqlc.exe"));
             History("ManagedCapacityHistorySql.xml", "2024-01-01=2", "2024-01-02=3", "2023-06-01=9");
             History("ManagedCapacityHistoryFs.xml", "2024-01-01=4");
             History("ManagedCapacityHistoryExc.xml", "2024-01-01=8");

@@ -30,12 +30,12 @@ namespace Valmebex.Tests
         {
             string home = Product.NewHome();
             Write(home, "TDPSql/tdpsql.log.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><activities>" + Activity(1700000100, "Successful", "db1") + Activity(1600000000, "Errors", "old") + "</activities>");
-            Write(home, "TDPSql/tdpsqlc.exe", "");
             Write(home, "TDPSql/dsm.opt", "NODename sqlnode\nPASSWORDAccess generate\n");
             Write(home, "TDPSql/tdpsql.cfg", "VSSPOLICY * db1 FULL LOCAL GOLD\n");
             Write(home, "FlashCopyManager/ManagedCapacity/ManagedCapacityHistorySql.xml",
                 History("<Item Date=\"2024-01-01\" SizeInTb=\"2\" />", "<Item Date=\"2024-01-02\" SizeInTb=\"3\" />", "<Item Date=\"2023-06-01\" SizeInTb=\"9\" />"));
             Write(home, "FlashCopyManager/ManagedCapacity/ManagedCapacityHistoryFs.xml", History("<Item Date=\"2024-01-01\" SizeInTb=\"4\" />"));
+            Write(home, "FlashCopyManager/ManagedCapacity/ManagedCapacityHistoryExc.xml", History("<Item Date=\"2024-01-02\" SizeInTb=\"5\" />"));
             Write(home, "lic.txt", "not a licence");
 
             var run = Product.Start(home, "pwsh", "-Command",
@@ -51,9 +51,9 @@ namespace Valmebex.Tests
 
             Assert.Contains("activity db1 SqlServer Success\n", output);
             Assert.DoesNotContain("activity old", output);
-            Assert.Contains("capacity 2024-01-01 DpSql 2\ncapacity 2024-01-01 FcmFs 4\ncapacity 2024-01-02 DpSql 3\n", output);
+            Assert.Contains("capacity 2024-01-01 DpSql 2\ncapacity 2024-01-01 FcmFs 4\ncapacity 2024-01-02 DpSql 3\ncapacity 2024-01-02 DpExchange 5\n", output);
             Assert.DoesNotContain(" 9\n", output);
-            Assert.Contains("combined 2024-01-01 Combined 3\ncombined 2024-01-02 Combined 3\n", output);
+            Assert.Contains("combined 2024-01-01 Combined 3\ncombined 2024-01-02 Combined 4\n", output);
             Assert.Contains("licensed False False\n", output);
             Assert.Contains("node sqlnode generate\n", output);
             Assert.Contains("vss DB1 LOCAL GOLD\n", output);

@@ -66,22 +66,27 @@ namespace Valmebex.Tests
                 + "Get-DpSqlBackup | % { 'B:' + $_.SQLDatabaseName + ':' + $_.BackupObjectState }; "
                 + "Get-DpSqlBackup -Private | % { 'P:' + $_.GetType().Name + ':' + $_.Name + ':' + $_.State }; "
                 + "Get-DpSqlBackup -Types | % { 'T:' + $_.SQLDatabaseName + ':' + $_.ActiveFullBackupCount }; "
+                + "Get-DpSqlBackup db1 -Full -FileInfo | % FileInfoList | ? SQLFileLogicalName -eq db1 | % { 'F:' + $_.SQLFilePhysicalName }; "
+                + $"& mono '{Product.Bin}/tdpsqlc.exe' backup db1 log /sqlserver=INST1 | Out-Null; "
                 + "Mount-DpSqlBackup -MountPair 'db1=mnt1'; Get-ChildItem mnt1 -Recurse -File | % { 'M:' + $_.Name }; "
                 + "Dismount-DpSqlBackup -MountPoints mnt1; 'U:' + (Test-Path mnt1); "
                 + "Get-DpSqlManagedCapacity | % { 'MC:' + $_.TotalManagedCapacity }; "
                 + "Get-DpSqlManagedCapacity -Detailed | % { 'MD:' + $_.Volume + ':' + $_.ManagedCapacity }; "
                 + "Remove-DpSqlBackup -Name db2 -LegacyFull; "
+                + "Get-FcmMmcActivity | % { 'A:' + $_.Activity + ':' + $_.Components + ':' + $_.StatusType }; "
                 + "Get-DpSqlBackup -All | % { 'R:' + $_.SQLDatabaseName + ':' + $_.BackupObjectState }; "
                 + Errors("Mount-DpSqlBackup -MountPair 'nosuchdb=mnt2'"));
 
             Assert.Equal(new[] { "B:db1:Active", "B:db2:Active" }, lines.Where(l => l.StartsWith("B:")));
             Assert.Equal(new[] { "P:SqlRestoreItem:db1:Active", "P:SqlRestoreItem:db2:Active" }, lines.Where(l => l.StartsWith("P:")));
             Assert.Equal(new[] { "T:db1:1", "T:db2:1" }, lines.Where(l => l.StartsWith("T:")));
+            Assert.Equal(new[] { $"F:{home}/sql/INST1/db1\\db1.mdf" }, lines.Where(l => l.StartsWith("F:")));
             Assert.Equal(new[] { "M:db1.mdf", "M:db1_2.ndf", "M:db1_log.ldf" }, lines.Where(l => l.StartsWith("M:")).OrderBy(l => l, System.StringComparer.Ordinal));
             Assert.Contains("U:False", lines);
-            Assert.Contains("MC:6200", lines);
-            Assert.Equal(new[] { "MD:db1:4200", "MD:db2:2000" }, lines.Where(l => l.StartsWith("MD:")));
-            Assert.Equal(new[] { "R:db1:Active", "R:db2:Inactive" }, lines.Where(l => l.StartsWith("R:")));
+            Assert.Contains("MC:6700", lines);
+            Assert.Equal(new[] { "MD:db1:4700", "MD:db2:2000" }, lines.Where(l => l.StartsWith("MD:")));
+            Assert.Contains("A:Legacy Backup:db1, db2:Success", lines);
+            Assert.Equal(new[] { "R:db1:Active", "R:db2:Inactive", "R:db1:Active" }, lines.Where(l => l.StartsWith("R:")));
             Assert.Contains("E:404:No backup of nosuchdb to mount.", lines);
         }
 
@@ -109,14 +114,14 @@ namespace Valmebex.Tests
         public void ConfigurationIsSetAndReadBackAndAResetPasswordIsRequiredAfterwards()
         {
             var lines = Pwsh("Set-DpSqlConfig -Buffers 4 -SqlServer INST1 -Passthru | % { 'S:' + $_.BUFFers + ':' + $_.SQLSERVer }; "
-                + "Get-DpSqlConfig | % { 'G:' + $_.BUFFers + ':' + $_.SQLSERVer }; "
+                + "Get-DpSqlConfig | % { 'G:' + $_.BUFFers + ':' + $_.SQLSERVer + ':' + $_.BUFFERSIze }; "
                 + "Get-DpSqlConfig -Private | ? ConfigName -eq BUFFers | % { 'P:' + $_.GetType().Name + ':' + $_.ConfigValue }; "
                 + "Reset-DpSqlTsmPassword -OldPassword initial -NewPassword secret -VerifyPassword secret -Force; "
                 + "Get-DpSqlConnection -TsmPassword secret | % { 'N:' + $_.Nodename }; "
                 + Errors("Get-DpSqlConnection -TsmPassword guess"));
 
             Assert.Contains("S:4:INST1", lines);
-            Assert.Contains("G:4:INST1", lines);
+            Assert.Contains("G:4:INST1:1024", lines);
             Assert.Contains("P:SqlCfgItem:4", lines);
             Assert.Contains(File.ReadAllLines(Path.Combine(home, "TDPSql", "tdpsql.cfg")), l => l.StartsWith("BUFF") && l.EndsWith(" 4"));
             Assert.Contains($"N:{System.Environment.MachineName}_SQL", lines);

@@ -71,6 +71,9 @@ namespace TdpStandIn
         public List<Backup> Backups = new List<Backup>();
         public List<string[]> Rows = new List<string[]>();
         public string LastBackupId;
+        /// <summary>The command's verb and the backups it made or restored from, for its activity log entry.</summary>
+        string verb;
+        readonly List<Backup> Done = new List<Backup>();
 
         public Session(Workload kind) { Kind = kind; }
 
@@ -201,13 +204,43 @@ namespace TdpStandIn
 
         // ---------------------------------------------------------------- commands
 
+        /// <summary>Runs the command; an operation on backups leaves an entry in the agent's activity log.</summary>
         public int Run()
+        {
+            verb = null; Done.Clear();
+            var rc = Command();
+            if (new[] { "backup", "restore", "restoremailbox", "inactivate", "mount", "unmount" }.Contains(verb) || verb == "delete" && Word(W(1), "backup")) Record(rc);
+            return rc;
+        }
+
+        /// <summary>
+        /// Appends the entry to the agent's XML activity log (TDPSql/tdpsql.log.xml, TDPExchange/tdpexc.log.xml,
+        /// FlashCopyManager/fcm.log.xml): time, action, bytes, status, the objects and the messages.
+        /// </summary>
+        void Record(int rc)
+        {
+            var file = Path.Combine(Home, Kind == Workload.Sql ? "tdpsql.log.xml" : Kind == Workload.Exc ? "tdpexc.log.xml" : "fcm.log.xml");
+            var at = verb == "delete" || verb == "mount" || verb == "unmount" ? 2 : 1;
+            var action = verb == "restoremailbox" ? "Mailbox Restore" : verb != "backup" && verb != "restore" ? CultureInfo.InvariantCulture.TextInfo.ToTitleCase(verb + (at == 2 ? " backup" : ""))
+                : ((Done.Select(b => b.Method).FirstOrDefault() ?? Opt("backupmethod") ?? CfgValue("backupmethod") ?? (Kind == Workload.Sql ? "Legacy" : "VSS")).Equals("VSS", StringComparison.OrdinalIgnoreCase) ? "VSS " : "Legacy ")
+                    + (verb == "backup" ? "Backup" : "Restore");
+            var names = Done.Count > 0 ? Done.Select(b => b.Object).Distinct() : (W(at) ?? "").Split(',').Select(n => n.Split('(', '=')[0]);
+            var doc = File.Exists(file) ? XDocument.Load(file) : new XDocument(new XDeclaration("1.0", "utf-8", null), new XElement("activities"));
+            doc.Root.Add(new XElement("activity", new XAttribute("timestamp", (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds), new XAttribute("actionType", action),
+                new XAttribute("bytes", Done.Sum(b => b.Bytes)), new XAttribute("status", rc == RcOk ? "Successful" : "Errors"), new XAttribute("deduplication", 0), new XAttribute("compression", 0),
+                new XElement("components", names.Select(n => new XElement("component", n))), new XElement("text", string.Join("\n", Messages))));
+            Directory.CreateDirectory(Home);
+            doc.Save(file);
+        }
+
+        int Command()
         {
             if (!Initialized) return Fail(RcNotInit, "The engine was not initialized.");
             var v = Verbs.Where(x => x.Equals(W(0), StringComparison.OrdinalIgnoreCase)).ToList();
             if (v.Count == 0) v = Verbs.Where(x => Word(W(0), x)).ToList();
             if (v.Count != 1) return Fail(RcSyntax, "Unknown command: {0}", W(0));
             var sub = W(1);
+            verb = v[0];
             try
             {
                 switch (v[0])
@@ -426,6 +459,7 @@ namespace TdpStandIn
             }
             Directory.CreateDirectory(b.DataDir);
             b.Save();
+            Done.Add(b);
             LastBackupId = id;
             // The new version puts the older ones of its kind out of force; a full backup all of them.
             foreach (var o in earlier.Where(o => o.Active && o.Location == b.Location && (type == "Full" || o.Type == type) && type != "Log" && type != "Incremental"))
@@ -497,6 +531,7 @@ namespace TdpStandIn
                 { rc = Fail(RcExists, "{0} already exists; restore with /REPLACE to overwrite it.", into); continue; }
                 if (!Has("verifyonly")) CopyTree(b.DataDir, Opt("relocatedir") ?? target);
                 Messages.Add(string.Format("Restore of {0} ({1}, id {2}) into {3} completed.", name, b.Type, b.Id, target));
+                Done.Add(b);
                 Progress?.Invoke(1, name, i + 1, items.Count);
             }
             Progress?.Invoke(2, W(1), items.Count, items.Count);
@@ -524,7 +559,7 @@ namespace TdpStandIn
             return RcOk;
         }
 
-        /// <summary>mount backup name[(id)]=target,…: the backup's files appear at target.</summary>
+        /// <summary>mount backup name[(id)]=target,…: the backup's files appear at target; without an id, the newest full-type backup's.</summary>
         int MountCmd()
         {
             var rc = CheckPassword();
@@ -534,7 +569,7 @@ namespace TdpStandIn
                 var p = spec.Split(new[] { '=' }, 2);
                 var name = p[0].Split('(')[0];
                 var id = p[0].Contains("(") ? p[0].Split('(')[1].TrimEnd(')') : null;
-                var b = Catalog().Where(x => x.Object.Equals(name, StringComparison.OrdinalIgnoreCase) && (id == null ? x.Active : x.Id == id)).LastOrDefault();
+                var b = Catalog().Where(x => x.Object.Equals(name, StringComparison.OrdinalIgnoreCase) && (id == null ? x.Active && new[] { "Full", "CopyFull", "Copy" }.Contains(x.Type) : x.Id == id)).LastOrDefault();
                 if (b == null || p.Length < 2) { rc = Fail(RcNotFound, "No backup of {0} to mount.", name); continue; }
                 if (Directory.Exists(p[1]) && Directory.EnumerateFileSystemEntries(p[1]).Any()) { rc = Fail(RcExists, "{0} is not empty.", p[1]); continue; }
                 CopyTree(b.DataDir, p[1]);
@@ -609,10 +644,26 @@ namespace TdpStandIn
                     var t = l.Trim().Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
                     if (t.Length > 0 && !t[0].StartsWith("*") && !t[0].StartsWith("#")) Rows.Add(new[] { t[0], t.Length > 1 ? t[1].Trim() : "" });
                 }
+                foreach (var d in Kind == Workload.Sql ? SqlDefaults() : new string[0][])
+                {
+                    var r = Rows.FirstOrDefault(x => x[0].Equals(d[0], StringComparison.OrdinalIgnoreCase));
+                    if (r == null) Rows.Add(d); else if (r[1] == "") r[1] = d[1];
+                }
             }
             else return Fail(RcNotFound, "The configuration file {0} was not found.", ConfigFile);
             foreach (var r in Rows) Messages.Add(r[0] + " " + r[1]);
             return RcOk;
+        }
+
+        /// <summary>The SQL client's settings and their defaults; the date, time and number formats follow the UI language.</summary>
+        static string[][] SqlDefaults()
+        {
+            var lang = CultureInfo.CurrentUICulture.ThreeLetterWindowsLanguageName;
+            var nls = new[] { "DEU415", "ESP715", "FRA713", "ITA735", "JPN611", "KOR712", "PTB715", "CHS611", "CHT611" }.FirstOrDefault(x => x.Substring(0, 3).Equals(lang, StringComparison.OrdinalIgnoreCase)) ?? "ENU111";
+            return ("BACKUPDestination=TSM BACKUPMethod=Legacy BUFFErs=3 BUFFERSIze=1024 CAPACITYINFOINTerval= CAPACITYINFOLOCation= DATEformat=" + nls[3]
+                + " DIFFESTimate=20 FROMSQLserver= LANGuage=" + lang + " LOCALDSMAgentnode= LASTPRUNEDate= LOGFile=tdpsql.log LOGPrune=60 MOUNTWaitfordata=Yes NUMBERformat=" + nls[5]
+                + " REMOTEDSMAgentnode= SQLAUTHentication=INTegrated SQLBUFFErs=0 SQLBUFFERSIze=1024 SQLCOMPression=No SQLCHECKSum=No SQLSERVer=" + Environment.MachineName
+                + " STRIPes=1 TIMEformat=" + nls[4] + " IMPORTVSSSNAPSHOTSONLYWhenneeded=Yes ALWAYSONNode= USEALWAYSONnode=No VEBACKUPNode=").Split(' ').Select(d => d.Split('=')).ToArray();
         }
 
         /// <summary>set NAME=VALUE: the option's line is replaced, or added.</summary>

@@ -145,7 +145,7 @@ internal unsafe partial class Module1
             {
                 item.BackupFileLoc = files.Select(f => new SqlFileLoc
                 {
-                    LogicName = Path.GetFileNameWithoutExtension(f), PhysicalName = Path.GetFileName(f), PhysicalPath = Path.Combine(s.SourceRoot(b.Server), b.Object, f.Substring(b.DataDir.Length + 1)),
+                    LogicName = Path.GetFileNameWithoutExtension(f), PhysicalName = Path.GetFileName(f), PhysicalPath = Path.GetDirectoryName(Path.Combine(s.SourceRoot(b.Server), b.Object, f.Substring(b.DataDir.Length + 1))),
                     filetype = f.EndsWith(".ldf", StringComparison.OrdinalIgnoreCase) ? SqlFileType.LogFile : SqlFileType.DataFile, FileSpaceUsedByte = new FileInfo(f).Length.ToString(),
                     GroupLogicName = f.Substring(b.DataDir.Length + 1).Contains(Path.DirectorySeparatorChar) ? f.Substring(b.DataDir.Length + 1).Split(Path.DirectorySeparatorChar)[0] : "PRIMARY",
                 }).ToList();
