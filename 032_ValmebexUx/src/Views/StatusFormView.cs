@@ -32,6 +32,8 @@ namespace Valmebex.Ux.Views
         {
             base.OnShow();
             ((ComputerScopeNode)ScopeNode).UpdateActionPaneItems();
+            _selectionControl.OnShow();
+            _selectionControl.RefreshStatus(false);
         }
 
         /// <summary>
