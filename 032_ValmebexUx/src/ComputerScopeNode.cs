@@ -389,7 +389,7 @@ namespace Valmebex.Ux
                     if (SnapIn.Console.ShowDialog(imc) == DialogResult.OK)
                     {
                         Tm.TraceInformation(Tm.TraceFm, "Managed Computers exited and about to refresh");
-                        _treeviewDataXmlRefreshed.Update(true);
+                        ScopeNodeManager.RootNode.TreeViewDataXmlRefreshed.Update(true);
                     }
                     else Tm.TraceInformation(Tm.TraceFm, "Manage Computers exited without saving");
                     break;

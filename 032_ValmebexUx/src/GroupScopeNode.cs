@@ -4,6 +4,7 @@ using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.BaseClasses;
 using Valmebex.Ux.Parts.Forms;
+using Valmebex.Ux.Parts.Root;
 using Valmebex.Ux.Workloads.Common.Forms;
 using Microsoft.ManagementConsole;
 
@@ -24,9 +25,6 @@ namespace Valmebex.Ux
             get { return _propertiesRefreshed; }
         }
 
-        /// <summary>
-        /// Set to true only when Manage Computers closes with OK.
-        /// </summary>
         private FmObservable<bool> _treeviewDataXmlRefreshed = new FmObservable<bool>();
         public FmObservable<bool> TreeViewDataXmlRefreshed
         {
@@ -100,7 +98,7 @@ namespace Valmebex.Ux
                             break;
                         }
                         Tm.TraceInformation(Tm.TraceFm, "Managed Computers exited and about to refresh");
-                        _treeviewDataXmlRefreshed.Update(true); 
+                        ScopeNodeManager.RootNode.TreeViewDataXmlRefreshed.Update(true); 
                         break;
                     }
                 case "Properties":
