@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Dp.Client;
 using Microsoft.ManagementConsole;
+using Valmebex.Common;
 using Valmebex.Diagnostics.Tracing;
 using Valmebex.Resources.Messages;
 using Valmebex.Ux.BaseClasses;
@@ -79,7 +80,7 @@ namespace Valmebex.Ux.Views
             _formView.SelectionData.DisplayName = file.Name;
             _formView.SelectionData.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action(FmString.Delete, FmString.Delete, (int)ImageManager.SnapinImages.Delete, DeleteAction));
             _editor.IComputer = _tracesAndLogs.Computer;
-            await _editor.LoadFileAsync(file.Path);
+            await _editor.LoadFileAsync(Files.PathCombine(file.Path, file.Name));
         }
 
         public async Task HandleActionAsync(string action)
@@ -87,7 +88,7 @@ namespace Valmebex.Ux.Views
             var file = SelectedFile;
             if (action == DeleteAction && file != null)
             {
-                await _tracesAndLogs.DeleteFileAsync(file.Path);
+                await _tracesAndLogs.DeleteFileAsync(Files.PathCombine(file.Path, file.Name));
                 await RefreshListAsync(_tracesAndLogs.NodeType);
             }
         }

@@ -310,9 +310,9 @@ namespace Dp.Client
                         {
                             try
                             {
-                                // Each pattern is searched separately, so a file matching two
-                                // patterns is added twice. For example, a.log.xml matches both
-                                // "*.log.*" and "*.log.xml".
+                                // Each pattern is searched separately; a file another pattern
+                                // already found (a.log.xml matches both "*.log.*" and "*.log.xml")
+                                // is not added again.
                                 var finfos = di.GetFiles(fileType);
 
                                 var rows = finfos.Select(el => new {el, valid = IsFileValid(el, nodeType)})
@@ -328,7 +328,7 @@ namespace Dp.Client
                                     Description = ""
                                 });
 
-                                files.AddRange(items.ToList());
+                                files.AddRange(items.Where(item => !files.Contains(item)).ToList());
                             }
                             catch (Exception e)
                             {
