@@ -1487,13 +1487,16 @@ namespace Valmebex.Ux.Views
     #region Event Handlers
     private void SchedulingControl_Load(object sender, EventArgs e)
     {
+      // The constructor's row says whether the service runs; while it does not, it stays.
+      if (!ScheduleServiceIsRunning())
+        return;
+
       //
       // Clear local display
       //
       this.listViewSchedules.Items.Clear();
 
-      // This row replaces the one set up in the constructor. If the service is not running,
-      // RefreshDisplay does nothing and this row stays.
+      // This row replaces the one set up in the constructor until RefreshDisplay fills the list.
       ListViewItem scheduleItem =
         new ListViewItem
         {

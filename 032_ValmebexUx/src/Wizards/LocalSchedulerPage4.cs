@@ -55,6 +55,15 @@ namespace Valmebex.Ux.Wizards
         }
 
         /// <summary>
+        /// Finish closes the wizard with OK, on which its callers refresh their schedules.
+        /// </summary>
+        public override bool IsOkayToContinue(ref DialogResult result)
+        {
+            result = DialogResult.OK;
+            return true;
+        }
+
+        /// <summary>
         /// Creates the schedule; a nonzero result is shown and keeps the wizard open.
         /// </summary>
         public override bool OnFinish()

@@ -9,7 +9,8 @@
 //   schtasks /run /tn name                     starts the task and returns
 //   schtasks /change /enable|/disable /tn name
 //   schtasks /delete /tn name [/f]
-//   schtasks /service                          the scheduler: runs each enabled task when its time comes
+//   schtasks /service                          the scheduler: runs each enabled task when its time comes; it
+//                                              records its process id in <VALMEBEX_HOME>/Services/schedule
 // A task runs its command (a .cmd or .bat through the cmd stand-in beside this program) and records the
 // exit code as its Last Result.
 using System;
@@ -34,12 +35,20 @@ namespace SchTasks
         static readonly string[] Weeks = { "FIRST", "SECOND", "THIRD", "FOURTH", "LAST" };
         const int NeverRun = 267011;
 
-        static string Store
+        static string Home
         {
             get
             {
                 string home = Environment.GetEnvironmentVariable("VALMEBEX_HOME");
-                string dir = Path.Combine(string.IsNullOrEmpty(home) ? Bin : home, "Tasks");
+                return string.IsNullOrEmpty(home) ? Bin : home;
+            }
+        }
+
+        static string Store
+        {
+            get
+            {
+                string dir = Path.Combine(Home, "Tasks");
                 Directory.CreateDirectory(dir);
                 return dir;
             }
@@ -449,10 +458,15 @@ namespace SchTasks
         }
 
         // The scheduler: every few seconds it starts each enabled task whose time has come since the last look.
+        // The service records its process id where the service-manager stand-in looks, and stops when
+        // that record is taken away (ServiceController.Stop).
         static int Service()
         {
+            string record = Path.Combine(Home, "Services", "schedule");
+            Directory.CreateDirectory(Path.GetDirectoryName(record));
+            File.WriteAllText(record, Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture));
             DateTime since = DateTime.Now;
-            while (true)
+            while (File.Exists(record))
             {
                 Thread.Sleep(5000);
                 DateTime now = DateTime.Now;
@@ -467,6 +481,7 @@ namespace SchTasks
                 }
                 since = now.AddTicks(1);
             }
+            return 0;
         }
     }
 }
