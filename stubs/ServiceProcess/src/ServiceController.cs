@@ -1,9 +1,10 @@
 // Stand-in for Windows' service manager as System.ServiceProcess's ServiceController shows it (Mono's own
 // throws NotImplementedException): the members this project calls. Unsigned, so Mono loads it from bin/;
 // inside pwsh .NET's own System.ServiceProcess takes its place by name.
-// A service is running while <VALMEBEX_HOME>/Services/<name> holds its record: the id of the process that
-// is the service while that process lives (the Task Scheduler service "schedule" is `schtasks /service`,
-// which records itself there), or nothing for a service started here and not stopped since.
+// A service is installed when <VALMEBEX_HOME>/Services/<name> exists (the Task Scheduler service "schedule"
+// always is), and running while that record holds "Running" (started here and not stopped since) or the id
+// of a process that lives: "schedule" is `schtasks /service`, which records its own id there, so it is not
+// started here, and its loop ends when Stop overwrites the id.
 using System.Diagnostics;
 using System.IO;
 
@@ -32,6 +33,8 @@ namespace System.ServiceProcess
 
         public string ServiceName { get; set; }
 
+        bool IsScheduler => ServiceName.Equals(Scheduler, StringComparison.OrdinalIgnoreCase);
+
         string Record
         {
             get
@@ -42,15 +45,16 @@ namespace System.ServiceProcess
             }
         }
 
-        /// <summary>Read from the record each time.</summary>
+        /// <summary>Read from the record each time; a service not installed throws, as Windows' does.</summary>
         public ServiceControllerStatus Status
         {
             get
             {
-                if (!File.Exists(Record))
-                    return ServiceControllerStatus.Stopped;
-                string pid = File.ReadAllText(Record).Trim();
-                return pid.Length == 0 || IsAlive(int.Parse(pid)) ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
+                if (!File.Exists(Record) && !IsScheduler)
+                    throw new InvalidOperationException("Service " + ServiceName + " was not found on computer '.'.");
+                string state = File.Exists(Record) ? File.ReadAllText(Record).Trim() : string.Empty;
+                bool running = int.TryParse(state, out int pid) ? IsAlive(pid) : state == "Running";
+                return running ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped;
             }
         }
 
@@ -66,25 +70,23 @@ namespace System.ServiceProcess
             }
         }
 
-        /// <summary>The status is read afresh by each call of Status, so nothing is kept to refresh.</summary>
+        /// <summary>Status is read afresh each time, so nothing is kept to refresh.</summary>
         public void Refresh()
         {
         }
 
         public void Start()
         {
-            if (ServiceName.Equals(Scheduler, StringComparison.OrdinalIgnoreCase))
-                throw new InvalidOperationException("Cannot start service " + ServiceName + " on computer '.': the Task Scheduler runs as `schtasks /service`.");
+            if (IsScheduler)
+                throw new InvalidOperationException("Cannot start service " + ServiceName + " on computer '.': it runs as `schtasks /service`.");
             if (Status == ServiceControllerStatus.Stopped)
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Record));
-                File.WriteAllText(Record, string.Empty);
-            }
+                File.WriteAllText(Record, "Running");
         }
 
         public void Stop()
         {
-            File.Delete(Record);
+            if (Status == ServiceControllerStatus.Running)
+                File.WriteAllText(Record, "Stopped");
         }
     }
 }

@@ -459,14 +459,15 @@ namespace SchTasks
 
         // The scheduler: every few seconds it starts each enabled task whose time has come since the last look.
         // The service records its process id where the service-manager stand-in looks, and stops when
-        // that record is taken away (ServiceController.Stop).
+        // the record no longer holds it (ServiceController.Stop).
         static int Service()
         {
             string record = Path.Combine(Home, "Services", "schedule");
+            string id = Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture);
             Directory.CreateDirectory(Path.GetDirectoryName(record));
-            File.WriteAllText(record, Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture));
+            File.WriteAllText(record, id);
             DateTime since = DateTime.Now;
-            while (File.Exists(record))
+            while (File.Exists(record) && File.ReadAllText(record).Trim() == id)
             {
                 Thread.Sleep(5000);
                 DateTime now = DateTime.Now;
