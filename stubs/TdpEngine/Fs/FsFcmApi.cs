@@ -119,7 +119,7 @@ internal unsafe partial class Module1
         foreach (var b in s.Backups)
             backups.Add(new FsBackup
             {
-                VolumeName = b.Object, ObjectName = b.Id, BackupDate = b.Date, BackupSize = GB(b.Bytes), BackupLocation = b.Location, BackupState = b.Active ? "Active" : "Inactive",
+                VolumeName = b.Object, ObjectName = b.Id, BackupDate = b.Date, BackupSize = GB(b.Bytes), BackupLocation = b.Location == "TSM" ? "Srv" : b.Location, BackupState = b.Active ? "Active" : "Inactive",
                 MgmtClass = b.MgmtClass, MountedAs = b.MountedAs, ServerName = b.Server, Restorable = true, InstantRestorable = b.Location == "TSM" ? "No" : "Yes",
                 CompressionStatus = "No", EncryptionStatus = "No", DeduplicationStatus = "No",
             });
