@@ -991,7 +991,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                 {
                     offset = tp.ToString("'-'hh") + System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.TimeSeparator + tp.ToString("mm");
                 }
-                else if (tp > TimeSpan.Zero)
+                else
                 {
                     offset = tp.ToString("'+'hh") + System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.TimeSeparator + tp.ToString("mm");
                 }

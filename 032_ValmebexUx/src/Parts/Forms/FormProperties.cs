@@ -16,12 +16,14 @@ namespace Valmebex.Ux.Parts.Forms
     /// <summary>
     /// Property sheet: a list of pages on the left, the selected page on the right, OK/Cancel/Apply
     /// below and a status line. Derived sheets add their pages on load with AddPage and a list item
-    /// whose Tag is the page key, then call SetInitialPage. OK and Apply ask every page
-    /// IsOkayToContinue (sync, then async); a page that refuses is shown and the sheet stays open.
+    /// whose Tag is the page key, then call SetInitialPage. OK and Apply ask every page that has
+    /// been shown IsOkayToContinue (sync, then async), as a page that was never shown has loaded
+    /// nothing to store; a page that refuses is shown and the sheet stays open.
     /// </summary>
     public class FormProperties : Form
     {
         private readonly Dictionary<string, FcmPropertiesUserControl> _pages = new Dictionary<string, FcmPropertiesUserControl>();
+        private readonly HashSet<FcmPropertiesUserControl> _shownPages = new HashSet<FcmPropertiesUserControl>();
         private FcmPropertiesUserControl _currentPage;
         private int _asyncOperations;
 
@@ -207,18 +209,21 @@ namespace Valmebex.Ux.Parts.Forms
             if (_currentPage != null)
                 _currentPage.Visible = false;
             _currentPage = page;
+            _shownPages.Add(page);
             page.Visible = true;
             page.SetActive();
             await page.SetActiveAsync();
         }
 
         /// <summary>
-        /// Asks each page in turn; the first page that refuses is shown and false returned.
+        /// Asks each shown page in turn; the first page that refuses is shown and false returned.
         /// </summary>
         private async Task<bool> ApplyPagesAsync()
         {
             foreach (var pair in _pages)
             {
+                if (!_shownPages.Contains(pair.Value))
+                    continue;
                 if (!pair.Value.IsOkayToContinue() || !await pair.Value.IsOkayToContinueAsync())
                 {
                     Tm.TraceInformation(Tm.TraceFm, "property page {0} is not okay to continue", pair.Key);
