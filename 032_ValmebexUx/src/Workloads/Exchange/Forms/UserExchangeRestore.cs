@@ -24,9 +24,11 @@ using Action = Microsoft.ManagementConsole.Action;
 namespace Valmebex.Ux.Workloads.Exchange.Forms
 {
     /// <summary>
-    /// The Recover tab of an Exchange workload: the server's backups (GetAllExcBackUps), restored
-    /// with the ExchangeRestoreOptions through RestoreExcBackup, as a WorkloadTask like the
-    /// Protect tab's backups.
+    /// The Recover tab of an Exchange workload, in two panels chosen from the tool strip: the
+    /// server's backups (GetAllExcBackUps), restored with the ExchangeRestoreOptions through
+    /// RestoreExcBackup, and the mailboxes those backups hold (queryMailboxHistory), restored with
+    /// the ExchangeBatchMailBoxRestoreOptions through BatchMailboxRestore; each as a WorkloadTask
+    /// like the Protect tab's backups.
     /// </summary>
     public partial class UserExchangeRestore : UserControl
     {
@@ -34,6 +36,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         private WorkloadHostControl _workloadHostControl;
         private FmBindingList<IExcRestoreItem> _restoreItems;
         private ExchangeRestoreOptions _exchangeRestoreOptions = new ExchangeRestoreOptions();
+        private FmBindingList<IExcMailBoxInfoItem> _mailboxes;
+        private ExchangeBatchMailBoxRestoreOptions _batchMailBoxRestoreOptions = new ExchangeBatchMailBoxRestoreOptions();
+        private ExcRestorePanelIndex _panel = ExcRestorePanelIndex.DBRESTORE;
         private ICapabilityManagerExc _cmeCancel;
         private Action _restore;
         private bool _loaded;
@@ -44,6 +49,16 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill
         };
         private readonly PropertyGrid propertyGridExchangeRestore = new PropertyGrid { Dock = DockStyle.Right, Width = 300, ToolbarVisible = false };
+        private readonly DataGridView exchangeMailboxDataGridView = new DataGridView
+        {
+            Name = "exchangeMailboxDataGridView", Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AutoGenerateColumns = false,
+            SelectionMode = DataGridViewSelectionMode.FullRowSelect, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill
+        };
+        private readonly PropertyGrid propertyGridMailboxRestore = new PropertyGrid { Name = "propertyGridMailboxRestore", Dock = DockStyle.Right, Width = 300, ToolbarVisible = false };
+        private readonly Panel panelDbRestore = new Panel { Dock = DockStyle.Fill };
+        private readonly Panel panelMailboxRestore = new Panel { Dock = DockStyle.Fill, Visible = false };
+        private readonly ToolStrip toolStrip = new ToolStrip { Name = "toolStrip" };
+        private readonly ToolStripDropDownButton toolStripDropDownButtonView = new ToolStripDropDownButton(FmString.BrowseDatabases) { Name = "toolStripDropDownButtonView" };
         private readonly StatusStrip statusStrip = new StatusStrip();
         private readonly ToolStripStatusLabel toolStripStatusLabel = new ToolStripStatusLabel { Spring = true, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
         private readonly ToolStripStatusLabel toolStripTaskStatusLabelName = new ToolStripStatusLabel { Visible = false };
@@ -64,9 +79,28 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             exchangeRestoreItemDataGridView.SelectionChanged += (sender, e) => { UpdateActionMenus(); toolStripStatusLabel.Text = GetStatusMessage(); };
             exchangeRestoreItemDataGridView.DataError += (sender, e) => { Tm.TraceException(Tm.TraceFm, e.Exception); e.ThrowException = false; };
             propertyGridExchangeRestore.SelectedObject = _exchangeRestoreOptions;
+            foreach (var property in new[] { "mailboxAlias", "mailboxDisplayName", "databaseName", "serverName", "historyTimestamp" })
+                exchangeMailboxDataGridView.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = property, HeaderText = property, Name = property });
+            exchangeMailboxDataGridView.SelectionChanged += (sender, e) =>
+            {
+                _batchMailBoxRestoreOptions.Mailbox = string.Join(",", GetSelectedMailboxes().Select(m => m.mailboxAlias).Distinct());
+                propertyGridMailboxRestore.Refresh();
+                UpdateActionMenus();
+                toolStripStatusLabel.Text = GetStatusMessage();
+            };
+            exchangeMailboxDataGridView.DataError += (sender, e) => { Tm.TraceException(Tm.TraceFm, e.Exception); e.ThrowException = false; };
+            propertyGridMailboxRestore.SelectedObject = _batchMailBoxRestoreOptions;
+            toolStripDropDownButtonView.DropDownItems.Add(FmString.BrowseDatabases, null, (sender, e) => ShowPanel(ExcRestorePanelIndex.DBRESTORE));
+            toolStripDropDownButtonView.DropDownItems.Add(FmString.BrowseMailboxes, null, (sender, e) => ShowPanel(ExcRestorePanelIndex.MRRESTORE));
+            toolStrip.Items.Add(toolStripDropDownButtonView);
             statusStrip.Items.AddRange(new ToolStripItem[] { toolStripStatusLabel, toolStripTaskStatusLabelName, toolStripTaskStatusLabelState, toolStripTaskStatusLabelMessages });
-            Controls.Add(exchangeRestoreItemDataGridView);
-            Controls.Add(propertyGridExchangeRestore);
+            panelDbRestore.Controls.Add(exchangeRestoreItemDataGridView);
+            panelDbRestore.Controls.Add(propertyGridExchangeRestore);
+            panelMailboxRestore.Controls.Add(exchangeMailboxDataGridView);
+            panelMailboxRestore.Controls.Add(propertyGridMailboxRestore);
+            Controls.Add(panelDbRestore);
+            Controls.Add(panelMailboxRestore);
+            Controls.Add(toolStrip);
             Controls.Add(statusStrip);
 
             IncomingStatusObserver = new FmObserver<WorkloadTaskProgressInformation>
@@ -117,6 +151,20 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         public void HandlePropertiesRefreshed()
         {
             propertyGridExchangeRestore.Refresh();
+            propertyGridMailboxRestore.Refresh();
+        }
+
+        /// <summary>
+        /// Shows the database or the mailbox panel, with the actions and status of its list.
+        /// </summary>
+        private void ShowPanel(ExcRestorePanelIndex panel)
+        {
+            _panel = panel;
+            panelDbRestore.Visible = panel == ExcRestorePanelIndex.DBRESTORE;
+            panelMailboxRestore.Visible = panel == ExcRestorePanelIndex.MRRESTORE;
+            toolStripDropDownButtonView.Text = panel == ExcRestorePanelIndex.MRRESTORE ? FmString.BrowseMailboxes : FmString.BrowseDatabases;
+            toolStripStatusLabel.Text = GetStatusMessage();
+            UpdateActionMenus();
         }
 
         public void HandleStatusLabelVisibility(bool value)
@@ -141,7 +189,10 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                         PopulateDisplay();
                         break;
                     case "Restore":
-                        PerformRestoreAction();
+                        if (_panel == ExcRestorePanelIndex.MRRESTORE)
+                            PerformMailboxRestoreAction();
+                        else
+                            PerformRestoreAction();
                         break;
                     default:
                         Tm.TraceError(Tm.TraceFm, -1, string.Format("An invalid action was specified - {0}", action));
@@ -159,14 +210,16 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             if (_selectableItemsFormsView == null || _selectableItemsFormsView.SelectionData == null || !IsThisControlSelected())
                 return;
 
-            int selectedCount = exchangeRestoreItemDataGridView.SelectedRows.Count;
-            if (selectedCount == 0 || _restoreItems == null)
+            List<string> selected = _panel == ExcRestorePanelIndex.MRRESTORE ? GetSelectedMailboxes().Select(m => m.mailboxAlias).ToList()
+                                                                              : GetSelectedItems().Select(i => i.Name).ToList();
+            int selectedCount = selected.Count;
+            if (selectedCount == 0)
             {
                 _selectableItemsFormsView.SelectionData.Clear();
                 return;
             }
-            _selectableItemsFormsView.SelectionData.Update(string.Join("\n", GetSelectedItems().Select(i => i.Name)), selectedCount > 1, null, null);
-            _selectableItemsFormsView.SelectionData.DisplayName = 1 == selectedCount ? GetSelectedItems()[0].Name : FmString.SelectedObjects;
+            _selectableItemsFormsView.SelectionData.Update(string.Join("\n", selected), selectedCount > 1, null, null);
+            _selectableItemsFormsView.SelectionData.DisplayName = 1 == selectedCount ? selected[0] : FmString.SelectedObjects;
             _selectableItemsFormsView.SelectionData.ActionsPaneItems.Clear();
             _selectableItemsFormsView.SelectionData.ActionsPaneItems.Add(_restore);
         }
@@ -187,8 +240,16 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             return exchangeRestoreItemDataGridView.SelectedRows.Cast<DataGridViewRow>().Select(r => r.DataBoundItem as IExcRestoreItem).Where(i => i != null).ToList();
         }
 
+        private List<IExcMailBoxInfoItem> GetSelectedMailboxes()
+        {
+            return exchangeMailboxDataGridView.SelectedRows.Cast<DataGridViewRow>().Select(r => r.DataBoundItem as IExcMailBoxInfoItem).Where(i => i != null).ToList();
+        }
+
         private string GetStatusMessage()
         {
+            if (_panel == ExcRestorePanelIndex.MRRESTORE)
+                return _mailboxes == null ? string.Empty : string.Format(FmString.DisplayedAndSelected, _mailboxes.Count.ToString("n0"),
+                    _mailboxes.SourceList.Count.ToString("n0"), exchangeMailboxDataGridView.SelectedRows.Count.ToString("n0"));
             if (_restoreItems == null) return string.Empty;
             return string.Format(FmString.DisplayedAndSelected, _restoreItems.Count.ToString("n0"), _restoreItems.SourceList.Count.ToString("n0"),
                 exchangeRestoreItemDataGridView.SelectedRows.Count.ToString("n0"));
@@ -223,6 +284,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 UpdateUI = task =>
                 {
                     exchangeRestoreItemDataGridView.DataSource = _restoreItems;
+                    exchangeMailboxDataGridView.DataSource = _mailboxes;
                     toolStripStatusLabel.Text = GetStatusMessage();
                     UpdateActionMenus();
                 },
@@ -237,6 +299,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             List<IExcRestoreItem> backups = capabilityManager.GetAllExcBackUps(((ExcData)task.MyData).Context);
             if (backups != null)
                 _restoreItems = new FmBindingList<IExcRestoreItem>(backups) { SearchProperty = "Name", SearchFilter = string.Empty };
+            List<IExcMailBoxInfoItem> mailboxes = capabilityManager.queryMailboxHistory(((ExcData)task.MyData).Context);
+            if (mailboxes != null)
+                _mailboxes = new FmBindingList<IExcMailBoxInfoItem>(mailboxes) { SearchProperty = "mailboxAlias", SearchFilter = string.Empty };
             return task;
         }
 
@@ -280,6 +345,39 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             WorkloadTaskManager.SubmitTask(task);
         }
 
+        /// <summary>
+        /// Restores the mailboxes the options name (the selected ones unless edited there) from
+        /// their backups, with the options as they are at click time. An empty name is refused.
+        /// </summary>
+        private void PerformMailboxRestoreAction()
+        {
+            if (string.IsNullOrWhiteSpace(_batchMailBoxRestoreOptions.Mailbox))
+            {
+                _workloadHostControl.ShowMessageBox(FmString.Error, FmString.EnterMailboxToRestore);
+                return;
+            }
+            IExcContext context = NewContext();
+            context.mailboxList = _batchMailBoxRestoreOptions.Mailbox;
+            context.mailboxOrigLocation = _batchMailBoxRestoreOptions.OriginalLocation;
+            context.MailboxRestoreUnread = _batchMailBoxRestoreOptions.MailboxRestoreUnread;
+            context.UseExistingRDB = _batchMailBoxRestoreOptions.UseExistingRDB;
+            context.KeepRDB = _batchMailBoxRestoreOptions.KeepRDB;
+            context.ExcludeDumpster = _batchMailBoxRestoreOptions.ExcludeDumpster;
+
+            var task = new WorkloadTask
+            {
+                Name = "BatchMailboxRestore",
+                MyData = new ExcData { Context = context, NodeInstanceId = MyComputerScopeNode.NodeInstanceId },
+                Description = FmString.RestoreExchangeBackups,
+                BackgroundWork = RestoreBackgroundWork,
+                BackgroundWorkComplete = BackgroundWorkComplete,
+                CancelTask = t => { _cmeCancel?.Cancel(); return t; }
+            };
+            task.ProgressInformationDetails.OperationType = WorkloadTaskStatusOperation.ImrBatchRestore;
+            task.ProgressInformationDetails.StatusType = WorkloadTaskStatusType.Exchange;
+            WorkloadTaskManager.SubmitTask(task);
+        }
+
         public WorkloadTask RestoreBackgroundWork(WorkloadTask task)
         {
             ICapabilityManagerExc capabilityManager = CapabilityManagerExcFactory.Create();
@@ -290,7 +388,10 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             if (context.TsmPwdCallbackFunc == null)
                 context.TsmPwdCallbackFunc = task.CallbackTSMPwdCheck;
             _cmeCancel = capabilityManager;
-            capabilityManager.RestoreExcBackup(context);
+            if (context.mailboxList != null)
+                capabilityManager.BatchMailboxRestore(context);
+            else
+                capabilityManager.RestoreExcBackup(context);
             _cmeCancel = null;
             return task;
         }
