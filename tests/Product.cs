@@ -13,9 +13,10 @@ namespace Valmebex.Tests
 
         static Product()
         {
-            // Mono's event log keeps its entries in a folder of the test run's own, read once per process;
-            // the product's log and source are made there as the installer makes them.
+            // Mono's event log and registry keep their entries in folders of the test run's own, read once per
+            // process; the product's log and source are made there as the installer makes them.
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + NewHome());
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", NewHome());
             System.Diagnostics.EventLog.CreateEventSource("FlashCopyManager", "FlashCopyManagerMMC");
         }
 

@@ -1,0 +1,232 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.CSharp;
+using Microsoft.ManagementConsole.Host;
+using Microsoft.Win32;
+using Valmebex.Ux;
+using Valmebex.Ux.Parts.Forms;
+using Valmebex.Ux.Parts.Root;
+using Valmebex.Ux.Workloads.Exchange.Forms;
+using Xunit;
+
+namespace Valmebex.Tests
+{
+    /// <summary>
+    /// The console's workload views behind the licence check, through the console stand-in, on
+    /// Exchange databases and volumes laid out in a home of the test's own as the console finds them.
+    /// </summary>
+    [Collection("VALMEBEX_HOME")]
+    public class UxWorkloadTests : IDisposable
+    {
+        /// <summary>The snap-in as it starts when every start-up check passes.</summary>
+        class CheckedSnapIn : ExtensibleComputerSnapIn
+        {
+            protected override void OnInitialize()
+            {
+                var root = new RootScopeNode(true, true, true, true, true, true, true) { DisplayName = "Root" };
+                ScopeNodeManager.RootNode = root;
+                RootNode = root;
+            }
+        }
+
+        readonly string home = Product.NewHome();
+        readonly string server;
+        readonly ConsoleWindow window;
+        readonly System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
+        string lastBox;
+
+        public UxWorkloadTests()
+        {
+            Environment.SetEnvironmentVariable("VALMEBEX_HOME", home);
+            server = Path.Combine(home, "exchange", Environment.MachineName);
+            using (var key = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\MSExchangeIS"))
+                key.SetValue("ImagePath", "\"" + Exe("store.exe", "15.0.1497.2") + "\"");
+            foreach (var file in new[] { "TDPExchange/tdpexc.cfg", "fs/vol1/docs/a.txt", "fs/vol2/b.txt",
+                                         "exchange/" + Environment.MachineName + "/DB1/mailboxes/alice/inbox.msg", "exchange/" + Environment.MachineName + "/DB2/mailboxes/carol/inbox.msg" })
+                Lay(file, file);
+            File.Copy(Path.Combine(Product.Bin, "tdpexcc.exe"), Path.Combine(home, "TDPExchange/tdpexcc.exe"));
+
+            // Message boxes and the backup server's password prompt are answered Yes or OK; their captions are kept.
+            answer.Tick += (sender, e) =>
+            {
+                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible && !(f is FormProperties)).ToList())
+                {
+                    lastBox = form.Text;
+                    Buttons(form).FirstOrDefault(b => b.Text == "Yes" || b.Text == "&Yes" || b.Text == "OK")?.PerformClick();
+                }
+            };
+            answer.Start();
+            window = new ConsoleWindow(new CheckedSnapIn());
+            window.Show();
+            Select("Root");
+            Select("DashboardTitle");
+            Select("ProtectAndRecoverData");
+        }
+
+        public void Dispose()
+        {
+            answer.Dispose();
+            window.Dispose();
+        }
+
+        void Lay(string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(home, path)));
+            File.WriteAllText(Path.Combine(home, path), text);
+        }
+
+        /// <summary>A program file carrying the given file version, as the console reads it.</summary>
+        string Exe(string path, string fileVersion)
+        {
+            path = Path.Combine(home, path);
+            new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters { OutputAssembly = path, GenerateExecutable = true },
+                "[assembly: System.Reflection.AssemblyFileVersion(\"" + fileVersion + "\")] class P { static void Main() { } }");
+            return path;
+        }
+
+        static System.Collections.Generic.IEnumerable<Button> Buttons(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c as Button }.Where(b => b != null).Concat(Buttons(c)));
+        }
+
+        static bool Wait(Func<bool> done, int seconds = 60)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return done();
+        }
+
+        T Find<T>(Control within, string name) where T : Control
+        {
+            return within.Controls.Find(name, true).OfType<T>().FirstOrDefault(c => c.Visible);
+        }
+
+        TreeNode Node(TreeNodeCollection nodes, string text)
+        {
+            return nodes.Cast<TreeNode>().Select(n => n.Text.StartsWith(text) ? n : Node(n.Nodes, text)).FirstOrDefault(n => n != null);
+        }
+
+        void Select(string text)
+        {
+            var tree = Find<TreeView>(window, "tree");
+            Assert.True(Wait(() => Node(tree.Nodes, text) != null), text);
+            tree.SelectedNode = Node(tree.Nodes, text);
+            tree.SelectedNode.Expand();
+        }
+
+        /// <summary>Clicks the action once it is offered and no task runs; a property sheet it opens is worked by sheet.</summary>
+        void Act(string text, Action<FormProperties> sheet = null)
+        {
+            Button button = null;
+            Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0 && (button = Buttons(Find<FlowLayoutPanel>(window, "actions")).FirstOrDefault(b => b.Text.EndsWith(text) && b.Enabled)) != null), text);
+            var opened = new System.Windows.Forms.Timer { Interval = 200 };
+            opened.Tick += (sender, e) =>
+            {
+                var form = Application.OpenForms.OfType<FormProperties>().FirstOrDefault(f => f.Visible);
+                if (form == null || sheet == null)
+                    return;
+                opened.Stop();
+                sheet(form);
+            };
+            opened.Start();
+            button.PerformClick();
+            opened.Stop();
+        }
+
+        DataGridView Rows(string grid, int count)
+        {
+            DataGridView view = null;
+            Assert.True(Wait(() => (view = Find<DataGridView>(window, grid)) != null && view.Rows.Count == count), grid);
+            return view;
+        }
+
+        void Recover()
+        {
+            Find<TabControl>(window, "tabControl1").SelectedIndex = 1;
+        }
+
+        [Fact]
+        public void ExchangeMailboxIsRestoredFromItsBackupAndAnEmptyNameIsRefused()
+        {
+            Select("ExchangeServer");
+            Rows("exchangeBackupItemDataGridView", 2).SelectAll();
+            Act("FullBackup");
+            Recover();
+            Directory.Delete(Path.Combine(server, "DB1/mailboxes/alice"), true);
+            ((ToolStripDropDownButton)Find<ToolStrip>(window, "toolStrip").Items["toolStripDropDownButtonView"]).DropDownItems[1].PerformClick();
+            var mailboxes = Rows("exchangeMailboxDataGridView", 2);
+            var options = (ExchangeBatchMailBoxRestoreOptions)Find<PropertyGrid>(window, "propertyGridMailboxRestore").SelectedObject;
+
+            mailboxes.ClearSelection();
+            Assert.True(Wait(() => !Buttons(Find<FlowLayoutPanel>(window, "actions")).Any(b => b.Text == "Restore")));
+            mailboxes.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["mailboxAlias"].Value.Equals("alice")).Selected = true;
+            options.Mailbox = " ";
+            lastBox = null;
+            Act("Restore");
+            Assert.Equal("Error", lastBox);
+            mailboxes.ClearSelection();
+            mailboxes.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["mailboxAlias"].Value.Equals("alice")).Selected = true;
+            Assert.Equal("alice", options.Mailbox);
+            Act("Restore");
+
+            Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0 && File.Exists(Path.Combine(server, "DB1/mailboxes/alice/inbox.msg"))));
+            Assert.StartsWith("Mailbox alice restored", Valmebex.Tasks.WorkloadTaskManager.TasksDisplayedInUI[0].Messages);
+        }
+
+        [Fact]
+        public void FileSystemVolumeIsBackedUpAndRestored()
+        {
+            // The file-system node, which RecoverDataScopeNode adds only with a product licence, as it is added with one.
+            var fs = new Dp.Client.FsManager();
+            fs.Refresh();
+            ((RecoverDataScopeNode)Node(Find<TreeView>(window, "tree").Nodes, "ProtectAndRecoverData").Tag).Children.Add(new DataWorkloadScopeNode { DisplayName = "FileSystem", Tag = fs.GetWorkloads()[0] });
+            Select("FileSystem");
+            var volumes = Rows("fileSystemBackupItemDataGridView", 2);
+            volumes.ClearSelection();
+            volumes.Rows[0].Selected = true;
+            Act("FullBackup");
+            Recover();
+            Lay("fs/vol1/docs/a.txt", "changed");
+            Rows("fileSystemRestoreItemDataGridView", 1).Rows[0].Selected = true;
+            Act("Restore");
+
+            Assert.True(Wait(() => File.ReadAllText(Path.Combine(home, "fs/vol1/docs/a.txt")) == "fs/vol1/docs/a.txt"));
+        }
+
+        /// <summary>
+        /// OK applies the pages shown (never the policy binding page left unopened) and closes the
+        /// sheet; the logging page stores its days.
+        /// </summary>
+        [Fact]
+        public void PropertySheetOkStoresTheLogRetentionDays()
+        {
+            Select("ExchangeServer");
+            var result = DialogResult.None;
+            Act("PropertiesAction", sheet =>
+            {
+                Find<ListView>(sheet, "listView1").Items.Cast<ListViewItem>().Single(i => (string)i.Tag == "EXCHANGELOGGING").Selected = true;
+                var page = Find<Panel>(sheet, "panelPages").Controls.OfType<FcmPropertiesUserControl>().Single(p => p.Visible);
+                Assert.True(Wait(() => page.FmPropertyPage.IsInitialized));
+                Find<CheckBox>(sheet, "checkBoxPruneFiles").Checked = true;
+                Find<TextBox>(sheet, "textBoxDaysKeep").Text = "17";
+                Find<Button>(sheet, "buttonOk").PerformClick();
+                Wait(() => sheet.DialogResult == DialogResult.OK, 20);
+                result = sheet.DialogResult;
+                if (result != DialogResult.OK)
+                    sheet.DialogResult = DialogResult.Cancel;
+            });
+
+            Assert.Equal(DialogResult.OK, result);
+            Assert.Contains("LOGPRUNE 17", File.ReadAllLines(Path.Combine(home, "TDPExchange/tdpexc.cfg")));
+        }
+    }
+}
