@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -161,6 +162,133 @@ namespace Valmebex.Tests
                 Application.DoEvents();
                 Assert.Contains("FMM50001E_TEXT", window.Controls.Find("message", true).Single().Text);
                 Assert.Empty(snapIn.RootNode.Children);
+            }
+        }
+            /// <summary>The console as it is when every start-up check passes (no licence is made).</summary>
+        class LicensedSnapIn : Valmebex.Ux.ExtensibleComputerSnapIn
+        {
+            protected override void OnInitialize()
+            {
+                var root = new Valmebex.Ux.RootScopeNode(true, true, true, true, true, true, true) { DisplayName = "Root" };
+                Valmebex.Ux.Parts.Root.ScopeNodeManager.RootNode = root;
+                RootNode = root;
+            }
+        }
+
+        /// <summary>Visible designer controls that overlap a sibling, and visible buttons without a text.</summary>
+        static IEnumerable<string> LayoutFaults(Control parent)
+        {
+            var shown = parent.Controls.Cast<Control>().Where(c => c.Visible && c.Name.Length > 0).ToList();
+            foreach (var c in shown)
+            {
+                if (c is ButtonBase && c.Text.Length == 0)
+                    yield return c.Name + " has no text";
+                foreach (var d in shown.Where(d => d != c && c.Bounds.IntersectsWith(d.Bounds)))
+                    yield return c.Name + " overlaps " + d.Name;
+                foreach (var fault in LayoutFaults(c))
+                    yield return fault;
+            }
+        }
+
+        static void WaitFor(Func<bool> done, int seconds)
+        {
+            for (var end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                Application.DoEvents();
+        }
+
+        static TreeNode Node(ConsoleWindow window, params string[] path)
+        {
+            var nodes = ((TreeView)window.Controls.Find("tree", true).Single()).Nodes[0].Nodes;
+            TreeNode node = null;
+            foreach (var name in path)
+            {
+                WaitFor(() => nodes.Cast<TreeNode>().Any(n => n.Text == name), 10);
+                node = nodes.Cast<TreeNode>().Single(n => n.Text == name);
+                node.TreeView.Focus();
+                node.TreeView.SelectedNode = node;
+                node.Expand();
+                nodes = node.Nodes;
+            }
+            return node;
+        }
+
+        /// <summary>
+        /// Runs a node's action and, once its dialog has shown for a while, gathers the layout faults
+        /// of each of its pages (the property sheet's list selects them in turn), then closes it.
+        /// </summary>
+        static List<string> DialogFaults(ConsoleWindow window, string action, Type dialog)
+        {
+            var faults = new List<string>();
+            var shownAt = 0;
+            var closed = false;
+            using (var timer = new Timer { Interval = 250 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && dialog.IsInstanceOfType(f));
+                    if (form == null || (shownAt == 0 && (shownAt = Environment.TickCount) != 0) || Environment.TickCount - shownAt < 2000)
+                        return;
+                    timer.Stop();
+                    var pages = form.Controls.Find("listView1", true).OfType<ListView>().SelectMany(list => list.Items.Cast<ListViewItem>()).ToList();
+                    foreach (var page in pages)
+                    {
+                        page.Selected = true;
+                        WaitFor(() => false, 1);
+                        faults.AddRange(LayoutFaults(form).Select(fault => page.Text + ": " + fault));
+                    }
+                    faults.AddRange(LayoutFaults(form));
+                    form.Close();
+                    closed = true;
+                };
+                timer.Start();
+                window.Controls.Find("actions", true).Single().Controls.OfType<Button>().Single(b => b.Text == action).PerformClick();
+                WaitFor(() => closed, 60);
+            }
+            Assert.True(closed, dialog.Name + " did not show");
+            return faults.Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Behind the licence check: the group view opens, its Commands tab runs a cmdlet and shows
+        /// the databases it lists, and the wizard, property sheet and mail dialog the console's jobs
+        /// open lay their controls out apart, every button with a text.
+        /// </summary>
+        [Fact]
+        public void ConsoleViewsAndDialogsLayOutTheirControlsAndTheCommandsTabRunsACmdlet()
+        {
+            var home = Product.NewHome();
+            Environment.SetEnvironmentVariable("VALMEBEX_HOME", home);
+            Directory.CreateDirectory(Path.Combine(home, "sql", "INST1", "db1"));
+            File.WriteAllText(Path.Combine(home, "sql", "INST1", "db1", "db1.mdf"), "");
+            using (var form = new Valmebex.Ux.Workloads.Common.Forms.FormManageComputers())
+            {
+                form.Show();
+                ((DataGridView)form.Controls.Find("dataGridViewComputers", true).Single()).Rows.Add("Lab", Environment.MachineName, "CurrentUser", null, "");
+                ((Button)form.Controls.Find("buttonOk", true).Single()).PerformClick();
+            }
+
+            using (var window = new ConsoleWindow(new LicensedSnapIn()))
+            {
+                window.Show();
+                Node(window, "Group - Lab");
+                WaitFor(() => window.Controls.Find("tabControlGroupStatus", true).Any(), 30);
+                ((TabControl)window.Controls.Find("tabControlGroupStatus", true).Single()).SelectedIndex = 2;
+                WaitFor(() => false, 1);
+                var view = window.Controls.Find("views", true).Single();
+                Assert.Empty(LayoutFaults(view));
+
+                var output = window.Controls.Find("richTextBoxOutput", true).Single();
+                window.Controls.Find("richTextBoxCmd", true).Single().Text = "Get-DpSqlComponent -SqlServer INST1";
+                window.Controls.Find("toolStrip3", true).OfType<ToolStrip>().Single().Items["toolStripButtonExecute"].PerformClick();
+                WaitFor(() => output.Text.Contains("db1"), 120);
+                Assert.Contains("db1", output.Text);
+
+                Node(window, "DashboardTitle");
+                Assert.Empty(DialogFaults(window, "PropertiesShortcut", typeof(Valmebex.Ux.Parts.Forms.FormFcmProperties)));
+                Node(window, "DashboardTitle", "Manage", "Scheduling");
+                Assert.Empty(DialogFaults(window, "SchedulingWizard", typeof(Valmebex.Ux.Wizards.WizardFormBase)));
+                Node(window, "DashboardTitle", "Manage", "Diagnostics");
+                Assert.Empty(DialogFaults(window, "EmailSupportFiles", typeof(Valmebex.Forms.FormSendMail)));
             }
         }
     }
