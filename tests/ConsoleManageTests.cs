@@ -213,11 +213,13 @@ namespace Valmebex.Tests
                     Select(window, Dashboard, FmString.Manage, FmString.Scheduling);
                     var list = Find<ListView>(window, "listViewSchedules");
                     string task = null;
+                    var faults = new System.Collections.Generic.List<string>();
                     WhenShown<WizardFormBase>(wizard =>
                     {
                         task = Find<TextBox>(wizard, "textBoxName").Text;
                         foreach (string page in new[] { "page2", "page3", "page4" })
                         {
+                            faults.AddRange(ConsoleTests.LayoutFaults(wizard));
                             if (page == "page4")
                                 wizard.CurrentPage.Controls.OfType<TextBox>().Single().Text = "Get-DpSqlComponent";
                             Find<Button>(wizard, "buttonNext").PerformClick();
@@ -228,6 +230,7 @@ namespace Valmebex.Tests
                     Until(() => Action(window, FmString.SchedulingWizard) != null);
                     Action(window, FmString.SchedulingWizard).PerformClick();
                     Until(() => task != null && list.Items.Cast<ListViewItem>().Any(item => item.Text == task));
+                    Assert.Empty(faults);
                 }
             }
             finally

@@ -176,7 +176,7 @@ namespace Valmebex.Tests
         }
 
         /// <summary>Visible designer controls that overlap a sibling, and visible buttons without a text.</summary>
-        static IEnumerable<string> LayoutFaults(Control parent)
+        internal static IEnumerable<string> LayoutFaults(Control parent)
         {
             var shown = parent.Controls.Cast<Control>().Where(c => c.Visible && c.Name.Length > 0).ToList();
             foreach (var c in shown)
@@ -283,11 +283,10 @@ namespace Valmebex.Tests
                 WaitFor(() => output.Text.Contains("db1"), 120);
                 Assert.Contains("db1", output.Text);
 
-                Node(window, "DashboardTitle");
+                var dashboard = string.Format(Valmebex.Resources.Messages.FmString.DashboardTitle, Environment.MachineName);
+                Node(window, dashboard);
                 Assert.Empty(DialogFaults(window, "PropertiesShortcut", typeof(Valmebex.Ux.Parts.Forms.FormFcmProperties)));
-                Node(window, "DashboardTitle", "Manage", "Scheduling");
-                Assert.Empty(DialogFaults(window, "SchedulingWizard", typeof(Valmebex.Ux.Wizards.WizardFormBase)));
-                Node(window, "DashboardTitle", "Manage", "Diagnostics");
+                Node(window, dashboard, "Manage", "Diagnostics");
                 Assert.Empty(DialogFaults(window, "EmailSupportFiles", typeof(Valmebex.Forms.FormSendMail)));
             }
         }
