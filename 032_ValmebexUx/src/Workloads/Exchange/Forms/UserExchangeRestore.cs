@@ -331,16 +331,22 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 Recover = recover
             }).ToList();
 
+            SubmitRestoreTask("RestoreExcBackup", context, WorkloadTaskStatusOperation.VssRestore);
+        }
+
+        /// <summary>Submits a restore task of the given name and operation over the context.</summary>
+        private void SubmitRestoreTask(string name, IExcContext context, WorkloadTaskStatusOperation operation)
+        {
             var task = new WorkloadTask
             {
-                Name = "RestoreExcBackup",
+                Name = name,
                 MyData = new ExcData { Context = context, NodeInstanceId = MyComputerScopeNode.NodeInstanceId },
                 Description = FmString.RestoreExchangeBackups,
                 BackgroundWork = RestoreBackgroundWork,
                 BackgroundWorkComplete = BackgroundWorkComplete,
                 CancelTask = t => { _cmeCancel?.Cancel(); return t; }
             };
-            task.ProgressInformationDetails.OperationType = WorkloadTaskStatusOperation.VssRestore;
+            task.ProgressInformationDetails.OperationType = operation;
             task.ProgressInformationDetails.StatusType = WorkloadTaskStatusType.Exchange;
             WorkloadTaskManager.SubmitTask(task);
         }
@@ -364,18 +370,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             context.KeepRDB = _batchMailBoxRestoreOptions.KeepRDB;
             context.ExcludeDumpster = _batchMailBoxRestoreOptions.ExcludeDumpster;
 
-            var task = new WorkloadTask
-            {
-                Name = "BatchMailboxRestore",
-                MyData = new ExcData { Context = context, NodeInstanceId = MyComputerScopeNode.NodeInstanceId },
-                Description = FmString.RestoreExchangeBackups,
-                BackgroundWork = RestoreBackgroundWork,
-                BackgroundWorkComplete = BackgroundWorkComplete,
-                CancelTask = t => { _cmeCancel?.Cancel(); return t; }
-            };
-            task.ProgressInformationDetails.OperationType = WorkloadTaskStatusOperation.ImrBatchRestore;
-            task.ProgressInformationDetails.StatusType = WorkloadTaskStatusType.Exchange;
-            WorkloadTaskManager.SubmitTask(task);
+            SubmitRestoreTask("BatchMailboxRestore", context, WorkloadTaskStatusOperation.ImrBatchRestore);
         }
 
         public WorkloadTask RestoreBackgroundWork(WorkloadTask task)
