@@ -9,7 +9,7 @@ export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-$VALMEBEX_HOME/registry}"
 export MONO_EVENTLOG_TYPE="${MONO_EVENTLOG_TYPE:-local:$VALMEBEX_HOME/eventlog}"
 export MONO_IOMAP=all
 cd "$VALMEBEX_HOME"
-mkdir -p TDPSql TDPExchange FlashCopyManager && ln -sf "$BIN/tdpsqlc.exe" TDPSql/ && ln -sf "$BIN/tdpexcc.exe" TDPExchange/ && ln -sf "$BIN/fcmcli.exe" FlashCopyManager/
+mkdir -p TDPSql TDPExchange FlashCopyManager && touch TDPSql/tdpsql.cfg && ln -sf "$BIN/tdpsqlc.exe" TDPSql/ && ln -sf "$BIN/tdpexcc.exe" TDPExchange/ && ln -sf "$BIN/fcmcli.exe" FlashCopyManager/
 what="$1"
 shift || true
 case "$what" in

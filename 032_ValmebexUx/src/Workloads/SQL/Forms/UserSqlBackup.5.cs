@@ -461,6 +461,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 scriptContext.CfgOptionNameList = new List<string>(SqlSettingConstants.ALLSQLCFGKEYS);
                 
                 ICapabilityManagerSql capMgrSql = CapabilityManagerSqlFactory.Create();
+                capMgrSql.TraceMMC = TraceCallback;
                 // The query is awaited, so the UI thread stays free while the config file is read.
                 results = await capMgrSql.GetSqlCfgDataFromCfgFileAsync(scriptContext);
             }

@@ -198,10 +198,10 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     break;
             }
 
-            // Load default backup options and update UI
-            this._sqlBackupOptions = await GetDefaultOptions() as SqlBackupOptions;
-            this.propertyGridSqlBackupOptions.SelectedObject = _sqlBackupOptions;
             await InitializeOptionsAsync();
+            // Load default backup options and update UI
+            this._sqlBackupOptions = await GetDefaultSqlBackupOptions();
+            this.propertyGridSqlBackupOptions.SelectedObject = _sqlBackupOptions;
             UpdateOptions();
             this._loaded = true;
 
@@ -210,8 +210,10 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             Tm.TraceReturn(Tm.TraceFm);
         }
 
-        public async Task OnShow(bool show)
+        private async Task InitializeForm()
         {
+            await InitializeAsync(true);
+
             Valmebex.Model.IComputer icomputer = ScopeNodeManager.GetIComputer(MyComputerScopeNode);
 
             #region Get Backup Config File Values

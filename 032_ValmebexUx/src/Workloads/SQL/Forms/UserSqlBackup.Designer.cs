@@ -15,7 +15,9 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         {
             this.components = new System.ComponentModel.Container();
             this.sqlBackupItemBindingSource = new BindingSource(this.components);
+            this.sqlBackupItemBindingSource.DataSource = typeof(Capability.Implementations.Sql.SqlBackupItem);
             this.sqlBackupItemGroupFileBindingSource = new BindingSource(this.components);
+            this.sqlBackupItemGroupFileBindingSource.DataSource = typeof(Capability.Implementations.Sql.SqlBackupItemGroupFile);
             this.toolStrip1 = new ToolStrip();
             this.toolStripDropDownButton1 = new ToolStripDropDownButton();
             this.toolStripMenuItemDbView = new ToolStripMenuItem();

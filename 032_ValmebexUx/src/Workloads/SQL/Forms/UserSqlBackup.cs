@@ -57,6 +57,18 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             _selectableItemsFormsView = (SelectableItemsFormView)view;
         }
 
+        /// <summary>
+        /// On the first show the form is fully initialized and populated. Later shows only start a
+        /// refresh without the placeholder row.
+        /// </summary>
+        public async Task OnShow(bool loading = false)
+        {
+            if (loading)
+                await this.InitializeForm();
+            else
+                this.PopulateDisplay(false);
+        }
+
         private SelectableItemsFormView _selectableItemsFormsView;
         private WorkloadHostControl _workloadHostControl;
 
@@ -198,18 +210,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 if (_loaded)
                     return;
 
-                // InitializeOptionsAsync calls CheckServerConfig before _oem is assigned below.
-                // That first call fails, and its exception is traced inside CheckServerConfig. The
-                // second call, after construction, sets _isTsmConfigured.
-                await InitializeOptionsAsync();
-
-                _oem = new OemLayer();
-                _sqlMgr = new SqlServerManager();
-                _vssRequestorManager = new VssRequestorManager();
-
-                CheckServerConfig();
-
-                _loaded = true;
+                OnInitializedAsync();
             }
             catch (Exception ex)
             {

@@ -722,6 +722,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 if (_runScheduled)
                 {
                     ICapabilityManagerSql sqlManager = CapabilityManagerSqlFactory.Create();
+                    sqlManager.TraceMMC = TraceCallback;
                     sqlContext.GetCommandOnly = true;
                     sqlManager.MountSqlBackup(sqlContext);
                 }

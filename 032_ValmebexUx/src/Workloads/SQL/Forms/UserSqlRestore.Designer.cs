@@ -497,7 +497,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         private bool RefreshInProgress(DataGridView dgv)
         {
             DataGridViewRow currentRow = (dgv != null) ? dgv.CurrentRow : null;
-            return currentRow == null || currentRow.Cells[0].Value == null || currentRow.Cells[0].Value.ToString() == FmString.InProgress2;
+            return currentRow == null || currentRow.Cells["Name"].Value == null || currentRow.Cells["Name"].Value.ToString() == FmString.InProgress2;
         }
 
         private string GetStatusMessage()
@@ -639,7 +639,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 }
 
                 _selectableItemsFormsView.SelectionData.Update(GetSelectedItemsforRestore(dgv), count > 1, null, null);
-                _selectableItemsFormsView.SelectionData.DisplayName = (1 == count) ? Convert.ToString(dgv.SelectedRows[0].Cells[0].Value) : FmString.SelectedObjects;
+                _selectableItemsFormsView.SelectionData.DisplayName = (1 == count) ? Convert.ToString(dgv.SelectedRows[0].Cells["Name"].Value) : FmString.SelectedObjects;
 
                 ActionsPaneItemCollection items = _selectableItemsFormsView.SelectionData.ActionsPaneItems;
                 items.Clear();
@@ -661,8 +661,11 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         {
             this.components = new System.ComponentModel.Container();
             this.sqlRestoreItemBindingSource = new BindingSource(this.components);
+            this.sqlRestoreItemBindingSource.DataSource = typeof(SqlRestoreItem);
             this.sqlGroupInfoBindingSource = new BindingSource(this.components);
+            this.sqlGroupInfoBindingSource.DataSource = typeof(SqlGroupInfo);
             this.sqlFileLocBindingSource = new BindingSource(this.components);
+            this.sqlFileLocBindingSource.DataSource = typeof(SqlFileLoc);
             this.toolStrip1 = new ToolStrip();
             this.toolStripDropDownButtonView = new ToolStripDropDownButton();
             this.databasesToolStripMenuItem1 = new ToolStripMenuItem();
