@@ -168,12 +168,12 @@ namespace Valmebex.Tests
         }
 
         [Fact]
-        public void ShippedFactorySettingsChooseTheEngine()
+        public void ShippedFactorySettingsChooseTheCmdletsForTheConsolesSqlAndFileSystemViewsAndTheEngineElsewhere()
         {
-            var settings = new XmlUtils().GetFactorySettings(Files.FactorySettings);
-            Assert.Equal("engine", settings.ImplementationSql);
-            Assert.Equal("engine", settings.ImplementationExchange);
-            Assert.Equal("engine", settings.ImplementationFileSystem);
+            var console = new XmlUtils().GetFactorySettings(Files.FactorySettings);
+            var cmdlets = new XmlUtils().GetFactorySettings(Files.FactorySettingsPowerShell);
+            Assert.Equal(new[] { "powershell", "engine", "powershell" }, new[] { console.ImplementationSql, console.ImplementationExchange, console.ImplementationFileSystem });
+            Assert.Equal(new[] { "engine", "engine", "engine" }, new[] { cmdlets.ImplementationSql, cmdlets.ImplementationExchange, cmdlets.ImplementationFileSystem });
         }
     }
 }

@@ -19,7 +19,8 @@ using Xunit;
 namespace Valmebex.Tests
 {
     /// <summary>
-    /// Backup jobs through the factories (FactorySettings: engine) on data laid out under a home of the test's own.
+    /// Backup jobs through the factories (the engine, as the cmdlets' FactorySettingsPowerShell chooses it)
+    /// on data laid out under a home of the test's own.
     /// </summary>
     [Collection("VALMEBEX_HOME")]
     public class EngineTests : IDisposable
@@ -55,19 +56,19 @@ namespace Valmebex.Tests
             Lay("sql/INST1/db1/db1_log.ldf", 500);
             Lay("sql/INST1/db2/db2.mdf", 2000);
 
-            Assert.Equal(new[] { "db1", "db2" }, CapabilityManagerSqlFactory.Create().GetSqlBackupItemInfo(Sql("*")).Select(d => d.DbName));
-            Assert.Equal(0, CapabilityManagerSqlFactory.Create().BackupSqlDbItems(Sql("db1", "db2")));
-            var backups = CapabilityManagerSqlFactory.Create().GetSqlRestoreItems(Sql("*"));
+            Assert.Equal(new[] { "db1", "db2" }, CapabilityManagerSqlFactory.CreatePosh().GetSqlBackupItemInfo(Sql("*")).Select(d => d.DbName));
+            Assert.Equal(0, CapabilityManagerSqlFactory.CreatePosh().BackupSqlDbItems(Sql("db1", "db2")));
+            var backups = CapabilityManagerSqlFactory.CreatePosh().GetSqlRestoreItems(Sql("*"));
             Assert.Equal(new[] { "db1", "db2" }, backups.Select(b => b.Name).OrderBy(n => n));
             Assert.All(backups, b => Assert.Equal("Active", b.State));
 
             var restore = Sql("db1");
             restore.RestoreIntoNewDB = "db1copy";
-            Assert.Equal(0, CapabilityManagerSqlFactory.Create().RestoreSqlDbItems(restore));
+            Assert.Equal(0, CapabilityManagerSqlFactory.CreatePosh().RestoreSqlDbItems(restore));
             Assert.Equal(File.ReadAllBytes(mdf), File.ReadAllBytes(Path.Combine(home, "sql/INST1/db1copy/db1.mdf")));
 
-            Assert.Equal(0, CapabilityManagerSqlFactory.Create().DeleteSqlBackups(Sql("db2")));
-            Assert.Equal(new[] { "db1" }, CapabilityManagerSqlFactory.Create().GetSqlRestoreItems(Sql("*")).Select(b => b.Name));
+            Assert.Equal(0, CapabilityManagerSqlFactory.CreatePosh().DeleteSqlBackups(Sql("db2")));
+            Assert.Equal(new[] { "db1" }, CapabilityManagerSqlFactory.CreatePosh().GetSqlRestoreItems(Sql("*")).Select(b => b.Name));
         }
 
         [Fact]
@@ -76,7 +77,7 @@ namespace Valmebex.Tests
             Lay("sql/INST1/db1/db1.mdf", 10);
             var context = Sql("nosuchdb");
 
-            Assert.Equal(404, CapabilityManagerSqlFactory.Create().BackupSqlDbItems(context));
+            Assert.Equal(404, CapabilityManagerSqlFactory.CreatePosh().BackupSqlDbItems(context));
             Assert.Contains(context.Status.Messages, m => m.Contains("nosuchdb"));
         }
 
@@ -85,15 +86,15 @@ namespace Valmebex.Tests
         {
             Lay("sql/INST1/db1/db1.mdf", 10);
             var other = Lay("sql/INST1/db2/db2.mdf", 10);
-            CapabilityManagerSqlFactory.Create().BackupSqlDbItems(Sql("db1"));
-            CapabilityManagerSqlFactory.Create().BackupSqlDbItems(Sql("db1"));
+            CapabilityManagerSqlFactory.CreatePosh().BackupSqlDbItems(Sql("db1"));
+            CapabilityManagerSqlFactory.CreatePosh().BackupSqlDbItems(Sql("db1"));
             var all = Sql("db1");
             all.All = true;
-            Assert.Equal(new[] { "Inactive", "Active" }, CapabilityManagerSqlFactory.Create().GetSqlRestoreItems(all).OrderBy(b => b.ObjectId).Select(b => b.State));
+            Assert.Equal(new[] { "Inactive", "Active" }, CapabilityManagerSqlFactory.CreatePosh().GetSqlRestoreItems(all).OrderBy(b => b.ObjectId).Select(b => b.State));
 
             var restore = Sql("db1");
             restore.RestoreIntoNewDB = "db2";
-            Assert.Equal(409, CapabilityManagerSqlFactory.Create().RestoreSqlDbItems(restore));
+            Assert.Equal(409, CapabilityManagerSqlFactory.CreatePosh().RestoreSqlDbItems(restore));
             Assert.False(File.Exists(Path.Combine(home, "sql/INST1/db2/db1.mdf")));
             Assert.True(File.Exists(other));
         }
@@ -136,21 +137,21 @@ namespace Valmebex.Tests
             Directory.CreateDirectory(Path.Combine(home, "fs/vol2"));
 
             var volumes = Fs();
-            CapabilityManagerFileSystemFactory.Create().GetFsComponent(volumes);
+            CapabilityManagerFileSystemFactory.CreatePosh().GetFsComponent(volumes);
             Assert.Equal(new[] { "vol1", "vol2" }, volumes.ComponentList.Select(v => v.VolumeName));
             var backup = Fs();
             backup.ComponentList.Add(new FsComponent { VolumeName = "vol1" });
             backup.BackupDestination = "LOCAL";
-            Assert.Equal(0, CapabilityManagerFileSystemFactory.Create().BackupFsComponent(backup).RC);
+            Assert.Equal(0, CapabilityManagerFileSystemFactory.CreatePosh().BackupFsComponent(backup).RC);
             var query = Fs();
-            CapabilityManagerFileSystemFactory.Create().GetFsBackup(query);
+            CapabilityManagerFileSystemFactory.CreatePosh().GetFsBackup(query);
             var found = Assert.Single(query.BackupList);
             Assert.Equal(("vol1", "LOCAL", "Active"), (found.VolumeName, found.BackupLocation, found.BackupState));
 
             var target = Path.Combine(home, "restored");
             var restore = Fs();
             restore.BackupItemList.Add(new FsBackupItem { VolumeName = "vol1", ObjectName = found.ObjectName, BackupDestination = "LOCAL", RestoreInto = target });
-            Assert.Equal(0, CapabilityManagerFileSystemFactory.Create().RestoreFsBackup(restore).RC);
+            Assert.Equal(0, CapabilityManagerFileSystemFactory.CreatePosh().RestoreFsBackup(restore).RC);
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(target, "docs/a.txt")));
         }
 
@@ -160,7 +161,7 @@ namespace Valmebex.Tests
             var backup = Fs();
             backup.ComponentList.Add(new FsComponent { VolumeName = "nosuchvol" });
 
-            var status = CapabilityManagerFileSystemFactory.Create().BackupFsComponent(backup);
+            var status = CapabilityManagerFileSystemFactory.CreatePosh().BackupFsComponent(backup);
 
             Assert.Equal(404, status.RC);
             Assert.Contains(status.Messages, m => m.Contains("nosuchvol"));
@@ -171,16 +172,16 @@ namespace Valmebex.Tests
         {
             var add = Sql();
             add.Policy = new TsmFcmPolicyInfo { PolicyName = "GOLD", PolicyVersions = "3", PolicyDays = "30" };
-            Assert.Equal(0, CapabilityManagerSqlFactory.Create().AddFcmPolicyInfo(add).RC);
+            Assert.Equal(0, CapabilityManagerSqlFactory.CreatePosh().AddFcmPolicyInfo(add).RC);
             var copy = Sql();
             copy.Policy = new TsmFcmPolicyInfo { PolicyName = "GOLD" };
             copy.newPolicy = new TsmFcmPolicyInfo { PolicyName = "SILVER" };
-            Assert.Equal(0, CapabilityManagerSqlFactory.Create().CopyFcmPolicyInfo(copy).RC);
+            Assert.Equal(0, CapabilityManagerSqlFactory.CreatePosh().CopyFcmPolicyInfo(copy).RC);
             Assert.Equal(("3", "30"), (copy.newPolicy.PolicyVersions, copy.newPolicy.PolicyDays));
             Assert.Equal(new[] { "GOLD:3:30", "SILVER:3:30" },
-                CapabilityManagerFileSystemFactory.Create().GetFcmTsmPolicyInfo(Fs()).Select(p => p.PolicyName + ":" + p.PolicyVersions + ":" + p.PolicyDays));
+                CapabilityManagerFileSystemFactory.CreatePosh().GetFcmTsmPolicyInfo(Fs()).Select(p => p.PolicyName + ":" + p.PolicyVersions + ":" + p.PolicyDays));
 
-            var again = CapabilityManagerSqlFactory.Create().AddFcmPolicyInfo(add);
+            var again = CapabilityManagerSqlFactory.CreatePosh().AddFcmPolicyInfo(add);
             Assert.Equal(409, again.RC);
             Assert.Contains(again.Messages, m => m.Contains("GOLD"));
         }
@@ -191,26 +192,26 @@ namespace Valmebex.Tests
             Lay("fs/vol1/a.txt", 10);
             var policy = Fs();
             policy.Policy = new TsmFcmPolicyInfo { PolicyName = "ONE", PolicyVersions = "1" };
-            CapabilityManagerFileSystemFactory.Create().AddFcmPolicyInfo(policy);
+            CapabilityManagerFileSystemFactory.CreatePosh().AddFcmPolicyInfo(policy);
             var binding = Fs();
             binding.vssBindingPolicy = new TsmFcmVssBindingPolicy { Policy = "*^vol1^FULL^LOCAL^ONE" };
-            Assert.Equal(0, CapabilityManagerFileSystemFactory.Create().AddFcmVssBindingPolicy(binding).RC);
+            Assert.Equal(0, CapabilityManagerFileSystemFactory.CreatePosh().AddFcmVssBindingPolicy(binding).RC);
 
             for (int i = 0; i < 2; i++)
             {
                 var backup = Fs();
                 backup.ComponentList.Add(new FsComponent { VolumeName = "vol1" });
                 backup.BackupDestination = "LOCAL";
-                CapabilityManagerFileSystemFactory.Create().BackupFsComponent(backup);
+                CapabilityManagerFileSystemFactory.CreatePosh().BackupFsComponent(backup);
             }
             var all = Fs();
             all.All = true;
-            CapabilityManagerFileSystemFactory.Create().GetFsBackup(all);
+            CapabilityManagerFileSystemFactory.CreatePosh().GetFsBackup(all);
             Assert.Equal("ONE", Assert.Single(all.BackupList).MgmtClass);
 
             var bad = Fs();
             bad.vssBindingPolicy = new TsmFcmVssBindingPolicy { Policy = "*^vol1^WEEKLY^LOCAL^ONE" };
-            Assert.Equal(2003, CapabilityManagerFileSystemFactory.Create().AddFcmVssBindingPolicy(bad).RC);
+            Assert.Equal(2003, CapabilityManagerFileSystemFactory.CreatePosh().AddFcmVssBindingPolicy(bad).RC);
         }
 
         [Fact]
@@ -218,13 +219,13 @@ namespace Valmebex.Tests
         {
             var set = Sql();
             set.Command = new[] { "set", "LOGPrune=30" };
-            Assert.Equal(0, CapabilityManagerSqlFactory.Create().SetSqlCfgDataToCfgFile(set));
-            Assert.Contains(CapabilityManagerSqlFactory.Create().GetSqlCfgDataFromCfgFile(Sql()), c => c.ConfigName == "LOGPrune" && c.ConfigValue == "30");
+            Assert.Equal(0, CapabilityManagerSqlFactory.CreatePosh().SetSqlCfgDataToCfgFile(set));
+            Assert.Contains(CapabilityManagerSqlFactory.CreatePosh().GetSqlCfgDataFromCfgFile(Sql()), c => c.ConfigName == "LOGPrune" && c.ConfigValue == "30");
             Assert.Contains("LOGPrune 30", File.ReadAllLines(Files.DpSqlCfgFile));
 
             var bad = Sql();
             bad.Command = new[] { "set", "LOGPrune" };
-            Assert.Equal(400, CapabilityManagerSqlFactory.Create().SetSqlCfgDataToCfgFile(bad));
+            Assert.Equal(400, CapabilityManagerSqlFactory.CreatePosh().SetSqlCfgDataToCfgFile(bad));
             Assert.NotEmpty(bad.Status.Messages);
         }
 
@@ -243,10 +244,10 @@ namespace Valmebex.Tests
         {
             Lay("sql/INST1/db1/db1.mdf", 3 * 1024 * 1024);
             Lay("sql/INST1/db2/db2.mdf", 1000);
-            CapabilityManagerSqlFactory.Create().BackupSqlDbItems(Sql("db1", "db2"));
+            CapabilityManagerSqlFactory.CreatePosh().BackupSqlDbItems(Sql("db1", "db2"));
             var capacity = Sql();
             capacity.Detailed = true;
-            var result = CapabilityManagerSqlFactory.Create().GetSqlManagedCapacity(capacity);
+            var result = CapabilityManagerSqlFactory.CreatePosh().GetSqlManagedCapacity(capacity);
             Assert.Equal(3UL * 1024 * 1024 + 1000, result.Total);
             Assert.Equal(new[] { "db1", "db2" }, result.ManagedCapacity.Select(i => i.Name));
 
@@ -258,10 +259,10 @@ namespace Valmebex.Tests
             var change = Sql();
             change.TsmPassword = "initial";
             change.newTsmPwd = change.confirmTsmPwd = "secret";
-            Assert.Equal(0, CapabilityManagerSqlFactory.Create().SetTsmPswd(change).RC);
+            Assert.Equal(0, CapabilityManagerSqlFactory.CreatePosh().SetTsmPswd(change).RC);
             var wrong = Sql();
             wrong.TsmPassword = "guess";
-            CapabilityManagerSqlFactory.Create().GetSqlManagedCapacity(wrong);
+            CapabilityManagerSqlFactory.CreatePosh().GetSqlManagedCapacity(wrong);
             Assert.Equal(401, wrong.Status.RC);
             Assert.Contains(wrong.Status.Messages, m => m.Contains("Authentication"));
         }

@@ -149,6 +149,14 @@ namespace Valmebex.Tests
             return view;
         }
 
+        /// <summary>The file-system node, which RecoverDataScopeNode adds only with a product licence, as it is added with one.</summary>
+        void AddFileSystemNode()
+        {
+            var fs = new Dp.Client.FsManager();
+            fs.Refresh();
+            ((RecoverDataScopeNode)Node(Find<TreeView>(window, "tree").Nodes, "ProtectAndRecoverData").Tag).Children.Add(new DataWorkloadScopeNode { DisplayName = "FileSystem", Tag = fs.GetWorkloads()[0] });
+        }
+
         void Recover()
         {
             Find<TabControl>(window, "tabControl1").SelectedIndex = 1;
@@ -185,18 +193,18 @@ namespace Valmebex.Tests
         [Fact]
         public void FileSystemVolumeIsBackedUpAndRestored()
         {
-            // The file-system node, which RecoverDataScopeNode adds only with a product licence, as it is added with one.
-            var fs = new Dp.Client.FsManager();
-            fs.Refresh();
-            ((RecoverDataScopeNode)Node(Find<TreeView>(window, "tree").Nodes, "ProtectAndRecoverData").Tag).Children.Add(new DataWorkloadScopeNode { DisplayName = "FileSystem", Tag = fs.GetWorkloads()[0] });
+            AddFileSystemNode();
             Select("FileSystem");
             var volumes = Rows("fileSystemBackupItemDataGridView", 2);
             volumes.ClearSelection();
             volumes.Rows[0].Selected = true;
             Act("FullBackup");
-            Recover();
+            Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0));
             Lay("fs/vol1/docs/a.txt", "changed");
-            Rows("fileSystemRestoreItemDataGridView", 1).Rows[0].Selected = true;
+            Recover();
+            var backups = Rows("fileSystemRestoreItemDataGridView", 1);
+            Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0));
+            backups.Rows[0].Selected = true;
             Act("Restore");
 
             Assert.True(Wait(() => File.ReadAllText(Path.Combine(home, "fs/vol1/docs/a.txt")) == "fs/vol1/docs/a.txt"));
@@ -206,16 +214,20 @@ namespace Valmebex.Tests
         /// OK applies the pages shown (never the policy binding page left unopened) and closes the
         /// sheet; the logging page stores its days.
         /// </summary>
-        [Fact]
-        public void PropertySheetOkStoresTheLogRetentionDays()
+        [Theory]
+        [InlineData("ExchangeServer", "EXCHANGELOGGING", "TDPExchange/tdpexc.cfg", "LOGPRUNE 17")]
+        [InlineData("FileSystem", "FILESYSTEMLOGGING", "FlashCopyManager/fcm.xml", "    <LOGPrune>17</LOGPrune>")]
+        public void PropertySheetOkStoresTheLogRetentionDays(string workload, string page, string file, string line)
         {
-            Select("ExchangeServer");
+            if (workload == "FileSystem")
+                AddFileSystemNode();
+            Select(workload);
             var result = DialogResult.None;
             Act("PropertiesAction", sheet =>
             {
-                Find<ListView>(sheet, "listView1").Items.Cast<ListViewItem>().Single(i => (string)i.Tag == "EXCHANGELOGGING").Selected = true;
-                var page = Find<Panel>(sheet, "panelPages").Controls.OfType<FcmPropertiesUserControl>().Single(p => p.Visible);
-                Assert.True(Wait(() => page.FmPropertyPage.IsInitialized));
+                Find<ListView>(sheet, "listView1").Items.Cast<ListViewItem>().Single(i => (string)i.Tag == page).Selected = true;
+                var shown = Find<Panel>(sheet, "panelPages").Controls.OfType<FcmPropertiesUserControl>().Single(p => p.Visible);
+                Assert.True(Wait(() => shown.FmPropertyPage.IsInitialized));
                 Find<CheckBox>(sheet, "checkBoxPruneFiles").Checked = true;
                 Find<TextBox>(sheet, "textBoxDaysKeep").Text = "17";
                 Find<Button>(sheet, "buttonOk").PerformClick();
@@ -226,7 +238,7 @@ namespace Valmebex.Tests
             });
 
             Assert.Equal(DialogResult.OK, result);
-            Assert.Contains("LOGPRUNE 17", File.ReadAllLines(Path.Combine(home, "TDPExchange/tdpexc.cfg")));
+            Assert.Contains(line, File.ReadAllLines(Path.Combine(home, file)));
         }
     }
 }
