@@ -72,7 +72,7 @@ namespace Valmebex.Tests
         }
 
         [Fact]
-        public void FmStringKeysAreLookedUpInTheResources()
+        public void FmStringKeysAreLookedUpInTheResources() => Product.OnWindowsThread(() =>
         {
             Assert.Equal(FmString.StripesDefName, I18N.NlsLookupFmString("FmString.StripesDefName"));
             Assert.Null(I18N.NlsLookupFmString("FmString.NoSuchKeyAnywhere"));
@@ -94,7 +94,7 @@ namespace Valmebex.Tests
                 Application.DoEvents();
                 Assert.Contains(Environment.MachineName, tree.Nodes[0].Nodes[0].Text);
             }
-        }
+        });
 
         class BehindLicenceSnapIn : SnapIn
         {

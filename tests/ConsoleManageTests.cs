@@ -126,7 +126,7 @@ namespace Valmebex.Tests
         }
 
         [Fact]
-        public void DashboardOpensWithTheChartsOfTheActivityAndTheirActions()
+        public void DashboardOpensWithTheChartsOfTheActivityAndTheirActions() => Product.OnWindowsThread(() =>
         {
             long yesterday = (long)(DateTime.UtcNow.AddDays(-1) - new DateTime(1970, 1, 1)).TotalSeconds;
             File.WriteAllText(Files.DpSqlXmlLogFile, $"<?xml version=\"1.0\"?>\n<log><operation timestamp=\"{yesterday}\" actionType=\"Legacy Backup\" " +
@@ -138,14 +138,14 @@ namespace Valmebex.Tests
                 Until(() => chart.MasterPane.PaneList[0].CurveList[0].Points.Count == 1);
                 Assert.All(new[] { FmString.SaveToFile, FmString.ZoomIn, FmString.Review }, action => Assert.NotNull(Action(window, action)));
             }
-        }
+        });
 
         /// <summary>
         /// Manage Computers saved from the dashboard, then from a group, rebuilds the tree with the
         /// group added.
         /// </summary>
         [Fact]
-        public void ManageComputersFromTheDashboardOrAGroupRebuildsTheTree()
+        public void ManageComputersFromTheDashboardOrAGroupRebuildsTheTree() => Product.OnWindowsThread(() =>
         {
             using (var window = Open())
             {
@@ -162,10 +162,10 @@ namespace Valmebex.Tests
                     Select(window, "Group - " + group);
                 }
             }
-        }
+        });
 
         [Fact]
-        public void TraceAndLogFileIsListedOnceOpensAndIsDeleted()
+        public void TraceAndLogFileIsListedOnceOpensAndIsDeleted() => Product.OnWindowsThread(() =>
         {
             string log = Files.PathCombine(Folders.DpSqlFolder, "old.log.xml");
             File.WriteAllText(log, "<log>old</log>");
@@ -183,14 +183,14 @@ namespace Valmebex.Tests
                 Action(window, FmString.Delete).PerformClick();
                 Until(() => !File.Exists(log) && grid.Rows.Cast<DataGridViewRow>().All(r => (string)r.Cells["Name"].Value != "old.log.xml"));
             }
-        }
+        });
 
         /// <summary>
         /// Without the task scheduler the view says so and offers no wizard; with `schtasks /service`
         /// running, a task made with the wizard is listed.
         /// </summary>
         [Fact]
-        public void SchedulingNeedsTheSchedulerAndListsTheTaskItsWizardMakes()
+        public void SchedulingNeedsTheSchedulerAndListsTheTaskItsWizardMakes() => Product.OnWindowsThread(() =>
         {
             using (var window = Open())
             {
@@ -238,6 +238,6 @@ namespace Valmebex.Tests
                 scheduler.Kill();
                 scheduler.WaitForExit();
             }
-        }
+        });
     }
 }

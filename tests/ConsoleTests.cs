@@ -69,7 +69,7 @@ namespace Valmebex.Tests
         }
 
         [Fact]
-        public void ConsoleExpandsNodesShowsTheirViewsAndRunsTheirActions()
+        public void ConsoleExpandsNodesShowsTheirViewsAndRunsTheirActions() => Product.OnWindowsThread(() =>
         {
             var snapIn = new TestSnapIn();
             using (var window = new ConsoleWindow(snapIn))
@@ -98,14 +98,14 @@ namespace Valmebex.Tests
                 window.Controls.Find("actions", true).Single().Controls.OfType<Button>().Single(button => button.Text == "Go").PerformClick();
                 Assert.Equal("go", root.ActionTag);
             }
-        }
+        });
 
         /// <summary>
         /// Manage Computers: a computer put in a group is saved to ManageComputers.XML, and the tree
         /// read back from it holds the group beside this computer's dashboard.
         /// </summary>
         [Fact]
-        public void ManageComputersSavesAGroupTheTreeReadsBack()
+        public void ManageComputersSavesAGroupTheTreeReadsBack() => Product.OnWindowsThread(() =>
         {
             Environment.SetEnvironmentVariable("VALMEBEX_HOME", Product.NewHome());
             using (var form = new Valmebex.Ux.Workloads.Common.Forms.FormManageComputers())
@@ -122,14 +122,14 @@ namespace Valmebex.Tests
             Assert.Equal("Lab", group.GroupName);
             Assert.Equal("srv1", group.TvComputerNodes.Single().ComputerName);
             Assert.Contains(nodes, node => node.GroupType == "Dashboard" && node.GroupName == Environment.MachineName);
-        }
+        });
 
         /// <summary>
         /// Forms whose designer reads image lists, error-icon settings and property-grid categories
         /// from their resources build.
         /// </summary>
         [Fact]
-        public void FormsBuildFromTheirResources()
+        public void FormsBuildFromTheirResources() => Product.OnWindowsThread(() =>
         {
             foreach (var type in new[] { typeof(Valmebex.Ux.Wizards.IssueResolverForm), typeof(Valmebex.Ux.Wizards.TsmConfigurationPage3b), typeof(Valmebex.Ux.Workloads.Exchange.Forms.UserExchangeRestore) })
             {
@@ -137,14 +137,14 @@ namespace Valmebex.Tests
                 {
                 }
             }
-        }
+        });
 
         /// <summary>
         /// The product's snap-in, found in Fm.Ux.dll as the console program finds it: with no licence
         /// installed its root shows the licence message and builds no tree under it.
         /// </summary>
         [Fact]
-        public void ProductSnapInWithoutLicenceShowsTheLicenceMessageAndNoTree()
+        public void ProductSnapInWithoutLicenceShowsTheLicenceMessageAndNoTree() => Product.OnWindowsThread(() =>
         {
             Environment.SetEnvironmentVariable("VALMEBEX_HOME", Product.NewHome());
             var assembly = Assembly.LoadFrom(Path.Combine(Product.Bin, "Fm.Ux.dll"));
@@ -163,7 +163,7 @@ namespace Valmebex.Tests
                 Assert.Contains("FMM50001E_TEXT", window.Controls.Find("message", true).Single().Text);
                 Assert.Empty(snapIn.RootNode.Children);
             }
-        }
+        });
             /// <summary>The console as it is when every start-up check passes (no licence is made).</summary>
         class LicensedSnapIn : Valmebex.Ux.ExtensibleComputerSnapIn
         {
@@ -254,7 +254,7 @@ namespace Valmebex.Tests
         /// open lay their controls out apart, every button with a text.
         /// </summary>
         [Fact]
-        public void ConsoleViewsAndDialogsLayOutTheirControlsAndTheCommandsTabRunsACmdlet()
+        public void ConsoleViewsAndDialogsLayOutTheirControlsAndTheCommandsTabRunsACmdlet() => Product.OnWindowsThread(() =>
         {
             var home = Product.NewHome();
             Environment.SetEnvironmentVariable("VALMEBEX_HOME", home);
@@ -289,6 +289,6 @@ namespace Valmebex.Tests
                 Node(window, dashboard, "Manage", "Diagnostics");
                 Assert.Empty(DialogFaults(window, "EmailSupportFiles", typeof(Valmebex.Forms.FormSendMail)));
             }
-        }
+        });
     }
 }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 
 namespace Valmebex.Tests
 {
@@ -21,6 +24,36 @@ namespace Valmebex.Tests
         }
 
         public static string Bin => Path.Combine(Root, "bin");
+
+        static readonly BlockingCollection<Action> WindowsWork = StartWindowsThread();
+
+        static BlockingCollection<Action> StartWindowsThread()
+        {
+            var work = new BlockingCollection<Action>();
+            new Thread(() => { foreach (var action in work.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
+            return work;
+        }
+
+        /// <summary>
+        /// Runs a test's windows on the one thread all tests with windows share: Mono's WinForms hands every
+        /// await's continuation to the thread that made the first control, and a window on another thread
+        /// would wait for them for ever.
+        /// </summary>
+        public static void OnWindowsThread(Action test)
+        {
+            ExceptionDispatchInfo error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                WindowsWork.Add(() =>
+                {
+                    try { test(); }
+                    catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+                    finally { done.Set(); }
+                });
+                done.Wait();
+            }
+            error?.Throw();
+        }
 
         static string FindRoot()
         {

@@ -145,13 +145,24 @@ namespace Valmebex.Tests
             return WorkloadTaskManager.TasksDisplayedInUI.First(t => t.Name == task);
         }
 
-        /// <summary>Selects the rows; the grid's current row is its first, which shows whatever its height.</summary>
+        /// <summary>
+        /// Selects the rows; the grid's current row is its first, which shows whatever its height. The recover view
+        /// handles each selection change on a pool thread, which Mono's controls don't guard against another:
+        /// each change is left to finish before the next.
+        /// </summary>
         static void Select(DataGridView grid, params int[] rows)
         {
-            grid.CurrentCell = grid.Rows[0].Cells[0];
-            grid.ClearSelection();
-            foreach (var row in rows)
-                grid.Rows[row].Selected = true;
+            var changes = new List<Action> { () => grid.CurrentCell = grid.Rows[0].Cells[0], grid.ClearSelection };
+            changes.AddRange(rows.Select(row => (Action)(() => grid.Rows[row].Selected = true)));
+            foreach (var change in changes)
+            {
+                change();
+                for (var i = 0; i < 3; i++)
+                {
+                    System.Threading.Thread.Sleep(150);
+                    Application.DoEvents();
+                }
+            }
         }
 
         /// <summary>The backups the engine's catalog holds of a database: type, method and state.</summary>
@@ -164,12 +175,12 @@ namespace Valmebex.Tests
         }
 
         [Fact]
-        public void ProtectBacksUpTheSelectedDatabases()
+        public void ProtectBacksUpTheSelectedDatabases() => Product.OnWindowsThread(() =>
         {
             using (var window = OpenSql(0))
             {
                 var grid = Find<DataGridView>(window).Single(g => g.Name == "sqlBackupItemDataGridView");
-                Pump(() => grid.Rows.Count == 2 && "db2".Equals(grid.Rows[1].Cells[0].Value));
+                Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && grid.Rows.Count == 2 && "db2".Equals(grid.Rows[1].Cells[0].Value));
                 Assert.DoesNotContain("FullBackup", Actions(window));
 
                 Select(grid, 0, 1);
@@ -179,10 +190,10 @@ namespace Valmebex.Tests
                 Assert.Equal(new[] { "Full:Legacy:A" }, Backups("db1"));
                 Assert.Equal(new[] { "Full:Legacy:A" }, Backups("db2"));
             }
-        }
+        });
 
         [Fact]
-        public void RecoverListsRestoresIntoANewNameInactivatesAndDeletes()
+        public void RecoverListsRestoresIntoANewNameInactivatesAndDeletes() => Product.OnWindowsThread(() =>
         {
             foreach (var args in new[] { "db1,db2 full", "db2 full /backupmethod=VSS /backupdestination=LOCAL" })
                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", $"{Product.Bin}/tdpsqlc.exe backup {args} /sqlserver={Instance.Replace(@"\", @"\\")}") { UseShellExecute = false }).WaitForExit();
@@ -232,7 +243,7 @@ namespace Valmebex.Tests
                 Assert.Equal("Succeeded", Run(window, "DeleteBackup", "Remove-SqlBackupViaDelete").Result);
                 Assert.Equal(new[] { "Full:Legacy:I" }, Backups("db2"));
             }
-        }
+        });
 
         private static SqlRestoreItem Item(TDPBackupType type, TDPBackupMethod method)
         {
@@ -241,7 +252,7 @@ namespace Valmebex.Tests
 
         /// <summary>The SQL property sheet's logging page stores its days through the cmdlets, and OK closes the sheet.</summary>
         [Fact]
-        public void PropertySheetOkStoresTheLogRetentionDays()
+        public void PropertySheetOkStoresTheLogRetentionDays() => Product.OnWindowsThread(() =>
         {
             var result = DialogResult.None;
             answer = form =>
@@ -266,7 +277,7 @@ namespace Valmebex.Tests
                 Pump(() => result == DialogResult.OK);
             }
             Assert.Contains("LOGPrune 17", File.ReadAllLines(Valmebex.Common.Files.DpSqlCfgFile));
-        }
+        });
 
         [Fact]
         public void RestoreSelectionMixingLegacyAndVssFullBackupsIsRefused()

@@ -36,7 +36,7 @@ namespace Valmebex.Tests
 
         readonly string home = Product.NewHome();
         readonly string server;
-        readonly ConsoleWindow window;
+        ConsoleWindow window;
         readonly System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
         string lastBox;
 
@@ -60,19 +60,22 @@ namespace Valmebex.Tests
                     Buttons(form).FirstOrDefault(b => b.Text == "Yes" || b.Text == "&Yes" || b.Text == "OK")?.PerformClick();
                 }
             };
-            answer.Start();
-            window = new ConsoleWindow(new CheckedSnapIn());
-            window.Show();
-            Select("Root");
-            Select("DashboardTitle");
-            Select("ProtectAndRecoverData");
+            Product.OnWindowsThread(() =>
+            {
+                answer.Start();
+                window = new ConsoleWindow(new CheckedSnapIn());
+                window.Show();
+                Select("Root");
+                Select("DashboardTitle");
+                Select("ProtectAndRecoverData");
+            });
         }
 
-        public void Dispose()
+        public void Dispose() => Product.OnWindowsThread(() =>
         {
             answer.Dispose();
             window.Dispose();
-        }
+        });
 
         void Lay(string path, string text)
         {
@@ -163,7 +166,7 @@ namespace Valmebex.Tests
         }
 
         [Fact]
-        public void ExchangeMailboxIsRestoredFromItsBackupAndAnEmptyNameIsRefused()
+        public void ExchangeMailboxIsRestoredFromItsBackupAndAnEmptyNameIsRefused() => Product.OnWindowsThread(() =>
         {
             Select("ExchangeServer");
             Rows("exchangeBackupItemDataGridView", 2).SelectAll();
@@ -188,10 +191,10 @@ namespace Valmebex.Tests
 
             Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0 && File.Exists(Path.Combine(server, "DB1/mailboxes/alice/inbox.msg"))));
             Assert.StartsWith("Mailbox alice restored", Valmebex.Tasks.WorkloadTaskManager.TasksDisplayedInUI[0].Messages);
-        }
+        });
 
         [Fact]
-        public void FileSystemVolumeIsBackedUpAndRestored()
+        public void FileSystemVolumeIsBackedUpAndRestored() => Product.OnWindowsThread(() =>
         {
             AddFileSystemNode();
             Select("FileSystem");
@@ -208,7 +211,7 @@ namespace Valmebex.Tests
             Act("Restore");
 
             Assert.True(Wait(() => File.ReadAllText(Path.Combine(home, "fs/vol1/docs/a.txt")) == "fs/vol1/docs/a.txt"));
-        }
+        });
 
         /// <summary>
         /// OK applies the pages shown (never the policy binding page left unopened) and closes the
@@ -217,7 +220,7 @@ namespace Valmebex.Tests
         [Theory]
         [InlineData("ExchangeServer", "EXCHANGELOGGING", "TDPExchange/tdpexc.cfg", "LOGPRUNE 17")]
         [InlineData("FileSystem", "FILESYSTEMLOGGING", "FlashCopyManager/fcm.xml", "    <LOGPrune>17</LOGPrune>")]
-        public void PropertySheetOkStoresTheLogRetentionDays(string workload, string page, string file, string line)
+        public void PropertySheetOkStoresTheLogRetentionDays(string workload, string page, string file, string line) => Product.OnWindowsThread(() =>
         {
             if (workload == "FileSystem")
                 AddFileSystemNode();
@@ -239,6 +242,6 @@ namespace Valmebex.Tests
 
             Assert.Equal(DialogResult.OK, result);
             Assert.Contains(line, File.ReadAllLines(Path.Combine(home, file)));
-        }
+        });
     }
 }

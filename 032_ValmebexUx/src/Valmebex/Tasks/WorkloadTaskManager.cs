@@ -49,15 +49,20 @@ namespace Valmebex.Tasks
             StatusObservable.Update(new WorkloadTaskProgressInformation { Name = task.Name, State = task.State, Messages = message ?? task.Messages });
         }
 
+        /// <summary>
+        /// The background work runs here; its completion and UpdateUI run on the submitting
+        /// thread, as they update the view.
+        /// </summary>
         private static void Run(WorkloadTask task, SynchronizationContext context)
         {
+            var worked = false;
             try
             {
                 task.StartTime = DateTime.Now;
                 task.State = FmString.InProgress;
                 ReportProgress(task, task.Description);
                 task.BackgroundWork?.Invoke(task);
-                task.BackgroundWorkComplete?.Invoke(task);
+                worked = true;
             }
             catch (Exception ex)
             {
@@ -65,10 +70,21 @@ namespace Valmebex.Tasks
                 task.Result = FmString.Failed;
                 task.Messages = ex.Message;
             }
-            task.Duration = DateTime.Now - task.StartTime;
-            task.State = FmString.Completed;
             SendOrPostCallback done = state =>
             {
+                try
+                {
+                    if (worked)
+                        task.BackgroundWorkComplete?.Invoke(task);
+                }
+                catch (Exception ex)
+                {
+                    Tm.TraceException(Tm.TraceFm, ex);
+                    task.Result = FmString.Failed;
+                    task.Messages = ex.Message;
+                }
+                task.Duration = DateTime.Now - task.StartTime;
+                task.State = FmString.Completed;
                 try
                 {
                     task.UpdateUI?.Invoke(task);
