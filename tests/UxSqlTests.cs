@@ -152,9 +152,7 @@ namespace Valmebex.Tests
         /// </summary>
         static void Select(DataGridView grid, params int[] rows)
         {
-            var changes = new List<Action> { () => grid.CurrentCell = grid.Rows[0].Cells[0], grid.ClearSelection };
-            changes.AddRange(rows.Select(row => (Action)(() => grid.Rows[row].Selected = true)));
-            foreach (var change in changes)
+            void Settle(Action change)
             {
                 change();
                 for (var i = 0; i < 3; i++)
@@ -163,6 +161,11 @@ namespace Valmebex.Tests
                     Application.DoEvents();
                 }
             }
+
+            Settle(() => grid.CurrentCell = grid.Rows[0].Cells[0]);
+            Settle(grid.ClearSelection);
+            foreach (var row in rows)
+                Settle(() => grid.Rows[row].Selected = true);
         }
 
         /// <summary>The backups the engine's catalog holds of a database: type, method and state.</summary>

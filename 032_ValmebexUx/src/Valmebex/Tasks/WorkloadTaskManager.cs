@@ -55,6 +55,13 @@ namespace Valmebex.Tasks
         /// </summary>
         private static void Run(WorkloadTask task, SynchronizationContext context)
         {
+            void Fail(Exception ex)
+            {
+                Tm.TraceException(Tm.TraceFm, ex);
+                task.Result = FmString.Failed;
+                task.Messages = ex.Message;
+            }
+
             var worked = false;
             try
             {
@@ -66,9 +73,7 @@ namespace Valmebex.Tasks
             }
             catch (Exception ex)
             {
-                Tm.TraceException(Tm.TraceFm, ex);
-                task.Result = FmString.Failed;
-                task.Messages = ex.Message;
+                Fail(ex);
             }
             SendOrPostCallback done = state =>
             {
@@ -79,9 +84,7 @@ namespace Valmebex.Tasks
                 }
                 catch (Exception ex)
                 {
-                    Tm.TraceException(Tm.TraceFm, ex);
-                    task.Result = FmString.Failed;
-                    task.Messages = ex.Message;
+                    Fail(ex);
                 }
                 task.Duration = DateTime.Now - task.StartTime;
                 task.State = FmString.Completed;
