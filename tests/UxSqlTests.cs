@@ -192,6 +192,10 @@ namespace Valmebex.Tests
                 Assert.Equal("Succeeded", task.Result);
                 Assert.Equal(new[] { "Full:Legacy:A" }, Backups("db1"));
                 Assert.Equal(new[] { "Full:Legacy:A" }, Backups("db2"));
+
+                Select(grid, 0);
+                Assert.Equal("Succeeded", Run(window, "CopyFullBackup", "BackupSqlCopyFullToTsm").Result);
+                Assert.Equal(new[] { "CopyFull:Legacy:A", "Full:Legacy:A" }, Backups("db1"));
             }
         });
 

@@ -63,7 +63,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 SqlInstance = _sqlInstance,
                 Port = GetPortByInstance(_sqlInstance),
                 Components = new List<string>(),
-                BackupType = SqlSettingConstants.BackupType.FULL,
+                BackupType = SqlSettingConstants.BackupType.COPY,
                 BackupDestination = SqlSettingConstants.TSM,
                 BackupMethod = SqlSettingConstants.LEGACY,
                 Stripes = currentProp.Stripes,
