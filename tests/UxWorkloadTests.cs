@@ -198,19 +198,28 @@ namespace Valmebex.Tests
         {
             AddFileSystemNode();
             Select("FileSystem");
-            var volumes = Rows("fileSystemBackupItemDataGridView", 2);
-            volumes.ClearSelection();
-            volumes.Rows[0].Selected = true;
+            Rows("fileSystemBackupItemDataGridView", 2).SelectAll();
             Act("FullBackup");
             Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0));
-            Lay("fs/vol1/docs/a.txt", "changed");
+            Lay("fs/vol2/b.txt", "changed");
             Recover();
-            var backups = Rows("fileSystemRestoreItemDataGridView", 1);
-            Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0));
-            backups.Rows[0].Selected = true;
+            var backups = Rows("fileSystemRestoreItemDataGridView", 2);
+            void Refreshed(int count)
+            {
+                Find<ToolStrip>(window, "toolStrip1").Items["toolStripButtonRefresh"].PerformClick();
+                Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0 && backups.Rows.Count == count && !((Capability.Contracts.FileSystem.IFsBackup)backups.Rows[0].DataBoundItem).InProgress));
+            }
+            // Refresh and the delete's re-query with the second row (vol1's backup) current, as when it is clicked.
+            backups.CurrentCell = backups.Rows[1].Cells[0];
+            Refreshed(2);
+            backups.CurrentCell = backups.Rows[1].Cells[0];
+            Assert.Equal("vol1", backups.CurrentCell.Value);
+            Act("DeleteBackup");
+            Rows("fileSystemRestoreItemDataGridView", 1).CurrentCell = backups.Rows[0].Cells[0];
             Act("Restore");
 
-            Assert.True(Wait(() => File.ReadAllText(Path.Combine(home, "fs/vol1/docs/a.txt")) == "fs/vol1/docs/a.txt"));
+            Assert.True(Wait(() => File.ReadAllText(Path.Combine(home, "fs/vol2/b.txt")) == "fs/vol2/b.txt"));
+            Refreshed(1);
         });
 
         /// <summary>

@@ -935,6 +935,9 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
                             VolumeName = Valmebex.Resources.Messages.FmString.InProgress2
                         }
                     };
+                    // Mono, unlike Windows, keeps the list position when a shorter list is bound,
+                    // so the first row is made current first.
+                    fileSystemRestoreItemBindingSource.Position = 0;
                     fileSystemRestoreItemBindingSource.DataSource = inProgressItems;
                     toolStripStatusLabel.Text = String.Empty;
                 }
@@ -1028,7 +1031,9 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
             Tm.TraceEnter(Tm.TraceFm);
             try {
                 // Binding replaces the placeholder row. After a failed query this rebinds the
-                // previous list, or null, which leaves the grid empty.
+                // previous list, or null, which leaves the grid empty. The first row is made current
+                // first, as for the placeholder.
+                fileSystemRestoreItemBindingSource.Position = 0;
                 fileSystemRestoreItemBindingSource.DataSource = _listBackups;
                 toolStripStatusLabel.Text = GetStatusMessage();
             }
