@@ -379,6 +379,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             {
                 if (displayInProgress)
                 {
+                    // The list position goes back to the first row before each rebind, which would keep it past the end of a shorter list.
+                    sqlRestoreItemBindingSource.Position = 0;
                     sqlRestoreItemBindingSource.DataSource = new List<ISqlRestoreItem> { new SqlRestoreItem { Name = FmString.InProgress2 } };
                     UpdateActionMenus();
                 }
@@ -472,6 +474,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             Tm.TraceEnter(Tm.TraceFm);
             try
             {
+                sqlRestoreItemBindingSource.Position = 0;
                 sqlRestoreItemBindingSource.DataSource = QueryDpNode() ? _restoreItems : _alwaysonRestoreItems;
                 HandleDisplayActiveOrAll();
                 toolStripStatusLabel.Text = GetStatusMessage();
