@@ -145,12 +145,12 @@ internal unsafe partial class Module1
             {
                 item.BackupFileLoc = files.Select(f => new SqlFileLoc
                 {
-                    LogicName = Path.GetFileNameWithoutExtension(f), PhysicalName = Path.GetFileName(f), PhysicalPath = Path.GetDirectoryName(Path.Combine(s.SourceRoot(b.Server), b.Object, f.Substring(b.DataDir.Length + 1))),
+                    ParentId = item.Id, LogicName = Path.GetFileNameWithoutExtension(f), PhysicalName = Path.GetFileName(f), PhysicalPath = Path.GetDirectoryName(Path.Combine(s.SourceRoot(b.Server), b.Object, f.Substring(b.DataDir.Length + 1))),
                     filetype = f.EndsWith(".ldf", StringComparison.OrdinalIgnoreCase) ? SqlFileType.LogFile : SqlFileType.DataFile, FileSpaceUsedByte = new FileInfo(f).Length.ToString(),
                     GroupLogicName = f.Substring(b.DataDir.Length + 1).Contains(Path.DirectorySeparatorChar) ? f.Substring(b.DataDir.Length + 1).Split(Path.DirectorySeparatorChar)[0] : "PRIMARY",
                 }).ToList();
                 item.BackupGroupInfo = item.BackupFileLoc.Where(f => f.filetype == SqlFileType.DataFile).GroupBy(f => f.GroupLogicName)
-                    .Select(g => new SqlGroupInfo { GroupLogicName = g.Key, bGroupIsPrimary = g.Key == "PRIMARY", SpaceUsedByte = g.Sum(f => long.Parse(f.FileSpaceUsedByte)).ToString() }).ToList();
+                    .Select(g => new SqlGroupInfo { ParentId = item.Id, GroupLogicName = g.Key, bGroupIsPrimary = g.Key == "PRIMARY", SpaceUsedByte = g.Sum(f => long.Parse(f.FileSpaceUsedByte)).ToString() }).ToList();
             }
             items.Add(item);
         }
