@@ -202,6 +202,7 @@ namespace Valmebex.Tests
         [Fact]
         public void RecoverListsRestoresIntoANewNameInactivatesAndDeletes() => Product.OnWindowsThread(() =>
         {
+            File.WriteAllBytes(Path.Combine(data, "db1", "db1_log.ldf"), new byte[1000]);
             foreach (var args in new[] { "db1,db2 full", "db2 full /backupmethod=VSS /backupdestination=LOCAL" })
                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", $"{Product.Bin}/tdpsqlc.exe backup {args} /sqlserver={Instance.Replace(@"\", @"\\")}") { UseShellExecute = false }).WaitForExit();
             File.WriteAllBytes(Path.Combine(data, "db1", "db1.mdf"), new byte[10]);
@@ -220,9 +221,12 @@ namespace Valmebex.Tests
                 Assert.Equal("Succeeded", Run(window, "Restore", "Restore").Result);
                 Assert.Equal(3000, new FileInfo(Path.Combine(data, "db1", "db1.mdf")).Length);
 
-                // Restore into a new name: the options dialog refuses an empty name, then takes db1new.
+                // Restore into a new name: the options dialog lists db1's files, refuses an empty name, then takes db1new
+                // with all its files relocated into one folder.
                 var refused = false;
                 var title = "";
+                var files = new string[0];
+                var moved = Path.Combine(home, "moved");
                 answer = form =>
                 {
                     if (!(form is Valmebex.Ux.Workloads.SQL.Forms.RelocateRestoreIntoOpt))
@@ -230,8 +234,11 @@ namespace Valmebex.Tests
                     title = form.Text;
                     if (Find<Label>(form).Single(l => l.Name == "labelProgressHeader").Text != Valmebex.Resources.Messages.FmString.Ready)
                         return true;
+                    files = Find<DataGridView>(form).Single(g => g.Name == "dataGridViewfiles").Rows.Cast<DataGridViewRow>().Select(r => ((SqlFileLoc)r.DataBoundItem).PhysicalName).ToArray();
                     Find<RadioButton>(form).Single(r => r.Name == "radioButtonRtoNew").Checked = true;
                     Find<TextBox>(form).Single(t => t.Name == "textBoxDBName").Text = refused ? "db1new" : "";
+                    Find<RadioButton>(form).Single(r => r.Name == "radioButtonRelocateAll").Checked = true;
+                    Find<TextBox>(form).Single(t => t.Name == "textBoxRelocateAll").Text = moved;
                     refused = true;
                     Find<Button>(form).Single(b => b.Name == "buttonOK").PerformClick();
                     return true;
@@ -240,7 +247,9 @@ namespace Valmebex.Tests
                 grid.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripMenuItemRtoAlterLoc").PerformClick();
                 Assert.Contains("MessageBoxForm:" + title, dialogs);
                 Assert.Equal("Succeeded", Run(window, "Restore", "Restore").Result);
-                Assert.True(File.Exists(Path.Combine(data, "db1new", "db1.mdf")));
+                Assert.Equal(new[] { "db1.mdf", "db1_log.ldf" }, files.OrderBy(f => f));
+                Assert.DoesNotContain(dialogs, d => d.EndsWith(Valmebex.Resources.Messages.FmString.RestoreToAlternativeLoc));
+                Assert.Equal(new[] { "db1.mdf", "db1_log.ldf" }, Directory.GetFiles(moved).Select(Path.GetFileName).OrderBy(f => f));
 
                 Select(grid, Row("db2", TDPBackupMethod.TDPMethod_Legacy));
                 Assert.DoesNotContain("DeleteBackup", Actions(window));
@@ -249,6 +258,26 @@ namespace Valmebex.Tests
                 Select(grid, Row("db2", TDPBackupMethod.TDPMethod_VSS));
                 Assert.Equal("Succeeded", Run(window, "DeleteBackup", "Remove-SqlBackupViaDelete").Result);
                 Assert.Equal(new[] { "Full:Legacy:I" }, Backups("db2"));
+
+                // The file view lists the files of the backup clicked; the database view is shown again after it, as the
+                // console keeps the last view in the user's settings.
+                var view = Find<ToolStrip>(window).SelectMany(t => t.Items.OfType<ToolStripDropDownButton>()).Single(b => b.Name == "toolStripDropDownButtonView");
+                view.DropDownItems["filesToolStripMenuItem1"].PerformClick();
+                try
+                {
+                    var master = Find<DataGridView>(window).Single(g => g.Name == "sqlRestoreItemFileMasterDataGridView");
+                    Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && master.Rows.Cast<DataGridViewRow>().Any(r => r.DataBoundItem is SqlRestoreItem i && i.Name == "db1"));
+                    var db1 = master.Rows.Cast<DataGridViewRow>().First(r => ((SqlRestoreItem)r.DataBoundItem).Name == "db1").Index;
+                    Select(master, db1);
+                    typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(master, new object[] { new DataGridViewCellEventArgs(0, db1) });
+                    var detail = Find<DataGridView>(window).Single(g => g.Name == "sqlRestoreItemFileDetailDataGridView");
+                    Pump(() => detail.Rows.Cast<DataGridViewRow>().Select(r => ((SqlFileLoc)r.DataBoundItem).PhysicalName).OrderBy(f => f).SequenceEqual(new[] { "db1.mdf", "db1_log.ldf" }), 30, "file view");
+                }
+                finally
+                {
+                    view.DropDownItems["databasesToolStripMenuItem1"].PerformClick();
+                    Pump(() => WorkloadTaskManager.ActiveTaskCount == 0);
+                }
             }
         });
 

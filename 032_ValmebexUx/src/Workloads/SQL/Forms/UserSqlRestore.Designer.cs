@@ -397,7 +397,6 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     QueryNodeType = _tsmNodeType,
                     FromServer = _sqlRestoreOptions.FromSqlServer,
                     Components = new List<string> { "*" },
-                    bFileInfo = !panelDatabaseView.Visible && panelFileView.Visible,
                     bFileInfoMountWait = _sqlRestoreOptions.WaitForTapeMountsFileInformation,
                     CommandList = new List<string[]>(),
                     ConfigFile = IsARemoteComputer() ? string.Empty : Files.DpSqlCfgFile,
