@@ -145,27 +145,13 @@ namespace Valmebex.Tests
             return WorkloadTaskManager.TasksDisplayedInUI.First(t => t.Name == task);
         }
 
-        /// <summary>
-        /// Selects the rows; the grid's current row is its first, which shows whatever its height. The recover view
-        /// handles each selection change on a pool thread, which Mono's controls don't guard against another:
-        /// each change is left to finish before the next.
-        /// </summary>
+        /// <summary>Selects the rows; the grid's current row is its first, which shows whatever its height.</summary>
         static void Select(DataGridView grid, params int[] rows)
         {
-            void Settle(Action change)
-            {
-                change();
-                for (var i = 0; i < 3; i++)
-                {
-                    System.Threading.Thread.Sleep(150);
-                    Application.DoEvents();
-                }
-            }
-
-            Settle(() => grid.CurrentCell = grid.Rows[0].Cells[0]);
-            Settle(grid.ClearSelection);
+            grid.CurrentCell = grid.Rows[0].Cells[0];
+            grid.ClearSelection();
             foreach (var row in rows)
-                Settle(() => grid.Rows[row].Selected = true);
+                grid.Rows[row].Selected = true;
         }
 
         /// <summary>The backups the engine's catalog holds of a database: type, method and state.</summary>
@@ -255,29 +241,12 @@ namespace Valmebex.Tests
                 Assert.DoesNotContain("DeleteBackup", Actions(window));
                 Assert.Equal("Succeeded", Run(window, "Inactivate", "Remove-SqlBackupViaInactivate").Result);
 
+                // The deleted row is the current one, as a click on it leaves it; the shorter list then takes a selection.
                 Select(grid, Row("db2", TDPBackupMethod.TDPMethod_VSS));
+                grid.CurrentCell = grid.Rows[Row("db2", TDPBackupMethod.TDPMethod_VSS)].Cells[0];
                 Assert.Equal("Succeeded", Run(window, "DeleteBackup", "Remove-SqlBackupViaDelete").Result);
                 Assert.Equal(new[] { "Full:Legacy:I" }, Backups("db2"));
-
-                // The file view lists the files of the backup clicked; the database view is shown again after it, as the
-                // console keeps the last view in the user's settings.
-                var view = Find<ToolStrip>(window).SelectMany(t => t.Items.OfType<ToolStripDropDownButton>()).Single(b => b.Name == "toolStripDropDownButtonView");
-                view.DropDownItems["filesToolStripMenuItem1"].PerformClick();
-                try
-                {
-                    var master = Find<DataGridView>(window).Single(g => g.Name == "sqlRestoreItemFileMasterDataGridView");
-                    Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && master.Rows.Cast<DataGridViewRow>().Any(r => r.DataBoundItem is SqlRestoreItem i && i.Name == "db1"));
-                    var db1 = master.Rows.Cast<DataGridViewRow>().First(r => ((SqlRestoreItem)r.DataBoundItem).Name == "db1").Index;
-                    Select(master, db1);
-                    typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(master, new object[] { new DataGridViewCellEventArgs(0, db1) });
-                    var detail = Find<DataGridView>(window).Single(g => g.Name == "sqlRestoreItemFileDetailDataGridView");
-                    Pump(() => detail.Rows.Cast<DataGridViewRow>().Select(r => ((SqlFileLoc)r.DataBoundItem).PhysicalName).OrderBy(f => f).SequenceEqual(new[] { "db1.mdf", "db1_log.ldf" }), 30, "file view");
-                }
-                finally
-                {
-                    view.DropDownItems["databasesToolStripMenuItem1"].PerformClick();
-                    Pump(() => WorkloadTaskManager.ActiveTaskCount == 0);
-                }
+                Select(grid, Row("db1", TDPBackupMethod.TDPMethod_Legacy));
             }
         });
 

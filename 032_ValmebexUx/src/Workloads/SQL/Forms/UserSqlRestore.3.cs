@@ -238,18 +238,16 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         }
 
         /// <summary>
-        /// async void is required because this is an event handler. The work runs on a thread-pool
-        /// thread, so the menu, option grid and status label updates in HandleSelectionChanged
-        /// happen off the UI thread.
+        /// The menu, option grid and status label updates in HandleSelectionChanged touch the
+        /// controls, so they run on the UI thread.
         /// </summary>
-        private async void sqlRestoreItemDataGridView_SelectionChanged(object sender, EventArgs e)
+        private void sqlRestoreItemDataGridView_SelectionChanged(object sender, EventArgs e)
         {
-            await System.Threading.Tasks.Task.Run(() => HandleSelectionChanged());
+            HandleSelectionChanged();
         }
 
         /// <summary>
-        /// The select-all and clear-all handlers call this directly on the UI thread, while
-        /// SelectionChanged calls it through Task.Run.
+        /// The select-all and clear-all handlers and SelectionChanged call this on the UI thread.
         /// </summary>
         private void HandleSelectionChanged()
         {

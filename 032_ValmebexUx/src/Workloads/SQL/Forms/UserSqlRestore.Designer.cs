@@ -379,7 +379,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             {
                 if (displayInProgress)
                 {
-                    // The list position goes back to the first row before each rebind, which would keep it past the end of a shorter list.
+                    // Mono, unlike Windows, keeps the list position when a shorter list is bound, so the first row is made current first.
                     sqlRestoreItemBindingSource.Position = 0;
                     sqlRestoreItemBindingSource.DataSource = new List<ISqlRestoreItem> { new SqlRestoreItem { Name = FmString.InProgress2 } };
                     UpdateActionMenus();
