@@ -493,11 +493,11 @@ namespace Capability.Manager.Exchange
             // A negative limit is replaced by 100. Zero and positive values are passed through
             // unchanged.
             if (mailboxBadItemLimit < 0) mailboxBadItemLimit = 100;
+            // This status is local and is not attached to context, and its RC is the one
+            // returned below.
+            ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
             try
             {
-                // This status is local and is not attached to context, so the RC returned below
-                // comes from whatever status context already holds.
-                ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 List<string> procCmdlet = new List<string>();
                 // The hashtable text is its own list element, and these entries are not passed
                 // through AddPsQuote. Because the values sit inside hand-written double quotes,
@@ -523,13 +523,13 @@ namespace Capability.Manager.Exchange
             }
             catch (Exception ex)
             {
-                // Exceptions are only traced here. The method still goes on to return the RC held
-                // on context.Status.
+                // Exceptions are traced and recorded in the local status, whose RC is returned.
                 TraceMMC(string.Format("{0} Exception caught: {1}", "restoreMailboxToFolder", ex.ToString()));
+                AddExceptionToStatus(status, ex);
             }
             TraceMMC(string.Format("{0} Exit. targetFolder:{1}", "restoreMailboxToFolder", targetFolder));
 
-            return context.Status.RC;
+            return status.RC;
         }
 
         private static string EscapePsDoubleQuoted(string value)
