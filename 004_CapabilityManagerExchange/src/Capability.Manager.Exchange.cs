@@ -112,7 +112,7 @@ namespace Capability.Manager.Exchange
                 }
                 if (context.mailboxFilter != null && context.mailboxFilter.Count > 0)
                 {
-                    cmdInput.Add(string.Format("\"mailboxFilter\" = \"{0}\"", context.mailboxFilter.Select(f => EscapeForPsDoubleQuotes(f)).ToArray()));
+                    cmdInput.Add(string.Format("\"mailboxFilter\" = \"{0}\"", string.Join(",", context.mailboxFilter.Select(f => EscapeForPsDoubleQuotes(f)).ToArray())));
                 }
                 if (!string.IsNullOrEmpty(context.mailboxOrigLocation))
                 {
