@@ -60,8 +60,8 @@ namespace Capability.Manager.Exchange
         }
         /// <summary>
         /// Builds a single Mount-DpExcBackup command from the context's mount items and runs it,
-        /// unless GetCommandOnly is set. Exceptions are traced, not rethrown, so the returned
-        /// status RC stays 0 unless InvokePowerShell changed it.
+        /// unless GetCommandOnly is set. Exceptions are traced, not rethrown, and the returned
+        /// status RC is set to a non-zero value when one occurs.
         /// </summary>
         public IExcStatus MountExcBackup(IExcContext context)
         {
@@ -126,6 +126,7 @@ namespace Capability.Manager.Exchange
             catch (Exception ex)
             {
                 TraceMMC(String.Format("{0} Exception caught: {1}", "MountExcBackup", ex.ToString()));
+                AddExceptionToStatus(status, ex);
             }
             // This runs after the null check, so a null context fails here with a
             // NullReferenceException outside the try block.
@@ -177,6 +178,7 @@ namespace Capability.Manager.Exchange
             catch (Exception ex)
             {
                 TraceMMC(String.Format("{0} Exception caught: {1}", "UnmountExcBackup", ex.ToString()));
+                AddExceptionToStatus(status, ex);
             }
             // As in MountExcBackup, a null context throws here because this line is outside the
             // try and the null check.
