@@ -791,7 +791,7 @@ internal partial class Module1
         for (int i = 0; i < iSz; i++)
         {
             // Only the backup type is checked against a list. The other four fields are copied
-            // into the XML exactly as given.
+            // into the XML with XML special characters escaped.
             if (string.Compare(hDescr[i], "BACKUPTYPE", true) == 0)
             {
                 int j = 0;
@@ -803,7 +803,7 @@ internal partial class Module1
                     return dwRetCode;
             }
 
-            hStrXml = string.Concat(hStrXml, hDescr[i], "=\"", szPosArr[i], "\" ");
+            hStrXml = string.Concat(hStrXml, hDescr[i], "=\"", System.Security.SecurityElement.Escape(szPosArr[i]), "\" ");
         }
 
         hStrXml = string.Concat(hStrXml, "/>");
