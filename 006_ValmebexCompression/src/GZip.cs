@@ -277,10 +277,10 @@ namespace Valmebex.Compression
         static Boolean CompressFile(String srcFilename, String dstFilename)
         {
             Boolean fileCompressed = false;
-            // This constructor asks for read and write access and lets others only read, so it
+            // This constructor asks for read access and lets others only read, so it
             // fails on a file another process has open for writing. CompressAndCopyFile then
             // retries from a copy.
-            using (FileStream srcFile = new FileStream(srcFilename, FileMode.Open))
+            using (FileStream srcFile = new FileStream(srcFilename, FileMode.Open, FileAccess.Read))
             using (FileStream dstFile = new FileStream(dstFilename, FileMode.Create))
             {
                 // Passing true keeps dstFile open after the gzip stream is disposed, so its length
