@@ -45,12 +45,15 @@ namespace Valmebex.Smo
                 }
 
                 // get the rest of the return fields with a connection
-                // to the default instance
+                // to the default instance, or to the first named instance when
+                // no default instance is listed
                 Microsoft.SqlServer.Management.Smo.Server server =
-                    new Microsoft.SqlServer.Management.Smo.Server();
+                    (serverInstanceNames.Count == 0 || serverInstanceNames.Contains("MSSQLSERVER"))
+                        ? new Microsoft.SqlServer.Management.Smo.Server()
+                        : new Microsoft.SqlServer.Management.Smo.Server(Environment.MachineName + "\\" + serverInstanceNames[0]);
 
-                // The version comes from the default local instance, not from the named instances
-                // listed above, so it can fail when only named instances exist.
+                // The version comes from the default local instance when one is listed, otherwise
+                // from the first named instance listed above.
                 version = server.Version.ToString();
 
                 // Set only after both the instance list and the version were read; version keeps
