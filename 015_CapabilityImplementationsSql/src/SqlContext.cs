@@ -52,7 +52,8 @@ namespace Capability.Implementations.Sql
             // The mount list is a new list, so adding or removing entries does not change the
             // source list, but the items themselves are shared with the source.
             MountItemList = new List<Capability.Contracts.Common.IMountItem>();
-            // Throws if the source MountItemList is null.
+            // A null source MountItemList leaves the new list empty.
+            if (copyMe.MountItemList != null)
             foreach (IMountItem oi in copyMe.MountItemList)
             {
                 MountItemList.Add(oi);
