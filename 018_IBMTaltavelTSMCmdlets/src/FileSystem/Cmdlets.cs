@@ -189,8 +189,6 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
             BaseReporting report = null;
             string filename = null;
             string targetPath = null;
-            ProviderInfo provider = null;
-            Collection<string> resolvedFilenames = null;
 
             string commandName = "Get-FcmMmcReport";
             try
@@ -212,17 +210,13 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                 }
 
                 //Make sure that we export to an actual target path...
-                resolvedFilenames = GetResolvedProviderPathFromPSPath(LiteralPath, out provider);
-                // A LiteralPath that does not exist makes the resolve call throw. The whole
-                // command then fails with one error record before any report is written.
-                if (resolvedFilenames.Count > 0)
-                {
-                    targetPath = resolvedFilenames[0];
-                }
+                // A LiteralPath that does not exist yet falls back to its unresolved form, so the
+                // folder can still be created below.
+                targetPath = GetResolvedPathFromPS(LiteralPath);
                 //Since we may have added extra folders and we dont want to remove whatever existed last in the folder structure we ensure that the full tree is valid
                 //We do that in two steps:
                 //First remove invalid trailing file
-                if (Path.HasExtension(targetPath))
+                if (Path.HasExtension(targetPath) && !Directory.Exists(targetPath))
                 {
                     targetPath = Path.GetDirectoryName(targetPath);
                 }
