@@ -119,9 +119,8 @@ namespace Valmebex.Scheduler
                     StringBuilder sb = new StringBuilder("Get-FcmMmcSchedule");
                     if (!string.IsNullOrWhiteSpace(taskName))
                     {
-                        // This name is not quoted or escaped, so a name with spaces or quotes
-                        // breaks the remote command.
-                        sb.AppendFormat(" -TaskName {0}{1}", taskName, Environment.NewLine);
+                        // The name is passed as a single-quoted literal with its quotes doubled.
+                        sb.AppendFormat(" -TaskName '{0}'{1}", EscapePsLiteral(taskName), Environment.NewLine);
                     }
 
                     string script = sb.ToString();
@@ -338,8 +337,7 @@ namespace Valmebex.Scheduler
         /// <summary>
         /// Creates or changes a task. With a Computer set, the New or Set cmdlet runs remotely and
         /// rc is -1 only when PowerShell errors are returned. Locally, command files are written
-        /// and rc is the exit code of schtasks. Returns 0 if an exception is thrown before the
-        /// script runs.
+        /// and rc is the exit code of schtasks. Returns -1 if an exception is thrown.
         /// </summary>
         public int CreateSchedule(ScheduleAction action, string taskName, DateTime startDate, DateTime startTime, DateTime? endTimeNull, string taskBody, bool asPowerShell, string description, string period, string repeatEvery, string units, string days, string months, bool runAs, string username, string pwd, ref string msgBuffer)
         {
@@ -522,7 +520,7 @@ namespace Valmebex.Scheduler
                     // For example, repeatEvery "3" gives /ri 180. With no end time, the duration
                     // "9999:00" keeps it repeating, and ParseDuration later shows that value as
                     // "disabled". A repeatEvery that is not a number throws here, which the catch
-                    // below turns into rc 0.
+                    // below turns into rc -1.
                     if ("hourly" == period.ToLowerInvariant())
                     {
                         repeatInterval = (int.Parse(repeatEvery) * 60).ToString();
@@ -609,6 +607,7 @@ namespace Valmebex.Scheduler
                 catch (Exception ex)
                 {
                     Tm.TraceException(Tm.TraceFm, ex);
+                    rc = -1;
                 }
             }
             Tm.TraceReturn(Tm.TraceFm);
@@ -1218,7 +1217,7 @@ namespace Valmebex.Scheduler
 
         /// <summary>
         /// Writes the text to a .cmd file with Encoding.Default, runs it and returns its standard
-        /// output. If the write fails, an existing older file at that path still runs.
+        /// output. If the write fails, nothing runs and empty is returned.
         /// </summary>
         private string ExecuteScript(string text, string fullPath, string workingDir)
         {
@@ -1240,7 +1239,8 @@ namespace Valmebex.Scheduler
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
-
+                Tm.TraceReturn(Tm.TraceFm);
+                return output;
             }
 
 
@@ -1261,7 +1261,7 @@ namespace Valmebex.Scheduler
 
         /// <summary>
         /// Same as ExecuteScript, but returns the exit code and puts stderr in msgBuffer. Returns
-        /// -1 when the file does not exist.
+        /// -1 when the file cannot be written or does not exist.
         /// </summary>
         int ExecuteScript(string text, string fullPath, string workingDir, ref string msgBuffer)
         {
@@ -1283,7 +1283,8 @@ namespace Valmebex.Scheduler
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
-
+                Tm.TraceReturn(Tm.TraceFm);
+                return exitCode;
             }
 
 
