@@ -75,7 +75,7 @@ namespace Capability.Implementations.Exchange
             // A new list is built, so adding to or removing from it does not change the source
             // list; the items themselves are still the same shared objects.
             MountItemList = new List<IMountItem>();
-            foreach (IMountItem mi in copyMe.MountItemList)
+            foreach (IMountItem mi in copyMe.MountItemList ?? new List<IMountItem>())
             {
                 MountItemList.Add(mi);
             }
