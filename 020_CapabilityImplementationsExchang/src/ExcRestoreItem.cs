@@ -35,14 +35,13 @@ namespace Capability.Implementations.Exchange
             MountOrUnmountInProgress = false;
             DAGName = "";
             BackupDate = string.Empty;
-            // BackupObjectNameSize starts empty here, but the copy constructor does not set it, so
-            // a copy ends up with null.
+            // BackupObjectNameSize starts empty here; the copy constructor copies it into a new list.
             BackupObjectNameSize = new List<Tuple<string,ulong>>();
         }
 
         /// <summary>
-        /// Exc07_DBsInThisSG is copied into a new list; every other member is a string, a value
-        /// type or left unset. The source list must not be null.
+        /// Exc07_DBsInThisSG and BackupObjectNameSize are copied into new lists; every other member
+        /// is a string or a value type. The source Exc07_DBsInThisSG list must not be null.
         /// </summary>
         public ExcRestoreItem(ExcRestoreItem copyMe)
         {
@@ -69,6 +68,7 @@ namespace Capability.Implementations.Exchange
             MountOrUnmountInProgress = copyMe.MountOrUnmountInProgress;
             DAGName = copyMe.DAGName;
             BackupDate = copyMe.BackupDate;
+            BackupObjectNameSize = copyMe.BackupObjectNameSize == null ? null : copyMe.BackupObjectNameSize.ToList();
         }
 
         public string Name { get; set; }
