@@ -58,7 +58,7 @@ namespace Ibm.Vss {
                 BackgroundCopy = (int)GetValueHelper("backgroundcopy");
                 CimomHost = (string)GetValueHelper("cimomhost");
                 CimomPort = (int)GetValueHelper("cimomport");
-                DefaultNamespace = (string)GetValueHelper("vssfreeinitiator");
+                DefaultNamespace = (string)GetValueHelper("defaultnamespace");
                 IncrementalFC = (int)GetValueHelper("incrementalfc");
                 TraceEnabled = (int)GetValueHelper("trace");
                 UsingSSL = (string)GetValueHelper("usingssl");
@@ -92,7 +92,7 @@ namespace Ibm.Vss {
         private object GetVersion() {
             object val = null;
             try {
-                val = Registry.GetValue(_versionKey, _versionKey, "");
+                val = Registry.GetValue(_versionKey, "Version", "");
             } catch (Exception ex) {
                 Tm.TraceException(Tm.TraceFm, ex);
             }
