@@ -108,7 +108,7 @@ namespace Valmebex.Smtp
         /// </summary>
         public Guid SendMessage(bool async, ref string errorMessage)
         {
-            _guid = new Guid();
+            _guid = Guid.NewGuid();
             try
             {
                 errorMessage = string.Empty;
@@ -127,7 +127,9 @@ namespace Valmebex.Smtp
 
                 _client.EnableSsl = EnableSSL;
 
-                using (MailMessage mail = new MailMessage())
+                MailMessage mail = new MailMessage();
+                bool sendStarted = false;
+                try
                 {
                     foreach (string value in To)
                     {
@@ -198,7 +200,9 @@ namespace Valmebex.Smtp
                             _mailSending = true;
                             // The Mail instance is passed as user state, because the static
                             // callback needs it to reach _guid and the state flags.
+                            _client.SendCompleted += (s, e) => mail.Dispose();
                             _client.SendAsync(mail, this);
+                            sendStarted = true;
                         }
                     }
                     catch (SmtpException se)
@@ -212,6 +216,11 @@ namespace Valmebex.Smtp
                         errorMessage = ex.Message;
                         Tm.TraceException(Tm.TraceFm, ex);
                     }
+                }
+                finally
+                {
+                    if (!sendStarted)
+                        mail.Dispose();
                 }
             }
             catch (Exception ex)
