@@ -89,15 +89,21 @@ namespace Valmebex.Smtp
             {
                 bool fileInUse = false;
 
-                // File.Open throws if the file is missing or cannot be opened, and that exception
-                // leaves this method uncaught.
-                using (FileStream strm = System.IO.File.Open(attachment, FileMode.Open))
+                // File.Open throws if the file is missing or cannot be opened; a copy is tried then.
+                try
+                {
+                    using (FileStream strm = System.IO.File.Open(attachment, FileMode.Open))
+                    {
+                        finalAttachment = attachment;                    
+                    }
+                }
+                catch (IOException)
                 {
                     fileInUse = true;
-                    finalAttachment = attachment;                    
+                    finalAttachment = attachment;
                 }
 
-                if (!fileInUse)
+                if (fileInUse)
                 {
                     string newFile = attachment + Guid.NewGuid();
 
