@@ -23,6 +23,7 @@ namespace Valmebex.ProcessUtils
         private int _progress;
         private string _status = String.Empty;
         private System.Threading.EventWaitHandle _selectWait;
+        private readonly object _runLock = new object();
 
         public WinCommand()
         {
@@ -86,8 +87,12 @@ namespace Valmebex.ProcessUtils
             {
                 // Created before Start so the completion handlers always find a handle to Set.
                 // AutoReset means one Set releases the single WaitOne below.
-                _selectWait = new EventWaitHandle(false, EventResetMode.AutoReset);
-                Start(Cmd, Args, WorkingDir, new DataReceivedEventHandler(MonitorOutputHandler), new DataReceivedEventHandler(MonitorErrorHandler), new ProgressChangedEventHandler(ProgressChanged), new RunWorkerCompletedEventHandler(RunWorkerCompleted));
+                EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset);
+                lock (_runLock)
+                {
+                    _selectWait = wait;
+                    Start(Cmd, Args, WorkingDir, new DataReceivedEventHandler(MonitorOutputHandler), new DataReceivedEventHandler(MonitorErrorHandler), new ProgressChangedEventHandler(ProgressChanged), new RunWorkerCompletedEventHandler((s, e) => { lock (_runLock) { if (_selectWait == wait) RunWorkerCompleted(s, e); } }));
+                }
                 // Blocks until RunWorkerCompleted or a successful CommandMonitorCompleted signals.
                 // If the monitor reports a bad status, the worker's completed handler is what
                 // still releases this wait.
@@ -173,7 +178,7 @@ namespace Valmebex.ProcessUtils
             {
                 // Finally, handle the case where the operation 
                 // succeeded.
-                _status = e.Result.ToString();
+                _status = e.Result != null ? e.Result.ToString() : _status;
                 // Only on success is the exit code copied. After an error or cancellation ExitCode
                 // keeps its previous value.
                 ExitCode = _cm.ExitCode;
