@@ -177,8 +177,9 @@ namespace Valmebex.Reporting
             }
             catch (Exception x)
             {
-                // The exception is traced but not added to Errors, so callers see no error for it.
+                // The exception is traced and added to Errors, so callers see an error for it.
                 Tm.TraceException(Tm.TraceFm, x);
+                Errors.Add(new ErrorRecord(x, "SoftwarePackageListRefresh", ErrorCategory.NotSpecified, Computer));
             }
             Tm.TraceReturn(Tm.TraceFm);
         }
