@@ -95,18 +95,22 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
                 {
                     // user issued -Relocate or -To without the other parameter, or with a different count
                     // throw an exception
-                    throw new Exception();
+                    throw new PSArgumentException("Relocate and To must be specified together with the same number of values.");
                 }
                 if (!string.IsNullOrEmpty(RelocateDir))
                 {
                     context.RelocateDir = RelocateDir;
                 }
             }
+            catch (PSArgumentException ex)
+            {
+                this.ThrowTerminatingError(new ErrorRecord(ex, "GetContext", ErrorCategory.InvalidArgument, null));
+            }
             catch (Exception ex)
             {
-                // Failures are reported as a non-terminating error and the partly filled context
-                // is still returned. So a mismatched Relocate/To pair leaves Relocatefiles unset,
-                // but the caller still gets a context.
+                // Other failures are reported as a non-terminating error and the partly filled context
+                // is still returned. A mismatched Relocate/To pair is reported as a terminating error
+                // instead.
                 this.WriteError(new ErrorRecord(ex, "GetContext", ErrorCategory.ReadError, ConfigFile));
             }
             return context;
