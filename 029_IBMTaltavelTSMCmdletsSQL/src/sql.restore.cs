@@ -382,8 +382,8 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
                     context.StandbyUndofileName = StandbyUndoFileName;
 
                 
-                // A StopAt value that does not parse leaves PITDateTime unset while PITType is
-                // still PITDateTime. The date and time formats come from the SQL workload's NLS
+                // A StopAt value that does not parse is reported as an error and the restore does
+                // not run. The date and time formats come from the SQL workload's NLS
                 // settings.
                 if (string.IsNullOrEmpty(StopAt) == false)
                 {
@@ -395,6 +395,8 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
                     DateTime dt;
                     if (DateTime.TryParse(StopAt, out dt))
                         context.sqlRestorePITOption.PITDateTime = dt;
+                    else
+                        throw new FormatException("StopAt is not a valid date and time: " + StopAt);
 
                     Valmebex.Common.NlsSettings nlssettings = Dp.Client.DpCommon.GetNLSInfoForWorkload(Dp.Client.DpCommon.WorkloadType.SQL);
                     context.sqlRestorePITOption.PITDateFormat = nlssettings.DateFormat;
