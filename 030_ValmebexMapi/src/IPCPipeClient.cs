@@ -215,6 +215,7 @@ namespace Valmebex.Mapi
             Tm.TraceEnter(Tm.TraceFm);
 
             int bytesRead = 0;
+            bool mutexHeld = false;
             message = null;
             rc = ERROR_RC_FAILURE;
 
@@ -230,6 +231,7 @@ namespace Valmebex.Mapi
                         Tm.TraceInformation(Tm.TraceFm, "waiting on C2SMutex...");
                         if (C2SMutex.WaitOne(C2SMutex_TIMEOUT))
                         {
+                            mutexHeld = true;
                             // Reads one message, at most IPC_BUFFER_SIZE bytes; a longer message
                             // is only partly read.
                             bytesRead = this.pipeClient.Read(this.buffer, 0, this.buffer.Length - 1);
@@ -247,6 +249,7 @@ namespace Valmebex.Mapi
                             S2CReadEvent.Reset();
 
                             Tm.TraceInformation(Tm.TraceFm, "releasing C2SMutex...");
+                            mutexHeld = false;
                             C2SMutex.ReleaseMutex();
 
                             rc = ERROR_RC_SUCCESS;
@@ -272,6 +275,10 @@ namespace Valmebex.Mapi
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
+                if (mutexHeld)
+                {
+                    C2SMutex.ReleaseMutex();
+                }
                 bytesRead = 0;
                 message = null;
             }
@@ -291,6 +298,7 @@ namespace Valmebex.Mapi
             Tm.TraceEnter(Tm.TraceFm);
 
             int bytesRead = 0;
+            bool mutexHeld = false;
             message = null;
             rc = ERROR_RC_FAILURE;
 
@@ -304,6 +312,7 @@ namespace Valmebex.Mapi
                         Tm.TraceInformation(Tm.TraceFm, "waiting on C2SMutex...");
                         if (C2SMutex.WaitOne(C2SMutex_TIMEOUT))
                         {
+                            mutexHeld = true;
                             bytesRead = this.pipeClient.Read(this.buffer, 0, this.buffer.Length - 1);
 
                             Tm.TraceInformation(Tm.TraceFm, "bytes read: {0}", bytesRead);
@@ -320,6 +329,7 @@ namespace Valmebex.Mapi
                             S2CReadEvent.Reset();
 
                             Tm.TraceInformation(Tm.TraceFm, "releasing C2SMutex...");
+                            mutexHeld = false;
                             C2SMutex.ReleaseMutex();
 
                             rc = ERROR_RC_SUCCESS;
@@ -345,6 +355,10 @@ namespace Valmebex.Mapi
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
+                if (mutexHeld)
+                {
+                    C2SMutex.ReleaseMutex();
+                }
                 bytesRead = 0;
                 message = null;
             }
@@ -362,6 +376,7 @@ namespace Valmebex.Mapi
             Tm.TraceEnter(Tm.TraceFm);
 
             int rc = ERROR_RC_FAILURE;
+            bool mutexHeld = false;
 
             try
             {
@@ -390,6 +405,7 @@ namespace Valmebex.Mapi
                     Tm.TraceInformation(Tm.TraceFm, "waiting on C2SMutex...");
                     if( C2SMutex.WaitOne( C2SMutex_TIMEOUT))
                     {
+                        mutexHeld = true;
                         Tm.TraceInformation(Tm.TraceFm, "writing message...");
                         this.pipeClient.Write(utf8Buffer, 0, utf8Buffer.Length);
                         this.pipeClient.Flush();
@@ -400,6 +416,7 @@ namespace Valmebex.Mapi
                         C2SReadEvent.Set();
 
                         Tm.TraceInformation(Tm.TraceFm, "releasing C2SMutex...");
+                        mutexHeld = false;
                         C2SMutex.ReleaseMutex();
 
                         rc = ERROR_RC_SUCCESS;
@@ -418,6 +435,10 @@ namespace Valmebex.Mapi
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
+                if (mutexHeld)
+                {
+                    C2SMutex.ReleaseMutex();
+                }
             }
             Tm.TraceReturn(Tm.TraceFm);
 
