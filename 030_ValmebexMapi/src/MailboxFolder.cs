@@ -136,9 +136,14 @@ namespace Valmebex.Mapi
         //for IEquatable
         public bool Equals(MailboxFolder other)
         {
-            // Distinct uses this through the default equality comparer, because GetHashCode is not
-            // overridden; this Path must not be null.
+            // Distinct uses this through the default equality comparer, together with GetHashCode
+            // below; this Path must not be null.
             return ( Path.Equals(other.Path) && Type == other.Type);
         }  
+
+        public override int GetHashCode()
+        {
+            return (Path == null ? 0 : Path.GetHashCode()) ^ Type.GetHashCode();
+        }
     }
 }
