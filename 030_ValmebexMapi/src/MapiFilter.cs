@@ -282,6 +282,7 @@ namespace Valmebex.Mapi
                         }
                         catch (FormatException fe)
                         {
+                            endDate = DateTime.MaxValue;
                             Tm.TraceException(Tm.TraceFm, fe);
                         }
 
