@@ -6,7 +6,7 @@ namespace Valmebex.Mapi
     {
         /// <summary>
         /// Unknown type values fall through to a plain mail Message. Subclasses set their own Type
-        /// in their constructors; NOTE has no subclass, so it is set here.
+        /// in their constructors; NOTE and SENT have no subclass, so they are set here.
         /// </summary>
         public static Message CreateMessage(Message.MessageType type)
         {
@@ -35,6 +35,8 @@ namespace Valmebex.Mapi
                 default:
                     message = new Message();
                     // remaining message
+                    if (type == Message.MessageType.SENT)
+                        message.Type = type;
                     break;
             }
 
