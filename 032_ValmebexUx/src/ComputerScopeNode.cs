@@ -127,6 +127,7 @@ namespace Valmebex.Ux
             // prompt.
             var imageIndex = ImageIndex;
             var displayName = DisplayName;
+            var connectionStarted = false;
             try
             {
                 // The next two statements give the user an immediate cue that
@@ -154,6 +155,7 @@ namespace Valmebex.Ux
                     // This flag keeps an expand and a Connect action from starting overlapping
                     // connections.
                     MyIComputer.ConnectionInProgress = true;
+                    connectionStarted = true;
 
                     var myILocal = MyIComputer;
                     myILocal.Details = await ScopeNodeManager.GetIComputerDetailsAsync(MyIComputer);
@@ -206,6 +208,7 @@ namespace Valmebex.Ux
             }
             finally
             {
+                if (connectionStarted) MyIComputer.ConnectionInProgress = false;
                 ImageIndex = imageIndex;
                 DisplayName = displayName;
             }
