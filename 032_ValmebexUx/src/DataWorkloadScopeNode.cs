@@ -163,10 +163,13 @@ namespace Valmebex.Ux
                     }
                     
                     var iComputer = Parts.Root.ScopeNodeManager.GetIComputer(this);
+                    if (iComputer == null)
+                    {
+                        break;
+                    }
                     var oemVisibility = Dp.Client.OemLayerBase.OemVisibility.Exchange;
-                    // Reading iComputer.OemVisibility happens before the null check below, so a
-                    // null iComputer throws here. If parsing fails, oemVisibility is reset to the
-                    // enum default, not to Exchange.
+                    // Without a computer object no properties form is opened. If parsing fails,
+                    // oemVisibility is reset to the enum default, not to Exchange.
                     var parsed = Enum.TryParse<Dp.Client.OemLayerBase.OemVisibility>(iComputer.OemVisibility, out oemVisibility);
                     if (parsed == false && iComputer != null)
                     {
