@@ -47,8 +47,8 @@ namespace Valmebex.Ux
                 }
                 // E-mailing support files is offered for every computer.
                 ActionsPaneItems.Add(new SyncAction(FmString.EmailSupportFiles, FmString.EmailSupportFilesDescription, 22, "EmailSupportFiles"));
-                // The traces-and-logs node is always built with true, whatever the computer's OS.
-                bool onWindowsClient = true;
+                // The traces-and-logs node follows the computer's OS, and is built as for a client when details are unknown.
+                bool onWindowsClient = rootComputer == null || rootComputer.Details == null || rootComputer.Details.OnWindowsClient;
                 TracesAndLogsScopeNode tracesAndLogsScopeNode = new TracesAndLogsScopeNode(onWindowsClient)
                 {
                     TracesAndLogsNodeType = "diagnostics",
