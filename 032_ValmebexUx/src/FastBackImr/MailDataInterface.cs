@@ -894,6 +894,7 @@ namespace Valmebex.Ux.FastBackImr
                 if (rc == (int)EnumMAPIRC.MAPI_RC_SUCCESS && filter != null && filter.IsMessageFilter())
                 {
                     var filteredFolders = new List<MailboxFolder>();
+                    this.Unlock();
                     foreach (var item in folders)
                     {
                         if (this.GetNumberMailboxMessages(mailbox, item, filter) > 0)
@@ -920,6 +921,7 @@ namespace Valmebex.Ux.FastBackImr
                     // Distinct removes ancestors added more than once by sibling folders. Order
                     // follows first insertion.
                     folders = filteredFolders.Distinct().ToList();
+                    this.Lock();
                 }
 
                 mailbox.Folders = folders;
@@ -955,7 +957,7 @@ namespace Valmebex.Ux.FastBackImr
             // This re-enumerates all folders through the backend on every call. Prefix matching
             // returns every descendant, not just direct children, and excludes the current folder
             // itself.
-            foreach (var folder in this.GetMailboxFolders(mailbox, null))
+            foreach (var folder in this.GetMailboxFolders(mailbox, null) ?? new List<MailboxFolder>())
             {
                 var path = folder.Path;
                 if (path.StartsWith(currentfolder.Path) && path.CompareTo(currentfolder.Path) != 0)
@@ -1799,6 +1801,11 @@ namespace Valmebex.Ux.FastBackImr
                         }
                         this.lastRC = rc;
                     } while (this.IsRetryableRC(rc) && retryCounter < MAX_RETRIES);
+
+                    if (this._lock != null && this._lock.IsWriteLockHeld)
+                    {
+                        this.Unlock();
+                    }
 
                     // The alias and the in-use setting are cleared even when deletion failed after
                     // all retries.
