@@ -45,14 +45,15 @@ namespace Valmebex.Ux.Parts.Forms
 
             try
             {
-                // Failures while saving are only traced, so the task is still returned and the
-                // completion handler reads the status from the context.
+                // Failures while saving are traced and then thrown to the caller, so the completion
+                // handler does not report a stale status from the context as the outcome.
                 var sqlMgr = CapabilityManagerSqlFactory.Create(null);
                 sqlMgr.SetSqlCfgDataToCfgFile(context);
             }
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                throw;
             }
 
             Tm.TraceReturn(Tm.TraceFm);
