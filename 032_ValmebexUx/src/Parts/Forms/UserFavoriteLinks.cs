@@ -126,7 +126,7 @@ namespace Valmebex.Ux.Parts.Forms
                             }
                             else
                             {
-                                favLink.Uri = AdjustUriFormat(e, favLink.Uri);
+                                favLink.Uri = AdjustUriFormat(e, favLink.Uri) ?? favLink.Uri;
 
                                 success = Uri.TryCreate(favLink.Uri, UriKind.Absolute, out uri);
 
@@ -160,7 +160,7 @@ namespace Valmebex.Ux.Parts.Forms
         private string AdjustUriFormat(DataGridViewCellFormattingEventArgs formatting, string uriName)
         {
             // Returns null when the cell has no value or neither prefixed form parses. The caller
-            // stores that result on the link.
+            // keeps the link's own text when the result is null.
             string returnValue = null;
 
             if (formatting.Value != null)
