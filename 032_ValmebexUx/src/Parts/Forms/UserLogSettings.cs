@@ -137,9 +137,9 @@ namespace Valmebex.Ux.Parts.Forms
 
                     this._refreshIsInProgress = true;
 
-                    // InitializePageAsync returns true whenever it completes, including after a
-                    // remote load whose exception was caught and traced. In that case the page is
-                    // marked initialized with default values shown.
+                    // InitializePageAsync returns false after a remote load whose exception was
+                    // caught and traced. In that case the page stays uninitialized, so its
+                    // default values are not saved.
                     page.IsInitialized = await this.InitializePageAsync();
                     this._refreshIsInProgress = false;
                 }
@@ -407,6 +407,7 @@ namespace Valmebex.Ux.Parts.Forms
 	                catch (Exception exception)
 	                {
 	                    Tm.TraceException(Tm.TraceFm, exception);
+	                    return success;
 	                }
 	            }
 	            finally
@@ -415,7 +416,7 @@ namespace Valmebex.Ux.Parts.Forms
 	            }
             }
 
-            // After a caught remote failure this is still true, so the page counts as initialized.
+            // A caught remote failure returns false above, so only a completed load gets here.
             success = true;
 
             
@@ -481,10 +482,12 @@ namespace Valmebex.Ux.Parts.Forms
                     capabilityManagerMmcPS.TraceMMC = this.TraceCallback;
 
                     this.FmPropertySheet.StartAsyncOperation(FmString.PruningManagedCapacityHistory);
+                    try
+                    {
 
                     // The remote call receives this log's pruning flag and days with the prune
-                    // request. Any exception, including from the await, is only traced by the
-                    // catch below.
+                    // request. Any exception, including from the await, ends the busy state and
+                    // is traced and shown by the catch below.
                     Capability.Contracts.Common.IStatus status = await capabilityManagerMmcPS.PruneManagedCapacityHistoryAsync(this._computerName, this._psCredential, checkBoxPruneManagedCapacityHistory.Checked, (uint)this.numericUpDownManagedCapacityHistory.Value);
 
                     if (status.RC == 0)
@@ -496,12 +499,17 @@ namespace Valmebex.Ux.Parts.Forms
                         MessageHandler.DisplayError((string.Join("\n", status.Messages)), null);
                     }
 
-                    this.FmPropertySheet.EndAsyncOperation();
+                    }
+                    finally
+                    {
+                        this.FmPropertySheet.EndAsyncOperation();
+                    }
                 }
             }
             catch (Exception exception)
             {
                 Tm.TraceException(Tm.TraceFm, exception);
+                MessageHandler.DisplayError(exception.Message);
             }
         }
 
@@ -539,6 +547,8 @@ namespace Valmebex.Ux.Parts.Forms
                     CapabilityManagerMmcPS capabilityManagerMmcPS = new CapabilityManagerMmcPS();
 
                     this.FmPropertySheet.StartAsyncOperation(FmString.PruningScheduledActivityHistory);
+                    try
+                    {
 
                     // The checkbox and days are sent with the prune request. An RC of 0 counts as
                     // success.
@@ -553,12 +563,17 @@ namespace Valmebex.Ux.Parts.Forms
                         MessageHandler.DisplayError((string.Join("\n", status.Messages)), null);
                     }
 
-                    this.FmPropertySheet.EndAsyncOperation();
+                    }
+                    finally
+                    {
+                        this.FmPropertySheet.EndAsyncOperation();
+                    }
                 }
             }
             catch (Exception exception)
             {
                 Tm.TraceException(Tm.TraceFm, exception);
+                MessageHandler.DisplayError(exception.Message);
             }
         }
 
