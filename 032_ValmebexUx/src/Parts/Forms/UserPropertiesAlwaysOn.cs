@@ -107,7 +107,7 @@ namespace Valmebex.Ux.Parts.Forms
                 InitializePage();
             }
 
-            FmPropertySheet.ApplyButtonEnabled = true;
+            FmPropertySheet.ApplyButtonEnabled = !_refreshIsInProgress;
             textBoxMessage.BorderStyle = BorderStyle.None;
         }
 
