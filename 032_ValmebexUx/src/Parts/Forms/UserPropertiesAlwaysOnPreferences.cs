@@ -240,7 +240,7 @@ namespace Valmebex.Ux.Parts.Forms
         }
 
         /// <summary>
-        /// Called on Apply and when the user answers Yes to pending changes. With no groups it
+        /// Called on Apply. With no groups it
         /// returns true and saves nothing. A false result keeps the caller from moving on. After
         /// saving, a refresh reloads the Preferred column that dirtiness replaced.
         /// </summary>
@@ -459,7 +459,15 @@ namespace Valmebex.Ux.Parts.Forms
                         case DialogResult.Yes:
                             // apply changes, then process selection change
                             refreshInformation = true;
-                            var bOk = IsOkayToContinue();
+                            // save against the group the pending changes belong to
+                            var newAgIndex = comboBoxAvailabilityGroup.SelectedIndex;
+                            comboBoxAvailabilityGroup.SelectedIndex = _agComboIndex;
+                            var bOk = ValidateParameters();
+                            if (bOk)
+                            {
+                                this.SavePageCfgData();
+                                comboBoxAvailabilityGroup.SelectedIndex = newAgIndex;
+                            }
                             if (!bOk)
                             {
                                 // failed to apply changes - remove selection change
