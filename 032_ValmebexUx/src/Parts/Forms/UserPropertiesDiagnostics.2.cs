@@ -435,7 +435,7 @@ namespace Valmebex.Ux.Parts.Forms
                     }
 
                     // 3. Tell The Agent Service Diagnostic Mode Has Ended
-                    Valmebex.Ux.Local.Scripts.SqlManagerScripts.EndDiagnosticModeAsync(cancel, 60, waitForSuccess, localPowerShellParam);
+                    await Valmebex.Ux.Local.Scripts.SqlManagerScripts.EndDiagnosticModeAsync(cancel, 60, waitForSuccess, localPowerShellParam);
                 }
 
                 // 4. Restart the CAD service, setting the diagnostic mode behavior flag
@@ -640,9 +640,6 @@ namespace Valmebex.Ux.Parts.Forms
                     return;
                 }
 
-                // Ensure that remote download files are not in use.
-                RemoveTempFilesNotInUse();
-
                 // Ask the user if they are sure they want to do this
                 String message = string.Format(FmString.DeleteConfirm, FmString.DiagnosticFiles);
                 DialogResult response;
@@ -653,6 +650,9 @@ namespace Valmebex.Ux.Parts.Forms
                 {
                     return;
                 }
+
+                // Ensure that remote download files are not in use.
+                RemoveTempFilesNotInUse();
 
                 // Use a wait cursor. This is useful because deleting the files can take a state or two.
                 DisableControl();
@@ -837,8 +837,10 @@ namespace Valmebex.Ux.Parts.Forms
 
                         Cursor.Current = Cursors.Default;
 
-                        bRet = Fs.Folders.ShowFolderDialog(out sDestFolder, false);
-                        bRet = retrieveFiles(AttachmentFiles, sDestFolder).ConfigureAwait(false).GetAwaiter().GetResult();
+                        if (bRet && Fs.Folders.ShowFolderDialog(out sDestFolder, false))
+                        {
+                            bRet = retrieveFiles(AttachmentFiles, sDestFolder).ConfigureAwait(false).GetAwaiter().GetResult();
+                        }
 
                         MessageHandler.DisplayInformation(bRet ? FmString.CopyFileComplete : FmString.UnableToCopyFiles, FmString.MsgTitleCopyFiles);
                     }
@@ -875,7 +877,7 @@ namespace Valmebex.Ux.Parts.Forms
                 // Copy files in temp remote client download folder in order to replicate this path to new media server.
                 string sPathSplit;
                 // PowerShell: Core-Manager.ps1
-                sDestFolder = string.Join(".", Files.LocalInstallPath, "tmp_remote");
+                sDestFolder = Files.PathCombine(Files.LocalInstallPath, "tmp_remote");
                 if (!System.IO.Directory.Exists(sDestFolder))
                 {
                     System.IO.Directory.CreateDirectory(sDestFolder);
@@ -1106,6 +1108,10 @@ namespace Valmebex.Ux.Parts.Forms
             foreach (DataGridViewRow row in dataGridViewFileInfo.SelectedRows)
             {
                 DiagnosticFileInfo fileInfo = row.DataBoundItem as DiagnosticFileInfo;
+                if (fileInfo == null)
+                {
+                    continue;
+                }
                 System.IO.FileInfo info =  new System.IO.FileInfo(fileInfo.FullName);
                 if (info != null)
                 {
