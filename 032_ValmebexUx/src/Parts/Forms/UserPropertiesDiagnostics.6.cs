@@ -203,7 +203,7 @@ namespace Valmebex.Ux.Parts.Forms
                         // Ask the user if it is ok to create the directory
                         var msg = string.Format(FmString.FolderDoesNotExistCreateIt, folder, Environment.NewLine);
                         var resultYesNo = MessageHandler.DisplayQuestionYesNo(msg, FmString.CopyDiagnosticFilesTitle);
-                        if (resultYesNo == DialogResult.OK)
+                        if (resultYesNo == DialogResult.Yes)
                         {
                             Directory.CreateDirectory(folder);
                         }
