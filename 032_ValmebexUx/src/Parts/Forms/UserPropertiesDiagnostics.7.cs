@@ -162,9 +162,10 @@ namespace Valmebex.Ux.Parts.Forms
                     }
                     catch (Exception ex)
                     {
-                        // A file whose call throws is traced but not added to errorFileList, so it
-                        // does not make the method return false.
+                        // A file whose call throws is traced and added to errorFileList, so it
+                        // makes the method return false.
                         Tm.TraceException(Tm.TraceFm, ex);
+                        errorFileList.Add(file);
                     }
                     finally
                     {
