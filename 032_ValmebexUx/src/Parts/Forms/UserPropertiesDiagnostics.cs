@@ -241,18 +241,18 @@ namespace Valmebex.Ux.Parts.Forms
             // the catch, so an exception inside the try still resets it.
             _refreshIsInProgress = true;
 
-            var isControlled = await ControlManager.IsServerUnderControlAsync(_dppd, false);
-
-            // For file-system backups, whether the agent is running replaces the control check's
-            // result as the condition for touching live tracing.
-            if (FmPropertySheet.WorkloadType == DpCommon.WorkloadType.FileSystem)
-            {
-                var agentState = await _dppd.GetAgentStateInfoAsync();
-                isControlled = agentState.IsRunning;
-            }
-
             try
             {
+                var isControlled = await ControlManager.IsServerUnderControlAsync(_dppd, false);
+
+                // For file-system backups, whether the agent is running replaces the control check's
+                // result as the condition for touching live tracing.
+                if (FmPropertySheet.WorkloadType == DpCommon.WorkloadType.FileSystem)
+                {
+                    var agentState = await _dppd.GetAgentStateInfoAsync();
+                    isControlled = agentState.IsRunning;
+                }
+
                 await Task.Run(() =>
                 {
                     // When tracing is requested on an initialized page with no option chosen, all
@@ -292,7 +292,7 @@ namespace Valmebex.Ux.Parts.Forms
 
                                     if (_formTraceFlags.DpTracingSelected)
                                     {
-                                        SetTraceFlags($"0x{(Settings.Default.AgtTraceFlags ?? "6000000").TrimStart('x', 'X')}", "6000000");
+                                        Settings.Default.AgtTraceFlags = SetTraceFlags(Settings.Default.AgtTraceFlags, "0x6000000");
                                     }
 
                                     if (saveCustomSettings)
@@ -332,7 +332,7 @@ namespace Valmebex.Ux.Parts.Forms
 
                                     if (_formTraceFlags.DpTracingSelected)
                                     {
-                                        SetTraceFlags($"0x{(Settings.Default.AgtTraceFlags ?? "6000000").TrimStart('x', 'X')}", "6100000");
+                                        Settings.Default.AgtTraceFlags = SetTraceFlags(Settings.Default.AgtTraceFlags, "0x6100000");
                                     }
 
                                     if (saveCustomSettings)
@@ -368,7 +368,7 @@ namespace Valmebex.Ux.Parts.Forms
 
                                     if (_formTraceFlags.DpTracingSelected)
                                     {
-                                        SetTraceFlags($"0x{(Settings.Default.AgtTraceFlags ?? "6000000").TrimStart('x', 'X')}", "6000000");
+                                        Settings.Default.AgtTraceFlags = SetTraceFlags(Settings.Default.AgtTraceFlags, "0x6000000");
                                     }
                                     if (saveCustomSettings)
                                     {
