@@ -305,9 +305,6 @@ namespace Valmebex.Ux.Parts.Forms
             // Per-volume unit, which can differ from the unit chosen for the total.
             units = _formatter.DetermineCapacityUnits(mcQueryResult);
 
-            m_columnMcInUnits.HeaderText = string.Format(FmString.ManagedCapacityHeader,
-                _formatter.ConvertUnitsToString(units));
-
             foreach (var volume in mcQueryResult.ManagedCapacity)
             {
                 displayCapacity = _formatter.FormatCapacityToString(volume.Bytes, units, false);
@@ -381,7 +378,11 @@ namespace Valmebex.Ux.Parts.Forms
         /// </summary>
         private TsmData PopulateData(bool bDetailed, bool bRaw)
         {
-            TsmData tsmData = new TsmData { NodeInstanceId = FmPropertySheet.MyComputerScopeNode.NodeInstanceId };
+            TsmData tsmData = new TsmData();
+            if (FmPropertySheet.MyComputerScopeNode != null)
+            {
+                tsmData.NodeInstanceId = FmPropertySheet.MyComputerScopeNode.NodeInstanceId;
+            }
             tsmData.WorkloadType = FmPropertySheet.WorkloadType;
 
             switch (FmPropertySheet.WorkloadType)
@@ -471,6 +472,8 @@ namespace Valmebex.Ux.Parts.Forms
             {
                 if (_mcQueryResult != null)
                 {
+                    m_columnMcInUnits.HeaderText = string.Format(FmString.ManagedCapacityHeader,
+                        _formatter.ConvertUnitsToString(_formatter.DetermineCapacityUnits(_mcQueryResult)));
                     SetTotalCapacityField(_mcQueryResult.Total);
                     // A total of 0 keeps the Details button disabled, so an empty table can never
                     // be opened.
