@@ -41,8 +41,8 @@ namespace Valmebex.Ux.Parts.Forms
         private string _sqlCompress = string.Empty;
         private string _sqlChecksum = string.Empty;
         /// <summary>
-        /// Rebuilt by IndentifyChange on each exit. The save context holds these same list
-        /// instances, and ApplyChange reads them after a successful write to update the cached
+        /// Rebuilt by IndentifyChange on each exit. The save context takes copies of these lists,
+        /// and ApplyChange reads the copies after a successful write to update the cached
         /// values.
         /// </summary>
         private List<ISqlCfgItem> _setOptList = new List<ISqlCfgItem>();
@@ -117,8 +117,8 @@ namespace Valmebex.Ux.Parts.Forms
             IndentifyChange();
             if ((_setOptList.Count > 0) || (_removeOptList.Count > 0))
             {
-                // The context refers to the field lists themselves.
-                ISqlContext context = new SqlContext() { CfgOptionList = _setOptList, CfgOptionNameList = _removeOptList, CommandList = new List<string[]>() };
+                // The context takes copies of the field lists.
+                ISqlContext context = new SqlContext() { CfgOptionList = new List<ISqlCfgItem>(_setOptList), CfgOptionNameList = new List<string>(_removeOptList), CommandList = new List<string[]>() };
                 SqlData SqlData = new SqlData()
                 {
                     Context = context,
@@ -199,7 +199,7 @@ namespace Valmebex.Ux.Parts.Forms
                 // keep their old values, so the next exit sends the same differences again.
                 int rc = mgr.SetSqlCfgDataToCfgFile(context);
                 if (rc == 0)
-                    ApplyChange();
+                    ApplyChange(context.CfgOptionList, context.CfgOptionNameList);
             }
             catch (Exception e)
             {
@@ -684,9 +684,9 @@ namespace Valmebex.Ux.Parts.Forms
         /// Each option name goes into at most one of the two lists per pass, so applying sets
         /// before removals cannot conflict.
         /// </summary>
-        private void ApplyChange()
+        private void ApplyChange(IEnumerable<ISqlCfgItem> setOptList, IEnumerable<string> removeOptList)
         {
-            foreach (ISqlCfgItem item in _setOptList)
+            foreach (ISqlCfgItem item in setOptList)
             {
                 if (SqlSettingConstants.IsSameValue(item.ConfigName, SqlSettingConstants.SQLSERVER))
                 {
@@ -718,7 +718,7 @@ namespace Valmebex.Ux.Parts.Forms
                 }
             }
 
-            foreach (string item in _removeOptList)
+            foreach (string item in removeOptList)
             {
                 if (SqlSettingConstants.IsSameValue(item, SqlSettingConstants.SQLSERVER))
                 {
