@@ -135,7 +135,7 @@ namespace Valmebex.Ux.Parts.Forms
             {
                 // Make sure the log file name's directory exist
                 string path = Path.GetDirectoryName(this.textBoxFileName.Text);
-                if (!Directory.Exists(path))
+                if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
                 {
                     // invalid filename
                     string msg = String.Format(FmString.InvalidFilename, textBoxFileName.Text);
