@@ -32,7 +32,8 @@ namespace Valmebex.Ux.Parts.Forms
         private string _stripes = String.Empty;
 
         /// <summary>
-        /// Cleared and refilled on every exit. After a successful write it is read by ApplyChange.
+        /// Cleared and refilled on every exit. The save takes a copy, which ApplyChange reads after
+        /// a successful write.
         /// </summary>
         private List<ISqlCfgItem> _setOptList = new List<ISqlCfgItem>();
 
@@ -92,9 +93,9 @@ namespace Valmebex.Ux.Parts.Forms
 
             if (_setOptList.Count > 0)
             {
-                // CfgOptionList holds the _setOptList instance itself. ApplyChange later walks
-                // that same list to learn what was written.
-                ISqlContext sqlContext = new SqlContext { CfgOptionList = _setOptList, CommandList = new List<string[]>() };
+                // CfgOptionList holds a copy of _setOptList. ApplyChange later walks that copy
+                // to learn what was written.
+                ISqlContext sqlContext = new SqlContext { CfgOptionList = new List<ISqlCfgItem>(_setOptList), CommandList = new List<string[]>() };
                 var sqlData = new SqlData { Context = sqlContext, NodeInstanceId = FmPropertySheet.MyComputerScopeNode.NodeInstanceId, ArgsList = new List<string>() };
                 var task = new WorkloadTask
                 {
@@ -201,8 +202,8 @@ namespace Valmebex.Ux.Parts.Forms
         /// <summary>
         /// Runs after the load work. Each box shows the loaded text only if it parses as an int
         /// within its range, and otherwise shows the default. A defaulted box then differs from its
-        /// cached field, so the next exit writes the default. If the load failed, all five fields
-        /// stay empty and all five defaults are written.
+        /// cached field, so the next exit writes the default. If the load failed, the cached fields
+        /// take the shown values, so only boxes the user changes are written.
         /// </summary>
         public void PopulateDisplayUpdateUI(WorkloadTask task)
         {
@@ -333,6 +334,16 @@ namespace Valmebex.Ux.Parts.Forms
             {
                 textBoxStripes.Text = SqlSettingConstants.DEFAULTSTRIPENUM.ToString();
             }
+
+            ISqlContext loadCtx = (task.MyData as SqlData).Context;
+            if (loadCtx.Status == null || loadCtx.Status.RC != 0)
+            {
+                _buffers = textBoxDpBuffers.Text;
+                _bufferSize = textBoxDpBufferSize.Text;
+                _sqlBuffers = textBoxSqlBuffers.Text;
+                _sqlBufferSize = textBoxSqlBufferSize.Text;
+                _stripes = textBoxStripes.Text;
+            }
         }
 
         public WorkloadTask SaveConfigBackgroundWork(WorkloadTask task)
@@ -372,7 +383,7 @@ namespace Valmebex.Ux.Parts.Forms
                 int rc = capMgr.SetSqlCfgDataToCfgFile(ctx);
                 if (rc == 0)
                 {
-                    ApplyChange();
+                    ApplyChange(ctx.CfgOptionList);
                 }
             }
             catch (Exception ex)
@@ -748,9 +759,9 @@ namespace Valmebex.Ux.Parts.Forms
         /// Copies the written values into the cached fields so the next IndentifyChange compares
         /// against what is now in the file. Names that match none of the five settings are ignored.
         /// </summary>
-        private void ApplyChange()
+        private void ApplyChange(IEnumerable<ISqlCfgItem> items)
         {
-            foreach (var opt in _setOptList)
+            foreach (var opt in items)
             {
                 if (SqlSettingConstants.IsSameValue(opt.ConfigName, SqlSettingConstants.BUFFERS))
                 {
