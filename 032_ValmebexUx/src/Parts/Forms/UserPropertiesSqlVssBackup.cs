@@ -63,8 +63,8 @@ namespace Valmebex.Ux.Parts.Forms
         }
 
         /// <summary>
-        /// Returns false only when validation fails; exceptions are traced and still end with true
-        /// and DialogResult.OK, so a failed save does not block closing.
+        /// Returns false when validation fails or an exception is thrown; exceptions are traced,
+        /// so a failed save blocks closing.
         /// </summary>
         public override bool IsOkayToContinue(ref DialogResult result)
         {
@@ -93,6 +93,7 @@ namespace Valmebex.Ux.Parts.Forms
                         Tm.TraceFm,
                         ex
                     );
+                retVal = false;
             }
 
             return retVal;
@@ -346,6 +347,7 @@ namespace Valmebex.Ux.Parts.Forms
                         Tm.TraceFm,
                         ex
                     );
+                throw;
             }
 
             Tm.TraceReturn(Tm.TraceFm);
