@@ -123,8 +123,8 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
         }
 
         /// <summary>
-        /// This returns false only when the custom values fail validation. An exception while
-        /// saving is traced, and the wizard still continues. If the page was never initialized,
+        /// This returns false when the custom values fail validation. An exception while
+        /// saving is traced, and the wizard stays on this page. If the page was never initialized,
         /// nothing is saved.
         /// </summary>
         public override async System.Threading.Tasks.Task<bool> IsOkayToContinueAsync()
@@ -174,6 +174,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                isOkayToContinue = false;
             }
             Tm.TraceReturn(Tm.TraceFm);
             return isOkayToContinue;
@@ -325,6 +326,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
             Cursor.Current = Cursors.WaitCursor;
             panelCustomConfiguration.Visible = radioButtonUseCustomConfiguration.Checked;
             RefreshServiceList();
+            validateTextboxValues();
         }
 
         private void dataGridViewExistingServices_SelectionChanged(object sender, EventArgs e)
@@ -451,8 +453,8 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
         }
 
         /// <summary>
-        /// Next is enabled or disabled only in custom mode. In default mode the button state is
-        /// left unchanged. The checks short-circuit, so a failing field skips the later checks. The
+        /// Next is enabled or disabled in custom mode. In default mode Next is
+        /// enabled. The checks short-circuit, so a failing field skips the later checks. The
         /// port message is discarded here because the text box handlers already show it.
         /// </summary>
         private void validateTextboxValues()
@@ -483,6 +485,10 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
                             WizardForm.SetButtons(WizardFormBase.WizardButtonsState.Middle);
                         }
                     }
+                }
+                else if (WizardForm != null)
+                {
+                    WizardForm.SetButtons(WizardFormBase.WizardButtonsState.Middle);
                 }
             }
             catch (Exception ex)
