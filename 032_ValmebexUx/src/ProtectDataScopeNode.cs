@@ -20,9 +20,18 @@ namespace Valmebex.Ux
        public ProtectDataScopeNode()
         {
             this.DisplayName = FmString.ProtectAndRecoverData;
-            // The children are built as soon as the node is created.
-            this.RefreshChildNodes();
+            // The children are built when the node is first expanded, once it is attached to the snap-in.
+            if (this.SnapIn != null)
+            {
+                this.RefreshChildNodes();
+            }
         }
+
+       protected override void OnExpand(AsyncStatus status)
+       {
+           base.OnExpand(status);
+           this.RefreshChildNodes();
+       }
 
        public void RefreshChildNodes()
        {
