@@ -267,6 +267,7 @@ namespace Valmebex.Ux.TracesAndLogs
             {
                 _fileName = filename;
                 FullPath = filename;
+                _dirty = false;
                 HandleControls();
             }
         }
@@ -369,7 +370,7 @@ namespace Valmebex.Ux.TracesAndLogs
                     // trace errors
                     rc = -1;
                     Tm.TraceError(Tm.TraceFm, -1, "SaveFileContentAsync failed RC={0}: {1}", -1, errors);
-                    richTextBoxRichTextEditor.Text = string.Format("Error: File {0} on computer {1} could not be read. Reason: {2}\n", filePath, IComputer.Name, errors);
+                    MessageBox.Show(string.Format("Error: File {0} on computer {1} could not be saved. Reason: {2}\n", filePath, IComputer.Name, errors));
                 }
                 else
                 {
@@ -381,7 +382,8 @@ namespace Valmebex.Ux.TracesAndLogs
             }
             catch (Exception e)
             {
-                richTextBoxRichTextEditor.Text = string.Format("Error: File {0} on computer {1} could not be read. Reason: {2}\n", filePath, IComputer.Name, e.Message);
+                rc = -1;
+                MessageBox.Show(string.Format("Error: File {0} on computer {1} could not be saved. Reason: {2}\n", filePath, IComputer.Name, e.Message));
             }
             Tm.TraceReturn(Tm.TraceFm);
             return rc;
@@ -412,7 +414,8 @@ namespace Valmebex.Ux.TracesAndLogs
                     // Otherwise load file content with no encoding
                     fileContent = await LoadFileContentAsync(filename, null);
                 }
-                richTextBoxRichTextEditor.Text = fileContent;
+                if (fileContent != null)
+                    richTextBoxRichTextEditor.Text = fileContent;
                 // Null content is the failure signal. An empty file yields an empty string and is
                 // still treated as loaded.
                 fileNotFound = (fileContent == null);
@@ -426,8 +429,9 @@ namespace Valmebex.Ux.TracesAndLogs
             {
                 _fileName = filename;
                 FullPath = filename;
-                HandleControls();
             }
+            _dirty = false;
+            HandleControls();
         }
         #endregion
 
@@ -570,7 +574,7 @@ namespace Valmebex.Ux.TracesAndLogs
             {
                 Tm.TraceException(Tm.TraceFm, ex);
                 // Without a computer the message names this machine.
-                richTextBoxRichTextEditor.Text = string.Format("Error: File {0} on computer {1} could not be saved. Reason: {2}\n", FullPath, IComputer != null ? IComputer.Name : Environment.MachineName, ex.Message);
+                MessageBox.Show(string.Format("Error: File {0} on computer {1} could not be saved. Reason: {2}\n", FullPath, IComputer != null ? IComputer.Name : Environment.MachineName, ex.Message));
             }
             HandleControls();
         }
