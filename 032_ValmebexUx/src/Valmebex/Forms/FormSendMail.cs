@@ -191,11 +191,13 @@ namespace Valmebex.Forms
                         attachments.Add(item.Text);
                     }
 
-                    mailStatus = await Task<string>.Run(() => SendMail(this.textBoxTo.Text, this.textBoxCc.Text, this.textBoxBcc.Text, this.textBoxSubject.Text, this.richTextBoxBody.Text, attachments));
+                    string to = this.textBoxTo.Text, cc = this.textBoxCc.Text, bcc = this.textBoxBcc.Text, subject = this.textBoxSubject.Text, body = this.richTextBoxBody.Text;
+                    mailStatus = await Task<string>.Run(() => SendMail(to, cc, bcc, subject, body, attachments));
                 }
                 catch (Exception ex)
                 {
                     Tm.TraceException(Tm.TraceFm, ex);
+                    mailStatus = ex.Message;
                 }
 
                 // A null or empty status counts as success. Any other text is shown as the error.
@@ -212,7 +214,7 @@ namespace Valmebex.Forms
 
         /// <summary>
         /// Runs on a worker thread. Settings are read at send time, so changes made through the
-        /// settings dialog apply to the next send. Exceptions are only traced here.
+        /// settings dialog apply to the next send. Exceptions are traced and their message returned.
         /// </summary>
         private string SendMail(string to, string cc, string bcc, string subject, string body, List<string> attachments)
         {
@@ -245,6 +247,7 @@ namespace Valmebex.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                result = ex.Message;
             }
 
             return result;
