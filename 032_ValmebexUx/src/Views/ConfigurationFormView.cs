@@ -28,7 +28,15 @@ namespace Valmebex.Ux.Views
 
             // The view's control must be a ConfigurationControl, or this cast throws.
             _selectionControl = (ConfigurationControl)this.Control;
-            await this.RefreshAsync();
+            try
+            {
+                await this.RefreshAsync();
+            }
+            catch (Exception ex)
+            {
+                Tm.TraceInformation(Tm.TraceFm, "Loading configuration information failed: {0}", ex);
+                MessageBox.Show(ex.Message);
+            }
         }
 
         protected async System.Threading.Tasks.Task RefreshAsync()
