@@ -25,10 +25,10 @@ namespace Valmebex.Ux.Views
         private ReportingControl _reportView = null;
         private SelectableItemsControl _commandView = null;
         /// <summary>
-        /// Shared by every instance of this control and keyed by computer name. Item1 is true when
+        /// Keyed by computer name. Item1 is true when
         /// the computer belongs to this group. Item2 is true when it is ticked in the action pane.
         /// </summary>
-        static Dictionary<string, Tuple<bool, bool>> _computers = new Dictionary<string, Tuple<bool, bool>>();
+        Dictionary<string, Tuple<bool, bool>> _computers = new Dictionary<string, Tuple<bool, bool>>();
 
 		// Indexes of the tabs in the group views
 		public const int tabGroupDashboard = 0;
@@ -164,10 +164,11 @@ namespace Valmebex.Ux.Views
             }
 
             List<TvComputerNode> xnList = Parts.Root.ScopeNodeManager.GetComputerNodes();
+            _computers.Clear();
             foreach (TvComputerNode xn in xnList)
             {
                 // Every computer starts ticked if it is in the group and unticked otherwise.
-                // Existing keys are overwritten, not cleared first, so any user ticks are reset.
+                // The map is cleared first, so any user ticks are reset.
                 if (groupComputerList.Contains(xn.ComputerName))
                 {
                     _computers[xn.ComputerName] = Tuple.Create(true, true);
