@@ -1347,8 +1347,8 @@ namespace Valmebex.Ux.Views
 
 
 
-                                // The not-found branch can run on more than one pass of the outer
-                                // loop. Adding the same node to a second parent makes
+                                // The not-found branch adds the node once and then ends the walk,
+                                // since adding the same node to a second parent makes
                                 // TreeNodeCollection.Add throw, and this method has no catch.
                                 if (!foundPath)
 
@@ -1357,6 +1357,8 @@ namespace Valmebex.Ux.Views
                                     // bad!!, cannot found the correct path for a folder!..
 
                                     parentNode.Nodes.Add(node);
+
+                                    break;
 
                                 }
 
