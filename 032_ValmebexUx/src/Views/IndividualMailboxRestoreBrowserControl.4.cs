@@ -412,8 +412,8 @@ namespace Valmebex.Ux.Views
         private async void DestinationDragDrop(object sender, DragEventArgs e)
         {
             // Get target Folder
-            TreeNode draggedNode = e.Data.GetData(typeof(TreeNode)) as TreeNode;
-            IMRTreeFolder imrTreeFolder = (draggedNode == null) ? null : (draggedNode.Tag as IMRTreeFolder);
+            TreeNode dropNode = GetTreeNodeUnderCursor(new Point(e.X, e.Y), sender as TreeView);
+            IMRTreeFolder imrTreeFolder = (dropNode == null) ? null : (dropNode.Tag as IMRTreeFolder);
             string targetsubfolderPath = (imrTreeFolder == null) ? string.Empty : imrTreeFolder.Folder.Mailbox.MailboxType + imrTreeFolder.Folder.Mailbox.GetHashCode() + string.Format(@"\{0}", imrTreeFolder.Folder.Path);
 
             bool hasPath = false;
@@ -744,7 +744,7 @@ namespace Valmebex.Ux.Views
 
                                         if (destMbFolder.Messages != null)
                                         {
-                                            destMbFolder.Messages = new List<Message>();
+                                            destMbFolder.Messages = null;
                                         }
                                         refreshTimer.Enabled = true;
                                         refreshTimer.Tag = destNodeTemp;
