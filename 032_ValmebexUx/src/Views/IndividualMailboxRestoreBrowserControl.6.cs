@@ -166,13 +166,11 @@ namespace Valmebex.Ux.Views
                             TreeNode parentNode = root;
                             bool found = false;
 
-                            // Walks the path one segment at a time from the root, descending into
-                            // the child whose text matches the segment exactly (ordinal,
-                            // case-sensitive CompareTo). When a segment has no match, the new node
-                            // is added under the deepest node reached so far and the walk goes on
-                            // from there, so the node can be added more than once if several
-                            // segments are missing.
-                            for (int i = 0; i < folderArray.Length; i++)
+                            // Walks the ancestor segments one at a time from the root, descending
+                            // into the child whose text matches the segment exactly (ordinal,
+                            // case-sensitive CompareTo). When a segment has no match, the walk
+                            // stops and the new node is added once under the deepest node reached.
+                            for (int i = 0; i < folderArray.Length - 1; i++)
                             {
                                 found = false;
                                 // Scans children from last to first, so when two siblings share a
@@ -190,9 +188,10 @@ namespace Valmebex.Ux.Views
 
                                 if (!found)
                                 {
-                                    parentNode.Nodes.Add(node);
+                                    break;
                                 }
                             }
+                            parentNode.Nodes.Add(node);
                         }
                     }
                 }
@@ -629,9 +628,8 @@ namespace Valmebex.Ux.Views
                 bool isSMTP = true;
                 bool isMessageLoaded = false;
 
-                // Assumes the selected source tree node is a folder whenever grid rows are
-                // selected; a mailbox node here would throw on the null cast.
-                Mailbox box = (sourceTreeView.SelectedNode.Tag as IMRTreeFolder).Folder.Mailbox;
+                // The mailbox is null when the selected source tree node is not a folder.
+                Mailbox box = (sourceTreeView.SelectedNode.Tag as IMRTreeFolder)?.Folder.Mailbox;
 
                 if (sourceDataGridView.SelectedRows.Count == 1)
                 {
