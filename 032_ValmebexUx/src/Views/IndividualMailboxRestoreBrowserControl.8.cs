@@ -119,7 +119,7 @@ namespace Valmebex.Ux.Views
                             updateCursor(true);
                             // The view is disabled while the background save runs so that no other
                             // action can start on the same data interface; it is enabled again
-                            // only after both awaits finish.
+                            // after both awaits finish, or when the save fails.
                             enableAndDisableView(false);
 
                             if (deleteFile)
@@ -138,7 +138,7 @@ namespace Valmebex.Ux.Views
 
                                     // Assumes the selected tree node is a folder, because messages
                                     // are listed only under folders; a null here throws and ends
-                                    // in the trace handler with the view still disabled.
+                                    // in the trace handler, which enables the view again.
                                     IMRTreeFolder folderTreeData = node.Tag as IMRTreeFolder;
 
                                     folder = folderTreeData.Folder;
@@ -174,6 +174,8 @@ namespace Valmebex.Ux.Views
             catch (Exception exception)
             {
                 Tm.TraceException(Tm.TraceFm, exception);
+                enableAndDisableView(true);
+                updateCursor(false);
             }
 
             Tm.TraceReturn(Tm.TraceFm);
@@ -348,7 +350,7 @@ namespace Valmebex.Ux.Views
                         // folder, so a later restore from the same folder reuses that list.
                         if (sourceFolder.Messages == null)
                         {
-                            sourceFolder.Messages = await Task.Run(() => this._mailDataInterface.GetMailboxMessages(destination, sourceFolder, this.Filter));
+                            sourceFolder.Messages = await Task.Run(() => this._mailDataInterface.GetMailboxMessages(mailbox, sourceFolder, this.Filter));
                         }
 
                         if (sourceFolder.Messages != null && sourceFolder.Messages.Count > 0)
