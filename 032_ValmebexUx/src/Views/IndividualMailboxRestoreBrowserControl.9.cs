@@ -144,12 +144,18 @@ namespace Valmebex.Ux.Views
                             this.updateCursor(true);
                             this.enableAndDisableView(false);
 
-                            List<MailboxFolder> filteredFolders = await Task.Run(() => this._mailDataInterface.GetMailboxFolders(source, Filter));
+                            List<MailboxFolder> filteredFolders;
+                            try
+                            {
+                                filteredFolders = await Task.Run(() => this._mailDataInterface.GetMailboxFolders(source, Filter));
+                            }
+                            finally
+                            {
+                                this.enableAndDisableView(true);
+                                this.updateCursor(false);
+                            }
 
                             source.Folders = filteredFolders;
-
-                            this.enableAndDisableView(true);
-                            this.updateCursor(false);
                             string errorMessage = string.Empty;
                             // The source tree is redrawn only when the load succeeded; a failure
                             // is traced and the empty-folder check below ends the drop.
