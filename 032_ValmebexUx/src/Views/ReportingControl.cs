@@ -32,6 +32,7 @@ namespace Valmebex.Ux.Views
         private FmFormView _reportingFormsView;
         private ActionsPaneItem[] _parentActionsPaneItems;
         private Microsoft.ManagementConsole.Action _actionRefresh;
+        private ActionSeparator _actionSeparator = new ActionSeparator();
         private bool _refreshInProgress;
         private CancellationTokenSource _cancelSource;
 
@@ -723,7 +724,7 @@ namespace Valmebex.Ux.Views
                 this.ClearLocalActionMenuItems();
 
                 // Separate out the added action pane items from the parent.
-                this._reportingFormsView.SelectionData.ActionsPaneItems.Insert(0, new ActionSeparator());
+                this._reportingFormsView.SelectionData.ActionsPaneItems.Insert(0, this._actionSeparator);
 
                 // Add the refresh action item.
                 this._reportingFormsView.SelectionData.ActionsPaneItems.Insert(0, this._actionRefresh);
@@ -762,6 +763,11 @@ namespace Valmebex.Ux.Views
                     this._reportingFormsView.SelectionData.ActionsPaneItems.Remove(actionItems);
                 }
             }
+
+            if (this._reportingFormsView.SelectionData.ActionsPaneItems.Contains(this._actionSeparator))
+            {
+                this._reportingFormsView.SelectionData.ActionsPaneItems.Remove(this._actionSeparator);
+            }
         }
 
         internal async Task HandleAction(string action)
@@ -769,6 +775,11 @@ namespace Valmebex.Ux.Views
             switch (action)
             {
                 case "Refresh":
+                    if (this._refreshInProgress)
+                    {
+                        break;
+                    }
+
                     // The tag is switched before the await, so a click made while the refresh is
                     // still running is handled as a cancel.
                     this._actionRefresh.Tag = "CancelRefresh";
