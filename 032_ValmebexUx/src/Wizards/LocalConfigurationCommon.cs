@@ -124,9 +124,9 @@ namespace Valmebex.Ux.Wizards
                 ImageIndex = (int)ImageIndex.Disk
             };
 
-            // Unlike the other two rows, this starts as true, so an unrecognised wizardType shows
-            // the file system as configured.
-            var configured = true;
+            // Like the other two rows, this starts as false, so an unrecognised wizardType shows
+            // the file system as not configured.
+            var configured = false;
 
             switch (wizardType.ToLower())
             {
