@@ -190,6 +190,7 @@ namespace Valmebex.Ux.Wizards
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
+                passed = false;
             }
 
             return passed;
