@@ -95,8 +95,12 @@ namespace Valmebex.Ux.Workloads.Common.Forms
             else
                 _tsdr.Visible = !_tsdr.Visible;
 
-            // Restore the original height every time
-            this.Height = _taskStatusDetailsDialogHeight;
+            // Grow to fit the visible section, otherwise restore the original height
+            Control section = ("Protect" == _taskStatusDetailsType) ? (Control)_tsdp : _tsdr;
+            if (section.Visible)
+                this.ClientSize = new Size(this.ClientSize.Width, section.Bottom);
+            else
+                this.Height = _taskStatusDetailsDialogHeight;
         }
 
         private void NlsAdjustments()
