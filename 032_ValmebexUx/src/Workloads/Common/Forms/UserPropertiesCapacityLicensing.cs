@@ -133,6 +133,8 @@ namespace Valmebex.Ux.Workloads.Common.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                canContinue = false;
+                FmPropertySheet.ApplyButtonEnabled = true;
             }
 
             return canContinue;
@@ -193,6 +195,8 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
                     // Get all values from the config file on disk.
                     ((IContext)fsContext).ConfigFile = Files.DpFileSystemCfgFile;
+                    fsContext.Credential = _psCredential;
+                    fsContext.ComputerName = _computerName;
                     IFsConfigFile fsCfg = fsCapMgr.GetFsConfig(fsContext);
                     // Success is judged by the context status, not by the returned object; the
                     // fields keep their old values when RC is not 0.
@@ -218,6 +222,8 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
                     // Get all values from the config file on disk.
                     ((IContext)excContext).ConfigFile = Files.DpExchangeCfgFile;
+                    excContext.Credential = _psCredential;
+                    excContext.ComputerName = _computerName;
                     IExcConfigFile excCfg = excCapMgr.GetTdpConfig(excContext);
                     if (excContext.Status.RC == 0)
                     {
@@ -241,6 +247,8 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
                     // Get all values from the config file on disk.
                     ((IContext)sqlContext).ConfigFile = Files.DpSqlCfgFile;
+                    sqlContext.Credential = _psCredential;
+                    sqlContext.ComputerName = _computerName;
                     List<ISqlCfgItem> sqlCfgList = sqlCapMgr.GetSqlCfgDataFromCfgFile(sqlContext);
                     if (sqlContext.Status.RC == 0)
                     {
