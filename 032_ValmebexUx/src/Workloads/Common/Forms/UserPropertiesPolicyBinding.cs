@@ -183,7 +183,11 @@ namespace Valmebex.Ux.Workloads.Common.Forms
             // Bindings are loaded only once, so later activations keep the user's unsaved edits.
             if (this._vssBindingInfo == null)
             {
-                await LoadVssBindingAsync();
+                if (!await LoadVssBindingAsync())
+                {
+                    this._vssBindingInfo = null;
+                    return;
+                }
             }
 
             // _componentList always starts with "*". A count of one means no components were
@@ -205,11 +209,11 @@ namespace Valmebex.Ux.Workloads.Common.Forms
         public async override Task<bool> IsOkayToContinueAsync()
         {
             // Any exception while saving is traced and reported as false, so the sheet does not
-            // continue.
+            // continue. Bindings that failed to load are not written back.
             bool okay = false;
             try
             {
-                okay = await SaveVssBindingAsync();
+                okay = this._vssBindingInfo == null || await SaveVssBindingAsync();
             }
             catch(Exception ex)
             {
@@ -865,7 +869,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
                     // For SQL, only bindings whose Server is "*" or this instance are shown. Every
                     // other binding is set aside in _reservedBinding so that SaveVssBindingAsync
                     // can write it back unchanged.
-                    _reservedBinding = new List<ITsmFcmVssBindingInfo>();
+                    _reservedBinding = _reservedBinding ?? new List<ITsmFcmVssBindingInfo>();
 
                     foreach (ITsmFcmVssBindingInfo _vssBindingInfoItem in _vssBindingInfo)
                     {
@@ -1050,9 +1054,8 @@ namespace Valmebex.Ux.Workloads.Common.Forms
 
                 List<ErrorRecord> errors = results.Item2;
 
-                // Any error record discards every returned object. _vssBindingInfo is still a
-                // non-null empty list, so InitializePageAsync will not reload it on later
-                // activations.
+                // Any error record discards every returned object. InitializePageAsync then
+                // discards the list, so a later activation loads it again.
                 if (errors.Count == 0)
                 {
                     List<TsmFcmVssBindingInfo> item = _ps.GetBaseObjectList<TsmFcmVssBindingInfo>(results.Item1);
@@ -1199,9 +1202,8 @@ namespace Valmebex.Ux.Workloads.Common.Forms
         {
             // handle dataGridView rows
             string policy;
-            // This requires at least one policy in _policyList; _policyList[0] is read when
-            // STANDARD is absent.
-            if (_policyList.Contains("STANDARD"))
+            // _policyList[0] is read only when STANDARD is absent and the list is not empty.
+            if (_policyList.Contains("STANDARD") || _policyList.Count == 0)
             {
                 policy = "STANDARD";
             }
