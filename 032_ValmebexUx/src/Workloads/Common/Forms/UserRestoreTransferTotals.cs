@@ -19,7 +19,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
         private WorkloadTask _myItem;
 
         /// <summary>
-        ///   Our task status information.  May be null if task failed to
+        ///   Our task status information.  Holds a placeholder if task failed to
         ///   initialize at the agent and had no totals available to report.
         /// </summary>
         private WorkloadTaskStatus      _myStatus;
@@ -55,12 +55,12 @@ namespace Valmebex.Ux.Workloads.Common.Forms
         /// <param name="item">WorkloadTask that owns this list.</param>
         public UserRestoreTransferTotals(WorkloadTask item)
         {
-            // Only a null task gets a placeholder. A task's ProgressInformationDetails is stored
-            // as it is.
+            // A null task, or a task whose ProgressInformationDetails is null, gets a
+            // placeholder.
             if ( null != item )
             {
                 _myItem   = item;
-                _myStatus = item.ProgressInformationDetails;
+                _myStatus = item.ProgressInformationDetails ?? new WorkloadTaskStatus();
             }
             else
             {
