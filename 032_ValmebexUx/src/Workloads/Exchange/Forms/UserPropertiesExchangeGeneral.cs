@@ -136,7 +136,8 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         private void InitializePage()
         {
             TsmData myTask = new TsmData();
-            myTask.NodeInstanceId = this.FmPropertySheet.MyComputerScopeNode.NodeInstanceId;
+            if (null != this.FmPropertySheet.MyComputerScopeNode)
+                myTask.NodeInstanceId = this.FmPropertySheet.MyComputerScopeNode.NodeInstanceId;
            
             IExcContext context = new ExcContext();
             myTask.Context = context;
@@ -394,7 +395,8 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         private void ExitPage()
         {
             TsmData myTask = new TsmData();
-            myTask.NodeInstanceId = this.FmPropertySheet.MyComputerScopeNode.NodeInstanceId;
+            if (null != this.FmPropertySheet.MyComputerScopeNode)
+                myTask.NodeInstanceId = this.FmPropertySheet.MyComputerScopeNode.NodeInstanceId;
 
             IExcContext context = new ExcContext();
             myTask.Context = context;
