@@ -427,6 +427,11 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 IStatus status = await Task<IStatus>.Run(() => this._dcr.SetRegistryValue(out result, ref parameters, this._computerName, this._psCredential));
                 Tm.TraceInformation(
                     Tm.TraceFm, "Set the folder path '{0}' to computer '{1}'. RC: '{2}' Message: '{3}'", result, this._computerName, status.RC, status.Messages.ToArray());
+                if (result)
+                {
+                    this._rpcHttpProxyMap = newString;
+                }
+
                 Tm.TraceReturn(Tm.TraceFm);
             }
 
