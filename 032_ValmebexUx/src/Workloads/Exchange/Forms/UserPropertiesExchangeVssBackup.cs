@@ -178,6 +178,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
       catch (Exception e)
       {
         Tm.TraceException(Tm.TraceFm, e);
+        FmPropertySheet.EndAsyncOperation();
       }
 
       Tm.TraceReturn(Tm.TraceFm);
@@ -420,6 +421,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
     private async Task<bool> SavePageCfgDataAsync(TsmData tsmData)
     {
       bool canContinue = false;
+      bool operationStarted = false;
       try
       {
         // Comparisons ignore case, and text boxes are compared untrimmed but saved trimmed. For
@@ -501,6 +503,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             string message = string.Empty;
 
             FmPropertySheet.StartAsyncOperation(Valmebex.Resources.Messages.FmString.SavingConfigurationInformation);
+            operationStarted = true;
 
             await Task.Run(() => cmfs.SetTdpConfig(excContext, cfgFile));
 
@@ -520,6 +523,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             textBoxMessage.Text = message;
             textBoxMessage.Refresh();
 
+            operationStarted = false;
             FmPropertySheet.EndAsyncOperation();
           }
         }
@@ -527,6 +531,12 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
       catch (Exception e)
       {
         Tm.TraceException(Tm.TraceFm, e);
+        textBoxMessage.Text = e.Message;
+        textBoxMessage.Refresh();
+        if (operationStarted)
+        {
+          FmPropertySheet.EndAsyncOperation();
+        }
       }
 
       Tm.TraceReturn(Tm.TraceFm);
