@@ -196,7 +196,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             {
                 // Only the folder must exist; the log file itself may be new.
                 string folder = Path.GetDirectoryName(this.textBoxFileName.Text);
-                if (!Directory.Exists(folder))
+                if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
                 {
                     string message = string.Format(Valmebex.Resources.Messages.FmString.InvalidFilename, this.textBoxFileName.Text);
                     errorProvider1.SetError(this.textBoxFileName, message);
@@ -207,8 +207,12 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     this.errorProvider1.SetError(this.textBoxFileName, string.Empty);
                 }
             }
-            // The days field is validated even when pruning is unchecked and the box is disabled.
-            if (errorHandler.ValidateNotNullOrEmpty(this.errorProvider1, this.textBoxDaysKeep))
+            // The days field is validated only when pruning is checked.
+            if (!this.checkBoxPruneFiles.Checked)
+            {
+                this.errorProvider1.SetError(this.textBoxDaysKeep, string.Empty);
+            }
+            else if (errorHandler.ValidateNotNullOrEmpty(this.errorProvider1, this.textBoxDaysKeep))
             {
                 int number;
                 // Only parsing is checked here, not the range of the number.
@@ -422,7 +426,7 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 // both are null.
                 IFsContext fsContext = new FsContext
                 {
-                    LogFile = this.textBoxFileName.Text,
+                    LogFile = logFile,
                     LogRetentionDays = LogRetentionDays,
                     TraceFile = Settings.Default.FsTraceEnableDp ? StringUtils.Quoted(Files.TraceFileFs) : null,
                     TraceFlags = Settings.Default.FsTraceEnableDp ? Settings.Default.FsTraceFlags : null,
