@@ -224,7 +224,15 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
 
             // ConfigureAwait(false) lets the rest of this method run on a pool thread. That part
             // only assigns fields and traces, and touches no controls.
-            IFsConfigFile file = await Task.Run(func).ConfigureAwait(false);
+            IFsConfigFile file = null;
+            try
+            {
+               file = await Task.Run(func).ConfigureAwait(false);
+            }
+            catch (System.Exception e)
+            {
+               Tm.TraceException(Tm.TraceFm, e);
+            }
             fsConfigFile = file;
          }
 
