@@ -1616,7 +1616,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
 						foreach (DataGridViewRow row in fileSystemRestoreItemDataGridView.Rows) {
 							try {
 								fsBackup = row.DataBoundItem as FsBackup;
-								if ((fsBackup != null) && (String.IsNullOrEmpty(fsBackup.ObjectName))) {
+								if ((fsBackup != null) && (String.Equals(fsBackup.ObjectName, mountItem.ObjectId))) {
 									fsBackup.MountOrUnmountInProgress = false;
 								}
 							} catch (Exception ex) {
