@@ -138,7 +138,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             // The offset is fetched only after the configuration loads. The display is filled
             // either way, so defaults show after a failed load.
             if (b == true)
-                b = await GetUtcOffset();
+                await GetUtcOffset();
 
             PopulateDisplayUpdateUI();
 
