@@ -181,6 +181,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
             Tm.TraceReturn(Tm.TraceFm);
             return rc;
@@ -418,6 +419,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
         private async Task<bool> SavePageCfgDataAsync(TsmData tsmData)
         {
             bool rc = false;
+            bool operationStarted = false;
 
             // The save runs only if one of the four values differs from what was loaded.
             // Comparisons ignore case, so changing only the case of a node name writes nothing.
@@ -489,6 +491,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                             context.ConfigFile = Files.DpFileSystemCfgFile;
                         }
                         FmPropertySheet.StartAsyncOperation(FmString.SavingConfigurationInformation);
+                        operationStarted = true;
                         // SetFsConfig also runs on a pool thread. The status is read back on the
                         // UI thread.
                         IFsStatus status = await Task<IFsStatus>.Run(() =>
@@ -502,6 +505,10 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                         {
                             message = "";
                             rc = true;
+                            _destination = comboBoxDestination.SelectedItem.ToString();
+                            _localNodeName = textBoxLocalNodeName.Text;
+                            _remoteNodeName = textBoxRemoteNodeName.Text;
+                            _jitEnabled = config.JITEnabled;
                         }
                         else
                         {
@@ -510,6 +517,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                         }
                         textBoxMessage.Text = message;
                         textBoxMessage.Refresh();
+                        operationStarted = false;
                         FmPropertySheet.EndAsyncOperation();
                     }
                 }
@@ -522,6 +530,10 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                if (operationStarted)
+                {
+                    FmPropertySheet.EndAsyncOperation();
+                }
             }
 
             Tm.TraceReturn(Tm.TraceFm);
