@@ -169,11 +169,15 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 if (String.IsNullOrEmpty(folder))
                 {
                     msg = FmString.AnEmptyNtfsFolderIsRequired;
+                    MessageHandler.DisplayError(msg, null);
+                    this.textBoxFolder.Focus();
                 }
                 else if (MountPointsInUse != null && MountPointsInUse.Contains(folder.ToLowerInvariant()))
                 {
                     //Mount Point already used
                     msg = String.Format(FmString.MountPointInUse, folder);
+                    MessageHandler.DisplayError(msg, null);
+                    this.textBoxFolder.Focus();
                 }
                 else
                 {
@@ -272,9 +276,11 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                                 }
                             }
                         }
-                        else
+                        else if (String.IsNullOrEmpty(msg))
                         {
                             msg = String.Format(FmString.TheFolderDoesNotExist, folder);
+                            MessageHandler.DisplayError(msg, null);
+                            this.textBoxFolder.Focus();
                         }
                     }
                     else
@@ -300,6 +306,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         if (di == null || !di.Exists)
                         {
                             msg = String.Format(FmString.TheFolderDoesNotExist, folder);
+                            MessageHandler.DisplayError(msg, null);
+                            this.textBoxFolder.Focus();
                         }
                         else
                         {
