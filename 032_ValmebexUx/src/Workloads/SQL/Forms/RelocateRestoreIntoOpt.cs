@@ -563,7 +563,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         /// </summary>
         private void SelectPath(TextBox textboxPath)
         {
-            if (_computer.IsLocalComputer)
+            if (_computer != null && _computer.IsLocalComputer)
             {
                 FolderBrowserDialog folder = new FolderBrowserDialog();
                 folder.RootFolder = Environment.SpecialFolder.Desktop;
@@ -607,7 +607,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         {
             // Column 2 is PhysicalName. A click there browses for the PhysicalPath in column 1 of
             // the same row (designer order is LogicName, PhysicalPath, PhysicalName).
-            if (e.ColumnIndex == 2)
+            if (e.ColumnIndex == 2 && e.RowIndex >= 0)
             {
                 DataGridViewCell cell = dataGridViewfilesLegacy[e.ColumnIndex - 1, e.RowIndex] as DataGridViewCell;
                 String strpath = cell.Value as string;
