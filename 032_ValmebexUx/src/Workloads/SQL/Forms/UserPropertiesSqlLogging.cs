@@ -471,6 +471,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                             if (iRC == 0)
                             {
                                 retVal = true;
+                                _logFileName = textBoxFileName.Text.Trim();
+                                _logPrune = (checkBoxPruneFiles.Checked) ? textBoxDaysKeep.Text.Trim() : "No";
                             }
                             else
                             {
