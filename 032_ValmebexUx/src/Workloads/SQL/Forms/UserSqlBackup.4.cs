@@ -646,11 +646,13 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     // decides for all. The list is never empty here, because every handler returns
                     // early on an empty selection.
                     SqlSettingConstants.BackupType token = sqlData.Context.BackupComponentOptionlst[0].BackupType;
-                    if (token == SqlSettingConstants.BackupType.SET)
+                    if (token == SqlSettingConstants.BackupType.SET ||
+                        token == SqlSettingConstants.BackupType.GROUP ||
+                        token == SqlSettingConstants.BackupType.FILE)
                     {
-                        // Set backups carry one options entry per database, each with its own
-                        // filegroup and file lists, so they go through the group, file and set
-                        // entry point. Every other type uses the database item call.
+                        // Group, file and set backups carry one options entry per database, each
+                        // with its own filegroup and file lists, so they go through the group, file
+                        // and set entry point. Every other type uses the database item call.
                         capabilityManager.BackupSqlDbGroupFileSetItems(sqlData.Context);
                     }
                     else
@@ -664,6 +666,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                MessageHandler.DisplayError(ex.Message, FmString.Backup);
             }
 
             Tm.TraceReturn(Tm.TraceFm);
