@@ -472,7 +472,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
             // Each item is matched by its config name alone, so an unknown name is ignored and a
             // repeated name overwrites the earlier value in the order the items arrive.
-            foreach (ISqlCfgItem item in results)
+            foreach (ISqlCfgItem item in results ?? new List<ISqlCfgItem>())
             {
                 if (item.ConfigName == SqlSettingConstants.SQLSERVER)
                 {
@@ -862,7 +862,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     ICapabilityManagerSql sqlClient = CapabilityManagerSqlFactory.Create();
                     sqlClient.TraceMMC = TraceCallback;
                     // Cancel is enabled only while the backup call runs and disabled after it
-                    // returns normally.
+                    // returns or throws.
                     EnableCancel(sqlClient);
 
                     // Only the first component's backup type chooses the path, so all components
@@ -881,12 +881,15 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                             break;
                     }
 
-                    // An exception jumps past this line to the catch, which only traces it.
+                    // An exception jumps past this line to the catch, which traces it, marks the
+                    // task failed and disables cancel.
                     DisableCancel();
                 }
                 catch (Exception ex)
                 {
                     Tm.TraceException(Tm.TraceFm, ex);
+                    data.Context.Status = new SqlStatus { RC = -1, Messages = { ex.Message } };
+                    DisableCancel();
                 }
             }
 
