@@ -56,6 +56,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms {
 			} else {
 
 				// get sqlcfg from remote server
+				try {
 				await Task.Run(delegate {
 
 					SqlContext rtctx = new SqlContext();
@@ -91,6 +92,9 @@ namespace Valmebex.Ux.Workloads.SQL.Forms {
 					});
 					sqlChecksum = sqlcfg != null ? sqlcfg.ConfigValue : String.Empty;
 				}).ConfigureAwait(false);
+				} catch (Exception exc) {
+					Tm.TraceException(Tm.TraceFm, exc);
+				}
 			}
 
 			try {
