@@ -237,9 +237,9 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         }
                     }
 
-                    // A failure on the last item leaves rt nonzero, and then no task is submitted
-                    // even if earlier items succeeded.
-                    if (rt == 0 && restoreItems.Count > 0)
+                    // Items whose context could not be built were removed above, so a task is
+                    // submitted for whatever items remain.
+                    if (restoreItems.Count > 0)
                         rt = GenerateWorkLoadTaskForRestore(p, restoreItems, restorePitBackupOptionlst, legacyStatusOp);
                 }
             }
