@@ -197,6 +197,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             catch (Exception ex)
             {
                 Valmebex.Diagnostics.Tracing.Tm.TraceException(Valmebex.Diagnostics.Tracing.Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
 
             Valmebex.Diagnostics.Tracing.Tm.TraceReturn(Valmebex.Diagnostics.Tracing.Tm.TraceFm);
@@ -583,6 +584,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         }
 
                         FmPropertySheet.StartAsyncOperation(Valmebex.Resources.Messages.FmString.SavingConfigurationInformation);
+                        try
+                        {
 
                         // The write runs on a worker thread so the console stays responsive. Zero
                         // means success; otherwise the status messages are shown in red.
@@ -602,7 +605,11 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         }
                         textBoxMessage.Text = message;
                         textBoxMessage.Refresh();
-                        FmPropertySheet.EndAsyncOperation();
+                        }
+                        finally
+                        {
+                            FmPropertySheet.EndAsyncOperation();
+                        }
                     }
                 }
             }
