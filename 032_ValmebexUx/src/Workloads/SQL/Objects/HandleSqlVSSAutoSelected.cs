@@ -36,7 +36,7 @@ namespace Valmebex.Ux.Workloads.SQL.Objects
          */
         public void AddOriItems(ISqlRestoreItem item)
         {
-            if (item.BackupMethod == TDPBackupMethod.BM_VSS_BACKUP || item.BackupMethod == TDPBackupMethod.BM_VSS_COPY_FULL)
+            if (item.BackupMethod == TDPBackupMethod.BM_VSS_BACKUP || item.BackupMethod == TDPBackupMethod.BM_VSS_COPY_FULL || item.BackupMethod == TDPBackupMethod.BM_VSS_INCREMENTAL)
             {
                 _OriItemsList.Add(item);
             }
@@ -165,8 +165,8 @@ namespace Valmebex.Ux.Workloads.SQL.Objects
                 //完整备份 VSS_BACKUP VSS_COPY_FULL
                 case TDPBackupMethod.BM_VSS_COPY_FULL:
                 case TDPBackupMethod.BM_VSS_BACKUP:
-                    // A full backup clears every incremental in its database range; the full
-                    // backup itself is neither marked nor cleared here.
+                    // A full backup clears every incremental in its database range; the selected
+                    // full backup itself is marked.
                     for (int i = range.nBeginIndex; i <= range.nEndIndex; i++)
                     {
                         if (pairlst[i].Key.BackupMethod == TDPBackupMethod.BM_VSS_INCREMENTAL)
@@ -181,6 +181,7 @@ namespace Valmebex.Ux.Workloads.SQL.Objects
                             }
                         }
                     }
+                    _tempArray[nFindIndex] = true;
                     break;
                 //增量备份 VSS_INCREMENTAL
                 case TDPBackupMethod.BM_VSS_INCREMENTAL:
