@@ -1220,8 +1220,11 @@ namespace DpExcEngine
                     rc = 0;
 
                     // call native, convert output to expected type
-                    rc = ProcessCommand (list.ToArray(), ptr);
-                    TraceMmc(string.Format("{0} Initialize() returned rc = {1}", "GetTdpConfig", rc)); 
+                    if (context.GetCommandOnly == false)
+                    {
+                        rc = ProcessCommand (list.ToArray(), ptr);
+                        TraceMmc(string.Format("{0} Initialize() returned rc = {1}", "GetTdpConfig", rc)); 
+                    }
 
                     status.Messages = ptr->GetMessages();
                     status.RC = rc;
