@@ -108,6 +108,6 @@ internal partial class Module1
 
 	internal unsafe static void PrintMessage(TdpExcApi* api, sbyte* buffer)
 	{
-		printf(buffer);
+		Console.Write(new string(buffer));
 	}
 }
