@@ -320,17 +320,17 @@ namespace IBM.Taltavel.TSM.Cmdlets.FileSystem
                     if (psObject != null)
                     {
                         FcmFsConfiguration fcmFsConfigurationItem = psObject.ImmediateBaseObject as FcmFsConfiguration;
-                        if (fcmFsConfigurationItem != null)
+                        if (psObject.ImmediateBaseObject != null)
                         {
                             // The switch matches on the full runtime type name, so renaming or
                             // moving either class silently stops that case from matching.
-                            string objectType = fcmFsConfigurationItem.GetType().ToString();
+                            string objectType = psObject.ImmediateBaseObject.GetType().ToString();
                             switch (objectType)
                             {
                                 case "Capability.Implementations.FileSystem.FsConfigFile":
-                                    // This casts InputObject itself and not the unwrapped base
-                                    // object, so the result comes from the PSObject wrapper.
-                                    cfgFile = InputObject as FsConfigFile;
+                                    // This casts the unwrapped base object, not the PSObject
+                                    // wrapper.
+                                    cfgFile = psObject.ImmediateBaseObject as FsConfigFile;
                                     break;
                                 case "IBM.Taltavel.TSM.Cmdlets.FileSystem.FcmFsConfiguration":
                                     // A piped FcmFsConfiguration, such as Get-FcmFsConfig output,
@@ -377,10 +377,15 @@ namespace IBM.Taltavel.TSM.Cmdlets.FileSystem
                 // The file is saved to the resolved path even when the configuration came from
                 // piped input.
                 bool bSaved = util.Save(fileSystemCfgFilePath, cfgFile);
-                // A failed save is reported only through verbose output and is not raised as an
+                // A failed save is reported through verbose output and as a non-terminating
                 // error.
                 WriteVerbose(String.Format("Configuration {0} saved to config file: {1}", (bSaved) ? "Was" : "Was not", fileSystemCfgFilePath));
-                if (Passthru.IsPresent)
+                if (!bSaved)
+                {
+                    Exception saveEx = new Exception(string.Format(FmString.CouldNotProcess, fileSystemCfgFilePath));
+                    WriteError(new ErrorRecord(saveEx, cmdletName, ErrorCategory.WriteError, ConfigFile));
+                }
+                else if (Passthru.IsPresent)
                 {
                     // With Passthru the written object is the FsConfigFile itself, not an
                     // FcmFsConfiguration.
