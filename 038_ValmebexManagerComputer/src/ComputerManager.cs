@@ -385,8 +385,8 @@ namespace Valmebex.Manager.Computer
                             var peerNames = from el in root.Element("PossiblePeers").Descendants("PossiblePeer")
                                         select el.Attribute("Name").Value;
                             // This query is not scoped to a capability: it gathers prerequisite
-                            // Ids from every Capability in the file, and each Capability below
-                            // receives that same combined list.
+                            // Ids from every Capability in the file. Each Capability below reads
+                            // only its own prerequisites.
                             var prerequisites = from el in root.Element("Capabilities").Descendants("Capability").Descendants("prerequisites")
                                         select el.Attribute("Id").Value;
 
@@ -394,7 +394,8 @@ namespace Valmebex.Manager.Computer
                                             select new Capability
                                             {
                                                 Type = el.Attribute("Type").Value,
-                                                Prerequisites = prerequisites.ToList<string>()
+                                                Prerequisites = (from p in el.Descendants("prerequisites")
+                                                                 select p.Attribute("Id").Value).ToList<string>()
                                             };
                             List<ICapability> capabilityList = new List<ICapability>();
                             foreach (var item in capabilities)
@@ -419,7 +420,14 @@ namespace Valmebex.Manager.Computer
                                           select new global::Valmebex.Model.ActionType
                                           {
                                               Type = el.Attribute("Type").Value,
-                                              Actions = actionList
+                                              Actions = (from a in el.Descendants("Action")
+                                                         select (global::Valmebex.Model.IAction)new global::Valmebex.Model.Action
+                                                         {
+                                                             DisplayName = a.Attribute("DisplayName").Value,
+                                                             Description = a.Attribute("Description").Value,
+                                                             IconIndex = Convert.ToInt32(a.Attribute("IconIndex").Value),
+                                                             Key = a.Attribute("Key").Value
+                                                         }).ToList()
                                           };
                             List<global::Valmebex.Model.IActionType> actionTypeList = new List<global::Valmebex.Model.IActionType>();
                             foreach (var item in actionTypes)
