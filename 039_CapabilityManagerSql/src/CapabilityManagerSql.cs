@@ -494,9 +494,12 @@ namespace Capability.Manager.Sql
                     {                       
                         // Each line is split on every delimiter character, and only the first two
                         // parts are kept. A value that itself contains the delimiter is cut short.
-                        // A line without the delimiter throws IndexOutOfRangeException, which is
-                        // caught: parsing stops there and the items read so far are returned.
+                        // A line without the delimiter is skipped and parsing continues.
                         string[] str = file.Split(SqlSettingConstants.DELIMITER.ToCharArray()); 
+                        if (str.Length < 2)
+                        {
+                            continue;
+                        }
                         SqlCfgItem item = new SqlCfgItem();
                         item.ConfigName = str[0];
                         item.ConfigValue = str[1];
