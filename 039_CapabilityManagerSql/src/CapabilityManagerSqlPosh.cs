@@ -224,10 +224,10 @@ namespace Capability.Manager.Sql
 
                     break;
 
-                // This case also appends the FULL constant and always uses LEGACY to TSM. Only
-                // -DiffEstimate sets it apart from a full legacy backup on this command line.
+                // This case appends the DIFFFULL constant and always uses LEGACY to TSM, with
+                // -DiffEstimate added on this command line.
                 case SqlSettingConstants.BackupType.DIFFERENTIAL:
-                    cmdlet += SqlSettingConstants.FULL;
+                    cmdlet += SqlSettingConstants.DIFFFULL;
                     cmdlet += " -Backupmethod " + SqlSettingConstants.LEGACY;
                     cmdlet += " -BackupDestination " + SqlSettingConstants.TSM;
                     cmdlet += " -Stripes " + PsQuote(options.Stripes);
@@ -320,7 +320,7 @@ namespace Capability.Manager.Sql
                     break;
 
                 case SqlSettingConstants.BackupType.DIFFERENTIAL:
-                    cmdlet += SqlSettingConstants.FULL;
+                    cmdlet += SqlSettingConstants.DIFFFULL;
                     cmdlet += " -Backupmethod " + SqlSettingConstants.LEGACY;
                     cmdlet += " -BackupDestination " + SqlSettingConstants.TSM;
                     cmdlet += " -Stripes " + PsQuote(options.Stripes);
