@@ -181,6 +181,12 @@ namespace Tsm.Data
 
             }
 
+            // add the last row if the output did not end with a blank line
+            if (row.ItemArray.Length > 0 && row.ItemArray[0] != DBNull.Value)
+            {
+                dt.Rows.Add(row);
+            }
+
             return dt.Rows.Count;
         }
     }
