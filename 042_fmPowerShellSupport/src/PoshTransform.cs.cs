@@ -192,7 +192,7 @@ namespace fm.PowerShellSupport
                         {
                             theState = State.PROCESS_COLUMNS;
                             dr = dt.NewRow();
-                            firstCol = AddDataRecord(dr, line);
+                            firstCol = prevCol = AddDataRecord(dr, line);
                         }
                         break;
 
