@@ -86,8 +86,7 @@ namespace Dp.Client
 			// returns.
 			_selectWait.WaitOne();
 
-			// ReturnCode is only set to -1 on a start failure; the completion handlers record
-			// status text but leave ReturnCode unchanged.
+			// ReturnCode is set to -1 on a start failure, else to the command's exit status.
 			return this.ReturnCode;
 		}
 
@@ -184,6 +183,8 @@ namespace Dp.Client
 				this._status = "Completed";
 			else
 				this._status = args.StatusMessage;
+			// The monitor's Status is 1 only when it failed; otherwise the command's exit code is kept.
+			this.ReturnCode = args.Status != 0 ? args.Status : this._cm.ExitCode;
 			if (this._selectWait != null)
 			{
 				this._selectWait.Set();
