@@ -2476,7 +2476,7 @@ namespace Dp.Client
                     newCfgLines.Add(newLine);
                     count = count + 1;
                 }
-                File.WriteAllLines(path, newCfgLines);
+                File.WriteAllLines(path, newCfgLines, System.Text.Encoding.Default);
                 isWritten = true; 
             }
             return isWritten;
