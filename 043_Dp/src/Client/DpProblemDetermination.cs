@@ -747,9 +747,9 @@ namespace Dp.Client
         
         private async Task CreateShareAsyncHelper(string shareFolder, string shareName, PSCredential credential, string computerName)
         {
-            // Errors must be non-null before this runs. Nothing in this class sets it except the
-            // results of earlier remote calls, so a first call on a fresh instance throws here.
-            // The public wrapper catches and traces that exception.
+            // Errors is created here when no earlier remote call has set it, so a first call on a
+            // fresh instance starts with an empty list.
+            Errors = Errors ?? new List<ErrorRecord>();
             Errors.Clear();
             // The share is created only when no Win32_Share of that name exists, so calling this
             // twice does not fail on a duplicate. The escaped inner quotes build a WQL filter with
@@ -787,8 +787,9 @@ namespace Dp.Client
                 
         private async Task RemoveShareAsyncHelper(string shareName, PSCredential credential, string computerName)
         {
-            // Errors must be non-null here too. An exception thrown before the await is caught and
-            // traced by RemoveShareAsync.
+            // Errors is created here too when it is still null. An exception thrown before the
+            // await is caught and traced by RemoveShareAsync.
+            Errors = Errors ?? new List<ErrorRecord>();
             Errors.Clear();
             // When no share of that name exists, $share is null and the Delete call fails inside
             // PowerShell. That failure shows up in Item2, not as a .NET exception.
@@ -851,6 +852,7 @@ namespace Dp.Client
             {
                 // Errors is cleared once, and then every file's failures are added to it. So after
                 // the loop it holds the errors from all copies, not only the last one.
+                Errors = Errors ?? new List<ErrorRecord>();
                 Errors.Clear();
                 foreach (string file in files)
                 {
