@@ -990,16 +990,30 @@ namespace Dp.Client
                 // recent remote call made through this instance.
                 Errors = results.Item2;
                 var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null)
+                if (issueInfoList != null && issueInfoList.Count > 0)
                 {
                     // Only the first object returned by the remote call is used; any others are
                     // ignored.
                     issueInfo = issueInfoList[0];
                 }
+                // A passed remote test writes no object; a failed call leaves its errors.
+                else if (Errors.Count > 0)
+                {
+                    issueInfo = new IssueInfo()
+                    {
+                        Issue = Errors[0].ToString(),
+                        Resolution = FmString.ExamineOutputForErrors
+                    };
+                }
             }
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
+                issueInfo = new IssueInfo()
+                {
+                    Issue = e.Message,
+                    Resolution = FmString.ExamineOutputForErrors
+                };
             }
 
             return issueInfo;
@@ -1023,14 +1037,28 @@ namespace Dp.Client
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
                 var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null)
+                if (issueInfoList != null && issueInfoList.Count > 0)
                 {
                     issueInfo = issueInfoList[0];
+                }
+                // A passed remote test writes no object; a failed call leaves its errors.
+                else if (Errors.Count > 0)
+                {
+                    issueInfo = new IssueInfo()
+                    {
+                        Issue = Errors[0].ToString(),
+                        Resolution = FmString.ExamineOutputForErrors
+                    };
                 }
             }
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
+                issueInfo = new IssueInfo()
+                {
+                    Issue = e.Message,
+                    Resolution = FmString.ExamineOutputForErrors
+                };
             }
 
             return issueInfo;
