@@ -401,8 +401,8 @@ namespace Dp.Client
             {
                 if (Computer == null || Computer.IsLocalComputer)
                 {
-                    // Only the local path decides the return value; remotely, rsg is the only
-                    // output.
+                    // The local path uses the base check; remotely, the return value follows
+                    // whether rsg was filled in.
                     result = base.RecoveryStorageGroupExists(ref rsg, messages);
                 }
                 else
@@ -423,6 +423,7 @@ namespace Dp.Client
                             foreach (dynamic rsgInformation in psresults)
                             {
                                 rsg = (string)rsgInformation.rsg;
+                                result = !string.IsNullOrEmpty(rsg);
                                 break;
                             }
                         }
@@ -432,8 +433,7 @@ namespace Dp.Client
                         Tm.TraceInformation(Tm.TraceFm, String.Format("{0} Exception caught while invoking powershell: {1}", "RecoveryStorageGroupExists", ex.ToString()));
                     }
 
-                    // The remote path never sets result, so it stays false and is logged as false
-                    // even when rsg was filled in.
+                    // The remote path sets result to true only when rsg was filled in.
                     Tm.TraceInformation(Tm.TraceFm, string.Format("{0} Result:{1}", "RecoveryStorageGroupExists", result));
                 }
             }
