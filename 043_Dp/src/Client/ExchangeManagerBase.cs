@@ -936,9 +936,9 @@ namespace Dp.Client
                 context.Status.RC = -1;
                 Tm.TraceInformation(Tm.TraceFm, "Get-MailboxDatabase command returned error: {0}", context.Status.Messages.ToArray());
                 messages.AddRange(context.Status.Messages);
-                // _instance is read directly, not through ExchangeInstances, so it is null and
-                // throws if the property was never read on this object.
-                if (_instance.ExchangeVersion < ExchangeLevel.Exchange2013)
+                // The level is read through ExchangeInstances, which probes the registry on first
+                // use.
+                if (ExchangeInstances.ExchangeVersion < ExchangeLevel.Exchange2013)
                 {
                     cmds = new List<string>();
 
@@ -1309,9 +1309,9 @@ namespace Dp.Client
                                         // The match ignores case by upper-casing both sides.
                                         if (String.Compare(o.ToString().ToUpper(), localServer.ToUpper()) == 0)
                                         {
-                                            // The matched member server name, not the DAG's own
-                                            // name, is returned.
-                                            DAG = o.ToString().ToUpper();
+                                            // The name of the DAG holding the matched member
+                                            // server is returned.
+                                            DAG = result.Properties["Name"].Value.ToString().ToUpper();
                                             break;
                                         }
                                     }
