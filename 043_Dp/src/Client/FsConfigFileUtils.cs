@@ -201,9 +201,8 @@ namespace Dp.Client
                         }
                     }
 
-                    // The result of Save is ignored, so r becomes true even if the write failed.
-                    Save(filename, configFile);
-                    r = true;
+                    // The result of Save is returned, so r stays false if the write failed.
+                    r = Save(filename, configFile);
                 }
             }
             catch (Exception e)
