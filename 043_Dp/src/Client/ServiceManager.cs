@@ -89,9 +89,14 @@ namespace Dp.Client {
 			try {
 				var computers = new List<string> { computerName };
 				var type = TsmServiceType.SqlWriter.ToString();
+				if (GetType() == typeof(ServiceManagerCAD)) {
+					type = "Cad";
+				} else if (GetType() == typeof(ServiceManagerAgent)) {
+					type = "Agent";
+				}
 				var action = string.Empty;
-				// The remote query always asks for the SqlWriter service type with an empty
-				// action, whatever T is, so it reads status without starting or stopping anything.
+				// The remote query asks for this manager's service type with an empty action,
+				// so it reads status without starting or stopping anything.
 				var sparams = string.Format("@{{'{0}'='{1}';'{2}'='{3}'}}", "PiRequestedServiceType", type, "PiServiceAction", action);
 				var cmdline = string.Format(@"Get-FcmMmcPrivateInfo -Name {0} -Parameters {1}", "PiServiceManager", sparams);
 				var results = await _ps.GetPowerShellResultsAsync(false, false, false, true, cmdline, computers, credential, null, null, null);
