@@ -189,9 +189,12 @@ namespace Dp.Client
 								break;
 							}
 
-							// The start request is reissued on each pass until Running is observed
-							// or the retries run out.
-							_serviceController.Start();
+							// The start request is reissued on each pass, unless a start is already
+							// pending, until Running is observed or the retries run out.
+							if (ServiceControllerStatus.StartPending != _serviceController.Status)
+							{
+								_serviceController.Start();
+							}
 							System.Threading.Thread.Sleep(sleepMs);
 							_serviceController.Refresh();
 						}
@@ -219,8 +222,8 @@ namespace Dp.Client
         #region Stop
 
         /// <summary>
-        /// Mirrors Start: the stop request is repeated until Stopped is seen, for up to the retry
-        /// limit.
+        /// Mirrors Start: the stop request is repeated, unless a stop is already pending, until
+        /// Stopped is seen, for up to the retry limit.
         /// </summary>
         public bool Stop()
 		{
@@ -241,7 +244,10 @@ namespace Dp.Client
 								break;
 							}					
 						
-							_serviceController.Stop();
+							if (ServiceControllerStatus.StopPending != _serviceController.Status)
+							{
+								_serviceController.Stop();
+							}
 							System.Threading.Thread.Sleep(sleepMs);
 							_serviceController.Refresh();
 						}
