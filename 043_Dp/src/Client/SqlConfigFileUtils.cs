@@ -11,8 +11,7 @@ namespace Dp.Client
     {
         /// <summary>
         /// Builds one item per known setting, in key order. A missing or empty value gets its
-        /// default. If the file does not exist the list stays empty, and the later list[0] access
-        /// throws ArgumentOutOfRangeException.
+        /// default. If the file does not exist every setting gets its default.
         /// </summary>
         public List<ISqlCfgItem> Load(string filename)
         {
@@ -110,6 +109,17 @@ namespace Dp.Client
                     {
                         ConfigName = CFGKEYS[i],
                         ConfigValue = val
+                    });
+                }
+            }
+            else
+            {
+                for (int i = 0; i < CFGKEYS.Length; i++)
+                {
+                    list.Add(new SqlCfgItem()
+                    {
+                        ConfigName = CFGKEYS[i],
+                        ConfigValue = CFGVALUES[i]
                     });
                 }
             }
