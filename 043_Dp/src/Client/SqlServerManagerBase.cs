@@ -156,14 +156,12 @@ namespace Dp.Client
 							if (ok)
 							{
 								// If this marker file exists in the snap-in folder, the port
-								// lookup is skipped. tcpPort then stays null, and sqlName is also
-								// left null, so the cluster, setup and edition paths below are
-								// built without the instance folder.
+								// lookup is skipped and tcpPort then stays null.
+								sqlName = value as string;
 								var tcpPortChkFile = Files.PathCombine(Folders.FmSnapinFolder, "disableSqlTcpPortChecking.txt");
 								var disableSqlTcpPortChecking = File.Exists(tcpPortChkFile);
 								if (!disableSqlTcpPortChecking)
 								{
-									sqlName = value as string;
 
 									registryPath = $@"{_sqlserverMainKey}\{sqlName}\MSSQLServer\SuperSocketNetLib\Tcp\IPAll";
 									const string registryPathKey = "TcpPort";
@@ -239,7 +237,16 @@ namespace Dp.Client
 								// path.
 								var fileName = (value as string);
 								fileName += @"\binn\sqlservr.exe";
-								FileVersionInfo info = FileVersionInfo.GetVersionInfo(fileName.Trim());
+								FileVersionInfo info;
+								try
+								{
+									info = FileVersionInfo.GetVersionInfo(fileName.Trim());
+								}
+								catch (Exception ex)
+								{
+									Tm.TraceException(Tm.TraceFm, ex);
+									continue;
+								}
 								Tm.TraceInformation(Tm.TraceFm, "sqlservr version: fileversion is {0}, product version is {1}",	info.FileVersion, info.ProductVersion);
 
 								spiu = GetSqlServerProduct(info);
