@@ -1415,14 +1415,14 @@ namespace Dp.Client
                 string logFile = null;
                 System.Guid g = System.Guid.NewGuid();
                 logFile = Path.GetTempPath() + g.ToString() + ".log";
-                // logFile is quoted for the command line, and that quoted string is also what
-                // File.Delete receives.
-                logFile = StringUtils.Quoted(logFile);
+                // The quoted form is used on the command line, and File.Delete receives the plain
+                // path.
+                string quotedLogFile = StringUtils.Quoted(logFile);
 
                 StringBuilder builder = new StringBuilder();
                 builder.AppendLine("pushd .");
                 builder.AppendFormat(@"cd /d {0}{1}", StringUtils.Quoted(Folders.FmSnapinFolder), Environment.NewLine);
-                builder.AppendFormat("{0} query backup -tsmp={1} -logfile={2}{3}", "fcmcli.exe", TemporaryNodePassword, logFile, Environment.NewLine);
+                builder.AppendFormat("{0} query backup -tsmp={1} -logfile={2}{3}", "fcmcli.exe", TemporaryNodePassword, quotedLogFile, Environment.NewLine);
                 builder.AppendLine("popd");
 
                 string scriptName = Valmebex.Common.Files.PathCombine(Valmebex.Common.Folders.FmSnapinProvisioningFolder, "updateFs.cmd");
