@@ -93,7 +93,7 @@ namespace Valmebex.ManagedCapacityHistory
                         // Only one should run at a time to serialize the
                         // read-write to the XML file containing history.
 
-                        using (Mutex mtx = new Mutex(true, "HistoricalManagedCapacity"))
+                        using (Mutex mtx = new Mutex(false, "HistoricalManagedCapacity"))
                         {
                             mtx.WaitOne();
                             // The mutex name is the same for every workload, so runs for different
