@@ -82,7 +82,11 @@ namespace FsEngine
                 {
                     // A null element throws on Trim. The catch then returns whatever had been
                     // built up to that point.
-                    if (arg.Trim().StartsWith("\"") && arg.Trim().EndsWith("\""))
+                    if (arg.StartsWith("/TSMPassword="))
+                    {
+                        sb.Append("/TSMPassword=*****");
+                    }
+                    else if (arg.Trim().StartsWith("\"") && arg.Trim().EndsWith("\""))
                     {
                         sb.Append(arg.Trim());
                     }
@@ -1166,7 +1170,10 @@ namespace FsEngine
                         {
                               // Initialize the arguments, execute the command and copy the results to the console output:
                               rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
-                              rc = Module1.bev((FsFcmApi*)this.m_api);
+                              if (0 == rc)
+                              {
+                                  rc = Module1.bev((FsFcmApi*)this.m_api);
+                              }
                         }
 
                         status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
