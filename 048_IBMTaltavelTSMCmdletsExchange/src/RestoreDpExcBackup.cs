@@ -130,6 +130,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
             catch (System.Exception ex)
             {
                 WriteError(new ErrorRecord(ex, "GetContext", ErrorCategory.InvalidArgument, ConfigFile));
+                ctx = null;
             }
 
             Tm.TraceInformation(Tm.TraceFm, string.Format("Context -> {0}", ctx));
@@ -156,6 +157,11 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                 icm.TraceMMC = TraceCallback;
 
                 IExcContext c = GetContext();
+                if (c == null)
+                {
+                    Tm.TraceReturn(Tm.TraceFm);
+                    return;
+                }
                 c.commonStatusDelegate = CallbackFromUnmanaged;
 
                 icm.RestoreExcBackup(c);
