@@ -643,8 +643,7 @@ namespace Valmebex.Ux.Parts.Root
                             icomputer.ConnectionErrors.Equals(FmString.None,
                             StringComparison.OrdinalIgnoreCase);
 
-                        // When the probe throws, this line is skipped and ConnectionInProgress
-                        // stays true, so later calls for this computer do nothing.
+                        // When the probe throws, the catch below clears ConnectionInProgress.
                         icomputer.ConnectionInProgress = false;
                     }
                 }
@@ -652,6 +651,7 @@ namespace Valmebex.Ux.Parts.Root
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                icomputer.ConnectionInProgress = false;
             }
 
             return icomputer;
