@@ -612,7 +612,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 DataGridViewCell cell = dataGridViewfilesLegacy[e.ColumnIndex - 1, e.RowIndex] as DataGridViewCell;
                 String strpath = cell.Value as string;
 
-                if (_computer.IsLocalComputer)
+                if (_computer != null && _computer.IsLocalComputer)
                 {
                     FolderBrowserDialog folder = new FolderBrowserDialog();
                     folder.SelectedPath = strpath;
