@@ -593,6 +593,10 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         if (answer == 0)
                         {
                             canContinue = true;
+                            _destination = comboBoxDestination.SelectedItem.ToString();
+                            _localNodeName = textBoxLocalNodeName.Text;
+                            _remoteNodeName = textBoxRemoteNodeName.Text;
+                            _jitEnabled = jitValue;
                         }
                         else
                         {
