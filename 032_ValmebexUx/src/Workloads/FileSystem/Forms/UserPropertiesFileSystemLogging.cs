@@ -530,6 +530,8 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                     if (fsStatus.RC == 0)
                     {
                         b = true;
+                        _logFileName = textBoxFileName.Text.Trim();
+                        _logPrune = (checkBoxPruneFiles.Checked) ? textBoxDaysKeep.Text.Trim() : "No";
                     }
                     else
                     {
