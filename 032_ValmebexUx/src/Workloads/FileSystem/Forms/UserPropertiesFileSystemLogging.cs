@@ -174,6 +174,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
 
             Tm.TraceReturn(Tm.TraceFm);
@@ -254,6 +255,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
 
             Tm.TraceReturn(Tm.TraceFm);
@@ -547,6 +549,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
 
             Tm.TraceReturn(Tm.TraceFm);

@@ -190,6 +190,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             catch(Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
 
             Tm.TraceReturn(Tm.TraceFm);
@@ -490,6 +491,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             catch(Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
 
             Tm.TraceReturn(Tm.TraceFm);
@@ -785,6 +787,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             catch(Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
+                FmPropertySheet.EndAsyncOperation();
             }
 
             Tm.TraceReturn(Tm.TraceFm);
