@@ -110,7 +110,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             // using whatever field values are present.
             if(true == retVal)
             {
-                retVal = await GetUtcOffset();
+                await GetUtcOffset();
             }
 
             PopulateDisplayUpdateUI();
