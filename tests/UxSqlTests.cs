@@ -301,5 +301,20 @@ namespace Valmebex.Tests
             Assert.Equal(OrderSelectedError.AUTOSELECTED_FULLVSSANDLEGCY, OrderSqlRestoreItems.CheckValidOperation(mixed));
             Assert.Equal(OrderSelectedError.AUTOSELECTED_SUCCEED, OrderSqlRestoreItems.CheckValidOperation(legacyOnly));
         }
+
+        [Fact]
+        public void AutoSelectingAVssFullBackupSelectsIt()
+        {
+            var older = new SqlRestoreItem { Name = "db1", BackupDate = "2024-01-01 10:00:00", BackupMethod = TDPBackupMethod.BM_VSS_BACKUP };
+            var newer = new SqlRestoreItem { Name = "db1", BackupDate = "2024-01-02 10:00:00", BackupMethod = TDPBackupMethod.BM_VSS_BACKUP };
+            var handler = new HandleSqlVSSAutoSelected();
+            handler.AddOriItems(older);
+            handler.AddOriItems(newer);
+            handler.init();
+
+            handler.AutoSelected(new List<ISqlRestoreItem> { newer });
+
+            Assert.Equal(new ISqlRestoreItem[] { newer }, handler.GetOutItems());
+        }
     }
 }
