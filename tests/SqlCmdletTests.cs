@@ -138,6 +138,7 @@ namespace Valmebex.Tests
                 + "Get-DpSqlBackup | % { 'L:' + $_.SQLDatabaseName }; "
                 + "Restore-DpSqlBackup -SqlServer INST1 -Name db1 -Full -IntoDBName db1copy -Private | % { 'R:' + $_.RC }; "
                 + "Restore-DpSqlBackup -SqlServer INST1 -Name db1 -Log -After 2024-01-01 -ErrorVariable w -ErrorAction SilentlyContinue; $w | % { 'W:' + $_.FullyQualifiedErrorId.Split(',')[0] }; "
+                + "try { Restore-DpSqlBackup -SqlServer INST1 -Name db1 -Full -IntoDBName db1moved -Relocate db1,db1_log -To moved -Private | % { 'M:' + $_.RC } } catch { 'M:' + $_.FullyQualifiedErrorId.Split(',')[0] }; "
                 + Errors("Backup-DpSqlComponent -SqlServer INST1 -Name nosuchdb"));
 
             Assert.Contains("B:0", lines);
@@ -145,6 +146,7 @@ namespace Valmebex.Tests
             Assert.Contains("R:0", lines);
             Assert.True(File.Exists(Path.Combine(home, "sql/INST1/db1copy/db1.mdf")));
             Assert.Equal(new[] { "W:Restore-DpSqlBackup(DoWork)", "W:-1" }, lines.Where(l => l.StartsWith("W:")));
+            Assert.Equal(new[] { "M:GetContext" }, lines.Where(l => l.StartsWith("M:")));
             Assert.Contains(lines, l => l.StartsWith("E:404:"));
         }
     }
