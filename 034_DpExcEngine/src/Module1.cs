@@ -47,9 +47,8 @@ internal partial class Module1
 					return 2003u;
 				}
 			}
-			// Values are inserted unescaped, so a quote or angle bracket in a field ends up
-			// verbatim in the XML text.
-			hStrXml = string.Concat(new string[] { hStrXml, keywords[i], "=\"", values[i], "\" " });
+			// Values are inserted with XML special characters escaped.
+			hStrXml = string.Concat(new string[] { hStrXml, keywords[i], "=\"", System.Security.SecurityElement.Escape(values[i]), "\" " });
 		}
 
 		hStrXml = string.Concat(hStrXml, "/>");
