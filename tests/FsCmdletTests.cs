@@ -105,12 +105,14 @@ namespace Valmebex.Tests
                 "Reset-FcmFsTsmPassword -OldPassword initial -NewPassword secret -VerifyPassword secret -Force; " +
                 "Set-FcmFsConfig -DATEformat 2 -PRESNapshotcmd pre.cmd; Get-FcmFsConfig | say cfg DATEformat,PRESNapshotcmd; " +
                 "Get-FcmFsConfig | Set-FcmFsConfig -TIMEformat 3 -Passthru | say piped DateFormat,TimeFormat; Get-FcmFsConfig -Private | say pcfg DateFormat,TimeFormat; " +
+                "Get-FcmFsConfig -Private | Set-FcmFsConfig -NUMBERformat 4 -Passthru | say ppiped DateFormat,NumberFormat; " +
                 "Get-FcmFsConnection | say conn NodeName,DomainName; Get-FcmFsConnection -Private | say pconn Nodename; " +
                 "Get-FcmFsBackup -TsmPassword secret; Get-FcmFsBackup -TsmPassword initial; Reset-FcmFsTsmPassword -OldPassword secret -Force");
 
             Assert.Equal(new[] { "FcmFsConfiguration|2|pre.cmd" }, Of(r, "cfg"));
             Assert.Equal(new[] { "FsConfigFile|2|3" }, Of(r, "piped"));
             Assert.Equal(new[] { "FsConfigFile|2|3" }, Of(r, "pcfg"));
+            Assert.Equal(new[] { "FsConfigFile|2|4" }, Of(r, "ppiped"));
             var node = System.Environment.MachineName + "_FS";
             Assert.Equal(new[] { "FcmFsConnection|" + node + "|STANDARD" }, Of(r, "conn"));
             Assert.Equal(new[] { "TsmConnectionInfo|" + node }, Of(r, "pconn"));

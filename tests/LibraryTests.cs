@@ -74,6 +74,7 @@ namespace Valmebex.Tests
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal("FCM_VSS", table.Rows[1]["NODE_NAME"]);
             Assert.Equal("STANDARD", table.Rows[1]["DOMAIN_NAME"]);
+            Assert.Equal(2, new Transform().TsmDataToDataSet(output.Replace("STANDARD\n\n", "STANDARD\n")).Tables[0].Rows.Count);
         }
 
         [Fact]
