@@ -1128,9 +1128,18 @@ namespace Dp.Client
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
                 var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null)
+                if (issueInfoList != null && issueInfoList.Count > 0)
                 {
                     issueInfo = issueInfoList[0];
+                }
+                // A passed remote test writes no object; a failed call leaves its errors.
+                else if (Errors.Count > 0)
+                {
+                    issueInfo = new IssueInfo()
+                    {
+                        Issue = Errors[0].ToString(),
+                        Resolution = FmString.ExamineOutputForErrors
+                    };
                 }
             }
             catch (Exception e)
@@ -1157,9 +1166,18 @@ namespace Dp.Client
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
                 var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null)
+                if (issueInfoList != null && issueInfoList.Count > 0)
                 {
                     issueInfo = issueInfoList[0];
+                }
+                // A passed remote test writes no object; a failed call leaves its errors.
+                else if (Errors.Count > 0)
+                {
+                    issueInfo = new IssueInfo()
+                    {
+                        Issue = Errors[0].ToString(),
+                        Resolution = FmString.ExamineOutputForErrors
+                    };
                 }
             }
             catch (Exception e)
@@ -1234,9 +1252,18 @@ namespace Dp.Client
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
                 var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null)
+                if (issueInfoList != null && issueInfoList.Count > 0)
                 {
                     issueInfo = issueInfoList[0];
+                }
+                // A passed remote test writes no object; a failed call leaves its errors.
+                else if (Errors.Count > 0)
+                {
+                    issueInfo = new IssueInfo()
+                    {
+                        Issue = Errors[0].ToString(),
+                        Resolution = FmString.ExamineOutputForErrors
+                    };
                 }
             }
             catch (Exception e)
@@ -1263,9 +1290,18 @@ namespace Dp.Client
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
                 var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null)
+                if (issueInfoList != null && issueInfoList.Count > 0)
                 {
                     issueInfo = issueInfoList[0];
+                }
+                // A passed remote test writes no object; a failed call leaves its errors.
+                else if (Errors.Count > 0)
+                {
+                    issueInfo = new IssueInfo()
+                    {
+                        Issue = Errors[0].ToString(),
+                        Resolution = FmString.ExamineOutputForErrors
+                    };
                 }
             }
             catch (Exception e)
