@@ -128,10 +128,12 @@ namespace Dp.Client {
 				// false.
 				computers.Add(MyIComputer.Name);
 				var type = string.Empty;
-				// Exact type comparison, not "is": a subclass of either type gets an empty service
-				// type, and so does ServiceManagerAgent.
+				// Exact type comparison, not "is": a subclass of these types gets an empty service
+				// type.
 				if (GetType() == typeof(ServiceManagerCAD)) {
-					type = TsmServiceType.ClientAcceptor.ToString();
+					type = "Cad";
+				} else if (GetType() == typeof(ServiceManagerAgent)) {
+					type = "Agent";
 				} else if (GetType() == typeof(ServiceManagerSqlWriter)) {
 					type = TsmServiceType.SqlWriter.ToString();
 				}
