@@ -30,7 +30,7 @@ namespace Dp.Client
             FileStream file = null;
             try
             {
-                file = new FileStream(filename, FileMode.Open);
+                file = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 StreamReader reader = new StreamReader(file, Encoding.Default);
                 XDocument xdoc = XDocument.Load(XmlReader.Create(reader, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
 
