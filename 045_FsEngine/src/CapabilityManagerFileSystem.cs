@@ -82,9 +82,9 @@ namespace FsEngine
                 {
                     // A null element throws on Trim. The catch then returns whatever had been
                     // built up to that point.
-                    if (arg.StartsWith("/TSMPassword="))
+                    if (arg.StartsWith("/TSMPassword=") || arg.StartsWith("/REMOTECOMPUTERPassword="))
                     {
-                        sb.Append("/TSMPassword=*****");
+                        sb.Append(arg.Substring(0, arg.IndexOf('=') + 1) + "*****");
                     }
                     else if (arg.Trim().StartsWith("\"") && arg.Trim().EndsWith("\""))
                     {
