@@ -241,8 +241,9 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
             }
             catch (Exception e)
             {
-                // Reported without throwing; the partly filled context is still returned and used.
+                // Reported without throwing; no context is returned, so no restore runs.
                 base.WriteError(new ErrorRecord(e, "GetContext", ErrorCategory.InvalidArgument, this.ConfigFile));
+                impl = null;
             }
 
             return impl;
@@ -257,6 +258,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                 base.ProcessRecord();
 
                 IExcContext context = this.GetContext();
+                if (context == null)
+                {
+                    return;
+                }
                 context.commonStatusDelegate = new CommonTaskStatus(base.CallbackFromUnmanaged);
 
                 // Tells the base class that a worker thread is running, so its status is collected
