@@ -138,6 +138,14 @@ namespace Valmebex.Tests
         }
 
         [Fact]
+        public void AMissingSqlConfigurationFileGivesEverySettingItsDefault()
+        {
+            var items = new SqlConfigFileUtils().Load(Path.Combine(Folders.DpSqlFolder, "none.cfg"));
+
+            Assert.Equal("1024", items.Single(i => i.ConfigName == Capability.Contracts.Sql.SqlSettingConstants.BUFFERSIZE).ConfigValue);
+        }
+
+        [Fact]
         public void WithoutALicenceFileTheComputerIsUnlicensed()
         {
             File.WriteAllText(Files.FcmLicenseFile, "not a licence");

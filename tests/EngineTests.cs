@@ -168,6 +168,16 @@ namespace Valmebex.Tests
         }
 
         [Fact]
+        public void TheRecordedFileSystemCommandHidesThePassword()
+        {
+            var query = Fs();
+            query.TsmPassword = "secret";
+            query.GetCommandOnly = true;
+            CapabilityManagerFileSystemFactory.CreatePosh().GetFsBackup(query);
+            Assert.Contains("/TSMPassword=***** ", Assert.Single(query.CommandList));
+        }
+
+        [Fact]
         public void PoliciesAreCreatedCopiedAndListedAndADuplicateIsRefused()
         {
             var add = Sql();
