@@ -185,6 +185,24 @@ namespace Valmebex.Tests
             }
         });
 
+        [Fact]
+        public void TraceAndLogFileOpensWithNothingToSave() => Product.OnWindowsThread(() =>
+        {
+            File.WriteAllText(Files.PathCombine(Folders.DpSqlFolder, "new.log.xml"), "<log>new</log>");
+            using (var window = Open())
+            {
+                Select(window, Dashboard, FmString.Manage, FmString.Diagnostics, FmString.TraceAndLogFiles);
+                var grid = Find<DataGridView>(window);
+                Until(() => grid.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["Name"].Value == "new.log.xml"));
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["Name"].Value == "new.log.xml").Cells[0];
+                var editor = Find<RichTextBox>(window, "richTextBoxRichTextEditor");
+                Until(() => editor.Text.Contains("<log>new</log>"));
+
+                var toolStrip = Find<ToolStrip>(Find<Valmebex.Ux.TracesAndLogs.RichTextEditor>(window));
+                Assert.False(toolStrip.Items["saveToolStripButton"].Enabled);
+            }
+        });
+
         /// <summary>
         /// Without the task scheduler the view says so and offers no wizard; with `schtasks /service`
         /// running, a task made with the wizard is listed.
