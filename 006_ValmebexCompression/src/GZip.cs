@@ -331,7 +331,7 @@ namespace Valmebex.Compression
             Boolean fileDecompressed = false;
             // The destination is created or truncated, so any earlier contents are replaced.
             // Failures throw rather than return false.
-            using (FileStream cmpFile = new FileStream(cmpFilename, FileMode.Open))
+            using (FileStream cmpFile = new FileStream(cmpFilename, FileMode.Open, FileAccess.Read))
             using (FileStream ucmpFile = new FileStream(ucmpFilename, FileMode.Create))
             using (GZipStream gzCmpFile = new GZipStream(cmpFile, CompressionMode.Decompress, false))
             {
