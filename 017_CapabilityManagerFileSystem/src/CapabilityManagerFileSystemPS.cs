@@ -198,9 +198,8 @@ namespace Capability.Manager.FileSystem
         }
 
         /// <summary>
-        /// Adds trace options without the -TraceCmdlet switch. The set-config cmdlet appends this
-        /// list after the common parameters, so a set TraceFile appears twice on its command line.
-        /// The get-config cmdlet appends it only when no TraceFile is set.
+        /// Adds trace options without the -TraceCmdlet switch. The config cmdlets append this list
+        /// after the common parameters only when no TraceFile is set, as those already hold it.
         /// </summary>
         private List<string> GetTraceParameters(IFsContext context)
         {
@@ -1062,7 +1061,8 @@ namespace Capability.Manager.FileSystem
         private List<string> SetFsConfigGetParameters(IFsContext context)
         {
             List<string> parameters = GetCommonParameters(context);
-            parameters.AddRange(GetTraceParameters(context));
+            if ((context == null) || String.IsNullOrWhiteSpace(context.TraceFile))
+                parameters.AddRange(GetTraceParameters(context));
             return parameters;
         }
 
