@@ -84,6 +84,13 @@ namespace Valmebex.Tests
         }
 
         [Fact]
+        public void HourlyScheduleWithATextRepeatIsNotCreated()
+        {
+            Assert.NotEqual(0, Create("Every Few Hours", "echo x", "Hourly", "few"));
+            Assert.Empty(sm.GetSchedules());
+        }
+
+        [Fact]
         public void MonthlyRepeatTextComesFromTheTaskXml()
         {
             Assert.Equal(0, Create("Month End", "echo x", "monthly", "LASTDAY", months: "JAN,FEB"));
