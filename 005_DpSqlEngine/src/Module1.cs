@@ -929,7 +929,7 @@ internal partial class Module1
 
     internal static unsafe void TdpSqlApi_print(TdpSqlApi* self, sbyte* buffer)
     {
-        printf(buffer);
+        Console.Write(new string(buffer));
     }
 
     internal static unsafe int TdpSqlApi_initCapi(TdpSqlApi* self, sbyte* szSqlInstanceP)
