@@ -65,10 +65,10 @@ namespace Valmebex.Ux.Wizards
 
         private void AddResult(string volume, IssueInfo issue)
         {
-            var failed = issue == null || issue.Severity == IssueInfo.IssueSeverity.Error;
+            var failed = issue != null && issue.Severity != IssueInfo.IssueSeverity.Warning;
             Failed |= failed;
             var item = new ListViewItem(issue == null || string.IsNullOrEmpty(issue.Issue) ? volume : volume + " - " + issue.Issue);
-            item.SubItems.Add(failed ? FmString.Failed : issue.Severity == IssueInfo.IssueSeverity.Warning ? FmString.Warning : FmString.Passed);
+            item.SubItems.Add(failed ? FmString.Failed : issue != null ? FmString.Warning : FmString.Passed);
             item.SubItems.Add(issue == null ? string.Empty : issue.Resolution);
             listViewResults.Items.Add(item);
         }
