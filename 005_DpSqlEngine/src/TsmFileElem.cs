@@ -11,11 +11,11 @@ internal struct TsmFileElem
 	private long _storage;
 
 	/// <summary>
-	/// Copying goes through Module1.geu instead of a plain struct copy.
+	/// Copying goes through Module1.CopyTsmFileElem instead of a plain struct copy.
 	/// </summary>
 	[SpecialName]
 	public unsafe static void CopyConstruct(TsmFileElem* target, TsmFileElem* source)
 	{
-		Module1.geu(target, source);
+		Module1.CopyTsmFileElem(target, source);
 	}
 }

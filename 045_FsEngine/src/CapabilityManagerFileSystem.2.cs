@@ -27,7 +27,7 @@ namespace FsEngine
             {
                 this.m_gchPwdManaged = GCHandle.Alloc(pwdCb);
                 this.m_managedPwdCallbackInstalled = true;
-                Module1.amg = pwdCb;
+                Module1.TsmPwdCallback = pwdCb;
             }
 
             IntPtr* args = (IntPtr*)Marshal.AllocHGlobal(IntPtr.Size * Math.Max(argv.Length, 1));
@@ -103,7 +103,7 @@ namespace FsEngine
                         rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                         if (0 == rc)
                         {
-                            rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                            rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             if (0 == rc)
                             {
                                 rc = Module1.FillPolicies((FsFcmApi*)this.m_api, result);
@@ -111,7 +111,7 @@ namespace FsEngine
                         }
                     }
                     status.RC = rc;
-                    status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
+                    status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
                 }
                 catch (Exception ex)
                 {

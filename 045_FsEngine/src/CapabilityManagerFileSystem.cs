@@ -147,7 +147,7 @@ namespace FsEngine
                 // null checks in it then skip all native teardown.
                 if (apiUnmanaged != null)
                 {
-                    api = Module1.beo(apiUnmanaged);
+                    api = Module1.Construct(apiUnmanaged);
                 }
                 // This flag is set only after construction returns. Reaching the finally block
                 // without it means the constructor threw.
@@ -178,7 +178,7 @@ namespace FsEngine
                 // The object is called first, then the argument array and the password callback
                 // handle are released, and only then is the object destroyed and freed. The object
                 // is still valid when the first call runs.
-                Module1.bfd((FsFcmApi*) this.m_api);
+                Module1.ResetCancel((FsFcmApi*) this.m_api);
             }
             ClearArgv();
             UninstallPwdManagedCallback();
@@ -186,7 +186,7 @@ namespace FsEngine
             FsFcmApi* apiUnmanaged = (FsFcmApi*)this.m_api;
             if (apiUnmanaged != null)
             {
-                Module1.ber(apiUnmanaged);
+                Module1.Destruct(apiUnmanaged);
                 Module1.delete((void*)apiUnmanaged);
             }
 
@@ -207,7 +207,7 @@ namespace FsEngine
                 CStatus* status = *(CStatus**)this.m_api;
                 if (status != null)
                 {
-                    rc = Module1.bhe(status, statusInfo);
+                    rc = Module1.ReportStatus(status, statusInfo);
                 }
                 else
                 {
@@ -234,7 +234,7 @@ namespace FsEngine
                 this.m_managedPwdCallbackInstalled = false;
                 // The static callback slot is cleared together with the handle, so nothing keeps
                 // pointing at the released delegate.
-                Module1.amg = null;
+                Module1.TsmPwdCallback = null;
             }
 
         }
@@ -334,15 +334,15 @@ namespace FsEngine
                             // nonzero rc is what gets reported.
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.bey((FsFcmApi*)this.m_api, context.ComponentList);
+                                    rc = Module1.HandleQueryComponentResult((FsFcmApi*)this.m_api, context.ComponentList);
                                 }
                             }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -412,15 +412,15 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.bfb((FsFcmApi*)this.m_api, context.BackupList);
+                                    rc = Module1.HandleQueryBackupResult((FsFcmApi*)this.m_api, context.BackupList);
                                 }
                             }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -489,15 +489,15 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.bew((FsFcmApi*)this.m_api, context.ManagedCapacityDetails, context.Detailed);
+                                    rc = Module1.HandleManagedCapacityResult((FsFcmApi*)this.m_api, context.ManagedCapacityDetails, context.Detailed);
                                 }
                             }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -575,14 +575,14 @@ namespace FsEngine
 
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)api); // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)api); // Execute the command
                             }
 
                             // Disable cancel processing
                             this.DisableCancel();
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -727,10 +727,10 @@ namespace FsEngine
                                 rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                                 if (0 == rc)
                                 {
-                                    rc = Module1.bev((FsFcmApi*)this.m_api);
+                                    rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                                 }
                             }
-                            status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
+                            status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
 
                             // status.RC keeps the largest rc seen across all commands. One failing
                             // command is not hidden by a later success, and one success does not
@@ -788,11 +788,11 @@ namespace FsEngine
                                 rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                                 if (0 == rc)
                                 {
-                                    rc = Module1.bev((FsFcmApi*)this.m_api);
+                                    rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                                 }
                             }
 
-                            status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
+                            status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
 
                             if(status.RC < rc)
                             {
@@ -984,11 +984,11 @@ namespace FsEngine
                                 rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                                 if (0 == rc)
                                 {
-                                    rc = Module1.bev((FsFcmApi*)this.m_api);
+                                    rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                                 }
                            }
 
-                           status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
+                           status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
                            if(status.RC < rc)
                            {
                                status.RC = rc;
@@ -1078,11 +1078,11 @@ namespace FsEngine
                               rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                               if (0 == rc)
                               {
-                                  rc = Module1.bev((FsFcmApi*)this.m_api);
+                                  rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                               }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
                         status.RC = rc;
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1172,11 +1172,11 @@ namespace FsEngine
                               rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                               if (0 == rc)
                               {
-                                  rc = Module1.bev((FsFcmApi*)this.m_api);
+                                  rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                               }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
                         status.RC = rc;
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1243,18 +1243,18 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                                 if (0 == rc)
                                 {
                                     // The config object is filled in only after a successful
                                     // execution. Otherwise it is returned with its default
                                     // contents.
-                                    rc = Module1.bfg((FsFcmApi*)this.m_api, config);
+                                    rc = Module1.HandleQueryConfigResult((FsFcmApi*)this.m_api, config);
                                 }
                             }
                         }
                         status.RC = rc;  // TSM API return code
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));  // errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));  // errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1280,7 +1280,7 @@ namespace FsEngine
         {
             // Nothing is executed here. This only gathers pending API messages and reports RC 0.
             context.Status = new FsStatus();
-            context.Status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));  // Errors and messages received from API
+            context.Status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));  // Errors and messages received from API
             context.Status.RC = 0;
             return context.Status;
         }
@@ -1318,17 +1318,17 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                                 if (0 == rc)
                                 {
                                     // This uses the same "query config" command as GetFsConfig.
                                     // Only the object the results are copied into differs.
-                                    rc = Module1.bfh((FsFcmApi*)this.m_api, tsmConnectInfo);
+                                    rc = Module1.HandleConnectionResult((FsFcmApi*)this.m_api, tsmConnectInfo);
                                 }
                             }
                         }
                         status.RC = rc;  // TSM API return code
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));  // errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));  // errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1442,11 +1442,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
                             }
                         }
                         status.RC = rc;
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api));
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
                         context.Status = status;
                     }
                     else
@@ -1529,16 +1529,16 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.bfj((FsFcmApi*)this.m_api, result);
+                                    rc = Module1.HandleVssPolicyResult((FsFcmApi*)this.m_api, result);
                                 }
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1604,11 +1604,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1657,7 +1657,7 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             }
                         }
 
@@ -1666,10 +1666,10 @@ namespace FsEngine
                         if (0 == rc)
                         {
                             // Return the policyUUID for use building future calls
-                            Module1.bfn((FsFcmApi*)this.m_api, context.newPolicy);
+                            Module1.FillNewPolicy((FsFcmApi*)this.m_api, context.newPolicy);
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1718,11 +1718,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1785,11 +1785,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             }
                         }
 
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1845,12 +1845,12 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1906,12 +1906,12 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1966,12 +1966,12 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.bev((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.bfe((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)

@@ -92,7 +92,7 @@ namespace DpSqlEngine
                     var temp = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = temp != null ? Module1.gfh(temp) : null;
+                        this.m_api = temp != null ? Module1.Construct(temp) : null;
                     }
                     finally
                     {
@@ -133,7 +133,7 @@ namespace DpSqlEngine
                         context.Status.RC = rc;
                         if (rc != 0)
                         {
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                     }
                     catch (Exception ex)

@@ -200,11 +200,11 @@ namespace DpSqlEngine
         public unsafe void EngineCleanup()
         {
             this.TraceMmc(string.Format("Enter={0}", MethodInfo.GetCurrentMethod().Name));
-            // The Module1.gfs step runs only when an API object exists. The argv cleanup and the
+            // The Module1.Destruct step runs only when an API object exists. The argv cleanup and the
             // delete below run in every case, including when m_api is already null.
             if (this.m_api != null)
             {
-                Module1.gfs(this.m_api);
+                Module1.Destruct(this.m_api);
             }
 
             // The native argv array is cleared before the API object is deleted. The API object
@@ -242,13 +242,13 @@ namespace DpSqlEngine
             {
                 if (this.m_api == null)
                 {
-                    // Lazily allocates native storage and hands it to Module1.gfh. If gfh yields
-                    // null, the finally block frees the raw allocation so it cannot leak. When gfh
+                    // Lazily allocates native storage and hands it to Module1.Construct. If Construct yields
+                    // null, the finally block frees the raw allocation so it cannot leak. When Construct
                     // succeeds, the object is owned by m_api and is freed later by EngineCleanup.
                     restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = restoreItemApi != null ? Module1.gfh(restoreItemApi) : null;
+                        this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
                     }
                     finally
                     {
@@ -300,11 +300,11 @@ namespace DpSqlEngine
                         // also reach the caller.
                         if (0 == rc)
                         {
-                            rc = Module1.gga(this.m_api, sqlBackupItems);
+                            rc = Module1.HandleQuerySqlResult(this.m_api, sqlBackupItems);
                         }
 
                         context.Status = new SqlStatus();
-                        context.Status.Messages = Module1.ghb(this.m_api);
+                        context.Status.Messages = Module1.GetMessages(this.m_api);
                         context.Status.RC = rc;
                     }
                     catch (Exception ex)
@@ -327,7 +327,7 @@ namespace DpSqlEngine
         /// <summary>
         /// Unlike GetSqlBackupItemInfo, this method ignores GetCommandOnly and always runs the
         /// native query. It builds the same "Query Sql" arguments but fills group/file items
-        /// through Module1.ggb.
+        /// through Module1.HandleQueryFileGroupResult.
         /// </summary>
         public virtual unsafe List<ISqlBackupItemGroupFile> GetSqlBackupItemGroupFileInfo(ISqlContext context)
         {
@@ -349,7 +349,7 @@ namespace DpSqlEngine
                 restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = restoreItemApi != null ? Module1.gfh(restoreItemApi) : null;
+                    this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
                 }
                 finally
                 {
@@ -389,11 +389,11 @@ namespace DpSqlEngine
                     rc = this.Initialize(argsList.ToArray());
                     if (0 == rc)
                     {
-                        rc = Module1.ggb(this.m_api, backupItemGroupFiles);
+                        rc = Module1.HandleQueryFileGroupResult(this.m_api, backupItemGroupFiles);
                     }
 
                     context.Status = new SqlStatus();
-                    context.Status.Messages = Module1.ghb(this.m_api);
+                    context.Status.Messages = Module1.GetMessages(this.m_api);
                     context.Status.RC = rc;
                 }
                 catch (Exception ex)
@@ -430,7 +430,7 @@ namespace DpSqlEngine
                         restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                         try
                         {
-                            this.m_api = restoreItemApi != null ? Module1.gfh(restoreItemApi) : null;
+                            this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
                         }
                         finally
                         {
@@ -493,7 +493,7 @@ namespace DpSqlEngine
                                 this.EnableCancel(managedApi);
                                 try
                                 {
-                                    backupNode = Module1.ghf(api);
+                                    backupNode = Module1.GetBackupNode(api);
                                     Nullable<DateTime> fromDateTime;
                                     if (context.bRefreshFilterDateEnabled)
                                     {
@@ -517,7 +517,7 @@ namespace DpSqlEngine
                                     switch (backupNode)
                                     {
                                         case backupNode_s.backupNodeNetP_s:
-                                            rc = Module1.gft(
+                                            rc = Module1.HandleQueryTsmResult(
                                                 this.m_api, 
                                                 sqlRestoreItems, 
                                                 context.bFileInfo, 
@@ -535,7 +535,7 @@ namespace DpSqlEngine
                                                 // query returned 0, and its rc replaces the Dp rc.
                                                 List<ISqlRestoreItem> sqlRestoreItems2;
                                                 sqlRestoreItems2 = new List<ISqlRestoreItem>();
-                                                rc = Module1.gft(
+                                                rc = Module1.HandleQueryTsmResult(
                                                     this.m_api, 
                                                     sqlRestoreItems, 
                                                     context.bFileInfo, 
@@ -546,7 +546,7 @@ namespace DpSqlEngine
                                                     backupNode_s.backupNodeDp_s);
                                                 if (rc == 0)
                                                 {
-                                                    rc = Module1.gft(
+                                                    rc = Module1.HandleQueryTsmResult(
                                                         this.m_api, 
                                                         sqlRestoreItems2, 
                                                         context.bFileInfo, 
@@ -565,7 +565,7 @@ namespace DpSqlEngine
                                             }
 
                                         default:
-                                            rc = Module1.gft(
+                                            rc = Module1.HandleQueryTsmResult(
                                                 this.m_api, 
                                                 sqlRestoreItems, 
                                                 context.bFileInfo, 
@@ -585,7 +585,7 @@ namespace DpSqlEngine
 
                             context.Status = new SqlStatus();
                             context.Status.RC = rc;
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                         catch (Exception ex)
                         {
@@ -639,7 +639,7 @@ namespace DpSqlEngine
                     restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = restoreItemApi != null ? Module1.gfh(restoreItemApi) : null;
+                        this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
                     }
                     finally
                     {
@@ -673,11 +673,11 @@ namespace DpSqlEngine
                         rc = this.Initialize(argsList.ToArray());
                         if (0 == rc)
                         {
-                            rc = Module1.gfy(this.m_api, sqlCfgItems);
+                            rc = Module1.HandleQueryTdpResult(this.m_api, sqlCfgItems);
                         }
 
                         context.Status = new SqlStatus();
-                        context.Status.Messages = Module1.ghb(this.m_api);
+                        context.Status.Messages = Module1.GetMessages(this.m_api);
                         context.Status.RC = rc;
                     }
                     catch (Exception ex)
@@ -729,7 +729,7 @@ namespace DpSqlEngine
                 var temp = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = temp != null ? Module1.gfh(temp) : null;
+                    this.m_api = temp != null ? Module1.Construct(temp) : null;
                 }
                 finally
                 {
@@ -771,7 +771,7 @@ namespace DpSqlEngine
                     num = this.Initialize(argsList.ToArray());
                     if (0 == num)
                     {
-                        num = Module1.gfo(this.m_api);
+                        num = Module1.ProcessCommand(this.m_api);
                         this.TraceMmc(string.Format(
                                 "[SetSqlCfgDataToCfgFile] PrcessCommand exited with RC -> {0}",
                                 num));
@@ -784,7 +784,7 @@ namespace DpSqlEngine
                     }
 
                     context.Status = new SqlStatus();
-                    context.Status.Messages = Module1.ghb(this.m_api);
+                    context.Status.Messages = Module1.GetMessages(this.m_api);
                     context.Status.RC = num;
                 }
                 catch (Exception ex)
@@ -853,7 +853,7 @@ namespace DpSqlEngine
                         backupItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                         try
                         {
-                            this.m_api = backupItemApi != null ? Module1.gfh(backupItemApi) : null;
+                            this.m_api = backupItemApi != null ? Module1.Construct(backupItemApi) : null;
                         }
                         finally
                         {
@@ -899,7 +899,7 @@ namespace DpSqlEngine
                                 this.EnableCancel(managedApi);
                                 try
                                 {
-                                    num = Module1.gfo(api);
+                                    num = Module1.ProcessCommand(api);
                                 }
                                 finally
                                 {
@@ -909,7 +909,7 @@ namespace DpSqlEngine
 
                             context.Status = new SqlStatus();
                             context.Status.RC = num;
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                         catch (Exception ex)
                         {
@@ -1004,7 +1004,7 @@ namespace DpSqlEngine
                             var temp = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                             try
                             {
-                                this.m_api = temp != null ? Module1.gfh(temp) : null;
+                                this.m_api = temp != null ? Module1.Construct(temp) : null;
                             }
                             finally
                             {
@@ -1030,7 +1030,7 @@ namespace DpSqlEngine
                                 num = this.Initialize(context.CommandList.ToArray()[i]);
                                 if (num == 0)
                                 {
-                                    num = Module1.gfo(this.m_api);
+                                    num = Module1.ProcessCommand(this.m_api);
                                 }
 
                                 // The Finish event is sent before the cancel check, so a cancelled
@@ -1056,7 +1056,7 @@ namespace DpSqlEngine
                                 else
                                 {
                                     context.Status.RC = num;
-                                    context.Status.Messages = Module1.ghb(this.m_api);
+                                    context.Status.Messages = Module1.GetMessages(this.m_api);
                                 }
                             }
                             catch (Exception ex)
@@ -1122,7 +1122,7 @@ namespace DpSqlEngine
                         restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                         try
                         {
-                            this.m_api = restoreItemApi != null ? Module1.gfh(restoreItemApi) : null;
+                            this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
                         }
                         finally
                         {
@@ -1164,7 +1164,7 @@ namespace DpSqlEngine
                                 this.EnableCancel(managedApi);
                                 try
                                 {
-                                    num = Module1.gfo(api2);
+                                    num = Module1.ProcessCommand(api2);
                                 }
                                 finally
                                 {
@@ -1173,7 +1173,7 @@ namespace DpSqlEngine
                             }
 
                             context.Status = new SqlStatus();
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                             context.Status.RC = num;
                         }
                         catch (Exception ex)
@@ -1240,7 +1240,7 @@ namespace DpSqlEngine
                         deleteItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                         try
                         {
-                            this.m_api = deleteItemApi != null ? Module1.gfh(deleteItemApi) : null;
+                            this.m_api = deleteItemApi != null ? Module1.Construct(deleteItemApi) : null;
                         }
                         finally
                         {
@@ -1282,7 +1282,7 @@ namespace DpSqlEngine
                                 this.EnableCancel(managedApi);
                                 try
                                 {
-                                    num = Module1.gfo(api);
+                                    num = Module1.ProcessCommand(api);
                                 }
                                 finally
                                 {
@@ -1291,7 +1291,7 @@ namespace DpSqlEngine
                             }
 
                             context.Status = new SqlStatus();
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                             context.Status.RC = num;
                         }
                         catch (Exception ex)
@@ -1357,7 +1357,7 @@ namespace DpSqlEngine
                         deleteItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                         try
                         {
-                            this.m_api = deleteItemApi != null ? Module1.gfh(deleteItemApi) : null;
+                            this.m_api = deleteItemApi != null ? Module1.Construct(deleteItemApi) : null;
                         }
                         finally
                         {
@@ -1400,7 +1400,7 @@ namespace DpSqlEngine
                                 this.EnableCancel(managedApi);
                                 try
                                 {
-                                    num = Module1.gfo(api);
+                                    num = Module1.ProcessCommand(api);
                                 }
                                 finally
                                 {
@@ -1409,7 +1409,7 @@ namespace DpSqlEngine
                             }
 
                             context.Status = new SqlStatus();
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                             context.Status.RC = num;
                         }
                         catch (Exception ex)
@@ -1484,7 +1484,7 @@ namespace DpSqlEngine
                 managedCapachtyItemApi2 = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = managedCapachtyItemApi2 != null ? Module1.gfh(managedCapachtyItemApi2) : null;
+                    this.m_api = managedCapachtyItemApi2 != null ? Module1.Construct(managedCapachtyItemApi2) : null;
                 }
                 finally
                 {
@@ -1528,11 +1528,11 @@ namespace DpSqlEngine
                     rc = this.Initialize(getManagedCapachtyItemApi.ToArray());
                     if (rc == 0)
                     {
-                        rc = Module1.ggy(this.m_api, commonManagedCapacity);
+                        rc = Module1.HandleManagedCapacityResult(this.m_api, commonManagedCapacity);
                     }
 
                     context.Status = new SqlStatus();
-                    context.Status.Messages = Module1.ghb(this.m_api);
+                    context.Status.Messages = Module1.GetMessages(this.m_api);
                     context.Status.RC = rc;
                 }
                 catch (Exception ex)
@@ -1576,7 +1576,7 @@ namespace DpSqlEngine
                     var temp = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = temp != null ? Module1.gfh(temp) : null;
+                        this.m_api = temp != null ? Module1.Construct(temp) : null;
                     }
                     finally
                     {
@@ -1627,7 +1627,7 @@ namespace DpSqlEngine
                         rc = this.Initialize(argsList.ToArray());
                         if (rc == 0)
                         {
-                            rc = Module1.gfo(this.m_api);
+                            rc = Module1.ProcessCommand(this.m_api);
                         }
 
                         context.Status = new SqlStatus();
@@ -1636,7 +1636,7 @@ namespace DpSqlEngine
                         // successful call returns a status with no messages.
                         if (rc != 0)
                         {
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                     }
                     catch (Exception ex)
@@ -1670,7 +1670,7 @@ namespace DpSqlEngine
                     var temp = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = temp != null ? Module1.gfh(temp) : null;
+                        this.m_api = temp != null ? Module1.Construct(temp) : null;
                     }
                     finally
                     {
@@ -1713,12 +1713,12 @@ namespace DpSqlEngine
                         rc = this.Initialize(argsList.ToArray());
                         if (rc == 0)
                         {
-                            rc = Module1.gfo(this.m_api);
-                            // context.newPolicy is handed to Module1.gie only after the copy
+                            rc = Module1.ProcessCommand(this.m_api);
+                            // context.newPolicy is handed to Module1.FillNewPolicy only after the copy
                             // succeeded.
                             if (rc == 0)
                             {
-                                Module1.gie(this.m_api, context.newPolicy);
+                                Module1.FillNewPolicy(this.m_api, context.newPolicy);
                             }
                         }
 
@@ -1726,7 +1726,7 @@ namespace DpSqlEngine
                         context.Status.RC = rc;
                         if (rc != 0)
                         {
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                     }
                     catch (Exception ex)
@@ -1760,7 +1760,7 @@ namespace DpSqlEngine
                     var temp = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = temp != null ? Module1.gfh(temp) : null;
+                        this.m_api = temp != null ? Module1.Construct(temp) : null;
                     }
                     finally
                     {
@@ -1798,14 +1798,14 @@ namespace DpSqlEngine
                         rc = this.Initialize(argsList.ToArray());
                         if (rc == 0)
                         {
-                            rc = Module1.gfo(this.m_api);
+                            rc = Module1.ProcessCommand(this.m_api);
                         }
 
                         context.Status = new SqlStatus();
                         context.Status.RC = rc;
                         if (rc != 0)
                         {
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                     }
                     catch (Exception ex)
@@ -1839,7 +1839,7 @@ namespace DpSqlEngine
                     var temp = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = temp != null ? Module1.gfh(temp) : null;
+                        this.m_api = temp != null ? Module1.Construct(temp) : null;
                     }
                     finally
                     {
@@ -1895,14 +1895,14 @@ namespace DpSqlEngine
                         rc = this.Initialize(argsList.ToArray());
                         if (rc == 0)
                         {
-                            rc = Module1.gfo(this.m_api);
+                            rc = Module1.ProcessCommand(this.m_api);
                         }
 
                         context.Status = new SqlStatus();
                         context.Status.RC = rc;
                         if (rc != 0)
                         {
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                     }
                     catch (Exception ex)
@@ -1922,7 +1922,7 @@ namespace DpSqlEngine
         }
 
         /// <summary>
-        /// Runs "query sql" first. Module1.ghe fills sqlInformation only if both Initialize and the
+        /// Runs "query sql" first. Module1.HandleSqlInformationResult fills sqlInformation only if both Initialize and the
         /// command itself returned 0. Otherwise the returned object stays in its default state.
         /// </summary>
         public virtual unsafe ISqlInformation GetSqlInformation(ISqlContext context)
@@ -1948,7 +1948,7 @@ namespace DpSqlEngine
                     getSqlInformationItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = getSqlInformationItemApi != null ? Module1.gfh(getSqlInformationItemApi) : null;
+                        this.m_api = getSqlInformationItemApi != null ? Module1.Construct(getSqlInformationItemApi) : null;
                     }
                     finally
                     {
@@ -1992,7 +1992,7 @@ namespace DpSqlEngine
                             rc = this.Initialize(argsList.ToArray());
                             if (rc == 0)
                             {
-                                rc = Module1.gfo(this.m_api);
+                                rc = Module1.ProcessCommand(this.m_api);
                                 if (rc == 0)
                                 {
                                     api = this.m_api;
@@ -2000,7 +2000,7 @@ namespace DpSqlEngine
                                     this.EnableCancel(managedApi);
                                     try
                                     {
-                                        rc = Module1.ghe(api, context, sqlInformation);
+                                        rc = Module1.HandleSqlInformationResult(api, context, sqlInformation);
                                     }
                                     finally
                                     {
@@ -2013,7 +2013,7 @@ namespace DpSqlEngine
                             context.Status.RC = rc;
                             if (rc != 0)
                             {
-                                context.Status.Messages = Module1.ghb(this.m_api);
+                                context.Status.Messages = Module1.GetMessages(this.m_api);
                             }
                         }
                         catch (Exception ex)
@@ -2055,7 +2055,7 @@ namespace DpSqlEngine
                 var mountSqlBackupItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = mountSqlBackupItemApi != null ? Module1.gfh(mountSqlBackupItemApi) : null;
+                    this.m_api = mountSqlBackupItemApi != null ? Module1.Construct(mountSqlBackupItemApi) : null;
                 }
                 finally
                 {
@@ -2119,11 +2119,11 @@ namespace DpSqlEngine
                             num = this.Initialize(args.ToArray());
                             if (0 == num)
                             {
-                                num = Module1.gfo(this.m_api);
+                                num = Module1.ProcessCommand(this.m_api);
                             }
                         }
 
-                        sqlStatus.Messages.AddRange(Module1.ghb(this.m_api));
+                        sqlStatus.Messages.AddRange(Module1.GetMessages(this.m_api));
                         sqlStatus.RC = num;
                         context.Status = sqlStatus;
                     }
@@ -2186,7 +2186,7 @@ namespace DpSqlEngine
                 var unmountSqlBackupItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = unmountSqlBackupItemApi != null ? Module1.gfh(unmountSqlBackupItemApi) : null;
+                    this.m_api = unmountSqlBackupItemApi != null ? Module1.Construct(unmountSqlBackupItemApi) : null;
                 }
                 finally
                 {
@@ -2235,11 +2235,11 @@ namespace DpSqlEngine
                             num = this.Initialize(args.ToArray());
                             if (0 == num)
                             {
-                                num = Module1.gfo(this.m_api);
+                                num = Module1.ProcessCommand(this.m_api);
                             }
                         }
 
-                        sqlStatus.Messages = Module1.ghb(this.m_api);
+                        sqlStatus.Messages = Module1.GetMessages(this.m_api);
                         sqlStatus.RC = num;
                         context.Status = sqlStatus;
                     }
@@ -2302,7 +2302,7 @@ namespace DpSqlEngine
                 var mountSqlCloneItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = mountSqlCloneItemApi != null ? Module1.gfh(mountSqlCloneItemApi) : null;
+                    this.m_api = mountSqlCloneItemApi != null ? Module1.Construct(mountSqlCloneItemApi) : null;
                 }
                 finally
                 {
@@ -2360,11 +2360,11 @@ namespace DpSqlEngine
                             num = this.Initialize(args.ToArray());
                             if (0 == num)
                             {
-                                num = Module1.gfo(this.m_api);
+                                num = Module1.ProcessCommand(this.m_api);
                             }
                         }
 
-                        sqlStatus.Messages.AddRange(Module1.ghb(this.m_api));
+                        sqlStatus.Messages.AddRange(Module1.GetMessages(this.m_api));
                         sqlStatus.RC = num;
                         context.Status = sqlStatus;
                     }
@@ -2407,7 +2407,7 @@ namespace DpSqlEngine
         }
 
         /// <summary>
-        /// Runs "query tsm". Module1.ghd fills the connection info only when the command succeeds.
+        /// Runs "query tsm". Module1.HandleConnectionResult fills the connection info only when the command succeeds.
         /// With GetCommandOnly set, nothing is run and the default object is returned.
         /// </summary>
         public virtual unsafe ITsmConnectionInfo GetFcmTsmConnectionInformation(ISqlContext context)
@@ -2424,7 +2424,7 @@ namespace DpSqlEngine
                     getTsmConnectionInformationItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = getTsmConnectionInformationItemApi != null ? Module1.gfh(getTsmConnectionInformationItemApi) : null;
+                        this.m_api = getTsmConnectionInformationItemApi != null ? Module1.Construct(getTsmConnectionInformationItemApi) : null;
                     }
                     finally
                     {
@@ -2457,7 +2457,7 @@ namespace DpSqlEngine
                         num = this.Initialize(argsList.ToArray());
                         if (num == 0)
                         {
-                            num = Module1.gfo(this.m_api);
+                            num = Module1.ProcessCommand(this.m_api);
                             if (num == 0)
                             {
                                 api = this.m_api;
@@ -2465,7 +2465,7 @@ namespace DpSqlEngine
                                 this.EnableCancel(managedApi);
                                 try
                                 {
-                                    num = Module1.ghd(api, tsmConnectionInfo);
+                                    num = Module1.HandleConnectionResult(api, tsmConnectionInfo);
                                 }
                                 finally
                                 {
@@ -2478,7 +2478,7 @@ namespace DpSqlEngine
                         context.Status.RC = num;
                         if (num != 0)
                         {
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                         }
                     }
                     catch (Exception ex)
@@ -2558,7 +2558,7 @@ namespace DpSqlEngine
                 var setTsmPwdItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = setTsmPwdItemApi != null ? Module1.gfh(setTsmPwdItemApi) : null;
+                    this.m_api = setTsmPwdItemApi != null ? Module1.Construct(setTsmPwdItemApi) : null;
                 }
                 finally
                 {
@@ -2591,11 +2591,11 @@ namespace DpSqlEngine
                         var rc = this.Initialize(setTsmPwdParams.ToArray());
                         if (rc == 0)
                         {
-                            rc = Module1.gfo(this.m_api);
+                            rc = Module1.ProcessCommand(this.m_api);
                         }
 
                         sqlStatus.RC = rc;
-                        sqlStatus.Messages = Module1.ghb(this.m_api);
+                        sqlStatus.Messages = Module1.GetMessages(this.m_api);
                         context.Status = sqlStatus;
                     }
                     else
@@ -2991,7 +2991,7 @@ namespace DpSqlEngine
         }
 
         /// <summary>
-        /// Runs a backup the same way as BackupSqlDbItems, then returns Module1.ghc on success, or
+        /// Runs a backup the same way as BackupSqlDbItems, then returns Module1.GetLastBackupId on success, or
         /// an empty string on failure. In command-only mode it returns null, and for a null context
         /// or no components it returns an empty string.
         /// </summary>
@@ -3020,7 +3020,7 @@ namespace DpSqlEngine
                         backupItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                         try
                         {
-                            this.m_api = backupItemApi != null ? Module1.gfh(backupItemApi) : null;
+                            this.m_api = backupItemApi != null ? Module1.Construct(backupItemApi) : null;
                         }
                         finally
                         {
@@ -3062,7 +3062,7 @@ namespace DpSqlEngine
                                 this.EnableCancel(managedApi);
                                 try
                                 {
-                                    num = Module1.gfo(api);
+                                    num = Module1.ProcessCommand(api);
                                 }
                                 finally
                                 {
@@ -3072,10 +3072,10 @@ namespace DpSqlEngine
 
                             context.Status = new SqlStatus();
                             context.Status.RC = num;
-                            context.Status.Messages = Module1.ghb(this.m_api);
+                            context.Status.Messages = Module1.GetMessages(this.m_api);
                             if (num == 0)
                             {
-                                result = Module1.ghc(this.m_api);
+                                result = Module1.GetLastBackupId(this.m_api);
                             }
                             else
                             {

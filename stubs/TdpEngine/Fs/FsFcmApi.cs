@@ -36,11 +36,11 @@ public struct statusData_s
 internal unsafe partial class Module1
 {
     /// <summary>The password callback the engine installed.</summary>
-    internal static TSMLoginInfoCheck amg;
+    internal static TSMLoginInfoCheck TsmPwdCallback;
 
     static Session S(FsFcmApi* api) { return api == null ? null : Native.Get(api->Session); }
 
-    internal static FsFcmApi* beo(FsFcmApi* api)
+    internal static FsFcmApi* Construct(FsFcmApi* api)
     {
         api->Session = Native.Open(Workload.Fs);
         api->Status = (CStatus*)@new((ulong)sizeof(CStatus));
@@ -48,20 +48,20 @@ internal unsafe partial class Module1
         return api;
     }
 
-    internal static void bfd(FsFcmApi* api)
+    internal static void ResetCancel(FsFcmApi* api)
     {
         var s = S(api);
         if (s != null) s.Cancel = false;
     }
 
-    internal static void ber(FsFcmApi* api)
+    internal static void Destruct(FsFcmApi* api)
     {
         delete(api->Status);
         api->Status = null;
         Native.Close(ref api->Session);
     }
 
-    internal static int bhe(CStatus* status, statusData_s data)
+    internal static int ReportStatus(CStatus* status, statusData_s data)
     {
         var s = Native.Get(status->Session);
         if (s == null || s.Progress == null) return 0;
@@ -90,13 +90,13 @@ internal unsafe partial class Module1
 
     internal static int PruneLog(string logFile, int days, List<string> messages) { return Native.PruneLog(logFile, days, messages); }
 
-    internal static int bev(FsFcmApi* api) { return api == null ? Session.RcNotInit : Native.Run(api->Session); }
+    internal static int ProcessCommand(FsFcmApi* api) { return api == null ? Session.RcNotInit : Native.Run(api->Session); }
 
-    internal static List<string> bfe(FsFcmApi* api) { return api == null ? new List<string>() : Native.Messages(api->Session); }
+    internal static List<string> GetMessages(FsFcmApi* api) { return api == null ? new List<string>() : Native.Messages(api->Session); }
 
     static string GB(long bytes) { return (bytes / 1073741824.0).ToString("0.######", CultureInfo.InvariantCulture); }
 
-    internal static int bey(FsFcmApi* api, List<IFsComponent> components)
+    internal static int HandleQueryComponentResult(FsFcmApi* api, List<IFsComponent> components)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -112,7 +112,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static int bfb(FsFcmApi* api, List<IFsBackup> backups)
+    internal static int HandleQueryBackupResult(FsFcmApi* api, List<IFsBackup> backups)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -126,7 +126,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static int bew(FsFcmApi* api, ICommonManagedCapacity capacity, bool detailed)
+    internal static int HandleManagedCapacityResult(FsFcmApi* api, ICommonManagedCapacity capacity, bool detailed)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -136,7 +136,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static int bfg(FsFcmApi* api, IFsConfigFile config)
+    internal static int HandleQueryConfigResult(FsFcmApi* api, IFsConfigFile config)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -150,7 +150,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static int bfh(FsFcmApi* api, ITsmConnectionInfo info)
+    internal static int HandleConnectionResult(FsFcmApi* api, ITsmConnectionInfo info)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -160,7 +160,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static int bfj(FsFcmApi* api, List<ITsmFcmVssBindingPolicy> policies)
+    internal static int HandleVssPolicyResult(FsFcmApi* api, List<ITsmFcmVssBindingPolicy> policies)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -171,7 +171,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static void bfn(FsFcmApi* api, ITsmFcmPolicyInfo policy)
+    internal static void FillNewPolicy(FsFcmApi* api, ITsmFcmPolicyInfo policy)
     {
         var r = S(api)?.Rows.LastOrDefault();
         if (r != null) { policy.PolicyName = r[0]; policy.PolicyVersions = r[1]; policy.PolicyDays = r[2]; }

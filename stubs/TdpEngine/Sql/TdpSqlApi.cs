@@ -26,14 +26,14 @@ internal unsafe partial class Module1
     static Session S(TdpSqlApi* api) { return api == null ? null : Native.Get(api->Session); }
     static string MB(long bytes) { return (bytes / 1048576.0).ToString("F2", CultureInfo.InvariantCulture); }
 
-    internal static unsafe TdpSqlApi* gfh(TdpSqlApi* api)
+    internal static unsafe TdpSqlApi* Construct(TdpSqlApi* api)
     {
         api->Status = IntPtr.Zero;
         api->Session = Native.Open(Workload.Sql);
         return api;
     }
 
-    internal static unsafe void gfs(TdpSqlApi* api) { Native.Close(ref api->Session); }
+    internal static unsafe void Destruct(TdpSqlApi* api) { Native.Close(ref api->Session); }
 
     internal static unsafe int SetArgs(TdpSqlApi* api, int argc, IntPtr* argv) { return api == null ? Session.RcNotInit : Native.SetArgs(api->Session, argc, argv); }
 
@@ -55,15 +55,15 @@ internal unsafe partial class Module1
         if (s != null) s.Cancel = true;
     }
 
-    internal static unsafe int gfo(TdpSqlApi* api) { return api == null ? Session.RcNotInit : Native.Run(api->Session); }
+    internal static unsafe int ProcessCommand(TdpSqlApi* api) { return api == null ? Session.RcNotInit : Native.Run(api->Session); }
 
-    internal static unsafe List<string> ghb(TdpSqlApi* api) { return api == null ? new List<string>() : Native.Messages(api->Session); }
+    internal static unsafe List<string> GetMessages(TdpSqlApi* api) { return api == null ? new List<string>() : Native.Messages(api->Session); }
 
     internal static unsafe int PruneLog(string logFile, int days, List<string> messages) { return Native.PruneLog(logFile, days, messages); }
 
-    internal static unsafe int gga(TdpSqlApi* api, List<ISqlBackupItem> items)
+    internal static unsafe int HandleQuerySqlResult(TdpSqlApi* api, List<ISqlBackupItem> items)
     {
-        var rc = gfo(api);
+        var rc = ProcessCommand(api);
         foreach (var r in rc == 0 ? S(api).Rows : new List<string[]>())
         {
             items.Add(new SqlBackupItem
@@ -76,9 +76,9 @@ internal unsafe partial class Module1
         return rc;
     }
 
-    internal static unsafe int ggb(TdpSqlApi* api, List<ISqlBackupItemGroupFile> items)
+    internal static unsafe int HandleQueryFileGroupResult(TdpSqlApi* api, List<ISqlBackupItemGroupFile> items)
     {
-        var rc = gfo(api);
+        var rc = ProcessCommand(api);
         foreach (var r in rc == 0 ? S(api).Rows : new List<string[]>())
             foreach (var f in Directory.GetFiles(r[4], "*", SearchOption.AllDirectories))
             {
@@ -93,14 +93,14 @@ internal unsafe partial class Module1
         return rc;
     }
 
-    internal static unsafe backupNode_s ghf(TdpSqlApi* api)
+    internal static unsafe backupNode_s GetBackupNode(TdpSqlApi* api)
     {
         var n = (S(api)?.Opt("querynode") ?? "DP").ToUpperInvariant();
         return n == "ALWAYSON" ? backupNode_s.backupNodeNetP_s : n == "BOTH" ? backupNode_s.backupNodeMix_s : backupNode_s.backupNodeDp_s;
     }
 
     /// <summary>Runs "query tsm" once; the AlwaysOn node holds no backups here.</summary>
-    internal static unsafe int gft(TdpSqlApi* api, List<ISqlRestoreItem> items, bool fileInfo, bool fileInfoMountWait, bool dateFilter, DateTime? from, DateTime? to, backupNode_s node)
+    internal static unsafe int HandleQueryTsmResult(TdpSqlApi* api, List<ISqlRestoreItem> items, bool fileInfo, bool fileInfoMountWait, bool dateFilter, DateTime? from, DateTime? to, backupNode_s node)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -157,16 +157,16 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int gfy(TdpSqlApi* api, List<ISqlCfgItem> items)
+    internal static unsafe int HandleQueryTdpResult(TdpSqlApi* api, List<ISqlCfgItem> items)
     {
-        var rc = gfo(api);
+        var rc = ProcessCommand(api);
         foreach (var r in rc == 0 ? S(api).Rows : new List<string[]>()) items.Add(new SqlCfgItem { ConfigName = r[0], ConfigValue = r[1] });
         return rc;
     }
 
-    internal static unsafe int ggy(TdpSqlApi* api, ICommonManagedCapacity capacity)
+    internal static unsafe int HandleManagedCapacityResult(TdpSqlApi* api, ICommonManagedCapacity capacity)
     {
-        var rc = gfo(api);
+        var rc = ProcessCommand(api);
         if (rc != 0) return rc;
         var s = S(api);
         capacity.Total = (ulong)s.Backups.Sum(b => b.Bytes);
@@ -175,7 +175,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe void gie(TdpSqlApi* api, ITsmFcmPolicyInfo policy)
+    internal static unsafe void FillNewPolicy(TdpSqlApi* api, ITsmFcmPolicyInfo policy)
     {
         var r = S(api)?.Rows.LastOrDefault();
         if (r != null) { policy.PolicyName = r[0]; policy.PolicyVersions = r[1]; policy.PolicyDays = r[2]; }
@@ -183,12 +183,12 @@ internal unsafe partial class Module1
 
     internal static unsafe int FillPolicies(TdpSqlApi* api, List<ITsmFcmPolicyInfo> policies)
     {
-        var rc = gfo(api);
+        var rc = ProcessCommand(api);
         foreach (var r in rc == 0 ? S(api).Rows : new List<string[]>()) policies.Add(new TsmFcmPolicyInfo { PolicyName = r[0], PolicyVersions = r[1], PolicyDays = r[2] });
         return rc;
     }
 
-    internal static unsafe int ghe(TdpSqlApi* api, ISqlContext context, ISqlInformation info)
+    internal static unsafe int HandleSqlInformationResult(TdpSqlApi* api, ISqlContext context, ISqlInformation info)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -204,7 +204,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal static unsafe int ghd(TdpSqlApi* api, ITsmConnectionInfo info)
+    internal static unsafe int HandleConnectionResult(TdpSqlApi* api, ITsmConnectionInfo info)
     {
         var s = S(api);
         if (s == null) return Session.RcNotInit;
@@ -218,7 +218,7 @@ internal unsafe partial class Module1
         info.CompressionMode = r[5]; info.TsmApiConfigFile = r[6]; info.DomainName = info.ActivePolicySet = "STANDARD"; info.DefaultMgmtClass = "DEFAULT";
     }
 
-    internal static unsafe string ghc(TdpSqlApi* api) { return S(api)?.LastBackupId ?? ""; }
+    internal static unsafe string GetLastBackupId(TdpSqlApi* api) { return S(api)?.LastBackupId ?? ""; }
 
-    internal static unsafe void geu(TsmFileElem* target, TsmFileElem* source) { Buffer.MemoryCopy(source, target, 848, 848); }
+    internal static unsafe void CopyTsmFileElem(TsmFileElem* target, TsmFileElem* source) { Buffer.MemoryCopy(source, target, 848, 848); }
 }
