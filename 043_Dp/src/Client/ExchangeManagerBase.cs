@@ -322,13 +322,13 @@ namespace Dp.Client
                 }
                 else
                 {
-                    rc = -1;
+                    rc = ERROR_OBJECT_NULL;
                 }
 
                 if (rc == 0)
                 {
                     ldDN = "LDAP://" + ldDN;
-                    if (ldDN == null) rc = -1;
+                    if (ldDN == null) rc = ERROR_OBJECT_NULL;
                 }
 
                 if (rc == 0)
@@ -339,7 +339,7 @@ namespace Dp.Client
                 catch (Exception e)
                 {
                 Tm.TraceException(Tm.TraceFm, e);
-                rc = -2;
+                rc = ERROR_EXCEPTION;
                 }
             }
 
@@ -358,13 +358,13 @@ namespace Dp.Client
                 catch (Exception e)
                 {
                 Tm.TraceException(Tm.TraceFm, e);
-                rc = -2;
+                rc = ERROR_EXCEPTION;
                 }
 
                 if (rc == 0)
                 {
                 doms = frs.Domains;
-                if (doms == null) rc = -1;
+                if (doms == null) rc = ERROR_OBJECT_NULL;
                 }
 
                 if (rc == 0)
@@ -671,18 +671,18 @@ namespace Dp.Client
             try
             {
             oEntry = new DirectoryEntry(hstrLdapPath);
-            if (oEntry == null) rc = -1;
+            if (oEntry == null) rc = ERROR_OBJECT_NULL;
             }
             catch (Exception e)
             {
             Tm.TraceException(Tm.TraceFm, e);
-            rc = -2;
+            rc = ERROR_EXCEPTION;
             }
 
             if (rc == 0)
             {
             oSearch = new DirectorySearcher(oEntry);
-            if (oSearch == null) rc = -1;
+            if (oSearch == null) rc = ERROR_OBJECT_NULL;
             }
 
             if (rc == 0)
@@ -690,7 +690,7 @@ namespace Dp.Client
             // The account is matched on sAMAccountName, so the caller's logon name must be the
             // short name, not a UPN.
             oSearch.Filter = String.Format(" (&(objectClass=user)(sAMAccountName={0})) ", EscapeLdapFilterValue(mailboxAlias));
-            if (oSearch.Filter == null) rc = -1;
+            if (oSearch.Filter == null) rc = ERROR_OBJECT_NULL;
             oSearch.PropertiesToLoad.Add("mailNickname");
 
             try
@@ -700,7 +700,7 @@ namespace Dp.Client
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
-                rc = -2;
+                rc = ERROR_EXCEPTION;
             }
             }
 
@@ -717,17 +717,17 @@ namespace Dp.Client
                 }
                 if (!hasMailbox)
                 {
-                    rc = -10;
+                    rc = RC_NOT_FOUND;
                 }
                 }
                 else
                 {
-                rc = -10;
+                rc = RC_NOT_FOUND;
                 }
             }
             else
             {
-                rc = -10;
+                rc = RC_NOT_FOUND;
             }
             }
 
