@@ -47,7 +47,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                 IExcContext context = this.GetContext();
                 context.commonStatusDelegate = new CommonTaskStatus(base.CallbackFromUnmanaged);
-                Tm.TraceInformation(Tm.TraceFm, String.Format("Calling GetFcmTsmConnectionInformation"));
+                Tm.TraceInformation(Tm.TraceFm, "Calling GetFcmTsmConnectionInformation");
                 ITsmConnectionInfo result = capMgr.GetFcmTsmConnectionInformation(context);
                 // In private mode the raw connection object is written as is, even when the return
                 // code is nonzero.

@@ -130,7 +130,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "exchangeManger":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger");
 
                             ExchangeManager exchangeManger = new ExchangeManager();
                             bool rc_boolean = false;
@@ -145,7 +145,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                                 {
                                     case "CheckForValidCdoMapiFile": // checkforvalidmapi
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> CheckForValidCdoMapiFile"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> CheckForValidCdoMapiFile");
 
                                             rc_boolean = exchangeManger.CheckForValidCdoMapiFile();
                                       
@@ -155,7 +155,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "CheckForMailbox":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> CheckForMailbox"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> CheckForMailbox");
 
                                             rc_boolean = exchangeManger.CheckForMailbox();
                                        
@@ -165,7 +165,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                                 
                                     case "CheckForOutlook":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> CheckForOutlook"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> CheckForOutlook");
                                             rc_boolean = exchangeManger.CheckForOutlook();
                                         
                                             base.WriteObject(rc_boolean);
@@ -174,7 +174,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "CheckForUserRoles":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> CheckForUserRoles"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> CheckForUserRoles");
 
                                             outputList.Clear();
                                             // The list is enumerated, so each role is written as a
@@ -186,7 +186,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "RecoveryStorageGroupExists":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> RecoveryStorageGroupExists"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> RecoveryStorageGroupExists");
 
                                             string rsg = string.Empty;
                                             List<string> messages = new List<string>();
@@ -205,7 +205,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "GetmailboxDataBase":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> GetmailboxDataBase"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> GetmailboxDataBase");
 
                                             if (FunctionParams.Contains("servers"))
                                             {
@@ -246,7 +246,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "GetCASServer":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> GetCASServer"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> GetCASServer");
 
                                             responseString = exchangeManger.GetCASServer();
                                            
@@ -256,7 +256,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "GetLocalServerLegacyDN":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> GetLocalServerLegacyDN"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> GetLocalServerLegacyDN");
 
 
                                             responseString = exchangeManger.GetLocalServerLegacyDN();
@@ -267,7 +267,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "GetExchangeVersion":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> GetExchangeVersion"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> GetExchangeVersion");
 
                                             responseString = exchangeManger.GetExchangeVersion();
                                         
@@ -277,7 +277,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                                     case "GetDAGName":
                                         {
-                                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> exchangeManger -> GetDAGName"));
+                                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> exchangeManger -> GetDAGName");
 
 
                                             responseString = exchangeManger.GetDAGName();
@@ -297,7 +297,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "getMAPIConnectionInfo":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getMAPIConnectionInfo"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getMAPIConnectionInfo");
 
                             // call pi_getMAPIConnectionInfo
                             string profileServerName = string.Empty;
@@ -333,7 +333,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "getCurUserMailbox":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getCurUserMailbox"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getCurUserMailbox");
 
                             string profileServer = string.Empty;
                             string mailboxAlias = string.Empty;
@@ -354,7 +354,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "getMailboxDN":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getMailboxDN"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getMailboxDN");
 
 
                             // call capability - getMailboxDN()
@@ -381,7 +381,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "addADPermissionToDB":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> addADPermissionToDB"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> addADPermissionToDB");
 
                             string identity = string.Empty;
                             Boolean inputIsMailbox = true;
@@ -407,7 +407,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "mountDatabase":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> mountDatabase"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> mountDatabase");
 
                             string identity = string.Empty;
                             Boolean mount = true;
@@ -431,7 +431,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "removeRDB":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> removeRDB"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> removeRDB");
 
                             Boolean deleteFile = false;
                             // Without "deleteFile" removeRDB is not called at all. Only "True", in
@@ -451,7 +451,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "getRDBMailboxes":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getRDBMailboxes"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getRDBMailboxes");
 
                             List<Mailbox> mailbox_list = capManager.getRDBMailboxes(vcContext);
 
@@ -461,7 +461,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "getRDBName":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getRDBName"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getRDBName");
 
 
                             string rdbName = capManager.getRDBName(vcContext);
@@ -472,7 +472,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "getRDBPath":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getRDBPath"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getRDBPath");
 
 
                             string rdbPath = capManager.getRDBPath(vcContext);
@@ -484,7 +484,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                     case "getPersonalizedServer":
                         {
 
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getPersonalizedServer"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getPersonalizedServer");
 
                             string mailboxGuid = String.Empty;
                             if (FunctionParams.Contains("mailboxGuid"))
@@ -501,7 +501,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "isDeletedMailbox":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> isDeletedMailbox"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> isDeletedMailbox");
 
                             string alias = String.Empty;
 
@@ -520,7 +520,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "isUserInOrganizationManagementGroup":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> isUserInOrganizationManagementGroup"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> isUserInOrganizationManagementGroup");
 
                             Boolean rc = false;
                             rc = capManager.isUserInOrganizationManagementGroup(vcContext);
@@ -532,7 +532,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "restoreMailboxToFolder":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> restoreMailboxToFolder"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> restoreMailboxToFolder");
 
                             string targetAlias = String.Empty;
                             string sourceDisplayName = String.Empty;
@@ -572,7 +572,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "getRecoveryTargetName":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> getRecoveryTargetName"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> getRecoveryTargetName");
 
 
                             String rsg = String.Empty;
@@ -586,7 +586,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                     case "openMailEDBFile":
                         {
                            
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> openMailEDBFile"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> openMailEDBFile");
 
                             // The path is set on the shared context, which is the way the
                             // capability manager receives it.
@@ -608,7 +608,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                     case "recoverEDB":
                         {
 
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> recoverEDB"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> recoverEDB");
                             if (FunctionParams.Contains("EDBFilePath"))
                             {
                                 vcContext.EDBFilePath = (string)FunctionParams["EDBFilePath"];
@@ -631,7 +631,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                     case "repairEDB":
                         {
 
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> repairEDB"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> repairEDB");
 
                             if (FunctionParams.Contains("EDBFilePath"))
                             {
@@ -652,7 +652,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                     case "restoreMailboxDBintoRDB":
                         {
 
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> restoreMailboxDBintoRDB"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> restoreMailboxDBintoRDB");
 
                             string server = String.Empty;
                             string databaseName = String.Empty;
@@ -794,7 +794,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                     case "unloadExchangePowershell":
                         {
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> unloadExchangePowershell"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> unloadExchangePowershell");
 
                             capManager.unloadExchangePowershell(vcContext);
 
@@ -810,7 +810,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                     case "keepExchangePowershellSession":
                         {
 
-                            Tm.TraceInformation(Tm.TraceFm, String.Format("GetDpExcPrivateInfo Method -> keepExchangePowershellSession"));
+                            Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> keepExchangePowershellSession");
 
                             Boolean keepSession = false;
                             if (FunctionParams.Contains("keepSession"))

@@ -1153,7 +1153,7 @@ namespace Dp.Client
                         string pathCad = Valmebex.Common.Files.PathCombine(rootPathCad, c.Settings.ClientAcceptorServiceName);
                         string cmdLineParm = "/cadschedname:";
 
-                        pathCad += string.Format(@"\Parameters");
+                        pathCad += @"\Parameters";
 
                         // An existing scheduler name stored on the old service is read before
                         // reinstalling and passed back through /cadschedname, so the acceptor

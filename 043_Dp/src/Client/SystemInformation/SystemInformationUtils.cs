@@ -148,7 +148,7 @@ namespace Dp.Client.SystemInformation
                     if (!vssManager.IsInstalledAdminClient)
                     {
                         errorMessage = String.Format(FmString.TsmAdminClientRequired, "TSM");
-                        Tm.TraceInformation(Tm.TraceFm, String.Format("Skipped TSM command because the admin client was not installed."));
+                        Tm.TraceInformation(Tm.TraceFm, "Skipped TSM command because the admin client was not installed.");
                         break;
                     }
 
@@ -268,7 +268,7 @@ namespace Dp.Client.SystemInformation
                     if (!vssManager.IsInstalledAdminClient)
                     {
                         errorMessage = String.Format(FmString.TsmAdminClientRequired, "TSM");
-                        Tm.TraceInformation(Tm.TraceFm, String.Format("Skipped TSM command because the admin client was not installed."));
+                        Tm.TraceInformation(Tm.TraceFm, "Skipped TSM command because the admin client was not installed.");
                         break;
                     }
 
