@@ -1056,7 +1056,7 @@ namespace Valmebex.Scheduler
         string GetValueFromScheduleFieldW2008(string[] schedItems)
         {
             string stringVal = string.Empty;
-            string str01 = null;
+            string repeatPrefix = null;
             string sType = GetScheduleType(schedItems[18]);
             string str = null;
             try
@@ -1068,8 +1068,8 @@ namespace Valmebex.Scheduler
                     // Only the first five characters of the repeat field are searched for the
                     // number. For example, a field starting "2 Hour(s)" yields "2", and the
                     // default "1" is used when no number is found.
-                    str01 = str.Substring(0, 5);
-                    stringVal = StringUtils.ExtractNumber(str01, "1");
+                    repeatPrefix = str.Substring(0, 5);
+                    stringVal = StringUtils.ExtractNumber(repeatPrefix, "1");
                 }
                 else if (sTypeX.Equals("daily"))
                 {
@@ -1081,8 +1081,8 @@ namespace Valmebex.Scheduler
                     else // when you convert a hourly schedule to a daily with an end time <= 24hrs you get a hourly schedule item; so handle this.
                     {
                         str = schedItems[24];
-                        str01 = str.Substring(0, 5);
-                        stringVal = StringUtils.ExtractNumber(str01, "1");
+                        repeatPrefix = str.Substring(0, 5);
+                        stringVal = StringUtils.ExtractNumber(repeatPrefix, "1");
                         schedItems[18] = "hourly";
                     }
                 }

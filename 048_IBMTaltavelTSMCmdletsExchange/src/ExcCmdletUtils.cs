@@ -42,18 +42,18 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
         {
             // Missing parts default to "0" and parts after the fourth are ignored. For example,
             // "15.1" gives "Version 15, Release 1, Level 0.0".
-            string[] nums = versionWithDot.Split('.');
-            string num1 = nums[0];
-            string num2 = "0";
-            string num3 = "0";
-            string num4 = "0";
-            if (nums.Length > 1)
-                num2 = nums[1];
-            if (nums.Length > 2)
-                num3 = nums[2];
-            if (nums.Length > 3)
-                num4 = nums[3];
-            return string.Format("Version {0}, Release {1}, Level {2}.{3}", num1, num2, num3, num4);
+            string[] parts = versionWithDot.Split('.');
+            string version = parts[0];
+            string release = "0";
+            string level = "0";
+            string subLevel = "0";
+            if (parts.Length > 1)
+                release = parts[1];
+            if (parts.Length > 2)
+                level = parts[2];
+            if (parts.Length > 3)
+                subLevel = parts[3];
+            return string.Format("Version {0}, Release {1}, Level {2}.{3}", version, release, level, subLevel);
         }
     }
 }

@@ -1195,8 +1195,8 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                         bool sqlOrSqlVss = bool.Parse(this.Parameters["PiParamConfigureSql"] as string);
                         bool excOrExcVss = bool.Parse(this.Parameters["PiParamConfigureExchange"] as string);
                         bool fsOrFsVss = bool.Parse(this.Parameters["PiParamConfigureFs"] as string);
-                        string altDattakPath = this.Parameters["PiParamVssAltStagingDir"] as string;
-                        wizardTask.State = wizardTaskHandler.ValidateCluster(wizardTask, isClustered, isTsmConfiguration, sqlOrSqlVss, excOrExcVss, fsOrFsVss, altDattakPath);
+                        string altStagingDir = this.Parameters["PiParamVssAltStagingDir"] as string;
+                        wizardTask.State = wizardTaskHandler.ValidateCluster(wizardTask, isClustered, isTsmConfiguration, sqlOrSqlVss, excOrExcVss, fsOrFsVss, altStagingDir);
                         break;
 
                     case "PiParamValidateDag":
@@ -1360,10 +1360,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                             string wizardType = this.Parameters["PiParamWizardType"] as string;
                             string nodeName = this.Parameters["PiParamNodeName"] as string;
                             bool isClustered = bool.Parse(this.Parameters["PiParamIsClustered"] as string);
-                            string altDattakPath = this.Parameters["PiParamVssAltStagingDir"] as string;
+                            string altStagingDir = this.Parameters["PiParamVssAltStagingDir"] as string;
                             string tsmServerAddress = this.Parameters["PiParamTsmServerAddress"] as string;
                             string tsmServerPort = this.Parameters["PiParamTsmServerPort"] as string;
-                            wizardTask.State = wizardConfigurationActions.ConfigureVssRequestorOpt(wizardTask, wizardType, nodeName, isClustered, altDattakPath, tsmServerAddress, tsmServerPort);
+                            wizardTask.State = wizardConfigurationActions.ConfigureVssRequestorOpt(wizardTask, wizardType, nodeName, isClustered, altStagingDir, tsmServerAddress, tsmServerPort);
                             break;
                         }
 
@@ -1372,10 +1372,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                             string wizardType = this.Parameters["PiParamWizardType"] as string;
                             string nodeName = this.Parameters["PiParamNodeName"] as string;
                             bool isClustered = bool.Parse(this.Parameters["PiParamIsClustered"] as string);
-                            string altDattakPath = this.Parameters["PiParamVssAltStagingDir"] as string;
+                            string altStagingDir = this.Parameters["PiParamVssAltStagingDir"] as string;
                             string tsmServerAddress = this.Parameters["PiParamTsmServerAddress"] as string;
                             string tsmServerPort = this.Parameters["PiParamTsmServerPort"] as string;
-                            wizardTask.State = wizardConfigurationActions.ConfigureDpSqlOpt(wizardTask, wizardType, nodeName, isClustered, altDattakPath, tsmServerAddress, tsmServerPort);
+                            wizardTask.State = wizardConfigurationActions.ConfigureDpSqlOpt(wizardTask, wizardType, nodeName, isClustered, altStagingDir, tsmServerAddress, tsmServerPort);
                             break;
                         }
 
@@ -1399,10 +1399,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                             string wizardType = this.Parameters["PiParamWizardType"] as string;
                             string nodeName = this.Parameters["PiParamNodeName"] as string;
                             bool isClustered = bool.Parse(this.Parameters["PiParamIsClustered"] as string);
-                            string altDattakPath = this.Parameters["PiParamVssAltStagingDir"] as string;
+                            string altStagingDir = this.Parameters["PiParamVssAltStagingDir"] as string;
                             string tsmServerAddress = this.Parameters["PiParamTsmServerAddress"] as string;
                             string tsmServerPort = this.Parameters["PiParamTsmServerPort"] as string;
-                            wizardTask.State = wizardConfigurationActions.ConfigureDpExchangeOpt(wizardTask, wizardType, nodeName, isClustered, altDattakPath, tsmServerAddress, tsmServerPort);
+                            wizardTask.State = wizardConfigurationActions.ConfigureDpExchangeOpt(wizardTask, wizardType, nodeName, isClustered, altStagingDir, tsmServerAddress, tsmServerPort);
                             break;
                         }
 
@@ -1419,10 +1419,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.MMC
                             string wizardType = this.Parameters["PiParamWizardType"] as string;
                             string nodeName = this.Parameters["PiParamNodeName"] as string;
                             bool isClustered = bool.Parse(this.Parameters["PiParamIsClustered"] as string);
-                            string altDattakPath = this.Parameters["PiParamVssAltStagingDir"] as string;
+                            string altStagingDir = this.Parameters["PiParamVssAltStagingDir"] as string;
                             string tsmServerAddress = this.Parameters["PiParamTsmServerAddress"] as string;
                             string tsmServerPort = this.Parameters["PiParamTsmServerPort"] as string;
-                            wizardTask.State = wizardConfigurationActions.ConfigureDpFsOpt(wizardTask, wizardType, nodeName, isClustered, altDattakPath, tsmServerAddress, tsmServerPort);
+                            wizardTask.State = wizardConfigurationActions.ConfigureDpFsOpt(wizardTask, wizardType, nodeName, isClustered, altStagingDir, tsmServerAddress, tsmServerPort);
                             break;
                         }
 

@@ -108,8 +108,8 @@ namespace Dp.Client {
 				}
 				// Only the first returned object is used; if the remote call yields nothing, the
 				// freshly constructed T is returned with its default values.
-				var bobjs = _ps.GetBaseObjectList<T>(results.Item1);
-				if (bobjs.Count > 0) { sm = bobjs[0]; }
+				var baseObjects = _ps.GetBaseObjectList<T>(results.Item1);
+				if (baseObjects.Count > 0) { sm = baseObjects[0]; }
 			}
 			catch (Exception ex) {
 				Tm.TraceException(Tm.TraceFm, ex);
@@ -146,8 +146,8 @@ namespace Dp.Client {
 				}
 				// The remote command is expected to return a Boolean; with no output or an
 				// exception the result stays false.
-				var bobjs = _ps.GetBaseObjectList<System.Boolean>(results.Item1);
-				if (bobjs.Count > 0) { isSuccess = bobjs[0]; }
+				var baseObjects = _ps.GetBaseObjectList<System.Boolean>(results.Item1);
+				if (baseObjects.Count > 0) { isSuccess = baseObjects[0]; }
 			}
 			catch (Exception ex) {
 				Tm.TraceException(Tm.TraceFm, ex);
