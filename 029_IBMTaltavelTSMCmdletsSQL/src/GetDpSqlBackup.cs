@@ -321,7 +321,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.SQL
                                     case TDPBackupLocation.Both:
                                         // The literal "TSM" is placed into the localized format
                                         // string.
-                                        objCmdlet.BackupLocation = string.Format(Valmebex.Common.I18N.NlsLookupFmString("FmString.TSMLocalBoth"), (string)"TSM");
+                                        objCmdlet.BackupLocation = string.Format(Valmebex.Common.I18N.NlsLookupFmString("FmString.TSMLocalBoth"), "TSM");
                                         break;
                                 }
                                 switch (restoreItem.BackupMethod)

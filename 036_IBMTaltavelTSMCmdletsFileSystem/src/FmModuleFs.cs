@@ -104,7 +104,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.FileSystem
             }
             catch (Exception e)
             {
-                WriteError(new ErrorRecord(e, commandName, ErrorCategory.WriteError, (object)null));
+                WriteError(new ErrorRecord(e, commandName, ErrorCategory.WriteError, null));
             }
         }
 
