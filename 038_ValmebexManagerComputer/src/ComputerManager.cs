@@ -384,12 +384,6 @@ namespace Valmebex.Manager.Computer
                                                select el.Attribute("Name").Value;
                             var peerNames = from el in root.Element("PossiblePeers").Descendants("PossiblePeer")
                                         select el.Attribute("Name").Value;
-                            // This query is not scoped to a capability: it gathers prerequisite
-                            // Ids from every Capability in the file. Each Capability below reads
-                            // only its own prerequisites.
-                            var prerequisites = from el in root.Element("Capabilities").Descendants("Capability").Descendants("prerequisites")
-                                        select el.Attribute("Id").Value;
-
                             var capabilities = from el in root.Element("Capabilities").Descendants("Capability")
                                             select new Capability
                                             {
@@ -401,20 +395,6 @@ namespace Valmebex.Manager.Computer
                             foreach (var item in capabilities)
                             {
                                 capabilityList.Add(item);
-                            }
-                            // Likewise gathers the Actions of all ActionTypes into one list.
-                            var actions = from el in root.Element("ActionTypes").Descendants("ActionType").Descendants("Action")
-                                          select new global::Valmebex.Model.Action
-                                          {
-                                              DisplayName = el.Attribute("DisplayName").Value,
-                                              Description = el.Attribute("Description").Value,
-                                              IconIndex = Convert.ToInt32(el.Attribute("IconIndex").Value),
-                                              Key = el.Attribute("Key").Value
-                                          };
-                            List<global::Valmebex.Model.IAction> actionList = new List<global::Valmebex.Model.IAction>();
-                            foreach (var item in actions)
-                            {
-                                actionList.Add(item);
                             }
                             var actionTypes = from el in root.Element("ActionTypes").Descendants("ActionType")
                                           select new global::Valmebex.Model.ActionType
