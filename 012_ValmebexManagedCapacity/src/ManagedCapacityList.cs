@@ -174,9 +174,7 @@ namespace Valmebex.ManagedCapacity
                             case DataCombination.Fs:
                                 {
                                     combineAndAverage = false;
-                                    IEnumerable<McDataPoint> temp = null;
-                                    temp = GetMcDataPointsAveragedByDate(dpLFs);
-                                    dpLCombinedAndAveraged.AddRange(temp);
+                                    dpLCombinedAndAveraged.AddRange(GetMcDataPointsAveragedByDate(dpLFs));
                                 }
                                 break;
                             case DataCombination.Sql:
@@ -246,9 +244,8 @@ namespace Valmebex.ManagedCapacity
         /// </summary>
         private static IEnumerable<McDataPoint> GetMcDataPointsAveragedByDate(McDataPointList dataPointList)
         {
-            IEnumerable<McDataPoint> dataPoints = null;
-
-            dataPoints = from dataPoint in dataPointList
+            IEnumerable<McDataPoint> dataPoints =
+                         from dataPoint in dataPointList
                          group dataPoint by dataPoint.XValue into g
                          orderby g.Key descending
                          select new McDataPoint

@@ -36,9 +36,7 @@ namespace Valmebex.Smtp
 
             Regex regex = new Regex(",", RegexOptions.None);
 
-            string[] toList = null;
-
-            toList = regex.Split(to);
+            string[] toList = regex.Split(to);
 
             mail.To.AddRange(toList.ToList<string>());
 

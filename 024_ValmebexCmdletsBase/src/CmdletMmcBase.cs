@@ -39,9 +39,8 @@ namespace Valmebex.Cmdlets.Base
                 if (filename != null)
                 {
                     ProviderInfo provider = null;
-                    System.Collections.ObjectModel.Collection<string> filenames = null;
 
-                    filenames = GetResolvedProviderPathFromPSPath(filename, out provider);
+                    System.Collections.ObjectModel.Collection<string> filenames = GetResolvedProviderPathFromPSPath(filename, out provider);
                     if (filenames != null)
                     {
                         if (filenames.Count > 0)

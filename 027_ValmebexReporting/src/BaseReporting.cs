@@ -72,9 +72,7 @@ namespace Valmebex.Reporting
         /// </summary>
         public virtual Task<object> GetDataSource(DateTime startTime, DateTime endTime, CancellationToken cancel, IProgress<string> progress)
         {
-            Task<object> dataSource = null;
-            
-            return dataSource;
+            return null;
         }
 
         public virtual async Task<ReportStatus> Export(FileType filetype, string filename, DateTime startTime, DateTime endTime)

@@ -89,8 +89,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
 
                 ICapabilityManagerExc icm = CapabilityManagerExcFactory.CreatePosh();
 
-                List<IExcRestoreItem> backups = null;
-                backups = icm.GetAllExcBackUps(c);
+                List<IExcRestoreItem> backups = icm.GetAllExcBackUps(c);
 
                 // Private mode writes the raw items, enumerated one by one. Otherwise each item is
                 // turned into a display object.

@@ -522,8 +522,7 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                         {
                             Tm.TraceInformation(Tm.TraceFm, "GetDpExcPrivateInfo Method -> isUserInOrganizationManagementGroup");
 
-                            Boolean rc = false;
-                            rc = capManager.isUserInOrganizationManagementGroup(vcContext);
+                            Boolean rc = capManager.isUserInOrganizationManagementGroup(vcContext);
                             base.WriteObject(rc);
 
                             break;

@@ -30,9 +30,8 @@ namespace IBM.Taltavel.TSM.Cmdlets.FileSystem
                 if (filename != null)
                 {
                     ProviderInfo provider = null;
-                    Collection<string> resolvedFilenames = null;
 
-                    resolvedFilenames = GetResolvedProviderPathFromPSPath(filename, out provider);
+                    Collection<string> resolvedFilenames = GetResolvedProviderPathFromPSPath(filename, out provider);
 
                     if ((resolvedFilenames != null) && (resolvedFilenames.Count > 0))
                     {

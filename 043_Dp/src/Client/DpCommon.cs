@@ -893,9 +893,8 @@ namespace Dp.Client
             try
             {
                 string path = null;
-                string localDsmAgentNode = null;
 
-                localDsmAgentNode = GetNodeName(Files.VssRequestorOptFile);
+                string localDsmAgentNode = GetNodeName(Files.VssRequestorOptFile);
                 if (string.IsNullOrEmpty(localDsmAgentNode))
                 {
                     localDsmAgentNode = System.Environment.MachineName;
@@ -1077,8 +1076,7 @@ namespace Dp.Client
             }
 
 
-            string localDsmAgentNode = null;
-            localDsmAgentNode = GetNodeName(Files.VssRequestorOptFile);
+            string localDsmAgentNode = GetNodeName(Files.VssRequestorOptFile);
             if (string.IsNullOrEmpty(localDsmAgentNode))
             {
                 localDsmAgentNode = System.Environment.MachineName;

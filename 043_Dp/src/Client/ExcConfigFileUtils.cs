@@ -556,29 +556,17 @@ namespace Dp.Client
 
         private string GetNumberFormat(string language)
         {
-            string nf = null;
-
-            nf = DpCommon.GetDefaultNumberFormat(language);
-
-            return nf;
+            return DpCommon.GetDefaultNumberFormat(language);
         }
 
         private string GetMmcTimeFormat(string language)
         {
-            string tf = null;
-
-            tf = DpCommon.GetDefaultTimeFormat(language);
-
-            return tf;
+            return DpCommon.GetDefaultTimeFormat(language);
         }
 
         private string GetMmcDateFormat(string language)
         {
-            string df = null;
-
-            df = DpCommon.GetDefaultDateFormat(language);
-
-            return df;
+            return DpCommon.GetDefaultDateFormat(language);
         }
     }
 }

@@ -1519,8 +1519,7 @@ namespace Dp.Client
             {
                 try
                 {
-                    WindowsPrincipal principal = null;
-                    principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
+                    WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
 
                     // There is a good chance that the group name will be localized
                     _isUserInOrganizationManagementGroup = principal.IsInRole("Organization Management");
