@@ -704,14 +704,10 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe int SetSqlCfgDataToCfgFile(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        MethodBase.GetCurrentMethod().Name));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    MethodBase.GetCurrentMethod().Name));
 
             var num = -1;
             if (null == context)
@@ -800,11 +796,7 @@ namespace DpSqlEngine
                 this.EngineCleanup();
             }
 
-            traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(string.Format("Exit={0}", MethodBase.GetCurrentMethod().Name));
-            }
+            this.TraceMmc(string.Format("Exit={0}", MethodBase.GetCurrentMethod().Name));
 
             return num;
         }
@@ -830,14 +822,10 @@ namespace DpSqlEngine
         public virtual unsafe int BackupSqlDbItems(ISqlContext context)
         {
             var num = -1;
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::BackupSqlDbItems"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::BackupSqlDbItems"));
 
             // context.Components is dereferenced before the inner null check at the list join, so
             // a null Components list throws here instead of being treated as empty.
@@ -927,15 +915,11 @@ namespace DpSqlEngine
 
                 // The exit trace is written even when GetCommandOnly skipped the work. num then
                 // keeps its initial -1.
-                traceMmc = this.TraceMmc;
-                if (traceMmc != null)
-                {
-                    traceMmc(
-                        string.Format(
-                            "Exit={0} with rc = {1}", 
-                            "CapabilityManagerSql::BackupSqlDbItems", 
-                            num));
-                }
+                this.TraceMmc(
+                    string.Format(
+                        "Exit={0} with rc = {1}", 
+                        "CapabilityManagerSql::BackupSqlDbItems", 
+                        num));
 
                 return num;
             }
@@ -958,14 +942,10 @@ namespace DpSqlEngine
         public virtual unsafe int BackupSqlDbGroupFileSetItems(ISqlContext context)
         {
             var isStatusStarted = false;
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::BackupSqlDbGroupFileSetItems"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::BackupSqlDbGroupFileSetItems"));
 
             var num = 0;
             if (null != context)
@@ -1081,15 +1061,11 @@ namespace DpSqlEngine
                 }
             }
 
-            traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Exit={0} with rc= {1}", 
-                        "CapabilityManagerSql::BackupSqlDbGroupFileSetItems", 
-                        num));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Exit={0} with rc= {1}", 
+                    "CapabilityManagerSql::BackupSqlDbGroupFileSetItems", 
+                    num));
 
             return num;
         }
@@ -1100,14 +1076,10 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe int RestoreSqlDbItems(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::RestoreSqlDbItems"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::RestoreSqlDbItems"));
 
             var num = 0;
             if (null != context && 0 != context.Components.Count)
@@ -1190,15 +1162,11 @@ namespace DpSqlEngine
                     }
                 }
 
-                traceMmc = this.TraceMmc;
-                if (traceMmc != null)
-                {
-                    traceMmc(
-                        string.Format(
-                            "Exit={0} with rc= {1}", 
-                            "CapabilityManagerSql::RestoreSqlDbItems", 
-                            num));
-                }
+                this.TraceMmc(
+                    string.Format(
+                        "Exit={0} with rc= {1}", 
+                        "CapabilityManagerSql::RestoreSqlDbItems", 
+                        num));
 
                 return num;
             }
@@ -1218,14 +1186,10 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe int InactivateSqlBackups(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::InactivateSqlBackups"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::InactivateSqlBackups"));
 
             var num = 0;
             if (null != context && 0 != context.Components.Count)
@@ -1308,15 +1272,11 @@ namespace DpSqlEngine
                     }
                 }
 
-                traceMmc = this.TraceMmc;
-                if (traceMmc != null)
-                {
-                    traceMmc(
-                        string.Format(
-                            "Exit={0} with rc= {1}", 
-                            "CapabilityManagerSql::InactivateSqlBackups", 
-                            num));
-                }
+                this.TraceMmc(
+                    string.Format(
+                        "Exit={0} with rc= {1}", 
+                        "CapabilityManagerSql::InactivateSqlBackups", 
+                        num));
 
                 return num;
             }
@@ -1335,14 +1295,10 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe int DeleteSqlBackups(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::DeleteSqlBackups"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::DeleteSqlBackups"));
 
             var num = 0;
             if (null != context && 0 != context.Components.Count)
@@ -1426,15 +1382,11 @@ namespace DpSqlEngine
                     }
                 }
 
-                traceMmc = this.TraceMmc;
-                if (traceMmc != null)
-                {
-                    traceMmc(
-                        string.Format(
-                            "Exit={0} with rc= {1}", 
-                            "CapabilityManagerSql::DeleteSqlBackups", 
-                            num));
-                }
+                this.TraceMmc(
+                    string.Format(
+                        "Exit={0} with rc= {1}", 
+                        "CapabilityManagerSql::DeleteSqlBackups", 
+                        num));
 
                 return num;
             }
@@ -1456,14 +1408,10 @@ namespace DpSqlEngine
         {
             var getManagedCapachtyItemApi = new List<string>();
             var rc = 0;
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::GetSqlManagedCapacity"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::GetSqlManagedCapacity"));
 
             // The capacity object and its list are created up front, so callers always get a
             // non-null result, including on a null context or a failure.
@@ -1547,15 +1495,11 @@ namespace DpSqlEngine
                 this.EngineCleanup();
             }
 
-            traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Exit={0} with rc = {1}", 
-                        "CapabilityManagerSql::GetSqlManagedCapacity", 
-                        rc));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Exit={0} with rc = {1}", 
+                    "CapabilityManagerSql::GetSqlManagedCapacity", 
+                    rc));
 
             return commonManagedCapacity;
         }
@@ -1929,14 +1873,10 @@ namespace DpSqlEngine
         {
             List<string> argsList;
             var rc = 0;
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "GetSqlInformaiton"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "GetSqlInformaiton"));
 
             TdpSqlApi* getSqlInformationItemApi;
             TdpSqlApi* api;
@@ -2040,14 +1980,10 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe ISqlStatus MountSqlBackup(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        MethodBase.GetCurrentMethod().Name));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    MethodBase.GetCurrentMethod().Name));
 
             ISqlStatus sqlStatus = new SqlStatus();
             if (this.m_api == null)
@@ -2171,14 +2107,10 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe ISqlStatus UnmountSqlBackup(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        MethodBase.GetCurrentMethod().Name));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    MethodBase.GetCurrentMethod().Name));
 
             ISqlStatus sqlStatus = new SqlStatus();
             if (this.m_api == null)
@@ -2287,14 +2219,10 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe ISqlStatus MountSqlClone(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        MethodBase.GetCurrentMethod().Name));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    MethodBase.GetCurrentMethod().Name));
 
             ISqlStatus sqlStatus = new SqlStatus();
             if (this.m_api == null)
@@ -2771,50 +2699,34 @@ namespace DpSqlEngine
 
         public virtual List<ISqlVeBackupDatabaseLevelItem> GetSqlVeBackupDatabaseItems(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::GetSqlVeBackupDatabaseItems"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::GetSqlVeBackupDatabaseItems"));
 
             var result = new List<ISqlVeBackupDatabaseLevelItem>();
-            Action<string> traceMmc2 = this.TraceMmc;
-            if (traceMmc2 != null)
-            {
-                traceMmc2(
-                    string.Format(
-                        "Exit={0} with rc= {1}",
-                        "CapabilityManagerSql::GetSqlVeBackupDatabaseItems",
-                        0));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Exit={0} with rc= {1}",
+                    "CapabilityManagerSql::GetSqlVeBackupDatabaseItems",
+                    0));
 
             return result;
         }
 
         public virtual int RestoreSqlVeBackupDatabaseItems(ISqlContext context)
         {
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}",
-                        "CapabilityManagerSql::RestoreSqlVeBackupDatabaseItems"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}",
+                    "CapabilityManagerSql::RestoreSqlVeBackupDatabaseItems"));
 
             var num = 0;
-            Action<string> traceMmc2 = this.TraceMmc;
-            if (traceMmc2 != null)
-            {
-                traceMmc2(
-                    string.Format(
-                        "Exit={0} with rc= {1}",
-                        "CapabilityManagerSql::RestoreSqlVeBackupDatabaseItems",
-                        num));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Exit={0} with rc= {1}",
+                    "CapabilityManagerSql::RestoreSqlVeBackupDatabaseItems",
+                    num));
 
             return num;
         }
@@ -2999,14 +2911,10 @@ namespace DpSqlEngine
         {
             var num = -1;
             string result = null;
-            Action<string> traceMmc = this.TraceMmc;
-            if (traceMmc != null)
-            {
-                traceMmc(
-                    string.Format(
-                        "Enter={0}", 
-                        "CapabilityManagerSql::NewCloneItem"));
-            }
+            this.TraceMmc(
+                string.Format(
+                    "Enter={0}", 
+                    "CapabilityManagerSql::NewCloneItem"));
 
             if (null != context && 0 != context.Components.Count)
             {
@@ -3096,16 +3004,12 @@ namespace DpSqlEngine
                     }
                 }
 
-                traceMmc = this.TraceMmc;
-                if (traceMmc != null)
-                {
-                    traceMmc(
-                        string.Format(
-                            "Exit={0} with rc = {1}, backupID = {2}", 
-                            "CapabilityManagerSql::NewCloneItem", 
-                            num, 
-                            result));
-                }
+                this.TraceMmc(
+                    string.Format(
+                        "Exit={0} with rc = {1}, backupID = {2}", 
+                        "CapabilityManagerSql::NewCloneItem", 
+                        num, 
+                        result));
 
                 return result;
             }
