@@ -486,11 +486,10 @@ namespace DpSqlEngine
                                 // the NetP source, and any other value queries Dp only.
                                 backupNode_s backupNode;
                                 TdpSqlApi* api = this.m_api;
-                                TdpSqlApi* managedApi = api;
                                 // The query may take a long time, so it is made cancellable for
                                 // its duration. DisableCancel in the finally block clears the
                                 // target even if the query throws.
-                                this.EnableCancel(managedApi);
+                                this.EnableCancel(api);
                                 try
                                 {
                                     backupNode = Module1.GetBackupNode(api);
@@ -883,8 +882,7 @@ namespace DpSqlEngine
                             if (0 == num)
                             {
                                 api = this.m_api;
-                                TdpSqlApi* managedApi = api;
-                                this.EnableCancel(managedApi);
+                                this.EnableCancel(api);
                                 try
                                 {
                                     num = Module1.ProcessCommand(api);
@@ -956,8 +954,7 @@ namespace DpSqlEngine
                     // CommonTaskStatusDetails is copied into the interface variable once (boxed if
                     // it is a struct). The later Type and ObjectIndex updates change that single
                     // shared instance, so the index keeps counting across iterations.
-                    var commonTaskStatusDetails2 = default(CommonTaskStatusDetails);
-                    commonTaskStatusDetails = commonTaskStatusDetails2;
+                    commonTaskStatusDetails = default(CommonTaskStatusDetails);
                     commonTaskStatusDetails.Type = CommonStatusType.Start;
                     // CommandList must be non-null here. ObjectTotal is the number of commands, so
                     // the last Finish event reports ObjectIndex == ObjectTotal.
@@ -1132,8 +1129,7 @@ namespace DpSqlEngine
                             if (0 == num)
                             {
                                 api2 = this.m_api;
-                                TdpSqlApi* managedApi = api2;
-                                this.EnableCancel(managedApi);
+                                this.EnableCancel(api2);
                                 try
                                 {
                                     num = Module1.ProcessCommand(api2);
@@ -1242,8 +1238,7 @@ namespace DpSqlEngine
                             if (0 == num)
                             {
                                 api = this.m_api;
-                                TdpSqlApi* managedApi = api;
-                                this.EnableCancel(managedApi);
+                                this.EnableCancel(api);
                                 try
                                 {
                                     num = Module1.ProcessCommand(api);
@@ -1352,8 +1347,7 @@ namespace DpSqlEngine
                             if (0 == num)
                             {
                                 api = this.m_api;
-                                TdpSqlApi* managedApi = api;
-                                this.EnableCancel(managedApi);
+                                this.EnableCancel(api);
                                 try
                                 {
                                     num = Module1.ProcessCommand(api);
@@ -1453,13 +1447,12 @@ namespace DpSqlEngine
 
             if (context.Detailed)
             {
-                // string.Format with a single "{0}" yields the literal flag unchanged.
-                getManagedCapachtyItemApi.Add(string.Format("{0}", new object[] { "/detailed" }));
+                getManagedCapachtyItemApi.Add("/detailed");
             }
 
             if (context.Raw)
             {
-                getManagedCapachtyItemApi.Add(string.Format("{0}", new object[] { "/raw" }));
+                getManagedCapachtyItemApi.Add("/raw");
             }
 
             getManagedCapachtyItemApi.AddRange(this.CommonGetParameters(context));
@@ -1936,8 +1929,7 @@ namespace DpSqlEngine
                                 if (rc == 0)
                                 {
                                     api = this.m_api;
-                                    TdpSqlApi* managedApi = api;
-                                    this.EnableCancel(managedApi);
+                                    this.EnableCancel(api);
                                     try
                                     {
                                         rc = Module1.HandleSqlInformationResult(api, context, sqlInformation);
@@ -2389,8 +2381,7 @@ namespace DpSqlEngine
                             if (num == 0)
                             {
                                 api = this.m_api;
-                                TdpSqlApi* managedApi = api;
-                                this.EnableCancel(managedApi);
+                                this.EnableCancel(api);
                                 try
                                 {
                                     num = Module1.HandleConnectionResult(api, tsmConnectionInfo);
@@ -2966,8 +2957,7 @@ namespace DpSqlEngine
                             if (0 == num)
                             {
                                 api = this.m_api;
-                                TdpSqlApi* managedApi = api;
-                                this.EnableCancel(managedApi);
+                                this.EnableCancel(api);
                                 try
                                 {
                                     num = Module1.ProcessCommand(api);
@@ -3491,8 +3481,8 @@ namespace DpSqlEngine
                     mountSqlBackupParams.Add(string.Format("{0}{1}", "/FROMSQLSERVER=", context.FromServer));
                 }
 
-                // Clone mounts are always read/write. string.Format with "{0}" yields the literal.
-                mountSqlBackupParams.Add(string.Format("{0}", new object[] { "/MOUNTRW=Yes" }));
+                // Clone mounts are always read/write.
+                mountSqlBackupParams.Add("/MOUNTRW=Yes");
 
                 if (!string.IsNullOrEmpty(context.QueryNodeType))
                 {
