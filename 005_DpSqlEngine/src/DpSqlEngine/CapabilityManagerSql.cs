@@ -73,8 +73,8 @@ namespace DpSqlEngine
             this.TraceMmc(string.Format("Enter={0}", MethodInfo.GetCurrentMethod().Name));
             // Traces use the masked copy, so /SQLP..., /TSMP... and /REMOTECOMPUTERP... values
             // never reach the trace sink. The unmasked list is what gets quoted and returned.
-            var args1 = MaskPasswordArgs(args);
-            this.TraceMmc(string.Format("[AddQuote] In Parameters -> {0}", string.Join(" ", args1.ToArray())));
+            var maskedArgs = MaskPasswordArgs(args);
+            this.TraceMmc(string.Format("[AddQuote] In Parameters -> {0}", string.Join(" ", maskedArgs.ToArray())));
             var newArgsList = new List<string>();
             foreach (var s in args)
             {
@@ -222,7 +222,7 @@ namespace DpSqlEngine
         {
             List<string> argsList;
             int rc;
-            TdpSqlApi* restoreItemApi;
+            TdpSqlApi* newApi;
             var sqlBackupItems = new List<ISqlBackupItem>();
 
             // The replacement context is local. The caller's null is not changed, so the error
@@ -245,16 +245,16 @@ namespace DpSqlEngine
                     // Lazily allocates native storage and hands it to Module1.Construct. If Construct yields
                     // null, the finally block frees the raw allocation so it cannot leak. When Construct
                     // succeeds, the object is owned by m_api and is freed later by EngineCleanup.
-                    restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
+                    newApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
+                        this.m_api = newApi != null ? Module1.Construct(newApi) : null;
                     }
                     finally
                     {
                         if (this.m_api == null)
                         {
-                            Module1.delete(restoreItemApi, (uint)sizeof(TdpSqlApi));
+                            Module1.delete(newApi, (uint)sizeof(TdpSqlApi));
                         }
                     }
                 }
@@ -333,7 +333,7 @@ namespace DpSqlEngine
         {
             List<string> argsList;
             int rc;
-            TdpSqlApi* restoreItemApi;
+            TdpSqlApi* newApi;
             var backupItemGroupFiles = new List<ISqlBackupItemGroupFile>();
             if (null == context)
             {
@@ -346,16 +346,16 @@ namespace DpSqlEngine
 
             if (this.m_api == null)
             {
-                restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
+                newApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
+                    this.m_api = newApi != null ? Module1.Construct(newApi) : null;
                 }
                 finally
                 {
                     if (this.m_api == null)
                     {
-                        Module1.delete(restoreItemApi, (uint)sizeof(TdpSqlApi));
+                        Module1.delete(newApi, (uint)sizeof(TdpSqlApi));
                     }
                 }
             }
@@ -619,7 +619,7 @@ namespace DpSqlEngine
         {
             List<string> argsList;
             int rc;
-            TdpSqlApi* restoreItemApi;
+            TdpSqlApi* newApi;
             var sqlCfgItems = new List<ISqlCfgItem>();
 
             if (null == context)
@@ -635,16 +635,16 @@ namespace DpSqlEngine
             {
                 if (this.m_api == null)
                 {
-                    restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
+                    newApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                     try
                     {
-                        this.m_api = restoreItemApi != null ? Module1.Construct(restoreItemApi) : null;
+                        this.m_api = newApi != null ? Module1.Construct(newApi) : null;
                     }
                     finally
                     {
                         if (this.m_api == null)
                         {
-                            Module1.delete(restoreItemApi, (uint)sizeof(TdpSqlApi));
+                            Module1.delete(newApi, (uint)sizeof(TdpSqlApi));
                         }
                     }
                 }
@@ -1085,7 +1085,7 @@ namespace DpSqlEngine
                 {
                     List<string> argsList;
                     TdpSqlApi* restoreItemApi;
-                    TdpSqlApi* api2;
+                    TdpSqlApi* currentApi;
                     if (this.m_api == null)
                     {
                         restoreItemApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
@@ -1128,11 +1128,11 @@ namespace DpSqlEngine
                             num = this.Initialize(argsList.ToArray());
                             if (0 == num)
                             {
-                                api2 = this.m_api;
-                                this.EnableCancel(api2);
+                                currentApi = this.m_api;
+                                this.EnableCancel(currentApi);
                                 try
                                 {
-                                    num = Module1.ProcessCommand(api2);
+                                    num = Module1.ProcessCommand(currentApi);
                                 }
                                 finally
                                 {
@@ -1400,7 +1400,7 @@ namespace DpSqlEngine
         /// </summary>
         public virtual unsafe ICommonManagedCapacity GetSqlManagedCapacity(ISqlContext context)
         {
-            var getManagedCapachtyItemApi = new List<string>();
+            var argsList = new List<string>();
             var rc = 0;
             this.TraceMmc(
                 string.Format(
@@ -1420,19 +1420,19 @@ namespace DpSqlEngine
                 return commonManagedCapacity;
             }
 
-            TdpSqlApi* managedCapachtyItemApi2;
+            TdpSqlApi* newApi;
             if (this.m_api == null)
             {
-                managedCapachtyItemApi2 = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
+                newApi = (TdpSqlApi*)Module1.@new((uint)sizeof(TdpSqlApi));
                 try
                 {
-                    this.m_api = managedCapachtyItemApi2 != null ? Module1.Construct(managedCapachtyItemApi2) : null;
+                    this.m_api = newApi != null ? Module1.Construct(newApi) : null;
                 }
                 finally
                 {
                     if (this.m_api == null)
                     {
-                        Module1.delete(managedCapachtyItemApi2, (uint)sizeof(TdpSqlApi));
+                        Module1.delete(newApi, (uint)sizeof(TdpSqlApi));
                     }
                 }
             }
@@ -1442,31 +1442,31 @@ namespace DpSqlEngine
                 context.TsmPwdCallbackFunc, 
                 null, 
                 this.m_api);
-            getManagedCapachtyItemApi.Add("query");
-            getManagedCapachtyItemApi.Add("managedcapacity");
+            argsList.Add("query");
+            argsList.Add("managedcapacity");
 
             if (context.Detailed)
             {
-                getManagedCapachtyItemApi.Add("/detailed");
+                argsList.Add("/detailed");
             }
 
             if (context.Raw)
             {
-                getManagedCapachtyItemApi.Add("/raw");
+                argsList.Add("/raw");
             }
 
-            getManagedCapachtyItemApi.AddRange(this.CommonGetParameters(context));
+            argsList.AddRange(this.CommonGetParameters(context));
             if (context.CommandList == null)
             {
                 context.CommandList = new List<string[]>();
             }
 
-            context.CommandList.Add(this.AddQuote(getManagedCapachtyItemApi).ToArray());
+            context.CommandList.Add(this.AddQuote(argsList).ToArray());
             try
             {
                 try
                 {
-                    rc = this.Initialize(getManagedCapachtyItemApi.ToArray());
+                    rc = this.Initialize(argsList.ToArray());
                     if (rc == 0)
                     {
                         rc = Module1.HandleManagedCapacityResult(this.m_api, commonManagedCapacity);
