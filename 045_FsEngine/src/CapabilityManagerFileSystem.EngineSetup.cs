@@ -38,7 +38,7 @@ namespace FsEngine
                 this.m_argsNativeCount = i + 1;
             }
 
-            return Module1.SetArgs((FsFcmApi*)this.m_api, this.m_argsNativeCount, args);
+            return Module1.SetArgs(this.m_api, this.m_argsNativeCount, args);
         }
 
         public unsafe void ClearArgv()
@@ -87,7 +87,7 @@ namespace FsEngine
             List<ITsmFcmPolicyInfo> result = new List<ITsmFcmPolicyInfo>();
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -103,15 +103,15 @@ namespace FsEngine
                         rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                         if (0 == rc)
                         {
-                            rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                            rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             if (0 == rc)
                             {
-                                rc = Module1.FillPolicies((FsFcmApi*)this.m_api, result);
+                                rc = Module1.FillPolicies(this.m_api, result);
                             }
                         }
                     }
                     status.RC = rc;
-                    status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
+                    status.Messages.AddRange(Module1.GetMessages(this.m_api));
                 }
                 catch (Exception ex)
                 {

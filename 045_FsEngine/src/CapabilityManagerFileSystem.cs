@@ -15,7 +15,7 @@ namespace FsEngine
 {
     public partial class CapabilityManagerFileSystem : ICapabilityManagerFileSystem, IDisposable
     {
-        unsafe void * m_api = null;
+        unsafe FsFcmApi * m_api = null;
         marshal_context m_context = null;
         unsafe void * m_argsNative = null;
         /// <summary>
@@ -27,7 +27,7 @@ namespace FsEngine
         /// This points to the same object as m_api while a cancelable operation runs, and is null
         /// otherwise.
         /// </summary>
-        unsafe FsFcmApi * m_apiCancel = null; // same thing as m_api, but OK to cast to C++ object
+        unsafe FsFcmApi * m_apiCancel = null; // same thing as m_api
         StatusEventHandler m_statusUnmanagedFP = null;
         System.Runtime.InteropServices.GCHandle m_gchStatusUnmanaged;
         System.Runtime.InteropServices.GCHandle m_gchStatusManaged;
@@ -178,12 +178,12 @@ namespace FsEngine
                 // The object is called first, then the argument array and the password callback
                 // handle are released, and only then is the object destroyed and freed. The object
                 // is still valid when the first call runs.
-                Module1.ResetCancel((FsFcmApi*) this.m_api);
+                Module1.ResetCancel(this.m_api);
             }
             ClearArgv();
             UninstallPwdManagedCallback();
 
-            FsFcmApi* apiUnmanaged = (FsFcmApi*)this.m_api;
+            FsFcmApi* apiUnmanaged = this.m_api;
             if (apiUnmanaged != null)
             {
                 Module1.Destruct(apiUnmanaged);
@@ -295,7 +295,7 @@ namespace FsEngine
             // The context is dereferenced here, before the null check inside the try block. The
             // status callbacks stay installed until the using block ends, which is before
             // EngineCleanup.
-            using (var handler = new Callback(context.CommonStatusDelegate,null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate,null, this.m_api))
             {
                 try
                 {
@@ -334,15 +334,15 @@ namespace FsEngine
                             // nonzero rc is what gets reported.
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.HandleQueryComponentResult((FsFcmApi*)this.m_api, context.ComponentList);
+                                    rc = Module1.HandleQueryComponentResult(this.m_api, context.ComponentList);
                                 }
                             }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -373,7 +373,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "GetFsBackup"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate,null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate,null, this.m_api))
             {
                try
                {
@@ -412,15 +412,15 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.HandleQueryBackupResult((FsFcmApi*)this.m_api, context.BackupList);
+                                    rc = Module1.HandleQueryBackupResult(this.m_api, context.BackupList);
                                 }
                             }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -463,7 +463,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "GetFsManagedCapacity"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -489,15 +489,15 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.HandleManagedCapacityResult((FsFcmApi*)this.m_api, context.ManagedCapacityDetails, context.Detailed);
+                                    rc = Module1.HandleManagedCapacityResult(this.m_api, context.ManagedCapacityDetails, context.Detailed);
                                 }
                             }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -539,7 +539,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "BackupFsComponent"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate,null,(FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate,null,this.m_api))
             {
                 try
                 {
@@ -547,7 +547,7 @@ namespace FsEngine
                     {
                         // The pointer is captured once. The same value is used to enable cancel
                         // and to execute the command.
-                        void * api = (void *)this.m_api;
+                        void * api = this.m_api;
                         List<string> parms = new List<string>();
                         List<string> volNames = new List<string>();
                         foreach (IFsComponent component in context.ComponentList)
@@ -582,7 +582,7 @@ namespace FsEngine
                             this.DisableCancel();
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -633,7 +633,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "RestoreFsBackup"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate,null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate,null, this.m_api))
             {
                 try
                 {
@@ -727,10 +727,10 @@ namespace FsEngine
                                 rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                                 if (0 == rc)
                                 {
-                                    rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                    rc = Module1.ProcessCommand(this.m_api);
                                 }
                             }
-                            status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
+                            status.Messages.AddRange(Module1.GetMessages(this.m_api));
 
                             // status.RC keeps the largest rc seen across all commands. One failing
                             // command is not hidden by a later success, and one success does not
@@ -788,11 +788,11 @@ namespace FsEngine
                                 rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                                 if (0 == rc)
                                 {
-                                    rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                    rc = Module1.ProcessCommand(this.m_api);
                                 }
                             }
 
-                            status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
+                            status.Messages.AddRange(Module1.GetMessages(this.m_api));
 
                             if(status.RC < rc)
                             {
@@ -897,7 +897,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "DeleteFsBackup"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate,null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate,null, this.m_api))
             {
                 try
                 {
@@ -984,11 +984,11 @@ namespace FsEngine
                                 rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                                 if (0 == rc)
                                 {
-                                    rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                    rc = Module1.ProcessCommand(this.m_api);
                                 }
                            }
 
-                           status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
+                           status.Messages.AddRange(Module1.GetMessages(this.m_api));
                            if(status.RC < rc)
                            {
                                status.RC = rc;
@@ -1030,7 +1030,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "MountFsBackup"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate,null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate,null, this.m_api))
             {
                 try
                 {
@@ -1078,11 +1078,11 @@ namespace FsEngine
                               rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                               if (0 == rc)
                               {
-                                  rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                  rc = Module1.ProcessCommand(this.m_api);
                               }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api));
                         status.RC = rc;
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1139,7 +1139,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "UnmountFsBackup"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate,null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate,null, this.m_api))
             {
                 try
                 {
@@ -1172,11 +1172,11 @@ namespace FsEngine
                               rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                               if (0 == rc)
                               {
-                                  rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                  rc = Module1.ProcessCommand(this.m_api);
                               }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api));
                         status.RC = rc;
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1222,7 +1222,7 @@ namespace FsEngine
             IFsStatus status = new FsStatus();
             int rc = 0;
             IFsConfigFile config = new FsConfigFile();
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1243,18 +1243,18 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                rc = Module1.ProcessCommand(this.m_api);
                                 if (0 == rc)
                                 {
                                     // The config object is filled in only after a successful
                                     // execution. Otherwise it is returned with its default
                                     // contents.
-                                    rc = Module1.HandleQueryConfigResult((FsFcmApi*)this.m_api, config);
+                                    rc = Module1.HandleQueryConfigResult(this.m_api, config);
                                 }
                             }
                         }
                         status.RC = rc;  // TSM API return code
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));  // errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api));  // errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1280,7 +1280,7 @@ namespace FsEngine
         {
             // Nothing is executed here. This only gathers pending API messages and reports RC 0.
             context.Status = new FsStatus();
-            context.Status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));  // Errors and messages received from API
+            context.Status.Messages.AddRange(Module1.GetMessages(this.m_api));  // Errors and messages received from API
             context.Status.RC = 0;
             return context.Status;
         }
@@ -1300,7 +1300,7 @@ namespace FsEngine
             IFsStatus status = new FsStatus();
             int rc = 0;
             ITsmConnectionInfo tsmConnectInfo = new TsmConnectionInfo();
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1318,17 +1318,17 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                rc = Module1.ProcessCommand(this.m_api);
                                 if (0 == rc)
                                 {
                                     // This uses the same "query config" command as GetFsConfig.
                                     // Only the object the results are copied into differs.
-                                    rc = Module1.HandleConnectionResult((FsFcmApi*)this.m_api, tsmConnectInfo);
+                                    rc = Module1.HandleConnectionResult(this.m_api, tsmConnectInfo);
                                 }
                             }
                         }
                         status.RC = rc;  // TSM API return code
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));  // errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api));  // errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1405,7 +1405,7 @@ namespace FsEngine
             IFsStatus status = new FsStatus();
             int rc = 0;
 
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1442,11 +1442,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);
+                                rc = Module1.ProcessCommand(this.m_api);
                             }
                         }
                         status.RC = rc;
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api));
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api));
                         context.Status = status;
                     }
                     else
@@ -1504,7 +1504,7 @@ namespace FsEngine
             IFsStatus status;
             status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1529,16 +1529,16 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                                 if (0 == rc)
                                 {
-                                    rc = Module1.HandleVssPolicyResult((FsFcmApi*)this.m_api, result);
+                                    rc = Module1.HandleVssPolicyResult(this.m_api, result);
                                 }
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1567,7 +1567,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "AddFcmPolicyInfo"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1604,11 +1604,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1633,7 +1633,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "CopyFcmPolicyInfo"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1657,7 +1657,7 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             }
                         }
 
@@ -1666,10 +1666,10 @@ namespace FsEngine
                         if (0 == rc)
                         {
                             // Return the policyUUID for use building future calls
-                            Module1.FillNewPolicy((FsFcmApi*)this.m_api, context.newPolicy);
+                            Module1.FillNewPolicy(this.m_api, context.newPolicy);
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1694,7 +1694,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "RemoveFcmPolicyInfo"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1718,11 +1718,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1747,7 +1747,7 @@ namespace FsEngine
             TraceMmc(string.Format("Enter={0}", "UpdateFcmPolicyInfo"));
             IFsStatus status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1785,11 +1785,11 @@ namespace FsEngine
                             rc = Initialize(parms.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             }
                         }
 
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                         status.RC = rc;           // Return the API return code
                         context.Status = status;  // set in the to pipeline context
                     }
@@ -1815,7 +1815,7 @@ namespace FsEngine
             IFsStatus status;
             status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1845,12 +1845,12 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1874,7 +1874,7 @@ namespace FsEngine
             IFsStatus status;
             status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1906,12 +1906,12 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)
@@ -1935,7 +1935,7 @@ namespace FsEngine
             IFsStatus status;
             status = new FsStatus();
             int rc = 0;
-            using (var handler = new Callback(context.CommonStatusDelegate, null, (FsFcmApi*)this.m_api))
+            using (var handler = new Callback(context.CommonStatusDelegate, null, this.m_api))
             {
                 try
                 {
@@ -1966,12 +1966,12 @@ namespace FsEngine
                             rc = Initialize(args.ToArray(), context.TsmPwdCallbackFunc);
                             if (0 == rc)
                             {
-                                rc = Module1.ProcessCommand((FsFcmApi*)this.m_api);  // Execute the command
+                                rc = Module1.ProcessCommand(this.m_api);  // Execute the command
                             }
                         }
 
                         status.RC = rc;           // Return the API return code
-                        status.Messages.AddRange(Module1.GetMessages((FsFcmApi*)this.m_api)); // Copy errors and messages received from API
+                        status.Messages.AddRange(Module1.GetMessages(this.m_api)); // Copy errors and messages received from API
                     }
                 }
                 catch (Exception ex)
