@@ -227,8 +227,7 @@ namespace FsEngine
         {
             // The handle is freed only while the installed flag is set. GCHandle.Free on a handle
             // that was already freed throws, so clearing the flag makes repeated calls harmless.
-            bool installed = true;
-            if (this.m_managedPwdCallbackInstalled == installed)
+            if (this.m_managedPwdCallbackInstalled)
             {
                 this.m_gchPwdManaged.Free();
                 this.m_managedPwdCallbackInstalled = false;
