@@ -290,30 +290,30 @@ namespace Capability.Manager.Exchange
                 // These YES/NO switches are always emitted, so the cmdlet always receives an
                 // explicit value rather than relying on its default.
                 if (context.MailboxRestoreUnread)
-                    exc_common_params.Add(String.Format("-MailboxRestoreUnread YES"));
+                    exc_common_params.Add("-MailboxRestoreUnread YES");
                 else
-                    exc_common_params.Add(String.Format("-MailboxRestoreUnread NO"));
+                    exc_common_params.Add("-MailboxRestoreUnread NO");
                 if (context.UseExistingRDB)
-                    exc_common_params.Add(String.Format("-UseExistingRDB YES"));
+                    exc_common_params.Add("-UseExistingRDB YES");
                 else
-                    exc_common_params.Add(String.Format("-UseExistingRDB NO"));
+                    exc_common_params.Add("-UseExistingRDB NO");
                 if (context.KeepRDB)
-                    exc_common_params.Add(String.Format("-KeepRDB YES"));
+                    exc_common_params.Add("-KeepRDB YES");
                 else
-                    exc_common_params.Add(String.Format("-KeepRDB NO"));
+                    exc_common_params.Add("-KeepRDB NO");
                 if (context.ExcludeDumpster)
-                    exc_common_params.Add(String.Format("-ExcludeDumpster YES"));
+                    exc_common_params.Add("-ExcludeDumpster YES");
                 else
-                    exc_common_params.Add(String.Format("-ExcludeDumpster NO"));
+                    exc_common_params.Add("-ExcludeDumpster NO");
                 if (!String.IsNullOrEmpty(context.ClientAccessServer)) exc_common_params.Add(String.Format("-ClientAccessServer {0}", context.ClientAccessServer));
                 if (!String.IsNullOrEmpty(context.TempDbRestorePath)) exc_common_params.Add(String.Format("-TempDbRestorePath {0}", context.TempDbRestorePath));
                 if (!String.IsNullOrEmpty(context.TempLogRestorePath)) exc_common_params.Add(String.Format("-TempLogRestorePath {0}", context.TempLogRestorePath));
                 if (!String.IsNullOrEmpty(context.TempMailboxAlias)) exc_common_params.Add(String.Format("-TempMailboxAlias {0}", context.TempMailboxAlias));
                 if (!String.IsNullOrEmpty(context.DAGNode)) exc_common_params.Add(String.Format("-DAGNode {0}", context.DAGNode));
                 if (context.MountWait)
-                    exc_common_params.Add(String.Format("-MountWait Yes"));
+                    exc_common_params.Add("-MountWait Yes");
                 else
-                    exc_common_params.Add(String.Format("-MountWait No"));
+                    exc_common_params.Add("-MountWait No");
                 // In this builder the common parameters are appended last. The mount builders add
                 // them first instead.
                 exc_common_params.AddRange(GetCmdletParameters_Common(context));
@@ -344,15 +344,15 @@ namespace Capability.Manager.Exchange
                 // takes effect for FULL or COPY, compared case-insensitively.
                 if (comp.BackupType.Equals("FULL", StringComparison.OrdinalIgnoreCase) || comp.BackupType.Equals("COPY", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (comp.EraseExistingLogs) exc_restore_params.Add(String.Format("-ERASEexistinglogs"));
+                    if (comp.EraseExistingLogs) exc_restore_params.Add("-ERASEexistinglogs");
                 }
-                if (comp.InstantRestore_NO) exc_restore_params.Add(String.Format("-NoInstantRestore"));
+                if (comp.InstantRestore_NO) exc_restore_params.Add("-NoInstantRestore");
                 if (!String.IsNullOrEmpty(comp.IntoDB)) exc_restore_params.Add(String.Format("-INTODB {0}", comp.IntoDB));
-                if (comp.MountDatabases) exc_restore_params.Add(String.Format("-MountDatabases"));
+                if (comp.MountDatabases) exc_restore_params.Add("-MountDatabases");
                 if (context.MountWait)
-                    exc_restore_params.Add(String.Format("-MOUNTWait Yes"));
+                    exc_restore_params.Add("-MOUNTWait Yes");
                 else
-                    exc_restore_params.Add(String.Format("-MOUNTWait No"));
+                    exc_restore_params.Add("-MOUNTWait No");
                 if (!String.IsNullOrEmpty(comp.Recover)) exc_restore_params.Add(String.Format("-RECOVer {0}", comp.Recover));
                 if (!String.IsNullOrEmpty(comp.StopServicesOnIr)) exc_restore_params.Add(String.Format("-StopServicesOnIr {0}", comp.StopServicesOnIr));
                 if (!String.IsNullOrEmpty(context.TempLogRestorePath)) exc_restore_params.Add(String.Format("-TEMPLOGRESTorepath {0}", context.TempLogRestorePath));
@@ -377,21 +377,21 @@ namespace Capability.Manager.Exchange
                 if (context.Components.Count() > 0) exc_bkup_params.Add(String.Join(",", context.Components));
                 if (!String.IsNullOrEmpty(context.BackupType)) exc_bkup_params.Add(String.Format("-{0}", context.BackupType));
                 if (!String.IsNullOrEmpty(context.BackupDestination)) exc_bkup_params.Add(String.Format("-BACKUPDESTINATION {0}", context.BackupDestination));
-                if (context.Offload) exc_bkup_params.Add(String.Format("-OFFLOAD"));
+                if (context.Offload) exc_bkup_params.Add("-OFFLOAD");
                 if (!String.IsNullOrEmpty(context.SkipIntegrityCheck)) exc_bkup_params.Add(String.Format("-SKIPINTEGRITYCHECK {0}", context.SkipIntegrityCheck));
                 if (!String.IsNullOrEmpty(context.DAGNode)) exc_bkup_params.Add(String.Format("-DAGNODe {0}", context.DAGNode));
                 if (!String.IsNullOrEmpty(context.ExcludeDB)) exc_bkup_params.Add(String.Format("-EXCLUDEDB {0}", context.ExcludeDB));
-                if (context.ExcludeDAGActive) exc_bkup_params.Add(String.Format("-EXCLUDEDAGACTive"));
-                if (context.ExcludeDAGPassive) exc_bkup_params.Add(String.Format("-EXCLUDEDAGPASsive"));
-                if (context.ExcludeNonDAGDbs) exc_bkup_params.Add(String.Format("-EXCLUDENONDAGDbs"));
+                if (context.ExcludeDAGActive) exc_bkup_params.Add("-EXCLUDEDAGACTive");
+                if (context.ExcludeDAGPassive) exc_bkup_params.Add("-EXCLUDEDAGPASsive");
+                if (context.ExcludeNonDAGDbs) exc_bkup_params.Add("-EXCLUDENONDAGDbs");
                 if (context.MountWait)
-                    exc_bkup_params.Add(String.Format("-MOUNTWait Yes"));
+                    exc_bkup_params.Add("-MOUNTWait Yes");
                 else
-                    exc_bkup_params.Add(String.Format("-MOUNTWait No"));
+                    exc_bkup_params.Add("-MOUNTWait No");
                 // Values of zero or less omit the option.
                 if (context.MinimunBackupInterval > 0) exc_bkup_params.Add(String.Format("-MINimumbackupinterval {0}", context.MinimunBackupInterval));
-                if (context.PreferDAGPassive) exc_bkup_params.Add(String.Format("-PREFERDAGPASSIVE"));
-                if (context.UpdateMailboxInfoOnly) exc_bkup_params.Add(String.Format("-UPDATEMAILBOXINFOONLY"));
+                if (context.PreferDAGPassive) exc_bkup_params.Add("-PREFERDAGPASSIVE");
+                if (context.UpdateMailboxInfoOnly) exc_bkup_params.Add("-UPDATEMAILBOXINFOONLY");
                 exc_bkup_params.AddRange(GetCmdletParameters_Common(context));
             }
             else
@@ -450,7 +450,7 @@ namespace Capability.Manager.Exchange
                 if (!String.IsNullOrEmpty(context.ExcServer)) exc_get_params.Add(String.Format("-FromExcServer {0}", context.ExcServer));
                 // Unlike the other builders, this uses the "-DAGNODe=value" form.
                 if (!String.IsNullOrEmpty(context.DAGNode)) exc_get_params.Add(String.Format("-DAGNODe={0}", context.DAGNode));
-                if (context.bIMRQuery) exc_get_params.Add(String.Format("-IMR"));
+                if (context.bIMRQuery) exc_get_params.Add("-IMR");
                 exc_get_params.AddRange(GetCmdletParameters_Common(context));
             }
             else
@@ -537,7 +537,7 @@ namespace Capability.Manager.Exchange
             if (context != null)
             {
                 if (((IContext)context).Detailed)
-                    exc_mc_params.Add(String.Format("-DETAILED"));
+                    exc_mc_params.Add("-DETAILED");
             }
             return exc_mc_params;
         }

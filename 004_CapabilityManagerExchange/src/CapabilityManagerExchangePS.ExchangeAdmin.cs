@@ -75,14 +75,14 @@ namespace Capability.Manager.Exchange
                     if (!String.IsNullOrEmpty(config.TempDbRestorePath))
                         parameters.Add(string.Format("-TempDBRestorePath {0}", QuoteSingle(config.TempDbRestorePath)));
                     else
-                        parameters.Add(string.Format("-TempDBRestorePath $null"));
+                        parameters.Add("-TempDBRestorePath $null");
                 }
                 //TempLogRestorePath
                 if (config.TempLogRestorePath != null)
                     if (!String.IsNullOrEmpty(config.TempLogRestorePath))
                         parameters.Add(string.Format("-TempLogRestorePath {0}", QuoteSingle(config.TempLogRestorePath)));
                     else
-                        parameters.Add(string.Format("-TempLogRestorePath $null"));
+                        parameters.Add("-TempLogRestorePath $null");
                 //TimeFormat
                 if (!String.IsNullOrEmpty(config.TimeFormat))
                     parameters.Add(string.Format("-TimeFormat {0}", QuoteSingle(config.TimeFormat)));
@@ -106,19 +106,19 @@ namespace Capability.Manager.Exchange
                     if (!String.IsNullOrEmpty(config.VEBACKUPNode))
                         parameters.Add(string.Format("-VeBackupNode {0}", QuoteSingle(config.VEBACKUPNode)));
                     else
-                        parameters.Add(string.Format("-VeBackupNode $null"));
+                        parameters.Add("-VeBackupNode $null");
                 //VmcHost
                 if (config.VMCHost != null)
                     if (!String.IsNullOrEmpty(config.VMCHost))
                         parameters.Add(string.Format("-VmcHost {0}", QuoteSingle(config.VMCHost)));
                     else
-                        parameters.Add(string.Format("-VmcHost $null"));
+                        parameters.Add("-VmcHost $null");
                 //VmcUser
                 if (config.VMCUser != null)
                     if (!String.IsNullOrEmpty(config.VMCUser))
                         parameters.Add(string.Format("-VmcUser {0}", QuoteSingle(config.VMCUser)));
                     else
-                        parameters.Add(string.Format("-VmcUser $null"));
+                        parameters.Add("-VmcUser $null");
                 //VmcPassword
                 if (!String.IsNullOrEmpty(config.VMCPassword))
                     parameters.Add(string.Format("-VmcPassword {0}", QuoteSingle(config.VMCPassword)));
@@ -192,7 +192,7 @@ namespace Capability.Manager.Exchange
                 var cmd = new List<string>();
                 // The command is assembled as a list of fragments. The trace below shows them
                 // joined with single spaces.
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name openMailEDBFile"));
+                cmd.Add("Get-DpExcPrivateInfo -name openMailEDBFile");
                 //add function parameters
                 cmd.Add(string.Format(@"-FunctionParams @{{""EDBFilePath"" = ""{0}""}}", EscapeDoubleQuoted(context.EDBFilePath)));
                 var share_params = this.GetCmdletParameters_Common(context);
@@ -214,7 +214,7 @@ namespace Capability.Manager.Exchange
             {
                 var result = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 var cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name recoverEDB"));
+                cmd.Add("Get-DpExcPrivateInfo -name recoverEDB");
                 //add function parameters
                 cmd.Add(string.Format(@"-FunctionParams @{{""EDBFilePath"" = ""{0}"";""EDBLogFilePath"" = ""{1}""}}", EscapeDoubleQuoted(context.EDBFilePath), EscapeDoubleQuoted(context.EDBLogFilePath)));
                 var share_params = this.GetCmdletParameters_Common(context);
@@ -237,7 +237,7 @@ namespace Capability.Manager.Exchange
             {
                 var result = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 var cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name repairEDB"));
+                cmd.Add("Get-DpExcPrivateInfo -name repairEDB");
                 //add function parameters
                 cmd.Add(string.Format(@"-FunctionParams @{{""EDBFilePath"" = ""{0}""}}", EscapeDoubleQuoted(context.EDBFilePath)));
                 var share_params = this.GetCmdletParameters_Common(context);
@@ -320,7 +320,7 @@ namespace Capability.Manager.Exchange
             {
                 var result = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 var cmd = new List<string>();
-                cmd.Add(string.Format(@"Get-DpExcPrivateInfo -name isUserInOrganizationManagementGroup"));
+                cmd.Add(@"Get-DpExcPrivateInfo -name isUserInOrganizationManagementGroup");
                 var share_params = this.GetCmdletParameters_Common(context);
                 cmd.AddRange(share_params);
                 TraceMMC(string.Format("Constructed cmdlet: {0}", String.Join(" ", cmd.ToArray())));
@@ -349,7 +349,7 @@ namespace Capability.Manager.Exchange
             {
                 var result = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 var cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name unloadExchangePowershell"));
+                cmd.Add("Get-DpExcPrivateInfo -name unloadExchangePowershell");
                 var share_params = this.GetCmdletParameters_Common(context);
                 cmd.AddRange(share_params);
                 TraceMMC(string.Format("Constructed cmdlet: {0}", String.Join(" ", cmd.ToArray())));
@@ -369,7 +369,7 @@ namespace Capability.Manager.Exchange
             {
                 var result = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 var cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name keepExchangePowershellSession"));
+                cmd.Add("Get-DpExcPrivateInfo -name keepExchangePowershellSession");
                 // The literal "True"/"False" strings match the bool.ToString output that the other
                 // methods send for their flags.
                 if (keepSession)

@@ -202,7 +202,7 @@ namespace Capability.Manager.Exchange
             {
                 ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 List<string> cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name removeRDB"));
+                cmd.Add("Get-DpExcPrivateInfo -name removeRDB");
                 // The flag is passed as the text "True" or "False" inside a double-quoted
                 // hashtable value.
                 if (deleteFile.Equals(true))
@@ -234,7 +234,7 @@ namespace Capability.Manager.Exchange
             {
                 ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 List<string> cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name getRDBMailboxes"));
+                cmd.Add("Get-DpExcPrivateInfo -name getRDBMailboxes");
                 cmd.AddRange(GetCmdletParameters_Common(context));
                 TraceMMC(string.Format("Constructed cmdlet: {0}", string.Join(" ", cmd.ToArray())));
 
@@ -332,7 +332,7 @@ namespace Capability.Manager.Exchange
             {
                 ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 List<string> cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name getRDBName"));
+                cmd.Add("Get-DpExcPrivateInfo -name getRDBName");
                 cmd.AddRange(GetCmdletParameters_Common(context));
                 TraceMMC(string.Format("Constructed cmdlet: {0}", string.Join(" ", cmd.ToArray())));
 
@@ -368,7 +368,7 @@ namespace Capability.Manager.Exchange
             {
                 ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
                 List<string> cmd = new List<string>();
-                cmd.Add(string.Format("Get-DpExcPrivateInfo -name getRDBPath"));
+                cmd.Add("Get-DpExcPrivateInfo -name getRDBPath");
                 cmd.AddRange(GetCmdletParameters_Common(context));
                 TraceMMC(string.Format("Constructed cmdlet: {0}", string.Join(" ", cmd.ToArray())));
 

@@ -45,19 +45,19 @@ namespace Capability.Manager.FileSystem
                     switch (factorySetting)
                     {
                         case "memory":
-                            Tm.TraceInformation(Tm.TraceFm, string.Format("CapabilityManager from memory"));
+                            Tm.TraceInformation(Tm.TraceFm, "CapabilityManager from memory");
                             capabilityManagerFileSystem = new CapabilityManagerFileSystem();
                             break;
 
                         case "powershell":                            
-                            Tm.TraceInformation(Tm.TraceFm, string.Format("CapabilityManager from powershell"));
+                            Tm.TraceInformation(Tm.TraceFm, "CapabilityManager from powershell");
                             capabilityManagerFileSystem = new CapabilityManagerFileSystemPS();
                             break;
 
                         // Any unrecognized value, including a misspelling, silently falls back to
                         // the engine rather than failing.
                         default:
-                            Tm.TraceInformation(Tm.TraceFm, string.Format("CapabilityManager from engine"));
+                            Tm.TraceInformation(Tm.TraceFm, "CapabilityManager from engine");
                             // Qualified with FsEngine because both namespaces declare a
                             // CapabilityManagerFileSystem.
                             capabilityManagerFileSystem = new FsEngine.CapabilityManagerFileSystem();

@@ -369,7 +369,7 @@ namespace Capability.Manager.FileSystem
         {
             List<string> parameters = GetCommonParameters(context);
             if ((context != null) && context.Detailed)
-                parameters.Add(string.Format("-Detailed"));
+                parameters.Add("-Detailed");
             return parameters;
         }
 
@@ -452,7 +452,7 @@ namespace Capability.Manager.FileSystem
                 if (!String.IsNullOrWhiteSpace(context.PostSnapshotCmd))
                     parameters.Add(string.Format("-POSTSNapshotcmd {0}", context.PostSnapshotCmd));
                 if (context.Offload)
-                    parameters.Add(string.Format("-OFFLOAD"));
+                    parameters.Add("-OFFLOAD");
             }
             return parameters;
         }
@@ -546,7 +546,7 @@ namespace Capability.Manager.FileSystem
                     parameters.Add(string.Format("-FromServer {0}", context.FromServer));
                 /* default is admin to restore all the items. Don't set -NoInstantRestore unless none of the items is going to be from tsm*/
                 if ((doInstantRestore) && (!context.InstantRestore))
-                    parameters.Add(string.Format("-NoInstantRestore"));
+                    parameters.Add("-NoInstantRestore");
                 if (!String.IsNullOrWhiteSpace(context.PITDate))
                     parameters.Add(string.Format("-PitDate {0}", context.PITDate));
                 if (!String.IsNullOrWhiteSpace(context.PITTime))
@@ -1135,9 +1135,9 @@ namespace Capability.Manager.FileSystem
                         if (!String.IsNullOrEmpty(cfgFile.JITEnabled))
                         {
                             if (String.Compare(cfgFile.JITEnabled, "Yes", true) == 0)
-                                parameters.Add(string.Format("-ImportVssSnapshotsOnlyWhenNeeded"));
+                                parameters.Add("-ImportVssSnapshotsOnlyWhenNeeded");
                             else
-                                parameters.Add(string.Format("-ImportVssSnapshotsOnlyWhenNeeded:$false"));
+                                parameters.Add("-ImportVssSnapshotsOnlyWhenNeeded:$false");
                         }
                     }
                     parameters.AddRange(SetFsConfigGetParameters(context));

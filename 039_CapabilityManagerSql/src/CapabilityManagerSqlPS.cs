@@ -868,7 +868,7 @@ namespace Capability.Manager.Sql
             {
                 if (context.Detailed)
                 {
-                    parameters.Add(string.Format("-DETAILED"));
+                    parameters.Add("-DETAILED");
                 }
             }
             return parameters;

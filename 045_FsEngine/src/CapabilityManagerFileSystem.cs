@@ -445,7 +445,7 @@ namespace FsEngine
             {
                 if (context.All)
                 {
-                    parameters.Add(string.Format("/All"));
+                    parameters.Add("/All");
                 }
                 // Unlike the other builders, this checks only for null, so an empty FromServer
                 // still emits "/FROMSERVER=".
@@ -522,11 +522,11 @@ namespace FsEngine
             {
                 if (context.Detailed)
                 {
-                    parameters.Add(string.Format("/DETAILED"));
+                    parameters.Add("/DETAILED");
                 }
                 if (context.Raw)
                 {
-                    parameters.Add(string.Format("/RAW"));
+                    parameters.Add("/RAW");
                 }
             }
 

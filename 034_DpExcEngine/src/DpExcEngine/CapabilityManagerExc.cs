@@ -487,21 +487,21 @@ namespace DpExcEngine
                 {
                     if (comp.EraseExistingLogs)
                     {
-                        list.Add(string.Format("/ERASEexistinglogs=Yes"));
+                        list.Add("/ERASEexistinglogs=Yes");
                     }
                     else
                     {
-                        list.Add(string.Format("/ERASEexistinglogs=NO"));
+                        list.Add("/ERASEexistinglogs=NO");
                     }
                 }
                 // The flag is named for the negative case: false sends /INSTANTRestore=Yes.
                 if (comp.InstantRestore_NO)
                 {
-                    list.Add(string.Format("/INSTANTRestore=NO"));
+                    list.Add("/INSTANTRestore=NO");
                 }
                 else
                 {
-                    list.Add(string.Format("/INSTANTRestore=Yes"));
+                    list.Add("/INSTANTRestore=Yes");
                 }
 
                 if (!string.IsNullOrEmpty(comp.IntoDB))
@@ -510,11 +510,11 @@ namespace DpExcEngine
                 }
                 if (comp.MountDatabases)
                 {
-                    list.Add(string.Format("/MOUNTDAtabases=Yes"));
+                    list.Add("/MOUNTDAtabases=Yes");
                 }
                 else
                 {
-                    list.Add(string.Format("/MOUNTDAtabases=NO"));
+                    list.Add("/MOUNTDAtabases=NO");
                 }
                 if (context.MountWait)
                 {
@@ -704,11 +704,11 @@ namespace DpExcEngine
             {
                 if (context.Detailed)
                 {
-                    list.Add(string.Format("/detailed"));
+                    list.Add("/detailed");
                 }
                 if (context.Raw)
                 {
-                    list.Add(string.Format("/raw"));
+                    list.Add("/raw");
                 }
             }
             list.AddRange(CommonGetParameters(context));
