@@ -1632,26 +1632,22 @@ namespace Capability.Manager.FileSystem
         /// </summary>
         public ITsmTaskStatusDetailsBackup GetFcmTsmTaskStatusDetailsBackup()
         {
-            var res = _decorated.GetFcmTsmTaskStatusDetailsBackup();
-            return res;
+            return _decorated.GetFcmTsmTaskStatusDetailsBackup();
         }
 
         public ITsmTaskStatusDetailsRestore GetFcmTsmTaskStatusDetailsRestore()
         {
-            var res = _decorated.GetFcmTsmTaskStatusDetailsRestore();
-            return res;
+            return _decorated.GetFcmTsmTaskStatusDetailsRestore();
         }
 
         public List<ITsmFcmVssBindingDB> GetTsmFcmVSSBindingDB()
         {
-            var res = _decorated.GetTsmFcmVSSBindingDB();
-            return res;
+            return _decorated.GetTsmFcmVSSBindingDB();
         }
 
         public List<ITsmFcmVssBindingBackupType> GetTsmFcmVSSBindingBackupType()
         {
-            var res = _decorated.GetTsmFcmVSSBindingBackupType();
-            return res;
+            return _decorated.GetTsmFcmVSSBindingBackupType();
         }
 
         /// <summary>
@@ -1722,33 +1718,28 @@ namespace Capability.Manager.FileSystem
 
         public List<ITsmFcmVssBindingInfo> GetTsmFcmVSSBindingInfo()
         {
-            var res = _decorated.GetTsmFcmVSSBindingInfo();
-            return res;
+            return _decorated.GetTsmFcmVSSBindingInfo();
         }
 
 
         public List<ITsmFcmVssBindingPolicy> GetTsmFcVSSBindingPolicy(IFsContext context)
         {
-            var res = _decorated.GetTsmFcVSSBindingPolicy(context);
-            return res;
+            return _decorated.GetTsmFcVSSBindingPolicy(context);
         }
 
         public IFsStatus RemoveFcmVssBindingPolicy(IFsContext context)
         {
-            var res = _decorated.RemoveFcmVssBindingPolicy(context);
-            return res;
+            return _decorated.RemoveFcmVssBindingPolicy(context);
         }
 
         public IFsStatus AddFcmVssBindingPolicy(IFsContext context)
         {
-            var res = _decorated.AddFcmVssBindingPolicy(context);
-            return res;
+            return _decorated.AddFcmVssBindingPolicy(context);
         }
 
         public IFsStatus UpdateFcmVssBindingPolicy(IFsContext context)
         {
-            var res = _decorated.UpdateFcmVssBindingPolicy(context);
-            return res;
+            return _decorated.UpdateFcmVssBindingPolicy(context);
         }
     }
 }
