@@ -220,5 +220,5 @@ internal unsafe partial class Module1
 
     internal static unsafe string GetLastBackupId(TdpSqlApi* api) { return S(api)?.LastBackupId ?? ""; }
 
-    internal static unsafe void CopyTsmFileElem(TsmFileElem* target, TsmFileElem* source) { Buffer.MemoryCopy(source, target, 848, 848); }
+    internal static unsafe void CopyTsmFileElem(TsmFileElem* target, TsmFileElem* source) { Buffer.MemoryCopy(source, target, sizeof(TsmFileElem), sizeof(TsmFileElem)); }
 }
