@@ -39,13 +39,11 @@ namespace Valmebex.Ux.Workloads.SQL.Objects
         */
         public int init()
         {
-            int nResult = 0;
-            nResult = _handleSqlLegyVSS.init();
-            int nResultLegacy = 0;
-            nResultLegacy = _handleSqlVSS.init();
+            int legacyResult = _handleSqlLegyVSS.init();
+            int vssResult = _handleSqlVSS.init();
             // Succeeds when at least one handler has data, so a set with only legacy items or only
             // snapshot items is accepted.
-            if (nResultLegacy == 0 || nResult == 0)
+            if (vssResult == 0 || legacyResult == 0)
             {
                 return 0;
             }
@@ -217,8 +215,7 @@ namespace Valmebex.Ux.Workloads.SQL.Objects
         }
         public static string GetErrorMessage(int nErrorCode)
         {
-            string nErrors = "";
-            return nErrors;
+            return "";
         }
         public List<ISqlRestoreItem> GetLegacyOutItem()
         {
