@@ -387,8 +387,8 @@ namespace Valmebex.Ux.Views
             }
             else
             {
-                var iComputer0 = Root.ScopeNodeManager.GetIComputer(MyScopeNode);
-                icomputers.Add(iComputer0);
+                var computer = Root.ScopeNodeManager.GetIComputer(MyScopeNode);
+                icomputers.Add(computer);
             }
 
 
@@ -468,7 +468,7 @@ namespace Valmebex.Ux.Views
 
             
             RemotingErrorRecord e = null;
-            string sitcom = string.Empty;
+            string computerName = string.Empty;
             try
             {
                 // Cancellation is checked only between credential groups. A group already running
@@ -513,13 +513,13 @@ namespace Valmebex.Ux.Views
                         e = er as RemotingErrorRecord;
                         if (e != null)
                         {
-                            sitcom = e.OriginInfo.PSComputerName;
+                            computerName = e.OriginInfo.PSComputerName;
                         }
                         else
                         {
-                            sitcom = System.Environment.MachineName;
+                            computerName = System.Environment.MachineName;
                         }
-                        outputContent.AppendFormat("{0} - {1}\n", sitcom, er.ToString());
+                        outputContent.AppendFormat("{0} - {1}\n", computerName, er.ToString());
                     }
                     foreach (PSObject psOutObject in results.Item1)
                     {
@@ -546,8 +546,8 @@ namespace Valmebex.Ux.Views
             {
                 if (!GroupMode)
                 {
-                    IComputer iComputer0 = Root.ScopeNodeManager.GetIComputer(MyScopeNode);
-                    selectedIComputers.Add(iComputer0);
+                    IComputer computer = Root.ScopeNodeManager.GetIComputer(MyScopeNode);
+                    selectedIComputers.Add(computer);
                 }
                 else
                 {

@@ -188,10 +188,10 @@ namespace Valmebex.Ux.Parts.Forms
                     var tuple = comboBoxBackupPreferences.SelectedItem as Tuple<string, string>;
                     if (tuple != null)
                     {
-                        var item2 = tuple.Item2;
-                        if (item2 != null)
+                        var backupPreference = tuple.Item2;
+                        if (backupPreference != null)
                         {
-                            settingsChanged = !item2.Equals(_agBackupPreferenceInitial);
+                            settingsChanged = !backupPreference.Equals(_agBackupPreferenceInitial);
                         }
                     }
                 }

@@ -791,13 +791,13 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
         }
 
         private void toolStripButtonFrom_Click(object sender, EventArgs e) {
-            ToolbarUtils jpeutils = new ToolbarUtils();
-            jpeutils.GetDateTime(_workloadHostControl, sender);
+            ToolbarUtils toolbarUtils = new ToolbarUtils();
+            toolbarUtils.GetDateTime(_workloadHostControl, sender);
         }
 
         private void toolStripButtonTo_Click(object sender, EventArgs e) {
-            ToolbarUtils jpeutils = new ToolbarUtils();
-            jpeutils.GetDateTime(_workloadHostControl, sender);
+            ToolbarUtils toolbarUtils = new ToolbarUtils();
+            toolbarUtils.GetDateTime(_workloadHostControl, sender);
         }
 
         private void toolStripDropDownButtonRefresh_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e) {

@@ -542,7 +542,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 // SqlAuthentication, SqlUser and SqlPassword from them.
                 AddSqlAuthOptions(ref _sqlBackupOptionsInfo);
 
-                var context1 = new SqlContext
+                var sqlContext = new SqlContext
                 {
                     searchPattern = searchPattern,
                     Components = new List<string>() { "*" },
@@ -561,7 +561,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
                 var data = new SqlData
                 {
-                    Context = context1,
+                    Context = sqlContext,
                     NodeInstanceId = MyComputerScopeNode.NodeInstanceId
                 };
 
@@ -622,16 +622,16 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
             // This runs on the background worker. It reads panel visibility and the scope node
             // from there, so the view it chooses is the one current when the work starts.
             var data = task.MyData as SqlData;
-            var context1 = data.Context;
+            var sqlContext = data.Context;
 
             // set either remote credential or local
             if (MyComputerScopeNode != null && !MyComputerScopeNode.IsLocalComputerNode)
             {
                 // get credential
-                context1.Credential = ScopeNodeManager.GetCredential(MyComputerScopeNode.NodeInstanceId);
+                sqlContext.Credential = ScopeNodeManager.GetCredential(MyComputerScopeNode.NodeInstanceId);
 
                 // get remote computer name
-                context1.ComputerName = ScopeNodeManager.GetComputerName(MyComputerScopeNode.NodeInstanceId);
+                sqlContext.ComputerName = ScopeNodeManager.GetComputerName(MyComputerScopeNode.NodeInstanceId);
             }
 
             try
@@ -639,7 +639,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 // populate our internal structure data, based upon view
                 if (panelDbView.Visible || (!panelDbView.Visible && !panelFileView.Visible && _bPreDatabaseActive))
                 {
-                    List<ISqlBackupItem> listDatabases = GetDbInfoByDbNames(context1);
+                    List<ISqlBackupItem> listDatabases = GetDbInfoByDbNames(sqlContext);
                     // A new list replaces _listDataBases instead of being filled in place. Filter
                     // rules set on the old list by the filter callbacks do not carry over to it.
                     _listDataBases = new FmBindingList<ISqlBackupItem>(listDatabases);
@@ -648,7 +648,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 }
                 else
                 {
-                    List<ISqlBackupItemGroupFile> listFileGroupFiles = GetDbGroupFileInfoByDbNames(context1);
+                    List<ISqlBackupItemGroupFile> listFileGroupFiles = GetDbGroupFileInfoByDbNames(sqlContext);
 
                     _listFileGroupAndFiles = new FmBindingList<ISqlBackupItemGroupFile>(listFileGroupFiles);
                     _listFileGroupAndFiles.SearchProperty = "DbName";
