@@ -652,8 +652,8 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
                 // is already 1, so no message is shown, and assigning the same index raises no
                 // further event. The else branch never runs for an Exchange workload under this
                 // configuration.
-                tabControl1.SelectedIndex = 1;
-                if (consoleSelectedIndex != 1)
+                tabControl1.SelectedIndex = tabRestore;
+                if (consoleSelectedIndex != tabRestore)
                     MessageHandler.DisplayInformation(FmString.TabRestoreOnly, null);
             }
             else

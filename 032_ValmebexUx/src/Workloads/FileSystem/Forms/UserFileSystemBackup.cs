@@ -1273,7 +1273,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
       {
          // F5 triggers a refresh only for these two message codes, and the key is still passed on
          // to the base class.
-         if (msg.Msg == 0x100 || msg.Msg == 0x104)
+         if (msg.Msg == BaseClasses.FmKeyProcessingConstants.WM_KEYDOWN || msg.Msg == BaseClasses.FmKeyProcessingConstants.WM_SYSKEYDOWN)
          {
             if (keyData == Keys.F5)
             {

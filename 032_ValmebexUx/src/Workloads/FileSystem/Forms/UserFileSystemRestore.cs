@@ -236,7 +236,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
                     int count = fileSystemRestoreItemDataGridView.SelectedRows.Count;
                     // Index 1 is the host's restore tab. Menus are rebuilt only while that tab is
                     // showing and the view has selection data.
-                    if (_workloadHostControl.getSelectedIndex() == 1 && _selectableItemsFormsView != null && _selectableItemsFormsView.SelectionData != null) {
+                    if (_workloadHostControl.getSelectedIndex() == WorkloadHostControl.tabRestore && _selectableItemsFormsView != null && _selectableItemsFormsView.SelectionData != null) {
                         if (count == 0) {
                             _selectableItemsFormsView.SelectionData.Clear();
                         } else {
@@ -260,7 +260,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
             // Workload names are compared ignoring case. The selected host must also be showing
             // tab 1.
             if (selectedHostControl._workload.Name.Equals(_workloadHostControl._workload.Name,
-                StringComparison.CurrentCultureIgnoreCase) && selectedHostControl.getSelectedIndex() == 1) {
+                StringComparison.CurrentCultureIgnoreCase) && selectedHostControl.getSelectedIndex() == WorkloadHostControl.tabRestore) {
                     selected = true; //this workload and FileSystemRestore User Control is selected
             }
             return selected;
@@ -1942,7 +1942,7 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms {
         #region Keyboard Handler
         [SecurityPermissionAttribute(SecurityAction.Demand)]
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData) {
-            if ((msg.Msg == 0x100) || (msg.Msg == 0x104)) // WM_KEYDOWN || WM_SYSKEYDOWN
+            if ((msg.Msg == BaseClasses.FmKeyProcessingConstants.WM_KEYDOWN) || (msg.Msg == BaseClasses.FmKeyProcessingConstants.WM_SYSKEYDOWN))
             {
                 // Only a plain F5 matches. With a modifier, keyData differs. The key is still
                 // passed on to the base class.

@@ -623,8 +623,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand)]
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            // WM_KEYDOWN or WM_SYSKEYDOWN
-            if ((msg.Msg == 0x0100) || (msg.Msg == 0x0104))
+            if ((msg.Msg == BaseClasses.FmKeyProcessingConstants.WM_KEYDOWN) || (msg.Msg == BaseClasses.FmKeyProcessingConstants.WM_SYSKEYDOWN))
             {
                 // Handle only the F5 key. Others are handled elsewhere.
                 if (keyData == Keys.F5)

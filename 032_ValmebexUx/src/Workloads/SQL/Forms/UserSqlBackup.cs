@@ -903,7 +903,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 // have to check both selected node and this workload, since all tabs are *not* instantiated 
                 // when the node is selected, and hence the UX member variables are null.
                 if (selectedTabHost._workload.Name.Equals(_workloadHostControl._workload.Name, StringComparison.CurrentCultureIgnoreCase) &&
-                    selectedTabHost.getSelectedIndex() == 0)
+                    selectedTabHost.getSelectedIndex() == WorkloadHostControl.tabBackup)
                 {
                     retval = true;
                 }
