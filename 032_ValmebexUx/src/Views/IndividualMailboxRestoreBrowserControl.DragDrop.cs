@@ -692,7 +692,7 @@ namespace Valmebex.Ux.Views
                         Tm.TraceInformation(Tm.TraceFm, "Workload busy, silently exit");
                         Tm.TraceReturn(Tm.TraceFm);
 
-                        // Hot fix for MOCHA-3364
+                        // Even when busy, the actions are refreshed for the current selection.
                         RefreshSelectionActions();
                         return;
                     }
@@ -876,7 +876,7 @@ namespace Valmebex.Ux.Views
                 Tm.TraceInformation(Tm.TraceFm, "Workload busy, silently exit");
                 Tm.TraceReturn(Tm.TraceFm);
 
-                // Hot fix for MOCHA-3364
+                // Even when busy, the actions are refreshed for the current selection.
                 RefreshSelectionActions();
                 return;
             }

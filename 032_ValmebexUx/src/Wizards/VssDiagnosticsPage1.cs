@@ -549,7 +549,6 @@ namespace Valmebex.Ux.Wizards
                     // because there is nothing to test.
                     if (volumeList.Count == 0)
                     {
-                        // PR4254100
                         // Delete the items created by dp layer.
                         volumeList.Clear();
 
@@ -590,7 +589,6 @@ namespace Valmebex.Ux.Wizards
                     _refreshIsInProgress = true;
                     Cursor.Current = Cursors.WaitCursor;
 
-                    // PR4254100
                     // while updating this list disable interactive buttons right away
                     radioButtonWriters.Enabled = false;
                     // The other two views are turned off so a second fetch cannot write into the
@@ -604,7 +602,6 @@ namespace Valmebex.Ux.Wizards
                     // is never blank.
                     if (providerList.Count == 0)
                     {
-                        // PR4254100
                         // Delete the items created by dp layer.
                         providerList.Clear();
 
@@ -639,7 +636,6 @@ namespace Valmebex.Ux.Wizards
 
                     // Columns are switched before the fetch, so the old rows disappear right away.
                     ColumnHeadersWriters();
-                    // PR4254100
                     // while updating this list disable interactive buttons right away
                     radioButtonProviders.Enabled = false;
                     // Same guard as the provider load: only one fetch at a time can fill the
@@ -650,7 +646,6 @@ namespace Valmebex.Ux.Wizards
                     VssWriterList writerList = await _dpVssDiagnostics.GetWriterListAsync();
                     if (writerList.Count == 0)
                     {
-                        // PR4254100
                         // Delete the items created by dp layer.
                         writerList.Clear();
 
@@ -685,7 +680,6 @@ namespace Valmebex.Ux.Wizards
                     // this load.
                     radioButtonProviders.Enabled = false;
 
-                    // PR4254100
                     // while updating this list disable interactive buttons right away
                     radioButtonWriters.Enabled = false;
 
@@ -696,7 +690,6 @@ namespace Valmebex.Ux.Wizards
                     VssSnapshotList snapshotList = await _dpVssDiagnostics.GetSnapshotListAsync();
                     if (snapshotList.Count == 0)
                     {
-                        // PR4254100
                         // Delete the items created by dp layer.
                         snapshotList.Clear();
 

@@ -412,8 +412,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 string sqlServerName = null;
 
                 // only support database dgv
-                // NOTE : For file restore, group restore, if you modify code to make file, group support restore to alternative location,
-                // remember defect 67266
+                // NOTE : File and group restores are left out on purpose. Take care if you modify code to make file, group support
+                // restore to alternative location.
 
                 if (dgv == null || dgv == sqlRestoreItemFileDetailDataGridView || dgv == sqlRestoreItemGroupDetailDataGridView)
                 {
