@@ -126,7 +126,7 @@ namespace Valmebex.Ux.SystemInformation
                     if (!m.IsInstalledAdminClient)
                     {
                         MessageHandler.DisplayInformation(FmString.TsmAdminClientRequired, FmString.TsmCommand);
-                        Tm.TraceInformation(Tm.TraceFm, string.Format("Skipped TSM command because the admin client was not installed."));
+                        Tm.TraceInformation(Tm.TraceFm, "Skipped TSM command because the admin client was not installed.");
                     }
                     else
                     {

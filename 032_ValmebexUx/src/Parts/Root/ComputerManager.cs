@@ -823,7 +823,7 @@ $msg"
                         }
 
                         // Get the Trusted Hosts
-                        Script = string.Format(@"dir wsman:\localhost\client\trustedhosts -ea silentlycontinue | select -expand value | out-string -width 200", new object[] { });
+                        Script = @"dir wsman:\localhost\client\trustedhosts -ea silentlycontinue | select -expand value | out-string -width 200";
 
                         results = await poSh.GetPowerShellResultsAsync(false, false, false, false, Script,
                             computerNameArray, icomputer.Credential);
@@ -845,7 +845,7 @@ $msg"
                         if (!icomputer.IsLocalComputer)
                         {
                             // This reads the service-side CredSSP setting on the remote computer.
-                            Script = string.Format(@"dir WSMan:\localhost\Service\Auth\CredSSP -ea SilentlyContinue | select -Expand value", new object[] { });
+                            Script = @"dir WSMan:\localhost\Service\Auth\CredSSP -ea SilentlyContinue | select -Expand value";
 
                             results = await poSh.GetPowerShellResultsAsync(false, false, false, false, Script,
                                 computerNameArray, icomputer.Credential);
@@ -861,7 +861,7 @@ $msg"
                             // machine, since no target or credential is passed, yet it is stored
                             // in isRemoteWinHttpsEnabled. Both flags must be true to avoid the
                             // Exchange CredSSP warning.
-                            Script = string.Format(@"dir WSMan:\localhost\Client\Auth\CredSSP -ea SilentlyContinue | select -Expand value", new object[] { });
+                            Script = @"dir WSMan:\localhost\Client\Auth\CredSSP -ea SilentlyContinue | select -Expand value";
 
                             results = await poSh.GetPowerShellResultsAsync(false, false, false, false, Script,
                                null, null);
@@ -881,7 +881,7 @@ $msg"
                     try
                     {
                         wsmanDetails.CredSSP = string.Empty;
-                        Script = string.Format(@"get-wsmancredssp -ea silentlycontinue | out-string -width 200", new object[] { });
+                        Script = @"get-wsmancredssp -ea silentlycontinue | out-string -width 200";
 
                         results = await poSh.GetPowerShellResultsAsync(false, false, false, false, Script, computerNameArray, icomputer.Credential);
 
