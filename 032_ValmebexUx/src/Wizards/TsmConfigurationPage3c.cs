@@ -57,9 +57,7 @@ namespace Valmebex.Ux.Wizards
 
         public override bool IsOkayToContinue(ref System.Windows.Forms.DialogResult result)
         {
-            bool thisResult = true;
-
-            thisResult = ParametersAreValid();
+            bool thisResult = ParametersAreValid();
 
             if (thisResult == true)
             {

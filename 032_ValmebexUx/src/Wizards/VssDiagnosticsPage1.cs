@@ -238,9 +238,7 @@ namespace Valmebex.Ux.Wizards
             // Clears the rows first so old rows never show under the new columns.
             listViewVolumes.Items.Clear();
             listViewVolumes.View = View.Details;
-            List<ColumnHeader> allHeaders = null;
-
-            allHeaders = new List<ColumnHeader>
+            List<ColumnHeader> allHeaders = new List<ColumnHeader>
             {
                 new ColumnHeader {Text = FmString.VolumePath, Width = 100},
                 new ColumnHeader {Text = FmString.VolumeName, Width = 300}
@@ -258,9 +256,7 @@ namespace Valmebex.Ux.Wizards
             // rebuilds its columns from scratch.
             listViewVssResults.Items.Clear();
             listViewVssResults.View = View.Details;
-            List<ColumnHeader> allHeaders = null;
-
-            allHeaders = new List<ColumnHeader>
+            List<ColumnHeader> allHeaders = new List<ColumnHeader>
             {
                 new ColumnHeader {Text = FmString.Type, Width = 50},
                 new ColumnHeader {Text = FmString.Version, Width = 50},
@@ -278,9 +274,7 @@ namespace Valmebex.Ux.Wizards
         {
             listViewVssResults.Items.Clear();
             listViewVssResults.View = View.Details;
-            List<ColumnHeader> allHeaders = null;
-
-            allHeaders = new List<ColumnHeader>
+            List<ColumnHeader> allHeaders = new List<ColumnHeader>
             {
                 new ColumnHeader {Text = FmString.Name, Width = 150},
                 new ColumnHeader {Text = FmString.State, Width = 150},
@@ -299,9 +293,7 @@ namespace Valmebex.Ux.Wizards
             listViewVssResults.Items.Clear();
             listViewVssResults.Columns.Clear();
             listViewVssResults.View = View.Details;
-            List<ColumnHeader> allHeaders = null;
-
-            allHeaders = new List<ColumnHeader>
+            List<ColumnHeader> allHeaders = new List<ColumnHeader>
             {
                 new ColumnHeader {Text = FmString.Created, Width = 150},
                 new ColumnHeader {Text = FmString.OriginalVolume, Width = 150},

@@ -431,8 +431,7 @@ namespace Valmebex.Ux.Parts.Forms
             try
             {
 
-                string tmp = String.Empty;
-                tmp = textBoxDpBuffers.Text;
+                string tmp = textBoxDpBuffers.Text;
                 if (ValidateNotNullOrEmpty(tmp))
                 {
                     int number;
@@ -670,9 +669,7 @@ namespace Valmebex.Ux.Parts.Forms
                 if (_setOptList != null)
                 {
                     _setOptList.Clear();
-                    string tmp = String.Empty;
-
-                    tmp = textBoxDpBuffers.Text;
+                    string tmp = textBoxDpBuffers.Text;
                     if (ValidateNotNullOrEmpty(tmp))
                     {
                         // Throws on non-numeric text. See the method comment.

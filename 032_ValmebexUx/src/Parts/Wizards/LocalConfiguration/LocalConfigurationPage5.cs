@@ -501,16 +501,14 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
 
         private void textBoxClientNodeName_TextChanged(object sender, EventArgs e)
         {
-            string msg = string.Empty;
-            msg = _cc.ClientNodeNameIsValid(textBoxClientNodeName.Text) ? string.Empty : FmString.AValidClientNodeNameIsRequired;
+            string msg = _cc.ClientNodeNameIsValid(textBoxClientNodeName.Text) ? string.Empty : FmString.AValidClientNodeNameIsRequired;
             errorProvider1.SetError(textBoxClientNodeName, msg);
             validateTextboxValues();
         }
 
         private void textBoxClientOptionsFilename_TextChanged(object sender, EventArgs e)
         {
-            string msg = string.Empty;
-            msg = _cc.ClientOptFilenameIsValid(textBoxClientOptionsFilename.Text) ? string.Empty : FmString.AValidClientOptionsFileNameIsRequired;
+            string msg = _cc.ClientOptFilenameIsValid(textBoxClientOptionsFilename.Text) ? string.Empty : FmString.AValidClientOptionsFileNameIsRequired;
             errorProvider1.SetError(textBoxClientOptionsFilename, msg);
             validateTextboxValues();
         }
@@ -521,8 +519,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
         /// </summary>
         private void textBoxCadServiceName_TextChanged(object sender, EventArgs e)
         {
-            string msg = string.Empty;
-            msg = _cc.ClientAcceptorServiceNameIsValid(textBoxCadServiceName.Text) ? string.Empty : FmString.AValidClientAcceptorServiceNameIsRequired;
+            string msg = _cc.ClientAcceptorServiceNameIsValid(textBoxCadServiceName.Text) ? string.Empty : FmString.AValidClientAcceptorServiceNameIsRequired;
             errorProvider1.SetError(textBoxCadServiceName, msg);
             _cc.ClientAcceptorHttpPortIsValid(textBoxCadHttpPort.Text, textBoxCadServiceName.Text, out msg);
             errorProvider1.SetError(textBoxCadHttpPort, msg);
@@ -539,8 +536,7 @@ namespace Valmebex.Ux.Parts.Wizards.LocalConfiguration
 
         private void textBoxAgentServiceName_TextChanged(object sender, EventArgs e)
         {
-            string msg = string.Empty;
-            msg = _cc.ClientAgentServiceNameIsValid(textBoxAgentServiceName.Text) ? string.Empty : FmString.AValidClientAgentServiceNameIsRequired;
+            string msg = _cc.ClientAgentServiceNameIsValid(textBoxAgentServiceName.Text) ? string.Empty : FmString.AValidClientAgentServiceNameIsRequired;
             errorProvider1.SetError(textBoxAgentServiceName, msg);
             validateTextboxValues();
         }

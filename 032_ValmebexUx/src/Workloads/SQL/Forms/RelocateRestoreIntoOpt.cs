@@ -865,8 +865,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                 data.ArgsList = new List<string>(); //add to make Arglist not null to modify TSM default setting                
 
                 // populate data on a separate thread
-                WorkloadTask task = null;
-                task = new WorkloadTask
+                WorkloadTask task = new WorkloadTask
                 {
                     Name = "GetSqlBackup",
                     MyData = data,

@@ -105,7 +105,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
             // Initialize run mode 
             this.toolStripDropDownButtonRunMode.Text = (_runScheduled) ? FmString.RunScheduled : FmString.RunInteractively;
-            this.toolStripDropDownButtonRunMode.Tag = (int)0;
+            this.toolStripDropDownButtonRunMode.Tag = 0;
 
             // Initialize tool strip status label
             toolStripTaskStatusLabelName.Visible = false;

@@ -102,8 +102,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     ArgsList = new List<string>()
                 };
 
-                WorkloadTask task = null;
-                task = new WorkloadTask()
+                WorkloadTask task = new WorkloadTask()
                 {
                     Name = "Get-SqlBackup",
                     MyData = sqlData,

@@ -186,8 +186,7 @@ namespace Valmebex.Ux.Workloads.SQL.Objects
                 //增量备份 VSS_INCREMENTAL
                 case TDPBackupMethod.BM_VSS_INCREMENTAL:
                     TDPBackupMethod[] types = new TDPBackupMethod[] { TDPBackupMethod.BM_VSS_BACKUP, TDPBackupMethod.BM_VSS_COPY_FULL };
-                    int nPreFirstIndex = 0;
-                    nPreFirstIndex = findPreFirstBackup(_finalItemList, nFindIndex, types);
+                    int nPreFirstIndex = findPreFirstBackup(_finalItemList, nFindIndex, types);
                     if (nPreFirstIndex == -1)
                     {
                         _tempArray[nFindIndex] = true;
