@@ -75,12 +75,12 @@ namespace Valmebex.Ux.Views
             this.DisableRDBActions(true);
             ExcData data = task.MyData as ExcData;
             Tuple<Valmebex.Mapi.Mailbox, string, string> variable = data.Data as Tuple<Valmebex.Mapi.Mailbox, string, string>;
-            Valmebex.Mapi.Mailbox item1 = variable.Item1;
-            string item2 = variable.Item3;
+            Valmebex.Mapi.Mailbox requestedMailbox = variable.Item1;
+            string tree = variable.Item3;
             Valmebex.Mapi.Mailbox mailbox = null;
             MapiFilter filter = null;
             int num = 0;
-            if (string.Compare(item2, "Source") == 0)
+            if (string.Compare(tree, "Source") == 0)
             {
                 // The mailbox passed in is not used directly for the source side. Its matching
                 // entry in the mounted recovery database tree is looked up by Guid first, and by
@@ -88,14 +88,14 @@ namespace Valmebex.Ux.Views
                 if (this._sourceData.MountedRDB() != null)
                 {
                     filter = this.Filter;
-                    IMRTreeMailbox mRTreeMailbox = this._sourceData.MountedRDB().FindMailbox(item1.Guid);
-                    if (mRTreeMailbox == null)
+                    IMRTreeMailbox treeMailbox = this._sourceData.MountedRDB().FindMailbox(requestedMailbox.Guid);
+                    if (treeMailbox == null)
                     {
-                        mRTreeMailbox = this._sourceData.MountedRDB().FindMailbox(item1.Alias);
+                        treeMailbox = this._sourceData.MountedRDB().FindMailbox(requestedMailbox.Alias);
                     }
-                    if (mRTreeMailbox != null)
+                    if (treeMailbox != null)
                     {
-                        mailbox = mRTreeMailbox.Mailbox;
+                        mailbox = treeMailbox.Mailbox;
                     }
                     else
                     {
@@ -111,7 +111,7 @@ namespace Valmebex.Ux.Views
             }
             else
             {
-                mailbox = item1;
+                mailbox = requestedMailbox;
                 filter = null;
                 // PST mailboxes skip PopulateMailbox. Only Exchange mailboxes have to be resolved
                 // before their folders can be read.
@@ -126,7 +126,7 @@ namespace Valmebex.Ux.Views
             {
                 if (mailbox == null)
                 {
-                    Tm.TraceInformation(Tm.TraceFm, "Error: cannot find mailbox with GUID {0}", new object[] { item1.Guid });
+                    Tm.TraceInformation(Tm.TraceFm, "Error: cannot find mailbox with GUID {0}", new object[] { requestedMailbox.Guid });
                     num = -1;
                 }
                 else if (!mailbox.IsPopulated)
@@ -171,19 +171,19 @@ namespace Valmebex.Ux.Views
             ExcData data = task.MyData as ExcData;
             IExcContext context = data.Context;
             Tuple<Valmebex.Mapi.Mailbox, string, string> variable = data.Data as Tuple<Valmebex.Mapi.Mailbox, string, string>;
-            Valmebex.Mapi.Mailbox item1 = variable.Item1;
-            string item2 = variable.Item2;
-            string item3 = variable.Item3;
-            IMRTreeMailbox mRTreeMailbox = null;
+            Valmebex.Mapi.Mailbox requestedMailbox = variable.Item1;
+            string focusedFolderPath = variable.Item2;
+            string tree = variable.Item3;
+            IMRTreeMailbox treeMailbox = null;
             int rC = context.Status.RC;
-            if (string.Compare(item3, "Source") == 0)
+            if (string.Compare(tree, "Source") == 0)
             {
                 if (this._sourceData.MountedRDB() != null)
                 {
-                    mRTreeMailbox = this._sourceData.MountedRDB().FindMailbox(item1.Guid);
-                    if (mRTreeMailbox == null)
+                    treeMailbox = this._sourceData.MountedRDB().FindMailbox(requestedMailbox.Guid);
+                    if (treeMailbox == null)
                     {
-                        mRTreeMailbox = this._sourceData.MountedRDB().FindMailbox(item1.Alias);
+                        treeMailbox = this._sourceData.MountedRDB().FindMailbox(requestedMailbox.Alias);
                     }
                 }
                 else
@@ -193,22 +193,22 @@ namespace Valmebex.Ux.Views
             }
             else
             {
-                mRTreeMailbox = this._destData.FindMailbox(item1);
+                treeMailbox = this._destData.FindMailbox(requestedMailbox);
             }
             // When a destination load fails, the destination view is initialized again. A failed
             // source load leaves the source tree as it was.
-            if (rC != 0 && string.Compare(item3, "Source") != 0)
+            if (rC != 0 && string.Compare(tree, "Source") != 0)
             {
                 this.InitializeDestinationView();
             }
-            if (rC != 0 || mRTreeMailbox == null)
+            if (rC != 0 || treeMailbox == null)
             {
-                Tm.TraceInformation(Tm.TraceFm, "Error: Error populate mailbox folder or cannot find mailbox with GUID {0}", new object[] { item1.Guid });
+                Tm.TraceInformation(Tm.TraceFm, "Error: Error populate mailbox folder or cannot find mailbox with GUID {0}", new object[] { requestedMailbox.Guid });
             }
             else
             {
-                Valmebex.Mapi.Mailbox mailbox = mRTreeMailbox.Mailbox;
-                TreeNode treeNode = mRTreeMailbox.TreeNode;
+                Valmebex.Mapi.Mailbox mailbox = treeMailbox.Mailbox;
+                TreeNode treeNode = treeMailbox.TreeNode;
                 // A mailbox with no folders is not marked populated, so the next open enumerates
                 // it again. A deleted mailbox in the recovery database gets the deleted icon.
                 // Archive and public folder mailboxes keep the icon they already have.
@@ -226,7 +226,7 @@ namespace Valmebex.Ux.Views
                 }
                 else
                 {
-                    if (string.Compare(item3, "Source") == 0)
+                    if (string.Compare(tree, "Source") == 0)
                     {
                         this.DrawSourceFolderNode(this.sourceTreeView, treeNode, mailbox);
                         if (mailbox.Folders != null && mailbox.Folders.Count > 0)
@@ -252,9 +252,9 @@ namespace Valmebex.Ux.Views
                         }
                         // When a folder path was given, it is selected again after the tree is
                         // redrawn, for example after a new folder is created.
-                        if (item2 != null)
+                        if (focusedFolderPath != null)
                         {
-                            this.SetFocusedNode(this.destinationTreeView, item2, mailbox.IsPST);
+                            this.SetFocusedNode(this.destinationTreeView, focusedFolderPath, mailbox.IsPST);
                         }
                     }
                     // This switches away from the deleted icon. Archive and public folder
@@ -309,8 +309,8 @@ namespace Valmebex.Ux.Views
             Tm.TraceEnter(Tm.TraceFm);
             this.DisableRDBActions(true);
             ExcData data = task.MyData as ExcData;
-            TreeNode item2 = data.Data as TreeNode;
-            MailboxFolder folder = (item2.Tag as IMRTreeFolder).Folder;
+            TreeNode folderNode = data.Data as TreeNode;
+            MailboxFolder folder = (folderNode.Tag as IMRTreeFolder).Folder;
             Valmebex.Mapi.Mailbox mailbox = folder.Mailbox;
             folder.Messages = this._mailDataInterface.GetMailboxMessages(mailbox, folder, this.Filter);
             data.Context.Status = new ExcStatus();
@@ -328,8 +328,8 @@ namespace Valmebex.Ux.Views
         {
             Tm.TraceEnter(Tm.TraceFm);
             ExcData data = task.MyData as ExcData;
-            TreeNode item2 = data.Data as TreeNode;
-            MailboxFolder folder = (item2.Tag as IMRTreeFolder).Folder;
+            TreeNode folderNode = data.Data as TreeNode;
+            MailboxFolder folder = (folderNode.Tag as IMRTreeFolder).Folder;
             IExcContext context = data.Context;
             string str = string.Empty;
             try
@@ -356,16 +356,13 @@ namespace Valmebex.Ux.Views
                     // warns that the list may be incomplete.
                     if (this._mailDataInterface.IsIPCTimeoutExceededRC(context.Status.RC))
                     {
-                        string str1 = null;
-                        str1 = string.Format(FmString.IPCTimeoutExceeded, new object[0]);
-                        MessageHandler.DisplayError(str1, null);
+                        MessageHandler.DisplayError(string.Format(FmString.IPCTimeoutExceeded, new object[0]), null);
                     }
                 }
             }
             catch (Exception exception)
             {
-                Exception exception1 = exception;
-                Tm.TraceException(Tm.TraceFm, exception1);
+                Tm.TraceException(Tm.TraceFm, exception);
             }
             this.RefreshActions();
             Tm.TraceReturn(Tm.TraceFm);
@@ -415,8 +412,8 @@ namespace Valmebex.Ux.Views
             Tm.TraceEnter(Tm.TraceFm);
             this.DisableRDBActions(true);
             ExcData data = task.MyData as ExcData;
-            TreeNode item2 = data.Data as TreeNode;
-            MailboxFolder folder = (item2.Tag as IMRTreeFolder).Folder;
+            TreeNode folderNode = data.Data as TreeNode;
+            MailboxFolder folder = (folderNode.Tag as IMRTreeFolder).Folder;
             Valmebex.Mapi.Mailbox mailbox = folder.Mailbox;
             folder.Messages = this._mailDataInterface.GetMailboxMessages(mailbox, folder, this.Filter);
             data.Context.Status = new ExcStatus();
@@ -434,8 +431,8 @@ namespace Valmebex.Ux.Views
         {
             Tm.TraceEnter(Tm.TraceFm);
             ExcData data = task.MyData as ExcData;
-            TreeNode item2 = data.Data as TreeNode;
-            MailboxFolder folder = (item2.Tag as IMRTreeFolder).Folder;
+            TreeNode folderNode = data.Data as TreeNode;
+            MailboxFolder folder = (folderNode.Tag as IMRTreeFolder).Folder;
             IExcContext context = data.Context;
             string str = string.Empty;
             try
@@ -452,16 +449,13 @@ namespace Valmebex.Ux.Views
                     this.destinationDataGridView.ClearSelection();
                     if (this._mailDataInterface.IsIPCTimeoutExceededRC(context.Status.RC))
                     {
-                        string str1 = null;
-                        str1 = string.Format(FmString.IPCTimeoutExceeded, new object[0]);
-                        MessageHandler.DisplayError(str1, null);
+                        MessageHandler.DisplayError(string.Format(FmString.IPCTimeoutExceeded, new object[0]), null);
                     }
                 }
             }
             catch (Exception exception)
             {
-                Exception exception1 = exception;
-                Tm.TraceException(Tm.TraceFm, exception1);
+                Tm.TraceException(Tm.TraceFm, exception);
             }
             Tm.TraceReturn(Tm.TraceFm);
             return task;
@@ -513,16 +507,16 @@ namespace Valmebex.Ux.Views
             this.DisableRDBActions(true);
             ExcData data = task.MyData as ExcData;
             Tuple<Valmebex.Mapi.Mailbox, MailboxFolder, Valmebex.Mapi.Message> variable = data.Data as Tuple<Valmebex.Mapi.Mailbox, MailboxFolder, Valmebex.Mapi.Message>;
-            Valmebex.Mapi.Mailbox item1 = variable.Item1;
-            MailboxFolder item2 = variable.Item2;
-            Valmebex.Mapi.Message item3 = variable.Item3;
+            Valmebex.Mapi.Mailbox mailbox = variable.Item1;
+            MailboxFolder folder = variable.Item2;
+            Valmebex.Mapi.Message message = variable.Item3;
             // The body fields are cleared before the fetch so a body left from an earlier fetch of
             // this message is never shown. The content type goes back to Native until
             // GetMessageContent reports the real type.
-            item3.RawContent = null;
-            item3.Content = null;
-            item3.ContentType = Valmebex.Mapi.Message.BodyType.Native;
-            this._mailDataInterface.GetMessageContent(item1, item2, item3);
+            message.RawContent = null;
+            message.Content = null;
+            message.ContentType = Valmebex.Mapi.Message.BodyType.Native;
+            this._mailDataInterface.GetMessageContent(mailbox, folder, message);
             data.Context.Status = new ExcStatus();
             data.Context.Status.RC = this._mailDataInterface.lastRC;
             string str;
@@ -531,8 +525,8 @@ namespace Valmebex.Ux.Views
                 Tm.TraceError(Tm.TraceFm, this._mailDataInterface.lastRC, str);
                 // On failure both body fields are nulled again. The completion step then takes the
                 // RawContent == null branch and shows an empty rich text box.
-                item3.Content = null;
-                item3.RawContent = null;
+                message.Content = null;
+                message.RawContent = null;
             }
             Tm.TraceReturn(Tm.TraceFm);
             return task;
@@ -543,16 +537,16 @@ namespace Valmebex.Ux.Views
             Tm.TraceEnter(Tm.TraceFm);
             ExcData data = task.MyData as ExcData;
             Tuple<Valmebex.Mapi.Mailbox, MailboxFolder, Valmebex.Mapi.Message> variable = data.Data as Tuple<Valmebex.Mapi.Mailbox, MailboxFolder, Valmebex.Mapi.Message>;
-            Valmebex.Mapi.Mailbox item1 = variable.Item1;
-            MailboxFolder item2 = variable.Item2;
-            Valmebex.Mapi.Message item3 = variable.Item3;
+            Valmebex.Mapi.Mailbox mailbox = variable.Item1;
+            MailboxFolder folder = variable.Item2;
+            Valmebex.Mapi.Message message = variable.Item3;
             IExcContext context = data.Context;
             try
             {
                 // RawContent decides whether any body is shown. ContentType then picks the viewer:
                 // Rtf goes to the rich text box as RTF, Html goes to the browser, and any other
                 // type is shown as plain text from Content.
-                if (item3.RawContent == null)
+                if (message.RawContent == null)
                 {
                     this.richTextBox.Text = "";
                     if (this.webBrowser.Document != null)
@@ -569,9 +563,9 @@ namespace Valmebex.Ux.Views
                     }
                     Tm.TraceInformation(Tm.TraceFm, "returned content is null");
                 }
-                else if (item3.ContentType != Valmebex.Mapi.Message.BodyType.Rtf)
+                else if (message.ContentType != Valmebex.Mapi.Message.BodyType.Rtf)
                 {
-                    if (item3.ContentType == Valmebex.Mapi.Message.BodyType.Html)
+                    if (message.ContentType == Valmebex.Mapi.Message.BodyType.Html)
                     {
                         this.webBrowser.AllowNavigation = true;
                         // Navigation is turned on and the control is pointed at about:blank before
@@ -585,7 +579,7 @@ namespace Valmebex.Ux.Views
                         }
                         // The HTML body is loaded from the raw bytes through DocumentStream, not
                         // through a URL, so the preview never fetches the message from an address.
-                        this.webBrowser.DocumentStream = new MemoryStream(item3.RawContent);
+                        this.webBrowser.DocumentStream = new MemoryStream(message.RawContent);
                         if (this.richTextBox.Visible)
                         {
                             this.richTextBox.Visible = false;
@@ -600,7 +594,7 @@ namespace Valmebex.Ux.Views
                         // In this branch the text comes from Content, a char array, not from
                         // RawContent. A plain-text body needs Content to be set even though
                         // RawContent was checked.
-                        this.richTextBox.Text = new string(item3.Content);
+                        this.richTextBox.Text = new string(message.Content);
                         if (this.webBrowser.Visible)
                         {
                             this.webBrowser.Visible = false;
@@ -613,7 +607,7 @@ namespace Valmebex.Ux.Views
                 }
                 else
                 {
-                    MemoryStream memoryStream = new MemoryStream(item3.RawContent);
+                    MemoryStream memoryStream = new MemoryStream(message.RawContent);
                     // The raw bytes are parsed as RTF. Bytes that are not valid RTF throw, and the
                     // catch below only traces the exception, so the previous view stays.
                     this.richTextBox.LoadFile(memoryStream, RichTextBoxStreamType.RichText);
@@ -629,8 +623,7 @@ namespace Valmebex.Ux.Views
             }
             catch (Exception exception)
             {
-                Exception exception1 = exception;
-                Tm.TraceException(Tm.TraceFm, exception1);
+                Tm.TraceException(Tm.TraceFm, exception);
             }
             Tm.TraceReturn(Tm.TraceFm);
             return task;
@@ -680,8 +673,8 @@ namespace Valmebex.Ux.Views
             Tm.TraceEnter(Tm.TraceFm);
             this.DisableRDBActions(true);
             ExcData data = task.MyData as ExcData;
-            TreeNode item2 = data.Data as TreeNode;
-            MailboxFolder folder = (item2.Tag as IMRTreeFolder).Folder;
+            TreeNode folderNode = data.Data as TreeNode;
+            MailboxFolder folder = (folderNode.Tag as IMRTreeFolder).Folder;
             Valmebex.Mapi.Mailbox mailbox = folder.Mailbox;
             this._mailDataInterface.CreateNewMailboxFolder(mailbox, folder);
             data.Context.Status = new ExcStatus();
