@@ -11,7 +11,7 @@ using Xunit;
 namespace Valmebex.Tests
 {
     /// <summary>
-    /// 002 against Mono's own event log, kept in a temp folder (Product sets it up for the test run).
+    /// Valmebex.EventLogs against Mono's own event log, kept in a temp folder (Product sets it up for the test run).
     /// </summary>
     public class EventLogTests
     {
