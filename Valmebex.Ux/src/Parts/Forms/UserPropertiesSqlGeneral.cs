@@ -66,8 +66,9 @@ namespace Valmebex.Ux.Parts.Forms
             // queue a second load. The flag is cleared in PopulateDisplayBackgroundWorkComplete.
             if (!_refreshIsInProgress)
                 InitializePage();
-            // Apply is enabled on every activation, whether or not anything changed.
-            FmPropertySheet.ApplyButtonEnabled = true;
+            // Apply is enabled on every activation, whether or not anything changed, once the page
+            // is loaded: before that the unloaded boxes would be saved over the real settings.
+            FmPropertySheet.ApplyButtonEnabled = !_refreshIsInProgress;
         }
 
         private void InitializePage()
@@ -227,6 +228,7 @@ namespace Valmebex.Ux.Parts.Forms
             }
 
             _refreshIsInProgress = false;
+            FmPropertySheet.ApplyButtonEnabled = true;
             Tm.TraceReturn(Tm.TraceFm);
             return task;
         }
