@@ -969,6 +969,19 @@ namespace Dp.Client
             return issueInfo;
         }
 
+        /// <summary>
+        /// The issue a remote test returned: only the first object the remote call wrote is used.
+        /// A passed remote test writes no object (null); a failed call leaves its errors.
+        /// </summary>
+        private IssueInfo RemoteTestIssue(List<IssueInfo> issueInfoList)
+        {
+            if (issueInfoList != null && issueInfoList.Count > 0)
+                return issueInfoList[0];
+            if (Errors.Count > 0)
+                return new IssueInfo() { Issue = Errors[0].ToString(), Resolution = FmString.ExamineOutputForErrors };
+            return null;
+        }
+
         private async Task<IssueInfo> TestPersistentSnapshotAsyncHelper(string volume, PSCredential credential,
             string computerName)
         {
@@ -989,22 +1002,7 @@ namespace Dp.Client
                 // Errors is replaced, not appended to, so it only holds the errors of the most
                 // recent remote call made through this instance.
                 Errors = results.Item2;
-                var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null && issueInfoList.Count > 0)
-                {
-                    // Only the first object returned by the remote call is used; any others are
-                    // ignored.
-                    issueInfo = issueInfoList[0];
-                }
-                // A passed remote test writes no object; a failed call leaves its errors.
-                else if (Errors.Count > 0)
-                {
-                    issueInfo = new IssueInfo()
-                    {
-                        Issue = Errors[0].ToString(),
-                        Resolution = FmString.ExamineOutputForErrors
-                    };
-                }
+                issueInfo = RemoteTestIssue(_ps.GetBaseObjectList<IssueInfo>(results.Item1));
             }
             catch (Exception e)
             {
@@ -1036,20 +1034,7 @@ namespace Dp.Client
                 var results = _ps.GetPowerShellResults(false, false, false, true, text,
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
-                var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null && issueInfoList.Count > 0)
-                {
-                    issueInfo = issueInfoList[0];
-                }
-                // A passed remote test writes no object; a failed call leaves its errors.
-                else if (Errors.Count > 0)
-                {
-                    issueInfo = new IssueInfo()
-                    {
-                        Issue = Errors[0].ToString(),
-                        Resolution = FmString.ExamineOutputForErrors
-                    };
-                }
+                issueInfo = RemoteTestIssue(_ps.GetBaseObjectList<IssueInfo>(results.Item1));
             }
             catch (Exception e)
             {
@@ -1127,20 +1112,7 @@ namespace Dp.Client
                 var results = await _ps.GetPowerShellResultsAsync(false, false, false, true, text,
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
-                var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null && issueInfoList.Count > 0)
-                {
-                    issueInfo = issueInfoList[0];
-                }
-                // A passed remote test writes no object; a failed call leaves its errors.
-                else if (Errors.Count > 0)
-                {
-                    issueInfo = new IssueInfo()
-                    {
-                        Issue = Errors[0].ToString(),
-                        Resolution = FmString.ExamineOutputForErrors
-                    };
-                }
+                issueInfo = RemoteTestIssue(_ps.GetBaseObjectList<IssueInfo>(results.Item1));
             }
             catch (Exception e)
             {
@@ -1165,20 +1137,7 @@ namespace Dp.Client
                 var results = _ps.GetPowerShellResults(false, false, false, true, text,
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
-                var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null && issueInfoList.Count > 0)
-                {
-                    issueInfo = issueInfoList[0];
-                }
-                // A passed remote test writes no object; a failed call leaves its errors.
-                else if (Errors.Count > 0)
-                {
-                    issueInfo = new IssueInfo()
-                    {
-                        Issue = Errors[0].ToString(),
-                        Resolution = FmString.ExamineOutputForErrors
-                    };
-                }
+                issueInfo = RemoteTestIssue(_ps.GetBaseObjectList<IssueInfo>(results.Item1));
             }
             catch (Exception e)
             {
@@ -1251,20 +1210,7 @@ namespace Dp.Client
                 var results = await _ps.GetPowerShellResultsAsync(false, false, false, true, text,
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
-                var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null && issueInfoList.Count > 0)
-                {
-                    issueInfo = issueInfoList[0];
-                }
-                // A passed remote test writes no object; a failed call leaves its errors.
-                else if (Errors.Count > 0)
-                {
-                    issueInfo = new IssueInfo()
-                    {
-                        Issue = Errors[0].ToString(),
-                        Resolution = FmString.ExamineOutputForErrors
-                    };
-                }
+                issueInfo = RemoteTestIssue(_ps.GetBaseObjectList<IssueInfo>(results.Item1));
             }
             catch (Exception e)
             {
@@ -1289,20 +1235,7 @@ namespace Dp.Client
                 var results = _ps.GetPowerShellResults(false, false, false, true, text,
                     computerNames, credential, null, null, null);
                 Errors = results.Item2;
-                var issueInfoList = _ps.GetBaseObjectList<IssueInfo>(results.Item1);
-                if (issueInfoList != null && issueInfoList.Count > 0)
-                {
-                    issueInfo = issueInfoList[0];
-                }
-                // A passed remote test writes no object; a failed call leaves its errors.
-                else if (Errors.Count > 0)
-                {
-                    issueInfo = new IssueInfo()
-                    {
-                        Issue = Errors[0].ToString(),
-                        Resolution = FmString.ExamineOutputForErrors
-                    };
-                }
+                issueInfo = RemoteTestIssue(_ps.GetBaseObjectList<IssueInfo>(results.Item1));
             }
             catch (Exception e)
             {
