@@ -421,7 +421,6 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
     private async Task<bool> SavePageCfgDataAsync(TsmData tsmData)
     {
       bool canContinue = false;
-      bool operationStarted = false;
       try
       {
         // Comparisons ignore case, and text boxes are compared untrimmed but saved trimmed. For
@@ -503,7 +502,8 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             string message = string.Empty;
 
             FmPropertySheet.StartAsyncOperation(Valmebex.Resources.Messages.FmString.SavingConfigurationInformation);
-            operationStarted = true;
+            try
+            {
 
             await Task.Run(() => cmfs.SetTdpConfig(excContext, cfgFile));
 
@@ -523,8 +523,11 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
             textBoxMessage.Text = message;
             textBoxMessage.Refresh();
 
-            operationStarted = false;
-            FmPropertySheet.EndAsyncOperation();
+            }
+            finally
+            {
+              FmPropertySheet.EndAsyncOperation();
+            }
           }
         }
       }
@@ -533,10 +536,6 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         Tm.TraceException(Tm.TraceFm, e);
         textBoxMessage.Text = e.Message;
         textBoxMessage.Refresh();
-        if (operationStarted)
-        {
-          FmPropertySheet.EndAsyncOperation();
-        }
       }
 
       Tm.TraceReturn(Tm.TraceFm);

@@ -419,7 +419,6 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
         private async Task<bool> SavePageCfgDataAsync(TsmData tsmData)
         {
             bool rc = false;
-            bool operationStarted = false;
 
             // The save runs only if one of the four values differs from what was loaded.
             // Comparisons ignore case, so changing only the case of a node name writes nothing.
@@ -491,7 +490,8 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                             context.ConfigFile = Files.DpFileSystemCfgFile;
                         }
                         FmPropertySheet.StartAsyncOperation(FmString.SavingConfigurationInformation);
-                        operationStarted = true;
+                        try
+                        {
                         // SetFsConfig also runs on a pool thread. The status is read back on the
                         // UI thread.
                         IFsStatus status = await Task<IFsStatus>.Run(() =>
@@ -517,8 +517,11 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
                         }
                         textBoxMessage.Text = message;
                         textBoxMessage.Refresh();
-                        operationStarted = false;
-                        FmPropertySheet.EndAsyncOperation();
+                        }
+                        finally
+                        {
+                            FmPropertySheet.EndAsyncOperation();
+                        }
                     }
                 }
                 else
@@ -530,10 +533,6 @@ namespace Valmebex.Ux.Workloads.FileSystem.Forms
             catch (Exception ex)
             {
                 Tm.TraceException(Tm.TraceFm, ex);
-                if (operationStarted)
-                {
-                    FmPropertySheet.EndAsyncOperation();
-                }
             }
 
             Tm.TraceReturn(Tm.TraceFm);
