@@ -92,36 +92,23 @@ namespace Dp.Client
 
             List<ISqlCfgItem> list = new List<ISqlCfgItem>();
 
-            if (File.Exists(filename))
+            bool fileExists = File.Exists(filename);
+            for (int i = 0; i < CFGKEYS.Length; i++)
             {
-                for (int i = 0; i < CFGKEYS.Length; i++)
+
+                string val = fileExists ? DpCommon.GetOption(filename, CFGKEYS[i]) : null;
+
+                // A key that is present but empty is treated the same as a missing key.
+                if (string.IsNullOrEmpty(val))
                 {
-
-                    string val = DpCommon.GetOption(filename, CFGKEYS[i]);
-
-                    // A key that is present but empty is treated the same as a missing key.
-                    if (string.IsNullOrEmpty(val))
-                    {
-                        val = CFGVALUES[i];
-                    }
-
-                    list.Add(new SqlCfgItem()
-                    {
-                        ConfigName = CFGKEYS[i],
-                        ConfigValue = val
-                    });
+                    val = CFGVALUES[i];
                 }
-            }
-            else
-            {
-                for (int i = 0; i < CFGKEYS.Length; i++)
+
+                list.Add(new SqlCfgItem()
                 {
-                    list.Add(new SqlCfgItem()
-                    {
-                        ConfigName = CFGKEYS[i],
-                        ConfigValue = CFGVALUES[i]
-                    });
-                }
+                    ConfigName = CFGKEYS[i],
+                    ConfigValue = val
+                });
             }
 
 
