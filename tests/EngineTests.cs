@@ -91,6 +91,10 @@ namespace Valmebex.Tests
             var all = Sql("db1");
             all.All = true;
             Assert.Equal(new[] { "Inactive", "Active" }, CapabilityManagerSqlFactory.CreatePosh().GetSqlRestoreItems(all).OrderBy(b => b.ObjectId).Select(b => b.State));
+            all.bRefreshFilterDateEnabled = true;
+            all.RefreshFilterFromDateTime = DateTime.Now.AddDays(-1);
+            all.RefreshFilterToDateTime = DateTime.Now.AddDays(1);
+            Assert.Equal(2, CapabilityManagerSqlFactory.CreatePosh().GetSqlRestoreItems(all).Count());
 
             var restore = Sql("db1");
             restore.RestoreIntoNewDB = "db2";

@@ -506,7 +506,7 @@ namespace DpSqlEngine
                                     Nullable<DateTime> toDateTime;
                                     if (context.bRefreshFilterDateEnabled)
                                     {
-                                        toDateTime = context.RefreshFilterFromDateTime;
+                                        toDateTime = context.RefreshFilterToDateTime;
                                     }
                                     else
                                     {
