@@ -52,6 +52,14 @@ namespace Valmebex.Tests
         }
 
         [Fact]
+        public void PasswordsInTracedScriptsAreMasked()
+        {
+            Assert.Equal("Get-DpSqlBackup -TsmPassword ****** -Private", PoSh.MaskPasswords("Get-DpSqlBackup -TsmPassword 'se cret' -Private"));
+            Assert.Equal("Get-DpSqlBackup -TsmPassword ****** -Private", PoSh.MaskPasswords("Get-DpSqlBackup -TsmPassword:secret -Private"));
+            Assert.Equal("-Password ****** -Force", PoSh.MaskPasswords("-Password secret -Force"));
+        }
+
+        [Fact]
         public void TheMmcFlagImportsTheModuleAndReturnsItsCmdletsObjects()
         {
             // Get-FcmMmcComputerInformation stops at ServiceController, which .NET on Linux lacks; the console's computer details come through the same module.

@@ -974,13 +974,13 @@ namespace fm.PowerShellSupport
             string masked = str;
             try
             {
-                // The pattern needs whitespace before the option and replaces only the first
-                // non-space token after it, so "-TsmPassword secret" becomes " -TsmPassword
-                // ******". The empty alternative also matches a plain "-Password". The leading
-                // whitespace is consumed and written back as a single space. An option at the very
-                // start of the string is left unmasked because nothing precedes it.
-                string pattern = @"\s(?<Option>-(RemoteComputer|Tsm|SQL|New|Old|Verify|)Password)\s+\S+";
-                string substitue = " ${Option} ******";
+                // The option must start the string or follow whitespace. Its value, after
+                // whitespace or a colon, is a whole quoted string ('' or "" inside it stays part of
+                // it) or else the first non-space token, so "-TsmPassword 'se cret'" and
+                // "-TsmPassword:secret" both become "-TsmPassword ******". The empty alternative
+                // also matches a plain "-Password". The whitespace before the option is kept.
+                string pattern = @"(?<=^|\s)(?<Option>-(RemoteComputer|Tsm|SQL|New|Old|Verify|)Password)(:\s*|\s+)('([^']|'')*'|""([^""]|"""")*""|\S+)";
+                string substitue = "${Option} ******";
                 // ExplicitCapture keeps the inner alternation group from being captured, so only
                 // the named Option group is available to the substitution.
                 masked = Regex.Replace(str, pattern, substitue, RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture | RegexOptions.CultureInvariant);
