@@ -276,6 +276,7 @@ namespace fm.PowerShellSupport
                 var errorList = new List<ErrorRecord>();
                 var psObjectLists = new List<List<PSObject>>();
                 var psObjectList = new List<PSObject>();
+                var resultsLock = new object();
 
                 var poSh = new PoSh();
 
@@ -332,40 +333,44 @@ namespace fm.PowerShellSupport
 
                     // The credentialForScript argument is always null on this path.
                     var task = GetPowerShellResultsAsync(fs, sql, exc, mmc, script, computerList, credential, session, postScript, null);
-                    tasks.Add(task);
 
                     // Update progress
-                    var awaiter = task.GetAwaiter();
                     // The continuation runs after each task finishes and merges that task's output
                     // and errors into the shared lists. Because of this, progress is reported in
                     // completion order, for example "3/5" after a group of three finishes.
-                    awaiter.OnCompleted
+                    // The continuations are what is awaited below, so every merge is done before
+                    // the results are consolidated, and they take a lock because tasks finishing on
+                    // different threads would otherwise update the lists and the count at once.
+                    tasks.Add(task.ContinueWith
                     (
-                        () =>
+                        completed =>
                         {
-                            // Get the datasets returned by the remote tasks to consolidate later
-                            var taskResults = task.Result;
-                            if (taskResults != null)
+                            lock (resultsLock)
                             {
-                                if (taskResults.Item1 != null)
+                                // Get the datasets returned by the remote tasks to consolidate later
+                                var taskResults = task.Result;
+                                if (taskResults != null)
                                 {
-                                    psObjectList.AddRange(taskResults.Item1);
+                                    if (taskResults.Item1 != null)
+                                    {
+                                        psObjectList.AddRange(taskResults.Item1);
+                                    }
+
+                                    if (taskResults.Item2 != null)
+                                    {
+                                        errorList.AddRange(taskResults.Item2);
+                                    }
                                 }
 
-                                if (taskResults.Item2 != null)
-                                {
-                                    errorList.AddRange(taskResults.Item2);
-                                }
+                                // computersActive is captured by reference, not copied per iteration.
+                                // A continuation therefore adds the value set by the latest loop pass
+                                // at the time it runs.
+                                computersProcessed += computersActive;
+                                var text = $"{computersProcessed}/{computersTotal}";
+                                progressHandler.progress?.Report(text);
                             }
-
-                            // computersActive is captured by reference, not copied per iteration.
-                            // A continuation therefore adds the value set by the latest loop pass
-                            // at the time it runs.
-                            computersProcessed += computersActive;
-                            var text = $"{computersProcessed}/{computersTotal}";
-                            progressHandler.progress?.Report(text);
                         }
-                    );
+                    ));
                 }
 
                 //// Wait for all tasks to complete
