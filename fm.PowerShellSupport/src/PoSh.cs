@@ -333,6 +333,7 @@ namespace fm.PowerShellSupport
 
                     // The credentialForScript argument is always null on this path.
                     var task = GetPowerShellResultsAsync(fs, sql, exc, mmc, script, computerList, credential, session, postScript, null);
+                    var groupComputers = computersActive;
 
                     // Update progress
                     // The continuation runs after each task finishes and merges that task's output
@@ -362,10 +363,9 @@ namespace fm.PowerShellSupport
                                     }
                                 }
 
-                                // computersActive is captured by reference, not copied per iteration.
-                                // A continuation therefore adds the value set by the latest loop pass
-                                // at the time it runs.
-                                computersProcessed += computersActive;
+                                // groupComputers is copied per iteration, so each continuation adds
+                                // the computer count of its own group.
+                                computersProcessed += groupComputers;
                                 var text = $"{computersProcessed}/{computersTotal}";
                                 progressHandler.progress?.Report(text);
                             }
