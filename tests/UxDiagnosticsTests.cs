@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using Microsoft.ManagementConsole.Host;
 using Valmebex.Common;
 using Valmebex.Ux.Diagnostics;
 using Xunit;
@@ -35,5 +37,29 @@ namespace Valmebex.Tests
             Assert.Contains(Path.Combine(Folders.FmSnapinProblemDeterminationFolder, "systeminformation.txt.gz"), files);
             Assert.False(File.Exists(Path.Combine(Folders.FmSnapinProblemDeterminationFolder, "old.gz")));
         }
+
+        class CheckedSnapIn : Valmebex.Ux.ExtensibleComputerSnapIn
+        {
+            protected override void OnInitialize()
+            {
+                RootNode = Valmebex.Ux.Parts.Root.ScopeNodeManager.RootNode = new Valmebex.Ux.RootScopeNode(true, true, true, true, true, true, true) { DisplayName = "Root" };
+            }
+        }
+
+        [Fact]
+        public void TheNewScriptActionOpensTheScriptEditor() => Product.OnWindowsThread(() =>
+        {
+            Form shown = null;
+            var snapIn = new CheckedSnapIn();
+            using (var window = new ConsoleWindow(snapIn))
+            using (var timer = new Timer { Interval = 200 })
+            {
+                window.Show();
+                timer.Tick += (sender, e) => (shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible) ?? shown)?.Close();
+                timer.Start();
+                new CommonActions().HandleDiagnosticWizards((Valmebex.Ux.BaseClasses.FmScopeNode)snapIn.RootNode, CommonActions.newScript).Wait();
+            }
+            Assert.IsType<Valmebex.Ux.Parts.SystemInformation.PropertySheet.FormSystemInformationCmdEditor>(shown);
+        });
     }
 }

@@ -1,6 +1,8 @@
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Valmebex.Ux.BaseClasses;
+using Valmebex.Ux.Parts.Root;
+using Valmebex.Ux.Parts.SystemInformation.PropertySheet;
 using Valmebex.Ux.Parts.Wizards;
 using Microsoft.ManagementConsole;
 
@@ -36,8 +38,8 @@ namespace Valmebex.Ux.Diagnostics
                     e.GatherAndDisplay(sn);
                     break;
                 case newScript:
-                    var es = new EmailSupportFiles();
-                    es.GatherAndDisplay(sn);
+                    var editor = new FormSystemInformationCmdEditor { MyIComputer = ScopeNodeManager.GetIComputer(sn), SelectedItem = null, EnableContextMenuStrip = false };
+                    sn.SnapIn.Console.ShowDialog(editor);
                     break;
             }
         }
