@@ -222,14 +222,10 @@ namespace IBM.Taltavel.TSM.Cmdlets.Exchange
                                                 List<Tuple<string, string, string>>  storageGroupToRecovery = new List<Tuple<string, string, string>>();
                                                 exchangeManger.GetmailboxDataBase(storageGroupToRecovery, messages, servers);
 
-                                                // outputs
-                                                ExcPrivateInfo_MailboxDatabase fmOutputContext = new ExcPrivateInfo_MailboxDatabase();
-                                                // The same output instance is filled and written
-                                                // again on each pass, so a consumer that holds
-                                                // earlier objects sees them changed to the last
-                                                // entry.
+                                                // outputs: a new object for each database
                                                 foreach (Tuple<string, string, string> t in storageGroupToRecovery)
                                                 {
+                                                    ExcPrivateInfo_MailboxDatabase fmOutputContext = new ExcPrivateInfo_MailboxDatabase();
                                                     fmOutputContext.name = t.Item1;
                                                     fmOutputContext.recovery = t.Item2;
                                                     fmOutputContext.mounted = t.Item3;
