@@ -252,5 +252,20 @@ namespace Valmebex.Tests
             Assert.Equal(DialogResult.OK, result);
             Assert.Contains(line, File.ReadAllLines(Path.Combine(home, file)));
         });
+
+        /// <summary>Apply on the file-system logging page is refused, not passed, while its settings file cannot be loaded.</summary>
+        [Fact]
+        public void FileSystemLoggingPageRefusesApplyWhenItsSettingsCannotBeLoaded() => Product.OnWindowsThread(() =>
+        {
+            Assert.False(File.Exists(Valmebex.Common.Files.DpFileSystemCfgFile));
+            using (var sheet = new FormProperties())
+            {
+                var page = new UserPropertiesFileSystemLogging(sheet);
+                page.SetActive();
+                page.Controls["textBoxFileName"].Text = "fcm.log";
+                page.Controls["textBoxDaysKeep"].Text = "30";
+                Assert.False(page.IsOkayToContinue());
+            }
+        });
     }
 }

@@ -153,11 +153,11 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
 
         #region IsOkayToContinue ()
         /// <summary>
-        /// Will be called before OnApply is called and if exception return true by default.
+        /// Will be called before OnApply is called; an exception or a failed save returns false.
         /// </summary>
         public override bool IsOkayToContinue ()
         {
-            // An exception leaves isOk true, so Apply goes on.
+            // Stays true for a page never shown; an exception refuses Apply, as a failed save does.
             bool isOk = true;
             try
             {
@@ -167,14 +167,14 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                     isOk = ValidateParameters();
                     if (isOk)
                     {
-                        SavePageCfgData();
+                        isOk = SavePageCfgData();
                     }
                 }
             }
             catch (Exception e)
             {
                 Tm.TraceException(Tm.TraceFm, e);
-                // Ignore
+                isOk = false;
             }
             return isOk;
         }
@@ -241,9 +241,9 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
         #endregion
         #region SavePageCfgData
         /// <summary>
-        /// Save the data.
+        /// Save the data; false when the file could not be loaded or written.
         /// </summary>
-        private void SavePageCfgData()
+        private bool SavePageCfgData()
         {
             try
             {
@@ -262,13 +262,14 @@ namespace Valmebex.Ux.Workloads.Exchange.Forms
                 {
                     fsConfigFile.LogPrune = "No";
                 }
-                fsConfigFileUtils.Save(Files.DpFileSystemCfgFile, fsConfigFile);
+                return fsConfigFileUtils.Save(Files.DpFileSystemCfgFile, fsConfigFile);
 
             }
             catch (Exception e)
             {
-                // A failed save is only traced. IsOkayToContinue still returns true.
+                // A file that could not be loaded (null) ends here too, and Apply is refused.
                 Tm.TraceException(Tm.TraceFm, e);
+                return false;
             }
         }
         #endregion
