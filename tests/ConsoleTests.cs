@@ -139,6 +139,18 @@ namespace Valmebex.Tests
             }
         });
 
+        [Fact]
+        public void BackupStatusDetailsShowTheExpiredCount() => Product.OnWindowsThread(() =>
+        {
+            using (var form = new Form { Controls = { new Valmebex.Ux.Workloads.Common.Forms.FormWorkloadTaskStatusDetailsProtect() } })
+            {
+                form.Show();
+                var expired = form.Controls.Find("labelTotalExpired", true).Single();
+                ((BindingSource)expired.DataBindings[0].DataSource).DataSource = new Capability.Implementations.Common.TsmTaskStatusDetailsBackup { TotalObjectsFailed = 2, TotalObjectsExpired = 5 };
+                Assert.Equal("5", expired.Text);
+            }
+        });
+
         /// <summary>
         /// The product's snap-in, found in Fm.Ux.dll as the console program finds it: with no licence
         /// installed its root shows the licence message and builds no tree under it.

@@ -349,7 +349,7 @@ namespace Valmebex.Ux.Workloads.Common.Forms
             // labelTotalExpired
             // 
             this.labelTotalExpired.AutoEllipsis = true;
-            this.labelTotalExpired.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.taskStatusDetailsBindingSource, "TotalObjectsFailed", true));
+            this.labelTotalExpired.DataBindings.Add(new System.Windows.Forms.Binding("Text", this.taskStatusDetailsBindingSource, "TotalObjectsExpired", true));
             resources.ApplyResources(this.labelTotalExpired, "labelTotalExpired");
             this.labelTotalExpired.Name = "labelTotalExpired";
             // 
