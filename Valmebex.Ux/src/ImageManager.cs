@@ -72,8 +72,7 @@ namespace Valmebex.Ux
         }
 
         /// <summary>
-        /// Index order for LoadSmallImages2. The last three enum entries are listed in a different
-        /// order from the load calls.
+        /// Index order for LoadSmallImages2.
         /// </summary>
         public enum MyImages2 : int
         {            
@@ -301,9 +300,9 @@ namespace Valmebex.Ux
             imageList.AddStrip(FmImage.Preferences.ToBitmap());
             imageList.AddStrip(FmImage.Schedule.ToBitmap());
             imageList.AddStrip(FmImage.Users.ToBitmap());
-            imageList.AddStrip(FmImage.FbLetterAttachment.ToBitmap());
-            imageList.AddStrip(FmImage.FbHelp.ToBitmap());
             imageList.AddStrip(FmImage.FbFolder.ToBitmap());
+            imageList.AddStrip(FmImage.FbHelp.ToBitmap());
+            imageList.AddStrip(FmImage.FbLetterAttachment.ToBitmap());
         }
 
         #endregion
