@@ -205,7 +205,7 @@ namespace Valmebex.Tests
 
         /// <summary>
         /// Without the task scheduler the view says so and offers no wizard; with `schtasks /service`
-        /// running, a task made with the wizard is listed.
+        /// running, the wizard refuses a weekly timing with no day, and a task made with it is listed.
         /// </summary>
         [Fact]
         public void SchedulingNeedsTheSchedulerAndListsTheTaskItsWizardMakes() => Product.OnWindowsThread(() =>
@@ -238,6 +238,17 @@ namespace Valmebex.Tests
                         foreach (string page in new[] { "page2", "page3", "page4" })
                         {
                             faults.AddRange(ConsoleTests.LayoutFaults(wizard));
+                            if (page == "page3")
+                            {
+                                Find<RadioButton>(wizard, "radioButtonWeekly").Checked = true;
+                                Find<Button>(wizard, "buttonNext").PerformClick();
+                                if (wizard.CurrentPage.Name != "page2")
+                                {
+                                    faults.Add("a weekly schedule with no day went past its timing page");
+                                    Find<Button>(wizard, "buttonPrevious").PerformClick();
+                                }
+                                Find<RadioButton>(wizard, "radioButtonDaily").Checked = true;
+                            }
                             if (page == "page4")
                                 wizard.CurrentPage.Controls.OfType<TextBox>().Single().Text = "Get-DpSqlComponent";
                             Find<Button>(wizard, "buttonNext").PerformClick();

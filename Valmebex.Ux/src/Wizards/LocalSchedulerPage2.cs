@@ -452,9 +452,8 @@ namespace Valmebex.Ux.Wizards
         }
 
         /// <summary>
-        /// Returns the result of ParametersAreValid only. If an options page rejects its values,
-        /// the method still returns true, but result is left unchanged and the context is
-        /// overwritten with nulls for the schedule fields.
+        /// Returns false, leaving result and the context unchanged, when ParametersAreValid or the
+        /// selected options page rejects the values.
         /// </summary>
         public override bool IsOkayToContinue(ref DialogResult result)
         {
@@ -471,8 +470,6 @@ namespace Valmebex.Ux.Wizards
                     {
                         #region variables
 
-                        // These defaults (None and nulls) are what gets written to the context
-                        // when the selected page's own check fails.
                         SchedulePeriod schedulePeriod = SchedulePeriod.None;
                         string repeat = null;
                         string startDate = null;
@@ -546,42 +543,47 @@ namespace Valmebex.Ux.Wizards
                             }
                         }
 
-                        WizardForm.Context["schedulePeriod"] = schedulePeriod.ToString();
-                        WizardForm.Context["startDate"] = startDate;
-                        WizardForm.Context["startTime"] = startTime;
-                        WizardForm.Context["endTime"] = endTime;
-                        WizardForm.Context["repeatEvery"] = repeat;
+                        isValid = isOk;
 
-                        #region account information
-
-                        // The username and password are stored only when run-as is checked.
-                        // Otherwise only the flag is written and earlier credentials remain.
-                        if (!checkBoxRunAs.Checked)
+                        if (isValid)
                         {
-                            WizardForm.Context["runas"] = "false";
+                            WizardForm.Context["schedulePeriod"] = schedulePeriod.ToString();
+                            WizardForm.Context["startDate"] = startDate;
+                            WizardForm.Context["startTime"] = startTime;
+                            WizardForm.Context["endTime"] = endTime;
+                            WizardForm.Context["repeatEvery"] = repeat;
+
+                            #region account information
+
+                            // The username and password are stored only when run-as is checked.
+                            // Otherwise only the flag is written and earlier credentials remain.
+                            if (!checkBoxRunAs.Checked)
+                            {
+                                WizardForm.Context["runas"] = "false";
+                            }
+                            else
+                            {
+                                WizardForm.Context["runas"] = "true";
+                                WizardForm.Context["username"] = textBoxUserName.Text.Trim();
+                                // The password is deliberately left out of the trace calls below.
+                                WizardForm.Context["password"] = textBoxPassword.Text.Trim();
+                            }
+
+                            #endregion
+
+                            Tm.TraceInformation(Tm.TraceFm, "schedule period: {0}", WizardForm.Context["schedulePeriod"]);
+                            Tm.TraceInformation(Tm.TraceFm, "start date: {0}", WizardForm.Context["startDate"]);
+                            Tm.TraceInformation(Tm.TraceFm, "start time: {0}", WizardForm.Context["startTime"]);
+                            Tm.TraceInformation(Tm.TraceFm, "end time: {0}", WizardForm.Context["endTime"]);
+                            Tm.TraceInformation(Tm.TraceFm, "repeat every: {0}", WizardForm.Context["repeatEvery"]);
+
+                            Tm.TraceInformation(Tm.TraceFm, "days: {0}", WizardForm.Context["days"]);
+                            Tm.TraceInformation(Tm.TraceFm, "months: {0}", WizardForm.Context["months"]);
+
+                            Tm.TraceInformation(Tm.TraceFm, "runas: {0}", WizardForm.Context["runas"]);
+
+                            result = DialogResult.OK;
                         }
-                        else
-                        {
-                            WizardForm.Context["runas"] = "true";
-                            WizardForm.Context["username"] = textBoxUserName.Text.Trim();
-                            // The password is deliberately left out of the trace calls below.
-                            WizardForm.Context["password"] = textBoxPassword.Text.Trim();
-                        }
-
-                        #endregion
-
-                        Tm.TraceInformation(Tm.TraceFm, "schedule period: {0}", WizardForm.Context["schedulePeriod"]);
-                        Tm.TraceInformation(Tm.TraceFm, "start date: {0}", WizardForm.Context["startDate"]);
-                        Tm.TraceInformation(Tm.TraceFm, "start time: {0}", WizardForm.Context["startTime"]);
-                        Tm.TraceInformation(Tm.TraceFm, "end time: {0}", WizardForm.Context["endTime"]);
-                        Tm.TraceInformation(Tm.TraceFm, "repeat every: {0}", WizardForm.Context["repeatEvery"]);
-
-                        Tm.TraceInformation(Tm.TraceFm, "days: {0}", WizardForm.Context["days"]);
-                        Tm.TraceInformation(Tm.TraceFm, "months: {0}", WizardForm.Context["months"]);
-
-                        Tm.TraceInformation(Tm.TraceFm, "runas: {0}", WizardForm.Context["runas"]);
-
-                        result = DialogResult.OK;
                     }
 
                 }
