@@ -205,7 +205,8 @@ namespace Valmebex.Tests
 
         /// <summary>
         /// Without the task scheduler the view says so and offers no wizard; with `schtasks /service`
-        /// running, the wizard refuses a weekly timing with no day, and a task made with it is listed.
+        /// running, the wizard refuses a weekly timing with no day, gives a daily one no days, and a task
+        /// made with it is listed.
         /// </summary>
         [Fact]
         public void SchedulingNeedsTheSchedulerAndListsTheTaskItsWizardMakes() => Product.OnWindowsThread(() =>
@@ -254,6 +255,8 @@ namespace Valmebex.Tests
                             Find<Button>(wizard, "buttonNext").PerformClick();
                             Until(() => wizard.CurrentPage.Name == page);
                         }
+                        if (!wizard.CurrentPage.Controls.OfType<TextBox>().Single().Lines.Contains(FmString.Days + ": "))
+                            faults.Add("a daily schedule is given days");
                         Find<Button>(wizard, "buttonFinish").PerformClick();
                     });
                     Until(() => Action(window, FmString.SchedulingWizard) != null);

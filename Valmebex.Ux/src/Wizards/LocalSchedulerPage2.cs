@@ -475,6 +475,8 @@ namespace Valmebex.Ux.Wizards
                         string startDate = null;
                         string startTime = null;
                         string endTime = null;
+                        string days = null;
+                        string months = null;
 
                         bool isOk = true;
 
@@ -521,9 +523,7 @@ namespace Valmebex.Ux.Wizards
                                 startDate = weeklyOptions.StartDate.ToShortDateString();
                                 startTime = weeklyOptions.StartTime.ToString("HH:mm");
                                 repeat = weeklyOptions.RepeatInterval.ToString();
-                                // Days and months are written only by the page types that use
-                                // them, so values from an earlier choice stay in the context.
-                                WizardForm.Context["days"] = weeklyOptions.GetDays();
+                                days = weeklyOptions.GetDays();
                             }
                         }
                         else if (radioButtonMonthly.Checked)
@@ -538,8 +538,8 @@ namespace Valmebex.Ux.Wizards
                                 startDate = monthlyOptions.StartDate.ToShortDateString();
                                 startTime = monthlyOptions.StartTime.ToString("HH:mm");
                                 repeat = monthlyOptions.RepeatInterval.ToString();
-                                WizardForm.Context["days"] = monthlyOptions.GetDays();
-                                WizardForm.Context["months"] = monthlyOptions.GetMonths();
+                                days = monthlyOptions.GetDays();
+                                months = monthlyOptions.GetMonths();
                             }
                         }
 
@@ -552,6 +552,8 @@ namespace Valmebex.Ux.Wizards
                             WizardForm.Context["startTime"] = startTime;
                             WizardForm.Context["endTime"] = endTime;
                             WizardForm.Context["repeatEvery"] = repeat;
+                            WizardForm.Context["days"] = days;
+                            WizardForm.Context["months"] = months;
 
                             #region account information
 
