@@ -135,6 +135,10 @@ namespace Valmebex.Tests
             list.RefreshData(new DateTime(2024, 1, 1), new DateTime(2024, 1, 31), true);
             Assert.Equal(new[] { 3.0, 3.0 }, list.Select(m => m.Value));
             Assert.All(list, m => Assert.Equal(Environment.MachineName, m.Computer));
+
+            History("ManagedCapacity.xml", "2024-01-05=6");
+            list.RefreshData(new DateTime(2024, 1, 1), new DateTime(2024, 1, 31), true);
+            Assert.Equal(new[] { 6.0 }, list.Select(m => m.Value));
         }
 
         [Fact]

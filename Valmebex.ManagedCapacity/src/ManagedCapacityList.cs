@@ -97,8 +97,7 @@ namespace Valmebex.ManagedCapacity
                 var dpx = new DpExchangeManager();
                 bool fcmSnapinExchangeInstalled = dpx.IsInstalled;
 
-                // When the single combined file exists, the per-workload files are ignored, and
-                // this list is neither cleared nor refilled in this branch.
+                // When the single combined file exists, the per-workload files are ignored.
                 if(File.Exists(fcmSnapinManagedCapacityFileNonDr))
                 {
                     if (!String.IsNullOrEmpty(fcmSnapinManagedCapacityFileNonDr))
@@ -202,22 +201,22 @@ namespace Valmebex.ManagedCapacity
                                 break;
                         }
                     } 
+                }
 
-                    // Built from scratch on every call; an exception before this point leaves the
-                    // previous contents unchanged.
-                    this.Clear();
-                    dpLCombinedAndAveraged.Sort();
+                // Built from scratch on every call; an exception before this point leaves the
+                // previous contents unchanged.
+                this.Clear();
+                dpLCombinedAndAveraged.Sort();
 
-                    foreach (var ent in dpLCombinedAndAveraged)
+                foreach (var ent in dpLCombinedAndAveraged)
+                {
+                    this.Add(new ManagedCapacity
                     {
-                        this.Add(new ManagedCapacity
-                        {
-                            Date = ent.XValue,
-                            Value = ent.YValue,
-                            Computer = Environment.MachineName,
-                            WorkloadType = combine? Constants.Combined : ent.WorkloadType
-                        });
-                    }
+                        Date = ent.XValue,
+                        Value = ent.YValue,
+                        Computer = Environment.MachineName,
+                        WorkloadType = combine? Constants.Combined : ent.WorkloadType
+                    });
                 }
             }
             catch (Exception ex) { Tm.TraceException(Tm.TraceFm, ex); }
