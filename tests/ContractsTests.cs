@@ -99,5 +99,12 @@ namespace Valmebex.Tests
             Assert.Equal(5, restored);
             Assert.True(last);
         }
+
+        [Fact]
+        public void AMailboxFilterOnTheRecipientGivesARecipientSwitch()
+        {
+            var filter = new MapiFilter { RecipientString = "bob" };
+            Assert.Equal(new[] { "/MAILBOXFILTER=RECIPIENT,bob" }, filter.ToFilterString(new Valmebex.Common.NlsSettings()));
+        }
     }
 }

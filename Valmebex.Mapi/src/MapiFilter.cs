@@ -369,6 +369,9 @@ namespace Valmebex.Mapi
                 if (!string.IsNullOrEmpty(SenderString))
                     result.Add("/MAILBOXFILTER=SENDER," + SenderString);
 
+                if (!string.IsNullOrEmpty(RecipientString))
+                    result.Add("/MAILBOXFILTER=RECIPIENT," + RecipientString);
+
                 if (!string.IsNullOrEmpty(BodyString))
                     result.Add("/MAILBOXFILTER=MESSAGEBODY," + BodyString);
 
