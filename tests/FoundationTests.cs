@@ -32,6 +32,11 @@ namespace Valmebex.Tests
             Tm.TraceEnd();
             Assert.Equal("old run", File.ReadAllText(Path.Combine(folder, "TraceFmPrev1.trc")));
             Assert.Contains("traced here", File.ReadAllText(Path.Combine(folder, "TraceFm.trc")));
+
+            Tm.TraceBegin(folder, true);
+            Tm.TraceInformation(Tm.TraceFm, "traced {0}", "again");
+            Tm.TraceEnd();
+            Assert.Contains("traced again", File.ReadAllText(Path.Combine(folder, "TraceFm.trc")));
         }
 
         [Fact]

@@ -215,6 +215,9 @@ namespace Valmebex.Diagnostics.Tracing
           }
 
           TraceStarted(TraceLog);
+
+          // A trace begun again after TraceEnd, with new listeners, writes again.
+          _traceIsEnded = false;
         }
       }
     }
