@@ -840,14 +840,13 @@ namespace Valmebex.Diagnostics.Tracing
         {
           // Trace with XML formatting
           // The UnescapedXmlDiagnosticData class does not escape the XML
-          string testXmlString = "<Test><InnerElement Val=\"1\" /><InnerElement Val=\"Data\"/><AnotherElement>11</AnotherElement></Test>";
           // Traced as raw XML data rather than escaped text.
-          UnescapedXmlDiagnosticData uedd = new UnescapedXmlDiagnosticData(testXmlString);
+          UnescapedXmlDiagnosticData uedd = new UnescapedXmlDiagnosticData(xml);
 
           src.TraceData(TraceEventType.Error, 38, uedd);
 
           // Alternatively, trace like this, which also 'escapes' the XML
-          src.TraceEvent(TraceEventType.Error, 38, testXmlString);
+          src.TraceEvent(TraceEventType.Error, 38, xml);
 
           // DisplayProperties throws unless the source has the matching Xml listener as an
           // EventSchemaTraceListener. That exception is swallowed here.
