@@ -40,6 +40,25 @@ namespace Valmebex.Tests
         }
 
         [Fact]
+        public void EachReturnShowsTheTimeSinceItsOwnEnter()
+        {
+            var folder = Product.NewHome();
+            Tm.TraceBegin(folder, false);
+            Tm.TraceEnter(Tm.TraceFm);
+            System.Threading.Thread.Sleep(300);
+            Tm.TraceEnter(Tm.TraceFm);
+            Tm.TraceReturn(Tm.TraceFm);
+            using (new Tm_EnterExit()) { }
+            Tm.DisplayElapsed = true;
+            Tm.TraceReturn(Tm.TraceFm);
+            Tm.DisplayElapsed = false;
+            Tm.TraceEnd();
+
+            var trace = File.ReadAllText(Path.Combine(folder, "TraceFm.trc"));
+            Assert.True(TimeSpan.Parse(System.Text.RegularExpressions.Regex.Match(trace, @"Elapsed: (\S+)").Groups[1].Value) >= TimeSpan.FromMilliseconds(300));
+        }
+
+        [Fact]
         public void GZipRoundTripsTextAndFiles()
         {
             var text = "Ünïcode text " + new string('x', 500);

@@ -92,8 +92,8 @@ namespace Valmebex.Diagnostics.Tracing
     private bool _displayLineInfo = false;
     private bool _displayElapsed = false;
     /// <summary>
-    /// Start times pushed by TraceEnter(src) and popped by TraceReturn(src) when elapsed time is
-    /// shown. TraceEnter(src, name) pushes nothing.
+    /// Start times pushed by each TraceEnter and popped by each TraceReturn, whether or not
+    /// elapsed time is shown, so any Enter pairs with any Return.
     /// </summary>
     private Stack<DateTime> _timeStack = new Stack<DateTime>();
 
@@ -443,10 +443,11 @@ namespace Valmebex.Diagnostics.Tracing
             sb.Append(LineInfo());
           }
 
-          // The name is used as given. Unlike the other overload, no start time is pushed.
+          // The name is used as given.
           sb.AppendFormat(Indent("Enter {0}"), methodName);
           src.TraceEvent(TraceEventType.Information, 0, sb.ToString());
           _instance._indent++;
+          _instance._timeStack.Push(DateTime.Now);
         }
         catch (System.Exception){}
       }
@@ -538,7 +539,6 @@ namespace Valmebex.Diagnostics.Tracing
             try
             {
               // An empty stack makes Pop throw, which is caught below and shown as "...".
-              // Returning from an Enter that pushed nothing pops an outer call's time.
               ts = DateTime.Now - _instance._timeStack.Pop();
               tsString = ts.ToString();
             }
@@ -546,6 +546,10 @@ namespace Valmebex.Diagnostics.Tracing
             {
               tsString = "...";
             }
+          }
+          else if (_instance._timeStack.Count > 0)
+          {
+            _instance._timeStack.Pop();
           }
           // Decremented before Indent so the Return line lines up with its Enter line.
           _instance._indent--;
@@ -592,9 +596,13 @@ namespace Valmebex.Diagnostics.Tracing
         }
         try
         {
-          // Decrements the depth like the other overload, but the message is not passed through
-          // Indent, so this line is not indented.
+          // Decrements the depth and pops the start time like the other overload, but the
+          // message is not passed through Indent, so this line is not indented.
           _instance._indent--;
+          if (_instance._timeStack.Count > 0)
+          {
+            _instance._timeStack.Pop();
+          }
           StringBuilder sb = new StringBuilder();
           if (_instance._displayTimeInfo)
           {
