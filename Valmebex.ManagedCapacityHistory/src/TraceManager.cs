@@ -138,13 +138,10 @@ namespace Valmebex.ManagedCapacityHistory
 
         public static void TraceXml(TraceSource src, String xml)
         {
-            String data = @"<Test><InnerElement Val=""1"" /><InnerElement Val=""Data""/><AnotherElement>11</AnotherElement></Test>";
-
-
-            UnescapedXmlDiagnosticData d2 = new UnescapedXmlDiagnosticData(data);
+            UnescapedXmlDiagnosticData d2 = new UnescapedXmlDiagnosticData(xml);
 
             src.TraceData(TraceEventType.Error, 38, d2);
-            src.TraceEvent(TraceEventType.Error, 38, data);
+            src.TraceEvent(TraceEventType.Error, 38, xml);
         }
 
         /// <summary>

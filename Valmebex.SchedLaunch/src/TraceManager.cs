@@ -101,11 +101,10 @@ namespace Valmebex.SchedLaunch
 
     public static void TraceXml(TraceSource src, string xml)
     {
-      string ed = @"<Test><InnerElement Val=""1"" /><InnerElement Val=""Data""/><AnotherElement>11</AnotherElement></Test>";
-      var data = new UnescapedXmlDiagnosticData(ed);
+      var data = new UnescapedXmlDiagnosticData(xml);
       src.TraceData(TraceEventType.Error, 38, data);
 
-      src.TraceEvent(TraceEventType.Error, 38, ed);
+      src.TraceEvent(TraceEventType.Error, 38, xml);
     }
 
     public static void TraceStarted(TraceSource src)
