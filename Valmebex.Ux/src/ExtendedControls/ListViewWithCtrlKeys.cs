@@ -3,14 +3,14 @@ using System.Windows.Forms;
 namespace Valmebex.Ux.ExtendedControls
 {
     /// <summary>
-    /// A ListView that selects every item when Q is pressed with no modifiers.
+    /// A ListView that selects every item when Ctrl+A is pressed.
     /// </summary>
     class ListViewWithCtrlKeys : ListView
     {
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            // keyData includes modifier bits, so Ctrl+Q does not match Keys.Q.
-            if ((keyData == Keys.Q) && (0 < Items.Count))
+            // keyData includes modifier bits, so only Ctrl+A (no other modifier) matches.
+            if ((keyData == (Keys.Control | Keys.A)) && (0 < Items.Count))
             {
                 // Make sure the ListView is the focused control
                 Focus();
