@@ -222,6 +222,28 @@ namespace Valmebex.Tests
             Refreshed(1);
         });
 
+        /// <summary>A workload shown again with a pending "recover" view opens on the restore tab with the restore panel's actions.</summary>
+        [Fact]
+        public void APendingRecoverViewShowsTheRestorePanelsActions() => Product.OnWindowsThread(() =>
+        {
+            Select("ExchangeServer");
+            Rows("exchangeBackupItemDataGridView", 2).SelectAll();
+            Act("FullBackup");
+            Assert.True(Wait(() => Valmebex.Tasks.WorkloadTaskManager.ActiveTaskCount == 0));
+            Recover();
+            ((ToolStripDropDownButton)Find<ToolStrip>(window, "toolStrip").Items["toolStripDropDownButtonView"]).DropDownItems[1].PerformClick();
+            Rows("exchangeMailboxDataGridView", 2).Rows[0].Selected = true;
+            Assert.True(Wait(() => Buttons(Find<FlowLayoutPanel>(window, "actions")).Any(b => b.Text == "Restore")));
+            Find<TabControl>(window, "tabControl1").SelectedIndex = 0;
+            ((Valmebex.Model.IDataWorkload)((Microsoft.ManagementConsole.ScopeNode)Node(Find<TreeView>(window, "tree").Nodes, "ExchangeServer").Tag).Tag).ViewType = "recover";
+            Find<TreeView>(window, "tree").Focus();
+            Select("ProtectAndRecoverData");
+            Select("ExchangeServer");
+            Wait(() => false, 3);
+            Assert.Equal(1, Find<TabControl>(window, "tabControl1").SelectedIndex);
+            Assert.Contains(Buttons(Find<FlowLayoutPanel>(window, "actions")), b => b.Text == "Restore");
+        });
+
         /// <summary>
         /// OK applies the pages shown (never the policy binding page left unopened) and closes the
         /// sheet; the logging page stores its days.

@@ -239,10 +239,10 @@ namespace Valmebex.Ux.Parts.DataWorkloadSelectableItems
 
         internal async Task OnShow()
         {
-            int index = getSelectedIndex();
             IComputer computer;
 
             HandleViewType(); // sets floating tab selection
+            int index = getSelectedIndex();
             ClearActionMenu();
 
             switch (_workload.Type)
