@@ -244,6 +244,21 @@ namespace Valmebex.Tests
             Assert.Contains(Buttons(Find<FlowLayoutPanel>(window, "actions")), b => b.Text == "Restore");
         });
 
+        /// <summary>The Automate tab's command line runs each line of its input and comes back for the next input.</summary>
+        [Fact]
+        public void CommandLineRunsEachLineAndComesBack() => Product.OnWindowsThread(() =>
+        {
+            Select("ExchangeServer");
+            Find<TabControl>(window, "tabControl1").SelectedIndex = 2;
+            var tools = Find<ToolStrip>(window, "toolStrip3");
+            ((ToolStripSplitButton)tools.Items["toolStripSplitButtonCmdType"]).DropDownItems["dPCLIToolStripMenuItem"].PerformClick();
+            var input = Find<RichTextBox>(window, "richTextBoxCmd");
+            var output = Find<RichTextBox>(window, "richTextBoxOutput");
+            input.Text = "query exchange\ncls\nquery tsm";
+            tools.Items["toolStripButtonExecute"].PerformClick();
+            Assert.True(Wait(() => input.Enabled && output.Text.Contains("Completed")));
+        });
+
         /// <summary>
         /// OK applies the pages shown (never the policy binding page left unopened) and closes the
         /// sheet; the logging page stores its days.

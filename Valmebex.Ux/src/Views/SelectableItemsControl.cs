@@ -577,8 +577,8 @@ namespace Valmebex.Ux.Views
                 _commandHistory.Add(command);
                 _commandHistoryIndex = _commandHistory.Count - 1;
                 // Each non-empty line becomes a queued command. The first runs at once, and
-                // RunWorkerCompleted starts the next one until the queue is empty or a cancel is
-                // requested.
+                // RunWorkerCompleted (or a cls line, which starts nothing) starts the next one
+                // until the queue is empty or a cancel is requested.
                 Regex matchNewline = new Regex(@"\n");
                 string[] commandlist = matchNewline.Split(command);
 
@@ -615,6 +615,16 @@ namespace Valmebex.Ux.Views
             {
                 case cliCommand.cls:
                     this.richTextBoxOutput.Clear();
+                    // Nothing is started, so RunWorkerCompleted will not run: the next queued
+                    // line starts here, or the window is reset.
+                    if (_commandItemQueue.Count() > 0)
+                    {
+                        IssueCliCommandHelper(_commandItemQueue.Dequeue());
+                    }
+                    else
+                    {
+                        ResetCmdWindow();
+                    }
                     break;
                 case cliCommand.backup:
                     processBackupCommand(commandIn);
