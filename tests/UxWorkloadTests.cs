@@ -259,6 +259,24 @@ namespace Valmebex.Tests
             Assert.True(Wait(() => input.Enabled && output.Text.Contains("Completed")));
         });
 
+        /// <summary>The command line of a workload it has no client for runs nothing and gives the input back.</summary>
+        [Fact]
+        public void CommandLineOfAnUnhandledWorkloadGivesTheInputBack() => Product.OnWindowsThread(() =>
+        {
+            ((RecoverDataScopeNode)Node(Find<TreeView>(window, "tree").Nodes, "ProtectAndRecoverData").Tag).Children.Add(new DataWorkloadScopeNode { DisplayName = "HyperV", Tag = new Valmebex.Model.DataWorkload { Type = Valmebex.Model.DataWorkLoadType.Hyperv, Name = Environment.MachineName } });
+            Select("HyperV");
+            Find<TabControl>(window, "tabControl1").SelectedIndex = 2;
+            var tools = Find<ToolStrip>(window, "toolStrip3");
+            ((ToolStripSplitButton)tools.Items["toolStripSplitButtonCmdType"]).DropDownItems["dPCLIToolStripMenuItem"].PerformClick();
+            var input = Find<RichTextBox>(window, "richTextBoxCmd");
+            foreach (var command in new[] { "help", "query tsm" })
+            {
+                input.Text = command;
+                tools.Items["toolStripButtonExecute"].PerformClick();
+                Assert.True(Wait(() => input.Enabled, 5), command);
+            }
+        });
+
         /// <summary>
         /// OK applies the pages shown (never the policy binding page left unopened) and closes the
         /// sheet; the logging page stores its days.

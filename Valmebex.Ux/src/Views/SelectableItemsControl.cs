@@ -693,6 +693,7 @@ namespace Valmebex.Ux.Views
                         // error
                         Tm.TraceError(Tm.TraceFm, 0, "Invalid dataworkload");
                         allowCommand = false;
+                        ResetCmdWindow();
                     }
 
                     if (allowCommand)
@@ -1005,6 +1006,7 @@ namespace Valmebex.Ux.Views
                 // error
                 Tm.TraceError(Tm.TraceFm, 0, "Invalid dataworkload");
                 allowCommand = false;
+                ResetCmdWindow();
             }
 
             if (allowCommand)
@@ -1076,6 +1078,7 @@ namespace Valmebex.Ux.Views
                 // error
                 Tm.TraceError(Tm.TraceFm, 0, "Invalid dataworkload");
                 allowCommand = false;
+                ResetCmdWindow();
             }
 
             if (allowCommand)
@@ -1147,6 +1150,7 @@ namespace Valmebex.Ux.Views
                 // error
                 Tm.TraceError(Tm.TraceFm, 0, "Invalid dataworkload");
                 allowCommand = false;
+                ResetCmdWindow();
             }
 
             if (allowCommand)
@@ -1322,6 +1326,7 @@ namespace Valmebex.Ux.Views
                 // error
                 Tm.TraceError(Tm.TraceFm, 0, "Invalid dataworkload");
                 allowCommand = false;
+                ResetCmdWindow();
             }
 
             if (allowCommand)
@@ -1416,6 +1421,7 @@ namespace Valmebex.Ux.Views
                 // error
                 Tm.TraceError(Tm.TraceFm, 0, "Invalid dataworkload");
                 allowCommand = false;
+                ResetCmdWindow();
             }
 
             if (allowCommand)
