@@ -250,6 +250,36 @@ namespace Valmebex.Tests
             }
         });
 
+        /// <summary>The file view's context menu on a group.</summary>
+        [Fact]
+        public void FileViewMenuOffersTheGroupRestore() => Product.OnWindowsThread(() =>
+        {
+            File.WriteAllBytes(Path.Combine(data, "db1", "db1_log.ldf"), new byte[1000]);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", $"{Product.Bin}/tdpsqlc.exe backup db1 full /sqlserver={Instance.Replace(@"\", @"\\")}") { UseShellExecute = false }).WaitForExit();
+            using (var window = OpenSql(1))
+            {
+                var view = Find<Valmebex.Ux.Workloads.SQL.Forms.UserSqlRestore>(window).Single();
+                var grids = Find<DataGridView>(view).ToDictionary(g => g.Name);
+                var master = grids["sqlRestoreItemFileMasterDataGridView"];
+                var groups = grids["sqlRestoreItemGroupDetailDataGridView"];
+                // The rows are chosen with the arrow keys: the key let go in a grid makes it the active one.
+                Action<DataGridView, int> Choose = (grid, row) =>
+                {
+                    Select(grid, row);
+                    typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.Down) });
+                };
+                Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && grids["sqlRestoreItemDataGridView"].Rows.Count == 1);
+                Find<ToolStrip>(view).Single(t => t.Name == "toolStrip1").Items.OfType<ToolStripDropDownButton>().SelectMany(b => b.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == "filesToolStripMenuItem1").PerformClick();
+                Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && master.Rows.Count == 1 && ((SqlRestoreItem)master.Rows[0].DataBoundItem).Name == "db1");
+                Choose(master, 0);
+                Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && groups.Rows.Count == 1 && ((SqlGroupInfo)groups.Rows[0].DataBoundItem).GroupLogicName == "PRIMARY");
+                Choose(groups, 0);
+                groups.ContextMenuStrip.Show(groups, 5, 5);
+                Assert.True(groups.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripMenuItemRestoreGroup").Enabled);
+                groups.ContextMenuStrip.Close();
+            }
+        });
+
         private static SqlRestoreItem Item(TDPBackupType type, TDPBackupMethod method)
         {
             return new SqlRestoreItem { BackupType = type, BackupMethod = method };

@@ -494,12 +494,13 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
 
         /// <summary>
         /// A grid whose current row holds the in-progress text, or has no current row, is still
-        /// loading.
+        /// loading. The group and file grids hold it in their logical name columns.
         /// </summary>
         private bool RefreshInProgress(DataGridView dgv)
         {
             DataGridViewRow currentRow = (dgv != null) ? dgv.CurrentRow : null;
-            return currentRow == null || currentRow.Cells["Name"].Value == null || currentRow.Cells["Name"].Value.ToString() == FmString.InProgress2;
+            string nameColumn = (dgv == sqlRestoreItemGroupDetailDataGridView) ? "GroupLogicName" : (dgv == sqlRestoreItemFileDetailDataGridView) ? "LogicName" : "Name";
+            return currentRow == null || currentRow.Cells[nameColumn].Value == null || currentRow.Cells[nameColumn].Value.ToString() == FmString.InProgress2;
         }
 
         private string GetStatusMessage()
