@@ -250,9 +250,9 @@ namespace Valmebex.Tests
             }
         });
 
-        /// <summary>The file view's context menu on a group.</summary>
+        /// <summary>The file view's context menu on a group, then on a log file: a log file is not restored alone.</summary>
         [Fact]
-        public void FileViewMenuOffersTheGroupRestore() => Product.OnWindowsThread(() =>
+        public void FileViewMenuOffersTheGroupRestoreAndRefusesALogFile() => Product.OnWindowsThread(() =>
         {
             File.WriteAllBytes(Path.Combine(data, "db1", "db1_log.ldf"), new byte[1000]);
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", $"{Product.Bin}/tdpsqlc.exe backup db1 full /sqlserver={Instance.Replace(@"\", @"\\")}") { UseShellExecute = false }).WaitForExit();
@@ -262,6 +262,7 @@ namespace Valmebex.Tests
                 var grids = Find<DataGridView>(view).ToDictionary(g => g.Name);
                 var master = grids["sqlRestoreItemFileMasterDataGridView"];
                 var groups = grids["sqlRestoreItemGroupDetailDataGridView"];
+                var files = grids["sqlRestoreItemFileDetailDataGridView"];
                 // The rows are chosen with the arrow keys: the key let go in a grid makes it the active one.
                 Action<DataGridView, int> Choose = (grid, row) =>
                 {
@@ -277,6 +278,11 @@ namespace Valmebex.Tests
                 groups.ContextMenuStrip.Show(groups, 5, 5);
                 Assert.True(groups.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripMenuItemRestoreGroup").Enabled);
                 groups.ContextMenuStrip.Close();
+                Pump(() => files.Rows.Count == 2);
+                Choose(files, files.Rows.Cast<DataGridViewRow>().Single(r => ((SqlFileLoc)r.DataBoundItem).LogicName == "db1_log").Index);
+                files.ContextMenuStrip.Show(files, 5, 5);
+                Assert.False(files.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripMenuItemRestoreFile").Enabled);
+                files.ContextMenuStrip.Close();
             }
         });
 

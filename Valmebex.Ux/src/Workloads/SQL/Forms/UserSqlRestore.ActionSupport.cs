@@ -733,7 +733,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                             (toolStripMenuItemRestoreFile as ToolStripMenuItem).Text = FmString.RestoreFile;
 
                             (toolStripMenuItemRestoreFile as ToolStripMenuItem).Click += new EventHandler(toolStripMenuItemRestoreFile_Click);
-                            (toolStripMenuItemRestoreFile as ToolStripMenuItem).Enabled = CheckRestoreFileSupported(sqlRestoreItemGroupDetailDataGridView);
+                            (toolStripMenuItemRestoreFile as ToolStripMenuItem).Enabled = CheckRestoreFileSupported(sqlRestoreItemFileDetailDataGridView);
                             contextMenuStrip1.Items.Add(toolStripMenuItemRestoreFile);
                         }
                     }
