@@ -621,10 +621,6 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
         {
             Tm.TraceEnter(Tm.TraceFm);
 
-            // The active grid is set before the shared handler runs. The shared handler compares
-            // against it, so a click in this grid does not count as a switch from another grid.
-            _activeDataGridView = this.sqlRestoreItemFileMasterDataGridView;
-
             this.HandleMouseRightClick(
                     sender,
                     e,
@@ -633,14 +629,16 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     false
             );
 
+            // The active grid is set after the shared handler runs: the handler compares against
+            // the grid active before the click, to tell a switch from another grid.
+            _activeDataGridView = this.sqlRestoreItemFileMasterDataGridView;
+
             Tm.TraceReturn(Tm.TraceFm);
         }
 
         private void sqlRestoreItemGroupDetailDataGridView_MouseUp(object sender, MouseEventArgs e)
         {
             Tm.TraceEnter(Tm.TraceFm);
-
-            _activeDataGridView = this.sqlRestoreItemGroupDetailDataGridView;
 
             this.HandleMouseRightClick(
                     sender,
@@ -650,14 +648,14 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     false
             );
 
+            _activeDataGridView = this.sqlRestoreItemGroupDetailDataGridView;
+
             Tm.TraceReturn(Tm.TraceFm);
         }
 
         private void sqlRestoreItemFileDetailDataGridView_MouseUp(object sender, MouseEventArgs e)
         {
             Tm.TraceEnter(Tm.TraceFm);
-
-            _activeDataGridView = this.sqlRestoreItemFileDetailDataGridView;
 
             this.HandleMouseRightClick(
                     sender,
@@ -666,6 +664,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                     new HandleMouseRightClickPrivFunc(selectedItem_sqlRestoreItemFileDetailDataGridView),
                     false
             );
+
+            _activeDataGridView = this.sqlRestoreItemFileDetailDataGridView;
 
             Tm.TraceReturn(Tm.TraceFm);
         }
