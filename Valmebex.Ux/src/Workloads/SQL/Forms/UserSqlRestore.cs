@@ -334,8 +334,8 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                             }
                         }
                 
-                        // Because rt is overwritten on every pass, only the last item's result
-                        // decides whether the task is generated.
+                        // An item whose context could not be built is left out; a task is
+                        // submitted below for whatever items remain.
                         if (rt == 0)
                         {
                             restoreItems.Add(item);
@@ -344,7 +344,7 @@ namespace Valmebex.Ux.Workloads.SQL.Forms
                         i++;
                     }
 
-                    if (rt == 0)
+                    if (restoreItems.Count > 0)
                     {
                         // For this path, operations that are not verify-only are always reported
                         // as VssRestore.
