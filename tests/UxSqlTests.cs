@@ -270,7 +270,9 @@ namespace Valmebex.Tests
                     typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.Down) });
                 };
                 Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && grids["sqlRestoreItemDataGridView"].Rows.Count == 1);
-                Find<ToolStrip>(view).Single(t => t.Name == "toolStrip1").Items.OfType<ToolStripDropDownButton>().SelectMany(b => b.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == "filesToolStripMenuItem1").PerformClick();
+                // The view chosen is kept in the user's settings: the test goes back to the databases view at its end.
+                Action<string> View = name => Find<ToolStrip>(view).Single(t => t.Name == "toolStrip1").Items.OfType<ToolStripDropDownButton>().SelectMany(b => b.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == name).PerformClick();
+                View("filesToolStripMenuItem1");
                 Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && master.Rows.Count == 1 && ((SqlRestoreItem)master.Rows[0].DataBoundItem).Name == "db1");
                 Choose(master, 0);
                 Pump(() => WorkloadTaskManager.ActiveTaskCount == 0 && groups.Rows.Count == 1 && ((SqlGroupInfo)groups.Rows[0].DataBoundItem).GroupLogicName == "PRIMARY");
@@ -283,6 +285,7 @@ namespace Valmebex.Tests
                 files.ContextMenuStrip.Show(files, 5, 5);
                 Assert.False(files.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == "toolStripMenuItemRestoreFile").Enabled);
                 files.ContextMenuStrip.Close();
+                View("databasesToolStripMenuItem1");
             }
         });
 
