@@ -177,7 +177,7 @@ namespace Valmebex.Tests
             }
         });
             /// <summary>The console as it is when every start-up check passes (no licence is made).</summary>
-        class LicensedSnapIn : Valmebex.Ux.ExtensibleComputerSnapIn
+        internal class LicensedSnapIn : Valmebex.Ux.ExtensibleComputerSnapIn
         {
             protected override void OnInitialize()
             {

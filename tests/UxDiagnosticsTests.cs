@@ -38,19 +38,11 @@ namespace Valmebex.Tests
             Assert.False(File.Exists(Path.Combine(Folders.FmSnapinProblemDeterminationFolder, "old.gz")));
         }
 
-        class CheckedSnapIn : Valmebex.Ux.ExtensibleComputerSnapIn
-        {
-            protected override void OnInitialize()
-            {
-                RootNode = Valmebex.Ux.Parts.Root.ScopeNodeManager.RootNode = new Valmebex.Ux.RootScopeNode(true, true, true, true, true, true, true) { DisplayName = "Root" };
-            }
-        }
-
         [Fact]
         public void TheNewScriptActionOpensTheScriptEditor() => Product.OnWindowsThread(() =>
         {
             Form shown = null;
-            var snapIn = new CheckedSnapIn();
+            var snapIn = new ConsoleTests.LicensedSnapIn();
             using (var window = new ConsoleWindow(snapIn))
             using (var timer = new Timer { Interval = 200 })
             {
