@@ -6,6 +6,8 @@ using Tsm.Commands;
 using Tsm.Data;
 using Tsm.Server;
 using Valmebex.EventLogs;
+using Valmebex.Manager.Computer;
+using Valmebex.Model;
 using Xunit;
 
 namespace Valmebex.Tests
@@ -111,6 +113,39 @@ namespace Valmebex.Tests
             Assert.Contains("register node SQLNODE T_3_m_p_P_w domain=fcm_pdsql", macro);
             Assert.Contains("grant proxynode target=SQLNODE agent=VSSNODE", macro);
             Assert.DoesNotContain("fcm_pdexc", macro);
+        }
+    }
+
+    [Collection("VALMEBEX_HOME")]
+    public class ComputerManagerTests
+    {
+        [Fact]
+        public void SavedComputerLoadsBackThroughTheSimulator()
+        {
+            var home = Product.NewHome();
+            var before = Environment.GetEnvironmentVariable("VALMEBEX_HOME");
+            try
+            {
+                Environment.SetEnvironmentVariable("VALMEBEX_HOME", home);
+                var models = Path.Combine(home, "FlashCopyManager", "models");
+                Directory.CreateDirectory(Path.Combine(models, "DpCapabilityProviders"));
+                Directory.CreateDirectory(Path.Combine(models, "computers"));
+                var manager = new ComputerManager();
+                manager.SaveToXml(manager.CreateSampleComputer(), Path.Combine(models, "computers", "SQL2008X86.xml"));
+
+                var computer = new ComputerManagerSimulator().GetComputer("SQL2008X86");
+
+                Assert.Equal("SP1", computer.OsInfo.ServicePack);
+                Assert.Equal("8", computer.Hardware.MemoryInGB);
+                Assert.Equal("Fixed", computer.Hardware.Disks[0].Type);
+                Assert.Equal("SQL Server", ((Valmebex.Model.Computer)computer).Roles[0].Name);
+                Assert.Equal(DataWorkLoadType.SqlServer, computer.DataWorkloads[2].Type);
+                Assert.Equal("TsmApi_5220.xml", computer.Applications[2].ModelFilename);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VALMEBEX_HOME", before);
+            }
         }
     }
 }

@@ -92,35 +92,35 @@ namespace Valmebex.Manager.Computer
         }
 
         /// <summary>
-        /// Writes computer, OS, hardware, volumes, workloads and applications. Roles, Free, Status,
-        /// Dyn, Gpt, workload Type, SupportIsDesired and IsInstalled are not written, so a saved
-        /// file keeps less than a model file holds. Every referenced property and collection must
-        /// be non-null or this throws.
+        /// Writes computer, OS, hardware, volumes, roles, workloads and applications as attributes
+        /// named as ComputerManagerSimulator reads them, so a saved file loads back there. Every
+        /// referenced property and collection but a disk's Status must be non-null or this throws.
         /// </summary>
         public void SaveToXml(IComputer computer, string fileName)
         {
             bool SaveEnabled = true;
             if (SaveEnabled)
             {
-                // OsInfo and HwInfo fields are written as child elements, and workload and
-                // application fields as child elements too, while the simulator loader reads them
-                // all as attributes. A file saved here is therefore not readable by
-                // ComputerManagerSimulator without reshaping.
                 XElement xml =
                        new XElement("Computer",
                            new XAttribute("Name", computer.Name),
                                new XElement("OsInfo",
-                                   new XElement("Type", computer.OsInfo.Type),
-                                   new XElement("Platform", computer.OsInfo.Platform),
-                                   new XElement("ServicePack", computer.OsInfo.ServicePack)),
+                                   new XAttribute("Type", computer.OsInfo.Type),
+                                   new XAttribute("Platform", computer.OsInfo.Platform),
+                                   new XAttribute("ServicePack", computer.OsInfo.ServicePack)),
                                new XElement("HwInfo",
-                                   new XElement("NumberOfCores", computer.Hardware.NumberOfCores),
-                                   new XElement("MemoryInGB", computer.Hardware.MemoryInGB),
+                                   new XAttribute("Platform", computer.Hardware.Platform),
+                                   new XAttribute("NumberOfCores", computer.Hardware.NumberOfCores),
+                                   new XAttribute("MemoryInGB", computer.Hardware.MemoryInGB),
                                    new XElement("Disks", (from disk in computer.Hardware.Disks
                                                           select new XElement("Disk",
                                                                       new XAttribute("SizeGb", disk.Size),
                                                                       new XAttribute("Type", disk.Type),
-                                                                      new XAttribute("Name", disk.Name))))),
+                                                                      new XAttribute("Name", disk.Name),
+                                                                      new XAttribute("Status", disk.Status ?? ""),
+                                                                      new XAttribute("Free", disk.Free),
+                                                                      new XAttribute("Dyn", disk.Dyn),
+                                                                      new XAttribute("Gpt", disk.Gpt))))),
                                new XElement("Volumes", (from vol in computer.Volumes
                                                         select new XElement("Volume",
                                                                    new XAttribute("Name", vol.Name),
@@ -131,15 +131,20 @@ namespace Valmebex.Manager.Computer
                                                                    new XAttribute("Size", vol.Size),
                                                                    new XAttribute("Status", vol.Status),
                                                                    new XAttribute("Info", vol.Info)))),
+                               new XElement("Roles", (from role in ((global::Valmebex.Model.Computer)computer).Roles
+                                                      select new XElement("Role", new XAttribute("Name", role.Name)))),
                                new XElement("DataElements", (from dwl in computer.DataWorkloads
                                                              select new XElement("DataElement",
-                                                                        new XElement("Name", dwl.Name),
-                                                                        new XElement("FileName", dwl.Filename)))),
+                                                                        new XAttribute("Type", dwl.Type),
+                                                                        new XAttribute("Name", dwl.Name),
+                                                                        new XAttribute("Filename", dwl.Filename),
+                                                                        new XAttribute("SupportIsDesired", dwl.SupportIsDesired)))),
                                new XElement("Applications", (from app in computer.Applications
                                                              select new XElement("Application",
-                                                                        new XElement("Name",app.Name),
-                                                                        new XElement("Version", app.Version),
-                                                                        new XElement("Filename", app.ModelFilename))))
+                                                                        new XAttribute("Name",app.Name),
+                                                                        new XAttribute("Version", app.Version),
+                                                                        new XAttribute("Filename", app.ModelFilename),
+                                                                        new XAttribute("Installed", app.IsInstalled))))
                            );
 
                 // Overwrites an existing file of that name without warning.
