@@ -106,5 +106,13 @@ namespace Valmebex.Tests
             var filter = new MapiFilter { RecipientString = "bob" };
             Assert.Equal(new[] { "/MAILBOXFILTER=RECIPIENT,bob" }, filter.ToFilterString(new Valmebex.Common.NlsSettings()));
         }
+
+        [Fact]
+        public void StartingAMissingMailHelperFailsInsteadOfHanging()
+        {
+            var start = System.Threading.Tasks.Task.Run(() => new MAPIInterface().Start(null, null));
+            Assert.True(System.Threading.Tasks.Task.WhenAny(start, System.Threading.Tasks.Task.Delay(60000)).Result == start, "Start hung");
+            Assert.IsType<System.ComponentModel.Win32Exception>(start.Exception?.InnerException);
+        }
     }
 }

@@ -124,8 +124,8 @@ namespace Valmebex.Mapi
 
                 Tm.TraceInformation(Tm.TraceFm, "StartBackEnd(): Command is {0} {1}", tdpmapiProcess.StartInfo.FileName, tdpmapiProcess.StartInfo.Arguments);
 
-                // A Win32Exception from starting the process is traced and then swallowed, so the
-                // caller still waits below.
+                // A Win32Exception from starting the process is traced and passed on to the
+                // caller, which then does not try to connect.
                 tdpmapiProcess.Start();
             }
             catch (System.ComponentModel.Win32Exception ex)
@@ -139,13 +139,17 @@ namespace Valmebex.Mapi
                 {
                     Tm.TraceInformation(Tm.TraceFm, ex.Message + " You do not have permission to access this file.");
                 }
+                throw;
             }
 
             //wait for initialization
             Tm.TraceInformation(Tm.TraceFm, "waiting for tdpmapi to signal initialization done");
-            // Waits at most 10 seconds. The result is ignored, so a helper that is late or never
-            // started does not stop this method.
-            initializationEvent.WaitOne(10000);
+            // Waits at most 10 seconds; a helper that has not signalled by then is a failure, as
+            // Connect would wait for its pipe for ever.
+            if (!initializationEvent.WaitOne(10000))
+            {
+                throw new TimeoutException("tdpmapi did not signal initialization done");
+            }
 
 
             Tm.TraceReturn(Tm.TraceFm);
