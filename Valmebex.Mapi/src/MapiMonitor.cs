@@ -7,7 +7,8 @@ namespace Valmebex.Mapi
     {
         /// <summary>
         /// True if any process name contains "tdpmapi" as a substring, so longer names that include
-        /// it also count. A process that exits mid-scan can still be listed.
+        /// it also count. A process that exits mid-scan can still be listed, or is skipped when its
+        /// name can no longer be read.
         /// </summary>
         public static bool IsMAPIBackEndRunning()
         {
@@ -15,9 +16,16 @@ namespace Valmebex.Mapi
             foreach (Process p in System.Diagnostics.Process.GetProcesses())
             {
                 string name = "tdpmapi";
-                if (p.ProcessName.Contains(name))
+                try
                 {
-                    return true;
+                    if (p.ProcessName.Contains(name))
+                    {
+                        return true;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process exited before its name was read.
                 }
             }
 
