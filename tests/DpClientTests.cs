@@ -162,5 +162,19 @@ namespace Valmebex.Tests
             Assert.Equal(OemLayerBase.OemBrand.NONE, oem.Brand);
             Assert.Equal(OemLayerBase.OemVisibility.FCM, oem.Visibility);
         }
+
+        [Fact]
+        public void ARemoteSqlWriterManagerLeavesTheLocalStartModeAlone()
+        {
+            var local = new ServiceManagerSqlWriter();
+            local.SetServiceStartType(ServiceManagerSqlWriter.MANUAL);
+
+            // Mono has no remote registry, so the remote write fails (traced) instead of landing here.
+            new ServiceManagerSqlWriter(new Valmebex.Model.Computer { Name = "remote1" }).SetServiceStartType(ServiceManagerSqlWriter.AUTOMATIC);
+            local.Refresh();
+
+            Assert.Equal(ServiceManagerSqlWriter.MANUAL, local.StartType);
+            Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\Services\SQLWriter", false);
+        }
     }
 }

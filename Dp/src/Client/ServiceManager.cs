@@ -322,9 +322,16 @@ namespace Dp.Client {
 
 		void SetValueInt(string keyName, string valueName, int value) {
 			try {
-				// Written as a DWORD to the local machine's HKLM key, even when MyIComputer is
-				// remote; this needs write access to HKLM, and failures are only traced.
-				Registry.SetValue(keyName, valueName, value, RegistryValueKind.DWord);
+				// Written as a DWORD to the HKLM key of MyIComputer (the local machine's when it is
+				// null or local); this needs write access to that HKLM, and failures are only traced.
+				if ((MyIComputer == null) || MyIComputer.IsLocalComputer) {
+					Registry.SetValue(keyName, valueName, value, RegistryValueKind.DWord);
+				} else {
+					using (var hklm = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, MyIComputer.Name))
+					using (var key = hklm.CreateSubKey(keyName.Substring(keyName.IndexOf('\\') + 1))) {
+						key.SetValue(valueName, value, RegistryValueKind.DWord);
+					}
+				}
 			}
 			catch (Exception ex) {
 				Tm.TraceException(Tm.TraceFm, ex);
