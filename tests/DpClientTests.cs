@@ -169,11 +169,14 @@ namespace Valmebex.Tests
             var local = new ServiceManagerSqlWriter();
             local.SetServiceStartType(ServiceManagerSqlWriter.MANUAL);
 
-            // Mono has no remote registry, so the remote write fails (traced) instead of landing here.
-            new ServiceManagerSqlWriter(new Valmebex.Model.Computer { Name = "remote1" }).SetServiceStartType(ServiceManagerSqlWriter.AUTOMATIC);
+            // Mono has no remote registry, so the remote write and read fail (traced) instead of using the local key.
+            var remote = new ServiceManagerSqlWriter(new Valmebex.Model.Computer { Name = "remote1" });
+            remote.SetServiceStartType(ServiceManagerSqlWriter.AUTOMATIC);
             local.Refresh();
+            remote.Refresh();
 
             Assert.Equal(ServiceManagerSqlWriter.MANUAL, local.StartType);
+            Assert.NotEqual(ServiceManagerSqlWriter.MANUAL, remote.StartType);
             Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\Services\SQLWriter", false);
         }
     }

@@ -307,12 +307,19 @@ namespace Dp.Client {
 		#endregion --------------------------------------------
 		#region ------------------- Support Methods --------------------------
 
-		static int GetValueInt(string keyName, string valueName, int defaultValue) {
+		int GetValueInt(string keyName, string valueName, int defaultValue) {
 			var res = defaultValue;
 			try {
-				// Registry.GetValue returns null when the key is missing and the default when only
-				// the value is missing; Convert.ToInt32 turns null into 0.
-				res = Convert.ToInt32(Registry.GetValue(keyName, valueName, defaultValue));
+				// Read from the HKLM key of MyIComputer (the local machine's when it is null or local).
+				// A missing key gives null and a missing value the default; Convert.ToInt32 turns null into 0.
+				if ((MyIComputer == null) || MyIComputer.IsLocalComputer) {
+					res = Convert.ToInt32(Registry.GetValue(keyName, valueName, defaultValue));
+				} else {
+					using (var hklm = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, MyIComputer.Name))
+					using (var key = hklm.OpenSubKey(keyName.Substring(keyName.IndexOf('\\') + 1))) {
+						res = Convert.ToInt32(key?.GetValue(valueName, defaultValue));
+					}
+				}
 			}
 			catch (Exception ex) {
 				Tm.TraceException(Tm.TraceFm, ex);
