@@ -87,9 +87,10 @@ namespace Capability.Manager.Exchange
         public void restoreMailboxDBintoRDB(IExcContext context, string mailbox, IExcRestoreItem mailboxDB, DateTime backupDate)
         {
             TraceMMC(string.Format("{0} Enter", "restoreMailboxDBintoRDB"));
+            ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
             try
             {
-                ExcStatus status = new ExcStatus() { RC = 0, Messages = new List<string>() };
+                context.Status = status;
                 List<string> cmd = new List<string>();
                 List<string> cmdInput = new List<string>();
 
@@ -190,6 +191,7 @@ namespace Capability.Manager.Exchange
             catch (Exception ex)
             {
                 TraceMMC(string.Format("{0} Exception caught: {1}", "restoreMailboxDBintoRDB", ex.ToString()));
+                AddExceptionToStatus(status, ex);
             }
             TraceMMC(string.Format("{0} Exit", "restoreMailboxDBintoRDB"));
         }
