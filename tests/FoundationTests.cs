@@ -56,6 +56,8 @@ namespace Valmebex.Tests
 
             var trace = File.ReadAllText(Path.Combine(folder, "TraceFm.trc"));
             Assert.True(TimeSpan.Parse(System.Text.RegularExpressions.Regex.Match(trace, @"Elapsed: (\S+)").Groups[1].Value) >= TimeSpan.FromMilliseconds(300));
+            Assert.Contains("Enter EachReturnShowsTheTimeSinceItsOwnEnter", trace);
+            Assert.Contains("Return EachReturnShowsTheTimeSinceItsOwnEnter", trace);
         }
 
         [Fact]

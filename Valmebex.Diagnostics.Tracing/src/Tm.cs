@@ -1081,12 +1081,12 @@ namespace Valmebex.Diagnostics.Tracing
     public Tm_EnterExit()
     {
       _startTime = DateTime.Now;
-      // The parameterless form always traces to the Fm source and leaves the method name empty for
-      // the Return line.
+      // The parameterless form always traces to the Fm source and names the calling method (the
+      // frame above this constructor) on both the Enter and the Return line.
       _trcSrc = Tm.TraceFm;
-      _methodName = string.Empty;
+      _methodName = new StackFrame(1).GetMethod().Name + "()";
       _message = string.Empty;
-      Tm.TraceEnter(_trcSrc);
+      Tm.TraceEnter(_trcSrc, _methodName);
     }
 
     /// <summary>
